@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ResourcePrepareAndroidAgent : MonoBehaviour
+{
+    public const string AppBroken = "AppBroken"; 
+}

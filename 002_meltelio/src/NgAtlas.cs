@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members, so it carries no state or behavior.
+/// </summary>
+public class NgAtlas
+{
+}

@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// Plain table row with no derived values; fields are used as loaded.
+/// </summary>
+public class AutoTalk 
+{
+    public UInt32 Id;
+    public UInt32 Group;
+    public String Content = "";
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Item predicate. Callers decide what a true result means.
+/// </summary>
+internal delegate bool CustomFilterItemFunction(ClientItemData item);

@@ -1,0 +1,7 @@
+/// <summary>
+/// Carries only a level number.
+/// </summary>
+public struct DragonTowerAutofinishClientCmd
+{
+	public uint level;
+}

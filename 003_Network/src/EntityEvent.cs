@@ -1,0 +1,73 @@
+/// <summary>
+/// Entity event ids fall in three ranges: negative values from -100 downward, client events from 0
+/// to 45, and server events from 10000 upward. Put new ids in the matching range.
+/// EffectTrackerDestroy is -102 here and also in GlobalEvent.
+/// </summary>
+public enum EntityEvent
+{
+    FlyEffectArrived_EndPoint = -100,
+    FlyEffectArrived_Impede = -101,
+    EffectTrackerDestroy = -102,
+    SDSubSkillAgent_Start = -103,
+    SDSubSkillAgent_Destroy = -104,
+    SDChangeEntityMaterial = -105,
+
+    None = 0,
+    OnGesture_Scale = 1,
+    OnAvatarAttached = 2,
+    OnAvatarDetached = 3,
+    OnWeaponAttached = 4,
+    OnAnimationActive = 5,
+    OnAnimationDeactive = 6,
+    OnAnimEventTriggerSelfEffect = 7,
+    OnAnimEventTriggerTargetEffect = 8,
+    OnAnimEventTriggerHitEffect = 9,
+    OnAnimEventTriggerFlyEffectHit = 10,
+    OnAnimEventWeaponHandOver = 11,
+    OnAnimEventWeaponHandBack = 12,
+    OnAnimEventBeatBack = 13,
+    OnAnimEventPauseSeconds = 14,
+    OnAnimEventAnimSpeedScale = 15,
+    OnPlayDeathAnimation = 16,
+    OnTouchClickScene = 17,
+    OnTouchClickEntity = 18,
+    NpcMoveSyncMsg = 19,
+    PlayerMoveSyncMsg = 20,
+    InterruptMoving = 21,
+    DelayActiveMoveSync = 22,
+    ServerControlMoveFinished = 23,
+    EntityStateChanged = 24,
+    EntitySpellAnimDeactived = 25,
+    EntityHurtDecHp = 26,
+    OnRetAttackSkillClientCmd = 27,
+    OnNewAttackSkillClientCmd = 28,
+    OnNewSubAttackSkillClientCmd = 29,
+    OnAttackResultSkillClientCmd = 30,
+    OnRefreshSkillSkillClientCmd = 31,
+    OnCasterEffectStateSkillClientCmd = 32,
+    OnRefreshSkillSlotClientCmd = 33,
+    OnPlayerDie = 34,
+    OnNpcDie = 35,
+    OnPlayerRelive = 36,
+    OnEntityStatusChange = 37,
+    SetMapScreenBuffList = 38,
+    OnEntityBuffRemoved = 39,
+    ProcessSayScriptMsg = 40,
+    OnDartLikeRemoved = 41,
+    OnEnterRunHandler = 42,
+    OnLeaveRunHandler = 43,
+    OnShortCutKeyClicked = 44,
+    OnRobotEnterInstance = 45,
+
+    /// <summary>
+    /// Start of the server range. Server events count up from 10001 after it.
+    /// </summary>
+    ServerEventBegin = 10000,
+    ServerNpc_KillMe = 10001,
+    ServerPkEntry_Die = 10002,
+    ServerPkEntry_beAttacked = 10003,
+    ServerPkEntry_AttackMe = 10004,
+    ServerPkEntry_AddEnemy = 10005,
+    OnServerDragonSoulTranslate = 10006,
+    OnServerEndDragonSoulTranslate = 10007,
+}

@@ -1,0 +1,7 @@
+public struct FinishPlayMovieClientCmd
+{
+	/// <summary>
+	/// Only the movie id is sent.
+	/// </summary>
+	public uint movie_id;
+}

@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+
+using Network;
+
+/// <summary>
+/// 模拟游戏游戏服务器的中间处理机制
+/// </summary>
+public class GameServerSimulator : TSingleton<GameServerSimulator>
+{
+    /// <summary>
+    /// Handlers must be registered before any message reaches HandleCommand. A message id with no
+    /// handler is ignored.
+    /// </summary>
+    public void Start()
+    {
+        //各个子系统向模拟器注册消息接收响应
+        TSingleton<SingleSimulateLogin>.Me.MsgReceiverRegister();
+        TSingleton<SingleSimulateScene>.Me.MsgReceiverRegister();
+    }
+
+    /// <summary>
+    /// 注册消息处理
+    /// </summary>
+    public void RegisterSimulationHandler(GameServerMessageHandler handler, ClientCmdFirstNumber first, byte second)
+    {
+        // The merged key must equal what GetMessageID returns in HandleCommand, or the handler is
+        // never found.
+        ushort msgId = Network.UnionTools.merge((byte)first , second);
+        GameServerMessageHandler list;
+
+        if (!m_Handler.TryGetValue(msgId, out list))
+        {
+            list = handler;
+            m_Handler.Add(msgId, list);
+        }
+        else
+        {
+            if (list == null)
+                return;
+
+            // Removing first and then adding keeps one handler from being registered twice on the
+            // same id.
+            list -= handler;
+            list += handler;
+            m_Handler[msgId] = list;
+        }
+    }
+
+    /// <summary>
+    /// 反注册消息处理
+    /// </summary>
+    public void UnRegisterSimulationHandler(GameServerMessageHandler handler, ClientCmdFirstNumber first, byte second)
+    {
+        ushort msgId = Network.UnionTools.merge((byte)first, second);
+        GameServerMessageHandler list = null;
+        m_Handler.TryGetValue(msgId, out list);
+        if (list != null)
+        {
+            list -= handler;
+            // Removing the last handler leaves null, so the key is dropped and the dictionary
+            // never holds null entries.
+            if (list == null)
+                m_Handler.Remove(msgId);
+            else
+                m_Handler[msgId] = list;
+        }
+    }
+    
+    /// <summary>
+    /// 发送消息
+    /// </summary>
+    public void SendCommand(Network.Message msg)
+    {
+
+    }
+
+    /// <summary>
+    /// 发送消息
+    /// </summary>
+    public void SendCommand(ClientCmdFirstNumber first, byte second, object cmd)
+    {
+        Network.Message msg = new Network.Message(first, second);
+        if (cmd != null)
+        {
+            if (cmd.GetType().IsClass)
+                msg.WriteClass(cmd);
+            else
+                msg.WriteStruct(cmd);
+        }
+    }
+
+    public void HandleCommand(Network.Message message)
+    {
+        GameServerMessageHandler list = null;
+        m_Handler.TryGetValue(message.GetMessageID(), out list);
+        if (list != null)
+        {
+            Delegate[] delegeteList = list.GetInvocationList();
+            foreach (Delegate e in delegeteList)
+            {
+                // Each handler reads from the start, because the previous handler's reads moved
+                // the stream position.
+                message.ResetMemoryStreamPos();
+                (e as GameServerMessageHandler).Invoke(message);
+            }
+        }
+    }
+
+    public Dictionary<ushort, GameServerMessageHandler> m_Handler = new Dictionary<ushort, GameServerMessageHandler>();
+}

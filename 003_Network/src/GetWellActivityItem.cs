@@ -1,0 +1,10 @@
+using Engine;
+using Engine.Utility;
+
+public struct GetWellActivityItem
+{
+    /// <summary>
+    /// Only one item id is sent.
+    /// </summary>
+    public uint item_id;
+};

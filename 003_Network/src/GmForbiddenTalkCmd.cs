@@ -1,0 +1,7 @@
+public struct GmForbiddenTalkCmd
+{
+	/// <summary>
+	/// Carries one unsigned 32-bit time value.
+	/// </summary>
+	public uint time;
+}

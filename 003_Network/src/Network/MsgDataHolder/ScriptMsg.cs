@@ -1,0 +1,61 @@
+using System;
+
+using Network;
+using GameFramework;
+
+namespace Network.MsgDataHolder
+{
+    class ScriptMsg : TSingleton<ScriptMsg>
+    {
+        public void RegParseFun()
+        {
+            Message.RegisterCommandHandler(ParseSayMsgScriptClientCmd, ClientCmdFirstNumber.SCRIPT_CLIENTCMD, (byte)ScriptSecondNumberClientCmd.SAY_MSG);
+            Message.RegisterCommandHandler(ParseClickEntityScriptClientCmd, ClientCmdFirstNumber.SCRIPT_CLIENTCMD, (byte)ScriptSecondNumberClientCmd.CLICK_ENTITY);
+            Message.RegisterCommandHandler(ParseCancelSelectMeScriptClientCmd, ClientCmdFirstNumber.SCRIPT_CLIENTCMD, (byte)ScriptSecondNumberClientCmd.CANCEL_SELECT);
+        }
+
+        /// <summary>
+        /// The body isn't read. The message only clears the player's selection by setting
+        /// SelectedEntity to 0.
+        /// </summary>
+        void ParseCancelSelectMeScriptClientCmd(Message msg)
+        {
+
+            EntityBaseComponent com =  EntityManager.Me.GetPlayerComponent<EntityBaseComponent>();
+            if (com)
+            {
+                // The cast keeps the stored value a UInt64 instead of an int literal.
+                com.SetProperty("SelectedEntity", (UInt64)0);
+            }
+        }
+
+        void ParseClickEntityScriptClientCmd(Message msg)
+        {
+            ClickEntityScriptClientCmd sayTo = new ClickEntityScriptClientCmd();
+            msg.ReadStruct<ClickEntityScriptClientCmd>(ref sayTo);
+
+            EntityBaseComponent com = EntityManager.Me.GetPlayerComponent<EntityBaseComponent>();
+            if (com)
+            {
+                com.SetProperty("SelectedEntity", sayTo.entity.GetEntityID());
+            }
+        }
+
+        /// <summary>
+        /// Dialogue goes to the player component as a talk event and is dropped when there is no
+        /// player component.
+        /// </summary>
+        void ParseSayMsgScriptClientCmd(Message msg)
+        {
+            SayMsgScriptClientCmd sayTo = new SayMsgScriptClientCmd();
+            sayTo.ReadFromMessage(msg);
+
+            EntityBaseComponent com =  EntityManager.Me.GetPlayerComponent<EntityBaseComponent>();
+            if (com)
+            {
+                com.TriggerEvent((int)emGameEvent.EVENT_PLAYER_CMD_TALK, sayTo);
+            }
+        }
+
+    }
+}

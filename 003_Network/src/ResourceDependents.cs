@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ResourceDependents
+{
+    public static void LoadAllDependents()
+    {
+    }
+}

@@ -1,0 +1,161 @@
+using System;
+using GameFramework;
+using UnityEngine;
+
+/// <summary>
+/// Sets up a robot player's appearance properties and reacts to death, revival and avatar
+/// attachment.
+/// </summary>
+public class RobotPlayerBaseComponent : EntityComponent
+{
+    /// <summary>
+    /// Properties get defaults here, before the fill helpers run. MoveSpeed starts at 6.
+    /// </summary>
+    public override void OnPreInit()
+    {
+        SetAddProperty(PropertyName.ModelMeshName, string.Empty);
+        SetAddProperty(PropertyName.MainWeaponID, (uint)0);
+        SetAddProperty(PropertyName.Orgnament, (uint)0);
+        SetAddProperty(PropertyName.ClothID, (uint)0);
+
+        SetAddProperty(PropertyName.RolePos, new Vector3());
+        SetAddProperty(PropertyName.Direction, 0.0f);
+        SetAddProperty(PropertyName.MoveSpeed, 6f);
+
+        SetAddProperty(PropertyName.MoveFlag, (uint)0);
+
+        MapPlayer data = new MapPlayer();
+        MapScreenPlayerData_Util._FillMapPlayer(this, data);
+        this.SetAddPropertyT<UInt32>(PropertyName.InstanceId, 0);
+        SetAddProperty(PropertyName.MapID, (uint)0);
+        PlayerMainData mainData = new PlayerMainData();
+        MapScreenPlayerData_Util._FillPlayerMainData(this, mainData);
+    }
+
+    public override void OnInit()
+    {
+        ConnectProperty(PropertyName.Role, OnRoleChanged);
+        ConnectProperty(PropertyName.MainWeaponID, OnMainWeaponChanged);
+        ConnectProperty(PropertyName.ClothID, OnClothChanged);
+
+        // The handlers are called once directly so the current values are applied, not only later
+        // changes.
+        OnRoleChanged(PropertyName.Role, null, GetPropertyValue(PropertyName.Role));
+        OnClothChanged(PropertyName.ClothID, null, GetPropertyValue(PropertyName.ClothID));
+        OnMainWeaponChanged(PropertyName.MainWeaponID, null, GetPropertyValue(PropertyName.MainWeaponID));
+
+        RegisterEvent(PlayerEvent.PlayerEvent_Die, OnPlayerDie);
+        RegisterEvent(PlayerEvent.PlayerEvent_Relive, OnPlayerRelive);
+        RegisterEvent(EntityEvent.AvatarAttached, OnAvatarAttached);
+    }
+
+    void OnRoleChanged(string property, object oldValue, object newValue)
+    {
+        // 判断是否是变形状态
+        if(this.GetValueT<uint>(PropertyName.DragsoulTransId) != 0)
+        {
+            return;
+        }
+        Role role = (Role)newValue;
+        String modelName = EntityUtil.GetModelName(role);
+        this.SetValueT<string>(PropertyName.ModelName, modelName);
+    }
+    void OnMainWeaponChanged(string property, object oldValue, object newValue)
+    {
+        // 判断是否是变形状态
+        if(this.GetValueT<uint>(PropertyName.DragsoulTransId) != 0)
+        {
+            return;
+        }
+
+        UInt32 id = (UInt32)newValue;
+        ItemDataEntry rc = RCD.ItemDataEntry(id);
+        if (rc == null)
+            return;
+
+        // The equip tag depends on Sex, which is treated as male when the property is unset.
+        string weaponName = ItemUtil.GetEquipTagBySex(rc.Tag, this.GetValueT<Sex>(PropertyName.Sex, Sex.Sex_Male));
+
+        this.SetValueT<string>(PropertyName.MainWeaponName, weaponName);
+    }
+
+    void OnClothChanged(string property, object oldValue, object newValue)
+    {
+        // 判断是否是变形状态
+        if(this.GetValueT<uint>(PropertyName.DragsoulTransId) != 0)
+        {
+            return;
+        }
+
+        UInt32 id = (UInt32)newValue;
+        ItemDataEntry rc = RCD.ItemDataEntry(id);
+        if (rc == null)
+        {
+            return;
+        }
+
+        string clothName = ItemUtil.GetEquipTagBySex(rc.Tag, this.GetValueT<Sex>(PropertyName.Sex, Sex.Sex_Male));
+        this.SetValueT<string>(PropertyName.ModelMeshName, clothName);
+    }
+
+    public virtual void OnPlayerDie(object arg)
+    {
+        // Ghost state and hiding the avatar apply only when there is no
+        // ServerSingleInstance.GameInstance.Me. The die state and Die event always follow.
+        if (ServerSingleInstance.GameInstance.Me == null)
+        {
+            this.SetValueT<SceneEntryState>(PropertyName.SceneEntryState, SceneEntryState.SceneEntryState_Ghost);
+            //关闭角色显示
+            GameObject avatar = GetAvatar();
+            if (null != avatar)
+                avatar.SetActive(false);
+        }
+        //公共状态
+        SetEntityState(EntityState.EntityState_Die, true);
+        //触发相关事件
+        TriggerEvent(EntityEvent.Die);
+    }
+    public virtual void OnPlayerRelive(object arg)
+    {
+        // The argument must be a RelivePlayerDeathReliveClientCmd, or this cast throws.
+        RelivePlayerDeathReliveClientCmd data = (RelivePlayerDeathReliveClientCmd)arg;
+        //公共状态
+        SetEntityState(EntityState.EntityState_Die, false);
+        //恢复显示
+        this.SetValueT<SceneEntryState>(PropertyName.SceneEntryState, SceneEntryState.SceneEntryState_Normal);
+        this.SetValueT<ulong>(PropertyName.LookAtPlayerId, 0);
+
+        GameObject avatar = GetAvatar();
+        if (null != avatar)
+            avatar.SetActive(true);
+
+        ForceEmitPropertyValueChanged(PropertyName.RolePos);
+
+        this.SetValueT<Vector3>(PropertyName.RolePos, data.pos.XYZ);
+
+        CrossFadeAnimation(EntityUtil.GetEntityIdleClipName(this));
+    }
+    /// <summary>
+    /// An avatar attached while the player is a ghost is hidden again, and Die is raised once more
+    /// for it.
+    /// </summary>
+    public void OnAvatarAttached(object arg)
+    {
+        SceneEntryState state = this.GetValueT<SceneEntryState>(PropertyName.SceneEntryState, SceneEntryState.SceneEntryState_Normal);
+        if (SceneEntryState.SceneEntryState_Ghost == state)
+        {
+            GameObject avatarobj = GetAvatar();
+            if (null != avatarobj)
+                avatarobj.SetActive(false);
+            TriggerEvent(EntityEvent.Die);
+        }
+    }
+    private void CopyMainPlayerProperty()
+    {
+        EntityBaseComponent mePlayerComp = EntityManager.Me.GetPlayerComponent<EntityBaseComponent>();
+    }
+
+    public void FroeachPropertyExec(UtilProperty property)
+    {
+    }
+}

@@ -1,0 +1,72 @@
+using System.Collections;
+using System.Collections.Generic;
+
+using UnityEngine;
+
+using Network;
+using Network.FunctionExtensions;
+
+/// <summary>
+/// 单机模拟--场景、Npc、进出场景等模块
+/// </summary>
+public class SingleSimulateScene : TSingleton<SingleSimulateScene>
+{
+    /// <summary>
+    /// 模拟消息注册
+    /// </summary>
+    public void MsgReceiverRegister()
+    {
+        TSingleton<GameServerSimulator>.Me.RegisterSimulationHandler(OnClientIntoScene, ClientCmdFirstNumber.DATA_CLIENTCMD, 25);
+    }
+
+    /// <summary>
+    /// 添加/刷新Npc信息
+    /// </summary>
+    /// <param name="mapId">地图ID</param>
+    private IEnumerator SceneConfigLoaded(int mapId)
+    {
+        // A config id of 0 counts as no scene config, and no NPCs are sent.
+        SceneConfig config = TSingleton<NpcConfigManager>.Me.GetSceneConfig(mapId);
+
+        if (config != null && config.id != 0)
+        {
+            BatchAddNpcMapScreenClientCmd msg = new BatchAddNpcMapScreenClientCmd();
+            //取场景中添加一批npc
+            uint id = 0x73883;
+            foreach(NpcDef e in config.NpcSet)
+            {
+                MapNpc npc = new MapNpc();
+                npc.map_entry_base.id = id;
+                npc.table_id = (ushort)e.id;
+                npc.map_entry_base.pos.@set(e.x, e.y, e.z);
+                npc.dir = (ushort)e.dir;
+                // Every simulated NPC gets the same speed. HP, level and name keep their defaults.
+                npc.speed = 50;
+                msg.Data.Add(npc);
+                id++;
+            }
+
+            Network.Message addNpc = new Network.Message(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, (byte)9);
+            msg.WriteToMessage(addNpc);
+            TSingleton<GameServerSimulator>.Me.SendCommand(addNpc);
+        }
+
+        // This is a coroutine only in form; it finishes in a single step.
+        yield break;
+    }
+
+    /// <summary>
+    /// 模拟进入场景
+    /// </summary>
+    /// <param name="msg"></param>
+    private void OnClientIntoScene(Network.Message msg)
+    {
+        EntityBaseComponent entity = EntityManager.Me.GetPlayerComponent<EntityBaseComponent>();
+        if (null == entity)
+            return;
+
+        // A missing MapID reads as 0, which then finds no scene config.
+        int mapId = (int)entity.GetValueT<uint>("MapID", 0);
+        BackgroundWorker.Me.StartCoroutine(SceneConfigLoaded(mapId));
+    }
+}

@@ -1,0 +1,16 @@
+/// <summary>
+/// STATE_NONE is 0 and STATE_MAX is 9, one past STATE_IDLE.
+/// </summary>
+public enum SkillState
+{
+	STATE_NONE,
+	STATE_START,
+	STATE_PREPARING,
+	STATE_CASTING,
+	STATE_CAST,
+	STATE_DELAYED,
+	STATE_CONTINUS,
+	STATE_FINISHED,
+	STATE_IDLE,
+	STATE_MAX,
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class SkillStatusElementController_0024_FrozenSkill : SkillStatusElementController
+{
+    protected override StatusNotifyType StatusRun_Load(EntityClientBuffStatusContainer accept)
+    {
+		// Targets with the free-skill or God state are immune. Neither the target nor the status
+		// record gets the can't-skill flag, but the notify type is unchanged.
+		if(accept.HasBoolState(StateBoolType.StateBoolType_ICanUseSkillAsIWish) || accept.HasBoolState(StateBoolType.StateBoolType_God))
+		{
+			return StatusNotifyType.StatusNotifyType_Attribute;
+		}
+
+		accept.addBoolStatus ( (int)eEntityStateBoolType.Entity_Status_CantSkill );
+		m_Status.setBoolStatus((int)eEntityStateBoolType.Entity_Status_CantSkill);
+		return StatusNotifyType.StatusNotifyType_Attribute;
+    }
+
+    protected override StatusNotifyType StatusRun_Reload(EntityClientBuffStatusContainer accept)
+    {
+        return StatusRun_Load(accept);
+    }
+
+    protected override StatusNotifyType StatusRun_Unload(EntityClientBuffStatusContainer accept)
+    {
+        return StatusNotifyType.StatusNotifyType_Attribute;
+    }
+}

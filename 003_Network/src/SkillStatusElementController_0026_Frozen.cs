@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class SkillStatusElementController_0026_Frozen : SkillStatusElementController
+{
+    protected override StatusNotifyType StatusRun_Load(EntityClientBuffStatusContainer accept)
+    {
+		// Targets with the ICanTurnDemonAsIWish or God state are immune. Neither the target nor
+		// the status record gets the frozen flag, and the notify type is unchanged.
+		if(accept.HasBoolState(StateBoolType.StateBoolType_ICanTurnDemonAsIWish) || accept.HasBoolState(StateBoolType.StateBoolType_God))
+		{
+			return StatusNotifyType.StatusNotifyType_Attribute;
+		}
+
+		accept.addBoolStatus ( (int)eEntityStateBoolType.Entity_Status_Frozen );
+		m_Status.setBoolStatus((int)eEntityStateBoolType.Entity_Status_Frozen);
+		return StatusNotifyType.StatusNotifyType_Attribute;
+    }
+
+    protected override StatusNotifyType StatusRun_Reload(EntityClientBuffStatusContainer accept)
+    {
+        return StatusRun_Load(accept);
+    }
+
+    protected override StatusNotifyType StatusRun_Unload(EntityClientBuffStatusContainer accept)
+    {
+        return StatusNotifyType.StatusNotifyType_Attribute;
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The class has no members or methods.
+/// </summary>
+public class SkillStatusManager
+{
+}

@@ -1,0 +1,6 @@
+public struct UpdateHpMpDataClientCmd
+{
+	private uint hp;
+
+	private uint mp;
+}

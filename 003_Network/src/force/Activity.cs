@@ -1,0 +1,5 @@
+using Network;
+
+namespace force
+{
+}

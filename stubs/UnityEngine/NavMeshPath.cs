@@ -1,0 +1,23 @@
+// Stand-in for the Unity engine: NavMeshPath, the corners NavMesh.CalculatePath found.
+namespace UnityEngine
+{
+	public sealed class NavMeshPath
+	{
+		internal Vector3[] m_Corners = new Vector3[0];
+
+		public NavMeshPath()
+		{
+			status = NavMeshPathStatus.PathInvalid;
+		}
+
+		public Vector3[] corners { get { return (Vector3[])m_Corners.Clone(); } }
+
+		public NavMeshPathStatus status { get; internal set; }
+
+		public void ClearCorners()
+		{
+			m_Corners = new Vector3[0];
+			status = NavMeshPathStatus.PathInvalid;
+		}
+	}
+}

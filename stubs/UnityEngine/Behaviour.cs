@@ -1,0 +1,27 @@
+// Stand-in for the Unity engine: Behaviour, a component that can be enabled and disabled.
+namespace UnityEngine
+{
+	public class Behaviour : Component
+	{
+		internal bool m_Enabled = true;
+
+		public bool enabled
+		{
+			get { return m_Enabled; }
+			set
+			{
+				if (m_Enabled == value)
+					return;
+				bool was = isActiveAndEnabled;
+				m_Enabled = value;
+				if (was != isActiveAndEnabled)
+					UnityPlayer.EnabledChanged(this, isActiveAndEnabled);
+			}
+		}
+
+		public bool isActiveAndEnabled
+		{
+			get { return m_Enabled && m_Awoken && !m_Destroyed && !ReferenceEquals(m_GameObject, null) && m_GameObject.activeInHierarchy; }
+		}
+	}
+}

@@ -62,7 +62,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (m_Destroyed || m_IsAsset || !m_ActiveSelf)
+				if (m_Destroyed || m_Destroying || m_IsAsset || !m_ActiveSelf)
 					return false;
 				Transform p = m_Transform.m_Parent;
 				return ReferenceEquals(p, null) || p.m_GameObject.activeInHierarchy;
@@ -387,8 +387,9 @@ namespace UnityEngine
 		{
 			if (m_Destroyed || m_Destroying)
 				return;
+			bool was = activeInHierarchy;
 			m_Destroying = true;
-			if (activeInHierarchy)
+			if (was)
 				UnityPlayer.Deactivate(this);
 			foreach (Transform child in m_Transform.m_Children.ToArray())
 				child.m_GameObject.DestroyNow();

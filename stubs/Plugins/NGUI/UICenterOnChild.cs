@@ -9,7 +9,7 @@ public class UICenterOnChild : MonoBehaviour
 
 	public OnCenterCallback onCenter;
 
-	GameObject mCenteredObject;
+	[System.NonSerialized] GameObject mCenteredObject;
 
 	public GameObject centeredObject { get { return mCenteredObject; } }
 

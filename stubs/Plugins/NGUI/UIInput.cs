@@ -16,7 +16,7 @@ public class UIInput : MonoBehaviour
 
 	[SerializeField] protected string mValue = "";
 	[SerializeField] protected string mDefaultText = "";
-	bool mInitialised;
+	[System.NonSerialized] bool mInitialised;
 
 	// Takes the label from the children when none is set, and its starting text as the default text.
 	void Init()

@@ -6,7 +6,7 @@ public class UILocalize : MonoBehaviour
 {
 	public string key;
 
-	bool mStarted = false;
+	[System.NonSerialized] bool mStarted = false;
 
 	void OnEnable() { if (mStarted) Localize(); }
 

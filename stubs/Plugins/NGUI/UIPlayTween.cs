@@ -14,7 +14,7 @@ public class UIPlayTween : MonoBehaviour
 	public bool resetOnPlay = false;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
-	int mActive = 0;
+	[System.NonSerialized] int mActive = 0;
 
 	public void Play(bool forward)
 	{

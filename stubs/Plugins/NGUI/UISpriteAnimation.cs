@@ -9,11 +9,11 @@ public class UISpriteAnimation : MonoBehaviour
 	[SerializeField] protected string mPrefix = "";
 	[SerializeField] protected bool mLoop = true;
 
-	UISprite mSprite;
-	float mDelta = 0f;
-	int mIndex = 0;
-	bool mActive = true;
-	List<string> mSpriteNames = new List<string>();
+	[System.NonSerialized] UISprite mSprite;
+	[System.NonSerialized] float mDelta = 0f;
+	[System.NonSerialized] int mIndex = 0;
+	[System.NonSerialized] bool mActive = true;
+	[System.NonSerialized] List<string> mSpriteNames = new List<string>();
 
 	public int framesPerSecond { get { return mFPS; } set { mFPS = value; } }
 	public bool loop { get { return mLoop; } set { mLoop = value; } }

@@ -16,8 +16,8 @@ public class UIToggle : MonoBehaviour
 	public bool optionCanBeNone = false;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
-	bool mIsActive;
-	bool mInitialised;
+	[System.NonSerialized] bool mIsActive;
+	[System.NonSerialized] bool mInitialised;
 
 	public bool value
 	{

@@ -22,11 +22,11 @@ public abstract class UITweener : MonoBehaviour
 	public int tweenGroup = 0;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
-	bool mStarted = false;
-	float mStartTime = 0f;
-	float mLastRealTime = 0f;
-	float mDirection = 1f;
-	float mFactor = 0f;
+	[System.NonSerialized] bool mStarted = false;
+	[System.NonSerialized] float mStartTime = 0f;
+	[System.NonSerialized] float mLastRealTime = 0f;
+	[System.NonSerialized] float mDirection = 1f;
+	[System.NonSerialized] float mFactor = 0f;
 
 	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
 

@@ -9,13 +9,8 @@ namespace UnityEngine
 
 		public static bool isDebugBuild { get { return true; } }
 
-		/// <summary>Lowest level written: 0 all, 1 warnings and errors, 2 errors only (hosts and tests may raise it).</summary>
-		public static int minLevel { get; set; }
-
 		static void Write(int level, string text)
 		{
-			if (level < minLevel)
-				return;
 			lock (s_Lock)
 			{
 				if (level == 0)

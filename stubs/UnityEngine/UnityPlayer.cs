@@ -38,15 +38,6 @@ namespace UnityEngine
 		/// <summary>True once Application.Quit has been called; the host ends its loop.</summary>
 		public static bool quitRequested { get { return s_Quit; } }
 
-		/// <summary>Actions run on the main thread at the start of the next frame (for work finished on other threads).</summary>
-		static readonly Queue<Action> s_MainThread = new Queue<Action>();
-
-		public static void RunOnMainThread(Action action)
-		{
-			lock (s_MainThread)
-				s_MainThread.Enqueue(action);
-		}
-
 		/// <summary>One frame with the real time elapsed since the last step (at most Time.maximumDeltaTime).</summary>
 		public static void Step()
 		{
@@ -60,18 +51,6 @@ namespace UnityEngine
 		{
 			s_LastStep = s_Clock.Elapsed.TotalSeconds;
 			Time.Advance(dt);
-			for (;;)
-			{
-				Action a;
-				lock (s_MainThread)
-				{
-					if (s_MainThread.Count == 0)
-						break;
-					a = s_MainThread.Dequeue();
-				}
-				try { a(); }
-				catch (Exception e) { Debug.LogException(e); }
-			}
 			RunStarts();
 			while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
 			{
@@ -137,8 +116,6 @@ namespace UnityEngine
 			s_Destroys.Clear();
 			s_LevelLoads.Clear();
 			s_Additive.Clear();
-			lock (s_MainThread)
-				s_MainThread.Clear();
 			s_Quit = false;
 			s_LastStep = -1;
 			Time.Reset();

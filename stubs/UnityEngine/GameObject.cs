@@ -283,9 +283,10 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
+		// Like Unity, an inactive object gets no messages.
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
-			if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
+			if (activeInHierarchy && !Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
@@ -299,7 +300,7 @@ namespace UnityEngine
 		{
 			bool any = false;
 			foreach (Component c in GetComponentsInChildren(typeof(Transform)))
-				any |= c.gameObject.Deliver(methodName, parameter);
+				any |= c.gameObject.activeInHierarchy && c.gameObject.Deliver(methodName, parameter);
 			if (!any && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
@@ -308,7 +309,7 @@ namespace UnityEngine
 		{
 			bool any = false;
 			for (Transform t = m_Transform; !ReferenceEquals(t, null); t = t.m_Parent)
-				any |= t.m_GameObject.Deliver(methodName, value);
+				any |= t.m_GameObject.activeInHierarchy && t.m_GameObject.Deliver(methodName, value);
 			if (!any && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
 		}

@@ -147,6 +147,8 @@ namespace UnityEngine
 			m_Destroyed = true;
 		}
 
+		internal static void ForgetAll() { s_Loaded.Clear(); }
+
 		// A scene load puts copies of the objects of a loaded bundle named after the scene in it.
 		internal static void PlaceScene(string levelName)
 		{

@@ -121,6 +121,7 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			PlayerPrefs.Reload();
+			AssetBundle.ForgetAll();
 			Application.ResetLevel();
 		}
 

@@ -146,7 +146,7 @@ namespace UnityEngine
 					found.Add(go);
 				foreach (Component c in go.m_Components)
 				{
-					if (type.IsInstanceOfType(c) && (!(c is Behaviour) || ((Behaviour)c).enabled))
+					if (type.IsInstanceOfType(c))
 						found.Add(c);
 				}
 			}

@@ -1,0 +1,58 @@
+// The first scene as the host example builds it (in Unity it came from the scene file): the root
+// with BackgroundWorker and ResourcePrepare, the boot's screen under UIRootPanel/UICameraRoot, and
+// the children BuildMainObject looks up by name. The tests build the same scene.
+using System;
+using UnityEngine;
+
+public static class FirstScene
+{
+	static GameObject Add(GameObject parent, string name, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		if (parent)
+			go.transform.parent = parent.transform;
+		foreach (Type t in components)
+			go.AddComponent(t);
+		return go;
+	}
+
+	static GameObject Button(GameObject parent, string name, string text = "")
+	{
+		GameObject go = Add(parent, name);
+		Add(go, "Label", typeof(UILabel)).GetComponent<UILabel>().text = text;
+		return go;
+	}
+
+	/// <summary>Builds the scene; ResourcePrepare.Awake has read the channel config when it returns.</summary>
+	public static GameObject Create()
+	{
+		GameObject main = Add(null, "Main", typeof(BackgroundWorker));
+		GameObject uiRoot = Add(main, "UIRootPanel", typeof(UIRoot), typeof(UIPanel));
+		GameObject uiCamera = Add(uiRoot, "UICameraRoot", typeof(Camera), typeof(UICamera));
+
+		GameObject prepare = Add(uiCamera, "ResourcePrepareUI");
+		GameObject box = Add(prepare, "MessageBox");
+		Add(box, "Title", typeof(UILabel));
+		Add(box, "Content", typeof(UILabel));
+		Button(box, "OkButton");
+		Button(box, "CancelButton");
+		box.SetActive(false);
+		GameObject confirm = Add(prepare, "ConfirmDownload");
+		Add(confirm, "Content", typeof(UILabel));
+		Button(confirm, "OkButton", "确定");
+		confirm.SetActive(false);
+		Add(prepare, "Progress", typeof(UISlider));
+		Add(prepare, "Version", typeof(UILabel));
+		Add(prepare, "State", typeof(UILabel));
+		prepare.AddComponent<ResourcePrepareUI>();
+
+		Add(main, "ShadowPlane");
+		Add(main, "OperaShadowPlane");
+		Add(main, "EasyTouch");
+		Add(main, "GameSet");
+		Add(Add(main, "CameraRoot"), "MainCamera", typeof(Camera));
+
+		main.AddComponent<ResourcePrepare>();
+		return main;
+	}
+}

@@ -15,12 +15,11 @@ using UnityEngine;
 
 public static class Program
 {
-	const string ResourceServerFolder = "Start/ResourceServer/";
 	const string ResourceServerPrefix = "http://localhost:8765/";
 
 	public static int Main(string[] args)
 	{
-		ServeFolder(ResourceServerFolder, ResourceServerPrefix);
+		ServeFolder(Path.GetDirectoryName(Application.dataPath) + "/Start/ResourceServer/", ResourceServerPrefix);
 		File.Copy(AppDomain.CurrentDomain.BaseDirectory + "GameMain.dll", ResManager.RawPath + "GameMain.dii", true);
 		FirstScene.Create();
 

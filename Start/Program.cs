@@ -8,6 +8,7 @@
 //   quit                    ends (so does the end of input, or Application.Quit)
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Threading;
@@ -54,13 +55,15 @@ public static class Program
 		string[] parts = command.Split(new char[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
 		if (parts.Length == 0)
 			return true;
-		GameObject go = parts.Length > 1 ? GameObject.Find(parts[1]) : null;
+		GameObject go = parts.Length > 1 && parts[0] != "wait" ? GameObject.Find(parts[1]) : null;
 		switch (parts[0])
 		{
 			case "quit":
 				return false;
 			case "wait":
-				float end = Time.unscaledTime + float.Parse(parts[1]);
+				float seconds;
+				float.TryParse(parts.Length > 1 ? parts[1] : "", NumberStyles.Float, CultureInfo.InvariantCulture, out seconds);
+				float end = Time.unscaledTime + seconds;
 				while (Time.unscaledTime < end && !UnityPlayer.quitRequested)
 				{
 					Thread.Sleep(15);

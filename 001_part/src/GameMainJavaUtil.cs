@@ -1,43 +1,24 @@
-using System.Net.NetworkInformation;
 using UnityEngine;
 
 /// <summary>
-/// The device queries the boot makes of the Android side. On this desktop build they ask the
-/// operating system; the loopback interface counts as a connection, since the resource server
-/// may be on this machine.
+/// The device queries the boot makes of the Android side. The network state is the one Unity
+/// reports (Application.internetReachability): Wi-Fi is the local-area network, mobile the carrier's.
 /// </summary>
 public static class GameMainJavaUtil
 {
-	static bool AnyUp(bool loopback, params NetworkInterfaceType[] types)
-	{
-		foreach (NetworkInterface ni in NetworkInterface.GetAllNetworkInterfaces())
-		{
-			bool is_loopback = NetworkInterfaceType.Loopback == ni.NetworkInterfaceType;
-			if (is_loopback ? !loopback : OperationalStatus.Up != ni.OperationalStatus)
-			{
-				continue;
-			}
-			if (0 == types.Length || System.Array.IndexOf(types, ni.NetworkInterfaceType) >= 0)
-			{
-				return true;
-			}
-		}
-		return false;
-	}
-
 	public static bool isWifiConnected
 	{
-		get { return AnyUp(false, NetworkInterfaceType.Wireless80211); }
+		get { return NetworkReachability.ReachableViaLocalAreaNetwork == Application.internetReachability; }
 	}
 
 	public static bool isMobileConnected
 	{
-		get { return AnyUp(false, NetworkInterfaceType.Ppp, NetworkInterfaceType.Wwanpp, NetworkInterfaceType.Wwanpp2); }
+		get { return NetworkReachability.ReachableViaCarrierDataNetwork == Application.internetReachability; }
 	}
 
 	public static bool isNetConnected
 	{
-		get { return AnyUp(true); }
+		get { return NetworkReachability.NotReachable != Application.internetReachability; }
 	}
 
 	/// <summary>

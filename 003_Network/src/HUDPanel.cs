@@ -748,9 +748,9 @@ public class HUDPanel : PanelBase
             return;
         }
         CoreUtility.findGameObject(HUD_Rest, "PlayerRealMoney").GetComponent<UILabel>().text =
-            TSingleton<ItemManager>.Me.GetMoney(Protocol.MoneyKind.MoneyKind_Real).ToString();
+            TSingleton<ItemManager>.Me.GetMoney(MoneyKind.MoneyKind_Real).ToString();
         CoreUtility.findGameObject(HUD_Rest, "PlayerMoney").GetComponent<UILabel>().text =
-            TSingleton<ItemManager>.Me.GetMoney(Protocol.MoneyKind.MoneyKind_Normal).ToString();
+            TSingleton<ItemManager>.Me.GetMoney(MoneyKind.MoneyKind_Normal).ToString();
     }
 
     private void OnMainPlayerStrengthChanged(string PropertyID, object oldValue, object newValue)

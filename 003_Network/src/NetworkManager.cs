@@ -52,7 +52,7 @@ public class NetworkManager
 		{
 			// Logout must go out before the socket is disposed below, since nothing can be sent
 			// afterwards.
-			Message.SendCommand(ClientCmdFirstNumber.LOGIN_CLIENTCMD, (byte)LoginClientCmd.LogOut);
+			Message.SendCommand(ClientCmdFirstNumber.LOGIN_CLIENTCMD, login_command.REQUEST_QUIT_GAME_CLIENTCMD_C);
         }
         m_ServiceTcp.Dispose();
 		m_ServiceTcp = null;	
@@ -108,7 +108,7 @@ public class NetworkManager
             // close below.
             if (TSingleton<ReConnectSystem>.Me.ReConnState == ReConnState.NORMAL)
             {
-                Message.SendCommand(ClientCmdFirstNumber.LOGIN_CLIENTCMD, (byte)LoginClientCmd.LogOut);
+                Message.SendCommand(ClientCmdFirstNumber.LOGIN_CLIENTCMD, login_command.REQUEST_QUIT_GAME_CLIENTCMD_C);
             }
         }
         

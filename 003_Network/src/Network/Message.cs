@@ -28,7 +28,7 @@ namespace Network
         /// A null cmd sends only the header. Classes go through WriteClass, which also handles
         /// arrays and nested classes. Structs take only primitive and nested struct fields.
         /// </summary>
-        static public bool SendCommand( ClientCmdFirstNumber first , byte second, object cmd )
+        static public bool SendCommand( ClientCmdFirstNumber first , byte second, object cmd = null )
         {
 			Message msg = new Message( first , second );
 

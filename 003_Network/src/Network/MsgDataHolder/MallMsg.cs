@@ -21,8 +21,8 @@ namespace Network.MsgDataHolder
         }
         public void RegParseFun()
         {
-            Message.RegisterCommandHandler(OnRetMonthCardStoneInfoClientCmd, ClientCmdFirstNumber.MALL_CLIENTCMD, (byte)MallSecondNumClientCmd.RET_MONTH_CARD_STONE_INFO);
-            Message.RegisterCommandHandler(OnNotifyGetMonthCardStoneClientCmd, ClientCmdFirstNumber.MALL_CLIENTCMD, (byte)MallSecondNumClientCmd.NOTIFY_GET_MONTH_CARD_STONE_DAILY);
+            Message.RegisterCommandHandler(OnRetMonthCardStoneInfoClientCmd, ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.RET_MONTH_CARD_STONE_INFO_CLIENTCMD_C);
+            Message.RegisterCommandHandler(OnNotifyGetMonthCardStoneClientCmd, ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.NOTIFY_GET_MONTH_CARD_STONE_CLIENTCMD_S);
         }
         void RetGetableGiftInfoMsg(Message msg)
         {

@@ -2,7 +2,6 @@ using Protocols;
 using Protocol;
 
 using Network;
-using GameEffect;
 using UnityEngine;
 
 namespace Network.MsgDataHolder

@@ -6,7 +6,7 @@ namespace Network.MsgDataHolder
     {
         public void RegParseFun()
         {
-            Message.RegisterCommandHandler(OnRetRankDataClientCmd, ClientCmdFirstNumber.RANKING_CLIENTCMD, (byte)RankingListSecondNumClientCmd.RET_RANK_DATA);
+            Message.RegisterCommandHandler(OnRetRankDataClientCmd, ClientCmdFirstNumber.RANKING_CLIENTCMD, ranking_command.RET_RANKING_CLIENTCMD_S);
         }
         /// <summary>
         /// Parsing is left to the message type's ReadMessage; the result is dropped when the

@@ -1,7 +1,6 @@
 using System;
 
 using Network;
-using GameFramework;
 
 namespace Network.MsgDataHolder
 {
@@ -9,9 +8,9 @@ namespace Network.MsgDataHolder
     {
         public void RegParseFun()
         {
-            Message.RegisterCommandHandler(ParseSayMsgScriptClientCmd, ClientCmdFirstNumber.SCRIPT_CLIENTCMD, (byte)ScriptSecondNumberClientCmd.SAY_MSG);
-            Message.RegisterCommandHandler(ParseClickEntityScriptClientCmd, ClientCmdFirstNumber.SCRIPT_CLIENTCMD, (byte)ScriptSecondNumberClientCmd.CLICK_ENTITY);
-            Message.RegisterCommandHandler(ParseCancelSelectMeScriptClientCmd, ClientCmdFirstNumber.SCRIPT_CLIENTCMD, (byte)ScriptSecondNumberClientCmd.CANCEL_SELECT);
+            Message.RegisterCommandHandler(ParseSayMsgScriptClientCmd, ClientCmdFirstNumber.SCRIPT_CLIENTCMD, script_command.SAYMSG_SCRIPT_CLIENTCMD_S);
+            Message.RegisterCommandHandler(ParseClickEntityScriptClientCmd, ClientCmdFirstNumber.SCRIPT_CLIENTCMD, script_command.CLICK_ENTITY_SCRIPT_CLIENTCMD_CS);
+            Message.RegisterCommandHandler(ParseCancelSelectMeScriptClientCmd, ClientCmdFirstNumber.SCRIPT_CLIENTCMD, script_command.CANCEL_SELECTME_SCRIPT_CLIENTCMD_CS);
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using Protocol;
 using Protocols;
-using GameEffect;
 
 namespace Network.MsgDataHolder
 {

@@ -223,8 +223,8 @@ namespace Network.MsgDataHolder
         /// </summary>
         private void OnFinishPlayMovieClientCmd(Message msg)
         {
-            Protocol.FinishPlayMovieClientCmd cmd = new FinishPlayMovieClientCmd();
-            msg.ReadStruct<Protocol.FinishPlayMovieClientCmd>(ref cmd);
+            FinishPlayMovieClientCmd cmd = new FinishPlayMovieClientCmd();
+            msg.ReadStruct<FinishPlayMovieClientCmd>(ref cmd);
 
 
         }

@@ -22,14 +22,14 @@ namespace Network.MsgDataHolder
         }
         public void RegParseFun()
         {
-            Message.RegisterCommandHandler(OnSyncChangeHpTeamClientCmd, ClientCmdFirstNumber.TEAM_CLIENTCMD, (byte)SyncTeamInfoClientCmd.SYNC_CHANGE_HP_TEAM);
-            Message.RegisterCommandHandler(OnSceneTeamInfoListClientCmd, ClientCmdFirstNumber.TEAM_CLIENTCMD, (byte)SyncTeamInfoClientCmd.SCENE_TEAM_INFO_LIST);
-            Message.RegisterCommandHandler(OnAddMemberTeamClientCmd, ClientCmdFirstNumber.TEAM_CLIENTCMD, (byte)SyncTeamInfoClientCmd.ADD_MEMBER_TEAM);
-            Message.RegisterCommandHandler(OnAddMemberListTeamClientCmd, ClientCmdFirstNumber.TEAM_CLIENTCMD, (byte)SyncTeamInfoClientCmd.ADD_MEMBER_LIST_TEAM);
-            Message.RegisterCommandHandler(OnSynChangeDragonSoulClientCmd, ClientCmdFirstNumber.TEAM_CLIENTCMD, (byte)SyncTeamInfoClientCmd.SYN_CHANGE_DRAGONSOUL_TEAM);
-            Message.RegisterCommandHandler(OnRemovePlayerTeamClientCmd, ClientCmdFirstNumber.TEAM_CLIENTCMD, (byte)SyncTeamInfoClientCmd.REMOVE_PLAYER_TEAM);
-            Message.RegisterCommandHandler(OnSyncTeamMemberOfflineClientCmd, ClientCmdFirstNumber.TEAM_CLIENTCMD, (byte)SyncTeamInfoClientCmd.SYNC_TEAM_MEMBER_OFFLINE);
-            Message.RegisterCommandHandler(OnSyncTeamMemberInfoClientCmd, ClientCmdFirstNumber.TEAM_CLIENTCMD, (byte)SyncTeamInfoClientCmd.SYNC_TEAM_MEMBER_INFO);
+            Message.RegisterCommandHandler(OnSyncChangeHpTeamClientCmd, ClientCmdFirstNumber.TEAM_CLIENTCMD, team_command.SYN_CHANGE_HP_TEAM_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnSceneTeamInfoListClientCmd, ClientCmdFirstNumber.TEAM_CLIENTCMD, team_command.SCENE_TEAMINFO_LIST_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnAddMemberTeamClientCmd, ClientCmdFirstNumber.TEAM_CLIENTCMD, team_command.ADD_MEMBER_TEAM_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnAddMemberListTeamClientCmd, ClientCmdFirstNumber.TEAM_CLIENTCMD, team_command.ADD_MEMBER_LIST_TEAM_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnSynChangeDragonSoulClientCmd, ClientCmdFirstNumber.TEAM_CLIENTCMD, team_command.SYN_CHANGE_DRAGON_SOUL_TEAM_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnRemovePlayerTeamClientCmd, ClientCmdFirstNumber.TEAM_CLIENTCMD, team_command.REMOVE_PLAYER_TEAM_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnSyncTeamMemberOfflineClientCmd, ClientCmdFirstNumber.TEAM_CLIENTCMD, team_command.SYNC_TEAM_MEMBER_OFFLINE_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnSyncTeamMemberInfoClientCmd, ClientCmdFirstNumber.TEAM_CLIENTCMD, team_command.SYNC_TEAM_MEMBER_INFO_CLIENTCMD_S);
         }
 
         public void OnSyncChangeHpTeamClientCmd(Message msg)

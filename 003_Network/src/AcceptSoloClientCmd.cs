@@ -1,0 +1,4 @@
+public struct AcceptSoloClientCmd
+{
+    public uint char_id;
+}

@@ -1,0 +1,5 @@
+public struct AddGradeDragonSoulClientCmd
+{
+    public ushort this_id;
+    public uint item_id;
+}

@@ -1,0 +1,5 @@
+public struct AddQualityDragonSoulClientCmd
+{
+    public ushort this_id;
+    public uint num;
+}

@@ -1,0 +1,4 @@
+public struct AncientFieldResultClientCmd
+{
+    public uint kill_player_num;
+}

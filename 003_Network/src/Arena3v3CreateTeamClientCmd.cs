@@ -1,0 +1,3 @@
+public struct Arena3v3CreateTeamClientCmd
+{
+}

@@ -1,0 +1,4 @@
+public struct AwardSumConsumeGiftClientCmd
+{
+    public uint id;
+}

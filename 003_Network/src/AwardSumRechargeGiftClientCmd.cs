@@ -1,0 +1,4 @@
+public struct AwardSumRechargeGiftClientCmd
+{
+    public uint id;
+}

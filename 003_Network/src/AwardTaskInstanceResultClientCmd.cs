@@ -1,0 +1,5 @@
+public struct AwardTaskInstanceResultClientCmd
+{
+    public uint result;
+    public uint success;
+}

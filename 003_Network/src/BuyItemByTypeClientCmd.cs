@@ -1,0 +1,5 @@
+public struct BuyItemByTypeClientCmd
+{
+    public byte type;
+    public uint index;
+}

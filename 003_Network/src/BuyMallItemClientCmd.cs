@@ -1,0 +1,4 @@
+public struct BuyMallItemClientCmd
+{
+    public uint id;
+}

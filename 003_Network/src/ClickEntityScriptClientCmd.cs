@@ -1,0 +1,4 @@
+public struct ClickEntityScriptClientCmd
+{
+    public SkillTarget entity;
+}

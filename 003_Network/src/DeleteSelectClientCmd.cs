@@ -1,0 +1,4 @@
+public struct DeleteSelectClientCmd
+{
+    public uint charid;
+}

@@ -1,0 +1,7 @@
+public struct DragonStoneUnequipClientCmd
+{
+    public ushort dragon_soul_id;
+    public uint stone_this_id;
+    public int SlotIndex;
+    public uint package_type;
+}

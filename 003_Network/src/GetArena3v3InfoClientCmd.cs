@@ -1,0 +1,3 @@
+public struct GetArena3v3InfoClientCmd
+{
+}

@@ -1,0 +1,6 @@
+public struct GetRankingClientCmd
+{
+    public uint type;
+    public uint min;
+    public uint max;
+}

@@ -1,0 +1,4 @@
+public struct HookonInstanceEndClientCmd
+{
+    public bool is_packages_full;
+}

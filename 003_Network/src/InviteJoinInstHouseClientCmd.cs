@@ -1,0 +1,4 @@
+public struct InviteJoinInstHouseClientCmd
+{
+    public uint player_id;
+}

@@ -1,0 +1,4 @@
+public struct KickOutGuildClientCmd
+{
+    public uint des_id;
+}

@@ -1,0 +1,5 @@
+public struct LegendTaskInstanceResultClientCmd
+{
+    public uint result;
+    public uint success;
+}

@@ -1,0 +1,4 @@
+public struct LoginStepSelectClientCmd
+{
+    public uint step;
+}

@@ -1,0 +1,4 @@
+public struct NotifyFriendVisitClientCmd
+{
+    public uint fid;
+}

@@ -1,0 +1,4 @@
+public struct NotifyGetMonthCardStoneClientCmd
+{
+    public uint stone_num;
+}

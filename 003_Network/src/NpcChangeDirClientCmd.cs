@@ -1,0 +1,5 @@
+public struct NpcChangeDirClientCmd
+{
+    public uint npc_id;
+    public ushort dir;
+}

@@ -1,0 +1,7 @@
+namespace Protocol
+{
+    public struct OpenShopClientCmd
+    {
+        public ushort shop_id;
+    }
+}

@@ -1,0 +1,5 @@
+public struct RepondStrengthenClientCmd
+{
+    public uint item_thisid;
+    public bool result;
+}

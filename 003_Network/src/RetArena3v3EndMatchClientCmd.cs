@@ -1,0 +1,3 @@
+public struct RetArena3v3EndMatchClientCmd
+{
+}

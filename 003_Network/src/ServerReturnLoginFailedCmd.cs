@@ -1,0 +1,4 @@
+public struct ServerReturnLoginFailedCmd
+{
+    public uint ret_code;
+}

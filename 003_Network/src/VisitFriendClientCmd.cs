@@ -1,0 +1,4 @@
+public struct VisitFriendClientCmd
+{
+    public uint fid;
+}

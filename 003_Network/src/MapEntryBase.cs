@@ -1,0 +1,5 @@
+public struct MapEntryBase
+{
+    public uint id;
+    public Coordinate3D pos;
+}

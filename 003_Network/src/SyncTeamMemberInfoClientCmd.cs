@@ -1,0 +1,4 @@
+public class SyncTeamMemberInfoClientCmd
+{
+    public TeamPlayerInfo info = new TeamPlayerInfo();
+}

@@ -1,7 +1,0 @@
-public public void
-{
-    {
-        status_num = (ushort)(status == null ? 0 : status.Length);
-        msg.WriteClass(this);
-    }
-}

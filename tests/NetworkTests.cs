@@ -1,0 +1,157 @@
+using System;
+using System.Diagnostics;
+using Network;
+using Xunit;
+
+/// <summary>
+/// The client's network layer against a loopback peer: connect, frame and send a command, receive
+/// frames split across reads, dispatch, disconnect and reconnect.
+/// </summary>
+public class NetworkTests
+{
+	const string Loopback = "127.0.0.1";
+
+	public NetworkTests()
+	{
+		if (NetworkManager.Me == null)
+			NetworkManager.Create();
+	}
+
+	static byte[] Frame(ClientCmdFirstNumber first, byte second, object cmd)
+	{
+		Message msg = new Message(first, second);
+		if (cmd != null)
+			msg.WriteStruct(cmd);
+		return ServiceClient.PackMessage(msg);
+	}
+
+	static void PumpUntil(Func<bool> done)
+	{
+		Stopwatch watch = Stopwatch.StartNew();
+		while (!done() && watch.ElapsedMilliseconds < 5000)
+		{
+			NetworkManager.Me.Process();
+			System.Threading.Thread.Sleep(10);
+		}
+	}
+
+	static NetworkPeer Connect()
+	{
+		NetworkPeer peer = new NetworkPeer();
+		Assert.True(NetworkManager.Me.ConnectPlatform(Loopback, peer.Port));
+		peer.Accept();
+		// A platform connection opens with the bare (0, 200) command.
+		Assert.Equal(Frame(ClientCmdFirstNumber.NONE_CLIENTCMD, 200, null), peer.ReadFrame());
+		return peer;
+	}
+
+	[Fact]
+	public void PackMessage_LengthCountsHeaderAndBody()
+	{
+		PlayerVerifyVerCmd cmd = new PlayerVerifyVerCmd { game = 1, zone = 2, version = 3 };
+		byte[] frame = Frame(ClientCmdFirstNumber.LOGIN_CLIENTCMD, login_command.PLAYER_VERIFY_VER_PARA_C, cmd);
+
+		Assert.Equal(new byte[] { 14, 0, 0, 0, 1, 200, 0, 0, 0, 0, 1, 0, 2, 0, 3, 0, 0, 0 }, frame);
+		Message back = new ServiceClient().UnpackMessage(frame);
+		PlayerVerifyVerCmd read = new PlayerVerifyVerCmd();
+		back.ReadStruct(ref read);
+		Assert.Equal((ushort)UnionTools.merge((byte)1, (byte)200), back.GetMessageID());
+		Assert.Equal(3u, read.version);
+	}
+
+	[Fact]
+	public void ByteBuffer_GivesAFrameOnlyWhenWhole()
+	{
+		byte[] a = Frame(ClientCmdFirstNumber.TIME_CLIENTCMD, 1, new PlayerSelectClientCmd { charid = 7 });
+		byte[] b = Frame(ClientCmdFirstNumber.TIME_CLIENTCMD, 2, null);
+		ByteBuffer buffer = new ByteBuffer(64);
+
+		buffer.Push(a, 5);
+		Assert.False(buffer.CheckOK());
+		byte[] rest = new byte[a.Length - 5 + b.Length];
+		Array.Copy(a, 5, rest, 0, a.Length - 5);
+		b.CopyTo(rest, a.Length - 5);
+		buffer.Push(rest, (uint)rest.Length);
+
+		Assert.True(buffer.CheckOK());
+		Assert.Equal(a, buffer.GetData());
+		buffer.Pop();
+		Assert.True(buffer.CheckOK());
+		Assert.Equal(b, buffer.GetData());
+		buffer.Pop();
+		Assert.False(buffer.CheckOK());
+	}
+
+	[Fact]
+	public void Connect_SendsFramedCommandToServer()
+	{
+		using (NetworkPeer peer = Connect())
+		{
+			PlayerVerifyVerCmd cmd = new PlayerVerifyVerCmd { game = 4, zone = 5, version = 6 };
+			Assert.True(Message.SendCommand(ClientCmdFirstNumber.LOGIN_CLIENTCMD, login_command.PLAYER_VERIFY_VER_PARA_C, cmd));
+			Assert.Equal(Frame(ClientCmdFirstNumber.LOGIN_CLIENTCMD, login_command.PLAYER_VERIFY_VER_PARA_C, cmd), peer.ReadFrame());
+		}
+	}
+
+	[Fact]
+	public void Receive_SplitFrames_ReachEveryHandlerOfTheirNumber()
+	{
+		uint first = 0, second = 0, other = 0;
+		NetworkMessageParseCommand h1 = m => { PlayerSelectClientCmd c = new PlayerSelectClientCmd(); m.ReadStruct(ref c); first += c.charid; };
+		NetworkMessageParseCommand h2 = m => { PlayerSelectClientCmd c = new PlayerSelectClientCmd(); m.ReadStruct(ref c); second += c.charid; };
+		NetworkMessageParseCommand h3 = m => { other++; };
+		Message.RegisterCommandHandler(h1, ClientCmdFirstNumber.NONE_CLIENTCMD, 77);
+		Message.RegisterCommandHandler(h2, ClientCmdFirstNumber.NONE_CLIENTCMD, 77);
+		Message.RegisterCommandHandler(h3, ClientCmdFirstNumber.NONE_CLIENTCMD, 79);
+		try
+		{
+			using (NetworkPeer peer = Connect())
+			{
+				byte[] a = Frame(ClientCmdFirstNumber.NONE_CLIENTCMD, 77, new PlayerSelectClientCmd { charid = 42 });
+				byte[] b = Frame(ClientCmdFirstNumber.NONE_CLIENTCMD, 78, new PlayerSelectClientCmd { charid = 1 });
+				byte[] both = new byte[a.Length + b.Length];
+				a.CopyTo(both, 0);
+				b.CopyTo(both, a.Length);
+				peer.Send(both, 3);
+				PumpUntil(() => first != 0 && second != 0);
+
+				// Both handlers read the body from its start; the unregistered number 78 reaches none.
+				Assert.Equal(42u, first);
+				Assert.Equal(42u, second);
+				Assert.Equal(0u, other);
+
+				Message.UnRegisterCommandHandler(h2, ClientCmdFirstNumber.NONE_CLIENTCMD, 77);
+				peer.Send(a, a.Length);
+				PumpUntil(() => first == 84);
+				Assert.Equal(84u, first);
+				Assert.Equal(42u, second);
+			}
+		}
+		finally
+		{
+			Message.UnRegisterCommandHandler(h1, ClientCmdFirstNumber.NONE_CLIENTCMD, 77);
+			Message.UnRegisterCommandHandler(h3, ClientCmdFirstNumber.NONE_CLIENTCMD, 79);
+		}
+	}
+
+	[Fact]
+	public void Disconnect_ThenReconnectToTheSameServer()
+	{
+		using (NetworkPeer peer = Connect())
+		{
+			NetworkManager.Me.Process();
+			Assert.True(NetworkManager.Me.IsConnecting(Loopback, peer.Port));
+
+			NetworkManager.Me.Disconnect();
+			Assert.False(NetworkManager.Me.Connected);
+			Assert.False(Message.SendCommand(ClientCmdFirstNumber.LOGIN_CLIENTCMD, login_command.PLAYER_VERIFY_VER_PARA_C, new PlayerVerifyVerCmd()));
+
+			Assert.True(NetworkManager.Me.ConnectPlatform(Loopback, peer.Port));
+			peer.Accept();
+			Assert.Equal(Frame(ClientCmdFirstNumber.NONE_CLIENTCMD, 200, null), peer.ReadFrame());
+			NetworkManager.Me.Process();
+			Assert.True(NetworkManager.Me.IsConnecting(Loopback, peer.Port));
+			NetworkManager.Me.Disconnect();
+		}
+	}
+}

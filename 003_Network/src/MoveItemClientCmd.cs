@@ -1,0 +1,8 @@
+/// <summary>
+/// Moves an item to another place.
+/// </summary>
+public struct MoveItemClientCmd
+{
+    public uint thisid;
+    public ItemLocation dst;
+}

@@ -529,13 +529,13 @@ public class ActivityPanel : PanelBase
     public void RequireServerData()
     {
         // 请求首充活动数据
-        Message.SendCommand(Cmd.ACTIVITY_CLIENTCMD, (byte)ActivityClientCmd.ACTIVITY_REFRESH_CMD);
+        Message.SendCommand(Cmd.CHARGE_CLIENTCMD, (byte)charge_command.GET_FIRST_CHARGE_INFO_C);
         // 请求累积充值
-        Message.SendCommand(Cmd.CHARGE_CLIENTCMD, (byte)ChargeClientCmd.CHARGE_ACTIVITY_NEW_CMD);
+        Message.SendCommand(Cmd.CHARGE_CLIENTCMD, (byte)charge_command.GET_CHARGE_SUM_ACTIVITY_INFO_C);
         // 请求累积消费
-        Message.SendCommand(Cmd.CHARGE_CLIENTCMD, (byte)ChargeClientCmd.CHARGE_ACTIVITY_HISTORY_CMD);
+        Message.SendCommand(Cmd.CHARGE_CLIENTCMD, (byte)charge_command.GET_CHARGE_SUM_ACTIVITY_INFO_C);
         // 请求许愿池
-        Message.SendCommand(Cmd.ACTIVITY_CLIENTCMD, (byte)ActivityClientCmd.ACTIVITY_WISHPOOL_INFO_REQUEST);
+        Message.SendCommand(Cmd.ACTIVITY_CLIENTCMD, (byte)activity_command.GET_WELL_ACTIVITY_INFO_C);
     }
 
     // 首次充值有礼活动

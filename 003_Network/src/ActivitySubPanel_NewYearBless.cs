@@ -121,7 +121,7 @@ public class ActivitySubPanel_NewYearBless : SubPanelBase
 	/// </summary>
 	void OnNewYearBlessAwardButtonClick()
 	{
-        Message.SendCommand(Cmd.ACTIVITY_CLIENTCMD, (byte)ActivityClientCmd.ACTIVITY_TAKE_NEWYEAR_GIFT);
+        Message.SendCommand(Cmd.ACTIVITY_CLIENTCMD, (byte)activity_command.GET_NEW_YEAR_GIFT_C);
 	}
 
 }

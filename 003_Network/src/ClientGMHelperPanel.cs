@@ -207,7 +207,7 @@ public class ClientGMHelperPanel : PanelBase
             // Copies at most the fixed buffer length. Longer UTF-8 text is cut to fit.
             System.Array.Copy(command, chatDataCmd.cmd_data.command, Mathf.Min(chatDataCmd.cmd_data.command.Length, command.Length));
             System.Array.Copy(data, chatDataCmd.cmd_data.data, Mathf.Min(chatDataCmd.cmd_data.data.Length, data.Length));
-            Network.Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, (byte)EnumChatClientCmd.GM_COMMAND, chatDataCmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, (byte)chat_command.GM_CHAT_CLIENTCMD_C, chatDataCmd);
         }
     }
 
@@ -227,6 +227,6 @@ public class ClientGMHelperPanel : PanelBase
         var data = Utf8Util.Bytes(parm);
         System.Array.Copy(command, chatDataCmd.cmd_data.command, Mathf.Min(chatDataCmd.cmd_data.command.Length, command.Length));
         System.Array.Copy(data, chatDataCmd.cmd_data.data, Mathf.Min(chatDataCmd.cmd_data.data.Length, data.Length));
-        Network.Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, (byte)EnumChatClientCmd.GM_COMMAND, chatDataCmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, (byte)chat_command.GM_CHAT_CLIENTCMD_C, chatDataCmd);
     }
 }

@@ -273,7 +273,7 @@ public class DragonSoulExchangePanel : PanelBase
         rkCmd.id = spChip.id;
         // ItemOne is the same value that picked the entry and group when the rows were built.
         rkCmd.dragon_ball_id = spChip.ItemOne;
-        Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, (uint)SubClientCmd.SCC_USE_DGGIFT, rkCmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, (uint)dragon_soul_command.USE_DRAGON_SOUL_CHIP_CLIENTCMD_C, rkCmd);
     }
 
     private void OnDragonChipIconClick(GameObject obj)

@@ -112,7 +112,7 @@ using GameEffect.Computer.LuaScript.coroutineExt;
 
 			RequestDragonSoulGiftClientCmd cmd = new RequestDragonSoulGiftClientCmd();
             cmd.base_id = (ushort)lastSelected;
-			Network.Message.SendCommand( ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, (byte)EnumDragonSoulClientCmd.DRAGON_SOUL_GIFT, cmd );
+			Network.Message.SendCommand( ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, (byte)dragon_soul_command.REQUEST_DRAGON_SOUL_GIFT_CLIENTCMD_C, cmd );
 
             ClosePanel();
             

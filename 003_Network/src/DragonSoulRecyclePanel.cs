@@ -454,7 +454,7 @@ public class DragonSoulRecyclePanel:PanelBase
 
         // The deadline is server time plus next_fresh_seconds, and _UpdateCountDownText compares
         // it against server time as well.
-        m_NextRefreshTime = TSingleton<MsgDataHolder.TimeMsg>.Me.GetServerTime();
+        m_NextRefreshTime = TSingleton<Network.MsgDataHolder.TimeMsg>.Me.GetServerTime();
         m_NextRefreshTime = m_NextRefreshTime.AddSeconds(ServerShopInfo.next_fresh_seconds);
         // The old timer is removed first so repeated replies never leave two timers ticking.
         UtilGlobalTimer._RemoveTimer(_UpdateCountDownText);
@@ -463,7 +463,7 @@ public class DragonSoulRecyclePanel:PanelBase
 
     void _UpdateCountDownText()
     {
-        DateTime now = TSingleton<MsgDataHolder.TimeMsg>.Me.GetServerTime();
+        DateTime now = TSingleton<Network.MsgDataHolder.TimeMsg>.Me.GetServerTime();
         string str = "{0:00}:{1:00}:{2:00}";
         // Once the refresh time has passed, the label stays at 00:00:00. m_IsSendRequire keeps a
         // single shop request outstanding until the reply clears it.

@@ -26,7 +26,7 @@ public class GameServerSimulator : TSingleton<GameServerSimulator>
     {
         // The merged key must equal what GetMessageID returns in HandleCommand, or the handler is
         // never found.
-        ushort msgId = Network.UnionTools.merge((byte)first , second);
+        ushort msgId = UnionTools.merge((byte)first , second);
         GameServerMessageHandler list;
 
         if (!m_Handler.TryGetValue(msgId, out list))
@@ -52,7 +52,7 @@ public class GameServerSimulator : TSingleton<GameServerSimulator>
     /// </summary>
     public void UnRegisterSimulationHandler(GameServerMessageHandler handler, ClientCmdFirstNumber first, byte second)
     {
-        ushort msgId = Network.UnionTools.merge((byte)first, second);
+        ushort msgId = UnionTools.merge((byte)first, second);
         GameServerMessageHandler list = null;
         m_Handler.TryGetValue(msgId, out list);
         if (list != null)

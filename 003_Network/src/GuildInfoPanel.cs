@@ -51,7 +51,7 @@ public class GuildInfoPanel : PanelBase
         // The name is left empty with a leading zero byte, so the request carries only the id.
         cmd.guild_name[0] = 0;
 
-        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)EnumGuildClientCmd.GUILD_INFO, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)guild_command.REQUEST_GUILD_INFO_CLIENTCMD_C, cmd);
     }
 
     public void OnRetGuildData(GuildBasicInfo info)
@@ -90,7 +90,7 @@ public class GuildInfoPanel : PanelBase
             cmd.flag = (byte)GuildInvitFlag.GUILD_INVIT_REQUEST;
             cmd.des_guild_id = (uint)data.IntValue;
             cmd.des_player_id = 0;
-            Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)EnumGuildClientCmd.GUILD_INVITE_OR_REQUST, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)guild_command.INVITE_OR_REQUEST_PLAYER_GUILD_CLIENTCMD_C, cmd);
         }
     }
 }

@@ -79,10 +79,10 @@ public class GuildSubPanel_HaveGuild : SubPanelBase
         TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(20, new UtilEventHandler(this.OnPlayerReloginGuild));
         // The flag is reset once it has been used, so later Awake calls start unsigned unless it
         // is set again.
-        if (MsgDataHolder.GuildMsg.Me.IsGuildSign)
+        if (Network.MsgDataHolder.GuildMsg.Me.IsGuildSign)
         {
             this.GuildSign(true);
-            MsgDataHolder.GuildMsg.Me.IsGuildSign = false;
+            Network.MsgDataHolder.GuildMsg.Me.IsGuildSign = false;
         }
         else
         {

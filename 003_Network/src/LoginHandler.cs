@@ -64,7 +64,7 @@ public class LoginHandler : StateHandler
 	{	
 		// Registered once, because Load only runs while the load flag is unset. The handler drops
 		// messages whenever login is not the current state.
-		Network.Message.RegisterCommandHandler( OnAddMapMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, (int)MapScreenClientCmd.ADDMAPMAPSCREEN );
+		Network.Message.RegisterCommandHandler( OnAddMapMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, (int)map_screen_command.ADD_MAP_MAPSCREEN_CLIENTCMD_S );
 		SceneLoader.Me.Load(LOGIN_SCENE_NAME, OnLoginSceneLoaded);
 		PanelManager.Me.LoadSpecialPanels();
 		PanelManager.Me.AddLoginPanels();

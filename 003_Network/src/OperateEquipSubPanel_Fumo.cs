@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Module.Log;
-using GF_SublimeCS2PBC_Messages;
 
 /// <summary>
 /// Enchant sub-panel. It shows the item's main stats and up to four random extra-attribute slots.
@@ -427,7 +426,7 @@ public class OperateEquipSubPanel_Fumo : SubPanelBase
         data.lock_num = (uint)LockedIdx.Count;
         // lock_key lists the locked attribute values and lock_num their count.
         data.lock_key = LockedIdx.ToArray();
-        GF_SublimeCS2PBC_Messages.Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, 50, data);
+        Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, 50, data);
     }
 
     /// <summary>

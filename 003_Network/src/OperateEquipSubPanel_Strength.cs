@@ -1,6 +1,5 @@
 using UnityEngine;
 using Module.Log;
-using GF_SublimeCS2PBC_Messages;
 
 /// <summary>
 /// Upgrade sub-panel. Both tips are filled from the same item, then the "strength" tip is
@@ -170,6 +169,6 @@ public class OperateEquipSubPanel_Strength : SubPanelBase
 
         RequestStrengthenClientCmd data = new RequestStrengthenClientCmd();
         data.item_thisid = currItem.ItemThisID;
-        GF_SublimeCS2PBC_Messages.Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, 37, data);
+        Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, 37, data);
     }
 }

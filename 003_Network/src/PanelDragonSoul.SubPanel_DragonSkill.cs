@@ -232,7 +232,7 @@ public class DragonSoulSubPanel_DragonSkill : SubPanelBase
 		unEquipSkillMsg.dragon_soul_this_id = m_CurSoulId;
 		unEquipSkillMsg.skill_type = (uint)m_CurSoulSkillType;
 
-		Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, (int)DragonSoulClientCmd.DragonSoulClientCmd_UnequipDragonSkillBook, unEquipSkillMsg);
+		Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, (int)dragon_soul_command.UNEQUIP_DRAGON_SKILL_BOOK_CLIENTCMD_C, unEquipSkillMsg);
 	}
 
 	void OnOperaSoulSkill()
@@ -301,7 +301,7 @@ public class DragonSoulSubPanel_DragonSkill : SubPanelBase
 		equipSkillMsg.skill_type = (uint)m_CurSoulSkillType;
 		equipSkillMsg.book_this_id = (uint)m_CurClickItemId;
 
-		Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, (int)DragonSoulClientCmd.DragonSoulClientCmd_EquipDragonSkillBook, equipSkillMsg);
+		Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, (int)dragon_soul_command.EQUIP_DRAGON_SKILL_BOOK_CLIENTCMD_C, equipSkillMsg);
 	}
 
 	GameObject m_EquipSkillClickInfoObj;

@@ -148,7 +148,7 @@ public class DragonSoulSubPanel_DragonUpgrade : SubPanelBase
 		AddGradeDragonSoulClientCmd cmd = new AddGradeDragonSoulClientCmd();
 		cmd.this_id = DragonSoulId;
 		cmd.item_id = itemId;
-		Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, (int)DragonSoulClientCmd.DragonSoulClientCmd_AddGradeDragonSoul, cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, (int)dragon_soul_command.ADD_GRADE_DRAGON_SOUL_CLIENTCMD_S, cmd);
 
 		SoundClipEntry entry = RCD.SoundClipEntry(7);
 		string soundName = entry != null ? entry.Name : "";
@@ -232,7 +232,7 @@ public class DragonSoulSubPanel_DragonUpgrade : SubPanelBase
 		AddGradeDragonSoulClientCmd cmd = new AddGradeDragonSoulClientCmd();
 		cmd.this_id = DragonSoulId;
 		cmd.item_id = itemId;
-		Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, (int)DragonSoulClientCmd.DragonSoulClientCmd_AddGradeDragonSoul, cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, (int)dragon_soul_command.ADD_GRADE_DRAGON_SOUL_CLIENTCMD_S, cmd);
 	}
 
 	UILabel m_DragonSoulExp;

@@ -389,11 +389,11 @@ public class QueuePanel : PanelBase
     void CheckAutoMatchHaveAward()
     {
         //查多人副本剩余可领取奖励数量
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (ushort)InstanceClientCmd.InsTeamInstanceLeftCountQueryCmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (ushort)instance_command.GET_TEAM_INSTANCE_LEFT_COUNT_CLIENT_C);
         //查询“疯狂比武“剩余可领取奖励数量
-        Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, (ushort)(ushort)BattleFieldClientCmd.GetArenaInfoCmd, new RequestArenaInfoClientCmd());
+        Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, (ushort)(ushort)battlefield_command.REQUEST_ARENA_INFO_CLIENTCMD_C, new RequestArenaInfoClientCmd());
         //查询“擂台赛”剩余可领取奖励数量
-        Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, (ushort)BattleFieldClientCmd.InsGetArena3v3InfoCmd, new GetArena3v3InfoClientCmd());
+        Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, (ushort)battlefield_command.GET_ARENA_3V3_INFO_CLIENTCMD_C, new GetArena3v3InfoClientCmd());
     }
 
     /// <summary>
@@ -694,7 +694,7 @@ public class QueuePanel : PanelBase
         {
             cmd.match_team_instance_fb_id = m_SelectMulIns.ToArray();
         }
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (ushort)InstanceClientCmd.StartAutoMatchCmd, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (ushort)instance_command.AUTO_MATCH_TOTAL_CLIENT_C, cmd);
     }
 
     /// <summary>
@@ -732,7 +732,7 @@ public class QueuePanel : PanelBase
         cmd.match_3v3 = (uint)0;
         cmd.match_team_instance_num = 0;
         cmd.match_team_instance_fb_id = null;
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (ushort)InstanceClientCmd.StartAutoMatchCmd, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (ushort)instance_command.AUTO_MATCH_TOTAL_CLIENT_C, cmd);
     }
 
     /// <summary>

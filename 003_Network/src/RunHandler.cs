@@ -105,7 +105,7 @@ class RunHandler : StateHandler
 		// Static data is requested only while no game instance exists.
 		if( null == ServerSingleInstance.GameInstance.Me )
 		{
-			Network.Message.SendCommand( ClientCmdFirstNumber.DATA_CLIENTCMD, (int)DataClientCmd.STATICDATA );
+			Network.Message.SendCommand( ClientCmdFirstNumber.DATA_CLIENTCMD, (int)player_data_command.CLIENT_INTOSCNEE_PLAYERDATA_CLIENTCMD_C );
 		}
 		
 		if( null != SDCameraSystem.Me )

@@ -46,7 +46,7 @@ public class SocialSubPanel_Title : SubPanelBase
             tgl.value = true;
             OnTitleToggleGroupChanged(tgl);
         }
-        Message.SendCommand(ClientCmdFirstNumber.TITLE_CLIENTCMD, (ushort)TitleClientCmd.RetTitleInfoClientCmdEnum);
+        Message.SendCommand(ClientCmdFirstNumber.TITLE_CLIENTCMD, (ushort)title_command.GET_ALL_TITLE_CLIENTCMD_C);
     }
 
     /// <summary>
@@ -200,7 +200,7 @@ public class SocialSubPanel_Title : SubPanelBase
 
         SelectTitleClientCmd cmd = new SelectTitleClientCmd();
         cmd.select_id = (ushort)userData.IntValue;
-        Message.SendCommand(ClientCmdFirstNumber.TITLE_CLIENTCMD, (ushort)TitleClientCmd.SelectTitleClientCmdEnum, cmd);
+        Message.SendCommand(ClientCmdFirstNumber.TITLE_CLIENTCMD, (ushort)title_command.SELECT_TITLE_CLIENTCMD_C, cmd);
     }
 
     /// <summary>
@@ -236,6 +236,6 @@ public class SocialSubPanel_Title : SubPanelBase
 
         SelectTitleClientCmd cmd = new SelectTitleClientCmd();
         cmd.select_id = (ushort)0;
-        Message.SendCommand(ClientCmdFirstNumber.TITLE_CLIENTCMD, (ushort)TitleClientCmd.SelectTitleClientCmdEnum, cmd);
+        Message.SendCommand(ClientCmdFirstNumber.TITLE_CLIENTCMD, (ushort)title_command.SELECT_TITLE_CLIENTCMD_C, cmd);
     }
 }

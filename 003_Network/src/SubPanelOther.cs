@@ -12,7 +12,6 @@ using GameLib.UI.NGUI;
 using GameLib.Utilities;
 using GameUtilLib;
 using Network;
-using Network.Packets;
 using Network.ClientServerCommon;
 using Network.ClientServerCommon.CommLogic;
 using Network.LogicCommand;

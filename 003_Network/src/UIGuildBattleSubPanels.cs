@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using Network;
 using Network.MsgDataHolder;
-using Network.Packet;
-using Network.Packet.ClientServer;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -467,7 +465,7 @@ public class GuildBattleSubPanel_Map : SubPanelBase
     #endregion
 
     #region 每日奖励响应
-    public void OnRetGuildPvpDailyAwardFlagInfoClient(ref Network.Packet.ClientServer.RetGuildPvpDailyAwardInfoClientCmd cmd)
+    public void OnRetGuildPvpDailyAwardFlagInfoClient(ref RetGuildPvpDailyAwardInfoClientCmd cmd)
     {
         // Status 0 means the award can be claimed; any other value disables the button.
         if (cmd.status == 0)
@@ -566,7 +564,7 @@ public class GuildBattleSubPanel_Report : SubPanelBase
     }
 
     //战报相关功能
-    public void OnRepondGuildPVPReportClient(Network.Packet.ClientServer.RepondGuildPVPReportClientCmd cmd)
+    public void OnRepondGuildPVPReportClient(RepondGuildPVPReportClientCmd cmd)
     {
         // A full report replaces everything: old rows are hidden and their entries pooled. New
         // rows are drawn only when the panel is next shown.
@@ -584,7 +582,7 @@ public class GuildBattleSubPanel_Report : SubPanelBase
         }
     }
 
-    public void OnSyncGuildPVPReportClient(Network.Packet.ClientServer.SyncGuildPVPReportClientCmd cmd)
+    public void OnSyncGuildPVPReportClient(SyncGuildPVPReportClientCmd cmd)
     {
         // A live report is always stored, but its row is created only while the panel is visible.
         // Otherwise it is drawn on the next open.

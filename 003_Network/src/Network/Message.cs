@@ -44,6 +44,12 @@ namespace Network
 			return SendMessage(msg);
         }
 
+		// Callers that hold the numbers in wider integers, or the command in a ref variable; each
+		// number still goes out as one byte.
+		static public bool SendCommand( ClientCmdFirstNumber first , long second, object cmd = null ) { return SendCommand( first , (byte)second , cmd ); }
+		static public bool SendCommand( long first , long second, object cmd = null ) { return SendCommand( (ClientCmdFirstNumber)first , (byte)second , cmd ); }
+		static public bool SendCommand<T>( ClientCmdFirstNumber first , long second, ref T cmd ) { return SendCommand( first , (byte)second , cmd ); }
+
 		static public void RegisterCommandHandler(NetworkMessageParseCommand handler, ClientCmdFirstNumber first , byte second  )
         {
 			// Without a NetworkManager the registration is dropped silently and nothing retries

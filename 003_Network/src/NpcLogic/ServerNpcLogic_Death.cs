@@ -408,7 +408,7 @@ namespace NpcLogic
 				InstanceLostItemBaseComponent.PlayGoldCoinEffect(this.m_Npc.transform.position);
 			}
 			
-			TSingleton<MsgDataHolder.InstanceMsg>.Me.DoInstanceNpcLostClientCmd(lostmsg);
+			TSingleton<Network.MsgDataHolder.InstanceMsg>.Me.DoInstanceNpcLostClientCmd(lostmsg);
 		}
 	}
 }

@@ -260,7 +260,7 @@ namespace NpcLogic
 			msg.pos.XYZ = pos;
 			// Keeps the npc's current facing.
 			msg.dir = (ushort)ConfigUtil.EulerAngleToConfig(m_Npc.transform.rotation.eulerAngles.y);
-			MsgDataHolder.SkillCommandMsg.Me.OnShfitSkillClientCmd1(msg);
+			Network.MsgDataHolder.SkillCommandMsg.Me.OnShfitSkillClientCmd1(msg);
 		}
 
 		//移动到指定位置

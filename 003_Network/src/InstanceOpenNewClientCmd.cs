@@ -1,0 +1,7 @@
+/// <summary>
+/// One instance opened or scored anew.
+/// </summary>
+public struct InstanceOpenNewClientCmd
+{
+    public InstanceInfo data;
+}

@@ -126,7 +126,7 @@ public class SDControlEntityMaterial : MonoBehaviour
             m_ChangeInfo.Alpha = Alpha.Evaluate(p);
         }
 
-        root.SendEventToEntity(FxEntityEvent.ChangeColor, m_ChangeInfo);
+        root.SendEventToEntity((int)EntityEvent.SDChangeEntityMaterial, m_ChangeInfo);
     }
 
     public void OnDestroy()
@@ -142,7 +142,7 @@ public class SDControlEntityMaterial : MonoBehaviour
 
         // An empty mask sent on destroy tells the entity to stop applying the change.
         m_ChangeInfo.ChangeOption = 0;
-        root.SendEventToEntity(FxEntityEvent.ChangeColor, m_ChangeInfo);
+        root.SendEventToEntity((int)EntityEvent.SDChangeEntityMaterial, m_ChangeInfo);
     }
 
     /// <summary>

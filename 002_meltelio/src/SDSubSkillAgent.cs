@@ -57,7 +57,7 @@ public class SDSubSkillAgent : MonoBehaviour
         SDEntityTargetEffect_ caster = SDEntityTargetEffect_.Find(m_CasterId);
         if (null != caster)
         {
-            caster.SendEventToEntity(EntityLifeCycleEvent.EVENT_SubSkillAgent_Add, this);
+            caster.SendEventToEntity((int)EntityEvent.SDSubSkillAgent_Start, this);
         }
     }
 
@@ -88,7 +88,7 @@ public class SDSubSkillAgent : MonoBehaviour
         SDEntityTargetEffect_ caster = SDEntityTargetEffect_.Find(m_CasterId);
         if (null != caster)
         {
-            caster.SendEventToEntity(EntityLifeCycleEvent.EVENT_SubSkillAgent_Rmv, this);
+            caster.SendEventToEntity((int)EntityEvent.SDSubSkillAgent_Destroy, this);
         }
     }
 

@@ -4,7 +4,7 @@ using System;
 using UnityEngine;
 using Network.ServerConfig;
 using Network.MsgDataHolder;
-using Cmd = Network.ClientCmdFirstNumber;
+using Cmd = ClientCmdFirstNumber;
 
 /// <summary>
 /// Activity界面
@@ -21,7 +21,7 @@ public class ActivityPanel : PanelBase
         Me = this;
         // Registered in the constructor, so money changes are seen even before the panel has a
         // gameObject.
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UtilGlobalEventId.OnMoney, new UtilEventHandler(RefreshMoney));
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.ItemManager_RefreshMoney, new UtilEventHandler(RefreshMoney));
     }
     #region BasicFunction
     /// <summary>

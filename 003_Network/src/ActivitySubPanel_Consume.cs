@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GameCmd;
 
 /// <summary>
 /// 累计消费返利
@@ -243,7 +242,7 @@ public class ActivitySubPanel_Consume : SubPanelBase
         NGUIX_UIUserData ud = obj.GetComponentInParent<NGUIX_UIUserData>();
         GetChargeSumActivityItem req = new GetChargeSumActivityItem();
         req.consume_sum_index = (uint)ud.IntValue;
-        Network.Message.SendCommand(ClientCmdFirstNumber.CHARGE_CLIENTCMD, (int)CHARGE_CLIENTCMD.CHARGE_RECEIVE_SUM_ACTIVITY_MONEY, req);
+        Network.Message.SendCommand(ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.GET_CHARGE_SUM_ACTIVITY_ITEM_C, req);
     }
 
     #endregion

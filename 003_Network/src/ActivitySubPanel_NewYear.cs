@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GameCmd;
 
 /// <summary>
 /// A single-tier panel for activity config 6. It reads the charge_sum_1 fields, and its item slots
@@ -176,7 +175,7 @@ public class ActivitySubPanel_NewYear : SubPanelBase
     {
         GetChargeSumActivityItem req = new GetChargeSumActivityItem();
         req.charge_sum_1_index = 1;
-        Network.Message.SendCommand(ClientCmdFirstNumber.CHARGE_CLIENTCMD, (int)CHARGE_CLIENTCMD.CHARGE_RECEIVE_SUM_ACTIVITY_MONEY, req);
+        Network.Message.SendCommand(ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.GET_CHARGE_SUM_ACTIVITY_ITEM_C, req);
     }
 
     #endregion

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Network;
-using Cmd = Network.ClientCmdFirstNumber;
+using Cmd = ClientCmdFirstNumber;
 
 // 元宵祈福
 public class ActivitySubPanel_NewYearBless : SubPanelBase

@@ -1,4 +1,3 @@
-using GameCmd;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -294,7 +293,7 @@ public class ActivitySubPanel_OnceCharge : SubPanelBase
         NGUIX_UIUserData ud = obj.GetComponentInParent<NGUIX_UIUserData>();
         GetFirstChargeDoubleItem req = new GetFirstChargeDoubleItem();
         req.id = (uint)ud.IntValue;
-        Network.Message.SendCommand(ClientCmdFirstNumber.CHARGE_CLIENTCMD, (int)CHARGE_CLIENTCMD.CHARGE_RECEIVE_FIRST_CHARGE_DOUBLE_ITEM, req);
+        Network.Message.SendCommand(ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.GET_FIRST_CHARGE_DOUBLE_ITEM_C, req);
     }
 
     #endregion

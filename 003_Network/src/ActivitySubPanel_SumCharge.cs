@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GameCmd;
 
 /// <summary>
 /// 累计充值活动
@@ -297,7 +296,7 @@ public class ActivitySubPanel_SumCharge : SubPanelBase
         NGUIX_UIUserData ud = obj.GetComponentInParent<NGUIX_UIUserData>();
         GetChargeSumActivityItem req = new GetChargeSumActivityItem();
         req.charge_sum_index = (uint)ud.IntValue;
-        Network.Message.SendCommand(ClientCmdFirstNumber.CHARGE_CLIENTCMD, (int)CHARGE_CLIENTCMD.CHARGE_RECEIVE_SUM_ACTIVITY_MONEY, req);
+        Network.Message.SendCommand(ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.GET_CHARGE_SUM_ACTIVITY_ITEM_C, req);
     }
 
     #endregion

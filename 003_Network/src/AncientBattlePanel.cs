@@ -31,8 +31,8 @@ public class AncientBattlePanel : PanelBase
 		// These events are registered in the constructor so they arrive while the panel is hidden;
 		// that is how OnSyncInstanceStatus can open it. Death events are registered only while the
 		// panel is enabled.
-		TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEventDefineEnum.SyncInstanceStatus, OnSyncInstanceStatus);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEventDefineEnum.LobbyRunHandlerEnter, OnRunHandlerEnter);
+		TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnSyncInstanceStatus, OnSyncInstanceStatus);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.RunHandler_Enter, OnRunHandlerEnter);
     }
 
     protected override void OnPanelAttach()
@@ -82,8 +82,8 @@ public class AncientBattlePanel : PanelBase
         UtilGlobalTimer._AddTimer(0.2f, OnTimerInstanceCountDown, true);
 
 
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEventDefineEnum.PlayerDeath, OnMainPlayerDeath);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEventDefineEnum.RelivePlayerDeathReliveClientCmd, OnRelivePlayerDeathReliveClientCmd);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnMainPlayerDeath, OnMainPlayerDeath);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnRelivePlayerDeathReliveClientCmd, OnRelivePlayerDeathReliveClientCmd);
 
     }
 	
@@ -110,8 +110,8 @@ public class AncientBattlePanel : PanelBase
 
     public override void OnDisable()
     {
-        UtilGlobalEvent._UnregisterEvent(GlobalEventDefineEnum.PlayerDeath, OnMainPlayerDeath);
-        UtilGlobalEvent._UnregisterEvent(GlobalEventDefineEnum.RelivePlayerDeathReliveClientCmd, OnRelivePlayerDeathReliveClientCmd);
+        UtilGlobalEvent._UnregisterEvent(GlobalEvent.OnMainPlayerDeath, OnMainPlayerDeath);
+        UtilGlobalEvent._UnregisterEvent(GlobalEvent.OnRelivePlayerDeathReliveClientCmd, OnRelivePlayerDeathReliveClientCmd);
 
         if (FightingPanel.Me != null)
         {

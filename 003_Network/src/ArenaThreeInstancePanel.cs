@@ -60,8 +60,8 @@ public class ArenaThreeInstancePanel : PanelBase
         Me = this;
         // These handlers are registered in the constructor, so they fire while the panel is
         // hidden. A status sync is what opens the panel.
-        UtilGlobalEvent._RegisterEvent((int)EGlobalEvent.RunHandler_Enter, OnRunHandlerEnter);
-        UtilGlobalEvent._RegisterEvent((int)EGlobalEvent.SyncInstanceStatus, OnSyncInstanceStatus);
+        UtilGlobalEvent._RegisterEvent((int)GlobalEvent.RunHandler_Enter, OnRunHandlerEnter);
+        UtilGlobalEvent._RegisterEvent((int)GlobalEvent.OnSyncInstanceStatus, OnSyncInstanceStatus);
     }
 
     protected override void OnPanelAttach()
@@ -94,14 +94,14 @@ public class ArenaThreeInstancePanel : PanelBase
         // Removing before adding keeps a single 100 ms tick when OnEnable runs more than once.
         UtilGlobalTimer._RemoveTimer(OnTimer100ms);
         UtilGlobalTimer._AddTimer(0.1f, OnTimer100ms);
-        UtilGlobalEvent._RegisterEvent((int)EGlobalEvent.OnPlayerDeadGlobal, OnPlayerDeadGlobal);
+        UtilGlobalEvent._RegisterEvent((int)GlobalEvent.OnPlayerDeadGlobal, OnPlayerDeadGlobal);
         // The countdown stays hidden until a status sync starts the final-minute countdown.
         m_TimeCountDownLabel.gameObject.SetActive(false);
     }
 
     public override void OnDisable()
     {
-        UtilGlobalEvent._UnregisterEvent((int)EGlobalEvent.OnPlayerDeadGlobal, OnPlayerDeadGlobal);
+        UtilGlobalEvent._UnregisterEvent((int)GlobalEvent.OnPlayerDeadGlobal, OnPlayerDeadGlobal);
         // Closing the panel also cancels any pending return to town.
         UtilGlobalTimer._RemoveTimer(RetCityLastTime);
         UtilGlobalTimer._RemoveTimer(OnTimer100ms);

@@ -11,7 +11,7 @@ public class BossBirthWarningPanel : PanelBase
     {
         Me = this;
         // Registered in the constructor so the event is received while the panel is hidden.
-        UtilGlobalEvent._RegisterEvent((int)EGlobalEvent.OnBossWillBirth, OnBossWillBirth);
+        UtilGlobalEvent._RegisterEvent((int)GlobalEvent.OnBossWillBirth, OnBossWillBirth);
     }
 
     protected override void OnPanelAttach()

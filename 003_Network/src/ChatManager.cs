@@ -597,7 +597,7 @@ public class ChatManager : TSingleton<ChatManager>
 
 			whisper.SetUserName( name );
 			whisper.SetMessage( message );
-			Network.Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, (int)ClientCmdSecondNumber.CHAT_CLIENTCMD_CMD_CHAT_PRIVATE_NAME, whisper);
+			Network.Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.COMMON_NAME_CHAT_CLIENTCMD_CS, whisper);
 			IsSendWhisper = true;
 			return;
 		}
@@ -606,7 +606,7 @@ public class ChatManager : TSingleton<ChatManager>
 		sendMessage.camp = 0;
 		sendMessage.Message = message;
 		sendMessage.pos = (byte) showSection;
-		Network.Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, (int)ClientCmdSecondNumber.CHAT_CLIENTCMD_CMD_CHAT_COMON, sendMessage);
+		Network.Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.COMMON_CHAT_CLIENTCMD_CS, sendMessage);
 
 		m_ChattingPanel.ResetInputStatus( );
 	}
@@ -876,7 +876,7 @@ public class ChatManager : TSingleton<ChatManager>
 		sendMessage.flag = (uint)ChatMessageType.Condition_Send_Item;
 		sendMessage.pos = (byte)CHANNEL_SECTION_MASK.show_on_chat_window;
 
-		Network.Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, (int)ClientCmdSecondNumber.CHAT_CLIENTCMD_CMD_CHAT_COMON, sendMessage);
+		Network.Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.COMMON_CHAT_CLIENTCMD_CS, sendMessage);
 
 		m_ChattingPanel.ResetInputStatus();
 	}

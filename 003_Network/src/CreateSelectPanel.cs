@@ -58,7 +58,7 @@ public class CreateSelectPanel : PanelBase
         Me = this;
 
         // Registered in the constructor, so the handler is in place before the panel is attached.
-        UtilGlobalEvent._RegisterEvent((UtilGlobalEvent.EVENT)(UtilGlobalEvent.EVENT.RECORD_SIGN_LOADED), OnStatic_Record_DataLoaded);
+        UtilGlobalEvent._RegisterEvent((GlobalEvent)(GlobalEvent.OnStatic_Record_DataLoaded), OnStatic_Record_DataLoaded);
         BackgroundWorker.Me.StartCoroutine(LoadCreatePanelRoleModelData());
     }
 
@@ -137,7 +137,7 @@ public class CreateSelectPanel : PanelBase
             int index = m_selectCharIndex - 1;
             cmd.charid = TSingleton<LoginSystem>.Me.m_SelectPlayerList[index].charid;
             LoginHandler.Me.SetLoginPlayerData(TSingleton<LoginSystem>.Me.m_SelectPlayerList[index]);
-            Network.Message.SendCommand(ClientCmdFirstNumber.SELECT_CLIENTCMD, (byte)SELECT_CLIENTCMD_SECOND.CHARID, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.PLAYER_SELECT_CLIENTCMD_C, cmd);
         }
 
         // If the sound record is missing, an empty name is passed to PlaySound.
@@ -192,7 +192,7 @@ public class CreateSelectPanel : PanelBase
     {
         DeleteSelectClientCmd cmd = new DeleteSelectClientCmd();
         cmd.charid = TSingleton<LoginSystem>.Me.m_SelectPlayerList[m_selectCharIndex - 1].charid;
-        Network.Message.SendCommand(ClientCmdFirstNumber.SELECT_CLIENTCMD, (byte)SELECT_CLIENTCMD_SECOND.DELETECHARID, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.DELETE_SELECT_CLIENTCMD_C, cmd);
         DelCharactorUI.SetActive(false);
     }
 
@@ -260,7 +260,7 @@ public class CreateSelectPanel : PanelBase
 
         cmd.err_code = 0;
 
-        Network.Message.SendCommand(ClientCmdFirstNumber.SELECT_CLIENTCMD, (byte)SELECT_CLIENTCMD_SECOND.CHECKNAME, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.CHECKNAME_SELECT_CLIENTCMD_C, cmd);
     }
 
     private void OnSelectCharChanged(GameObject selectChara)
@@ -379,7 +379,7 @@ public class CreateSelectPanel : PanelBase
         GameObject birthpoint = GameObject.Find("LoginBirthPoint");
         // Registered before the avatar loads. OnAvatarAttached then waits 0.3 seconds and plays
         // the role's login spell on the preview.
-        entityView.RegisterEvent(EVENT.ENTITY_AVATAR_ATTACHED, OnAvatarAttached);
+        entityView.RegisterEvent((int)EntityEvent.OnAvatarAttached, OnAvatarAttached);
         if (birthpoint)
         {
             testObjUI.transform.position = new Vector3(birthpoint.transform.position.x, birthpoint.transform.position.y,
@@ -427,7 +427,7 @@ public class CreateSelectPanel : PanelBase
         entityView.SetValueT<PlayerWeaponState>("WeaponState", PlayerWeaponState.LoginState);
 
         GameObject birthpoint = GameObject.Find("LoginBirthPoint");
-        entityView.RegisterEvent(EVENT.ENTITY_AVATAR_ATTACHED, OnAvatarAttached);
+        entityView.RegisterEvent((int)EntityEvent.OnAvatarAttached, OnAvatarAttached);
 
         MapScreenPlayerData_Util.Entity_Add_SelectPlayerData(entityView, data);
         if (birthpoint)
@@ -458,7 +458,7 @@ public class CreateSelectPanel : PanelBase
             Utf8Util.CopyStringToByteArray(PlayerPrefs.GetString("LoginUserName", ""), ref cmd.data.account);
             cmd.data.accid = 0;
             cmd.data.charid = 0;
-            Network.Message.SendCommand(ClientCmdFirstNumber.SELECT_CLIENTCMD, (byte)SELECT_CLIENTCMD_SECOND.CREATECHAR, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.CREATE_SELECT_CLIENTCMD_C, cmd);
         }
     }
 
@@ -602,7 +602,7 @@ public class CreateSelectPanel : PanelBase
         RequestRandomNameClientCmd cmd;
         cmd = new RequestRandomNameClientCmd();
         cmd.boy_or_girl = ((ushort)SexArray[m_CreateRoleIndex]);
-        Network.Message.SendCommand(ClientCmdFirstNumber.SELECT_CLIENTCMD, (byte)SELECT_CLIENTCMD_SECOND.REQUESTRANDOMNAME, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.REQUEST_RANDOM_NAME_CLIENTCMD_C, cmd);
     }
 
     public void ShowRanderName(string name)
@@ -688,7 +688,7 @@ public class CreateSelectPanel : PanelBase
             RequestRandomNameClientCmd cmd;
             cmd = new RequestRandomNameClientCmd();
             cmd.boy_or_girl = ((ushort)SexArray[m_CreateRoleIndex]);
-            Network.Message.SendCommand(ClientCmdFirstNumber.SELECT_CLIENTCMD, (byte)SELECT_CLIENTCMD_SECOND.REQUESTRANDOMNAME, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.REQUEST_RANDOM_NAME_CLIENTCMD_C, cmd);
         }
     }
 
@@ -704,7 +704,7 @@ public class CreateSelectPanel : PanelBase
     public static void SendLessRoleCommand()
     {
         RequestLessRoleClientCmd cmd = new RequestLessRoleClientCmd();
-        Network.Message.SendCommand(ClientCmdFirstNumber.SELECT_CLIENTCMD, (byte)SELECT_CLIENTCMD_SECOND.REQUESTLESSROLE, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.REQUEST_LESS_ROLE_CLIENTCMD_C, cmd);
     }
 
     /// <summary>

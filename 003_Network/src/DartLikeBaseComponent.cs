@@ -24,7 +24,7 @@ public class DartLikeBaseComponent : EntityComponent
         DartLikeId = 0;
         LeftEndTime = -1f;
         m_CompEffect = GetComponent<EntityEffectComponent>();
-        RegisterEvent((int)EntityLogicEvent.DART_REMOVED, OnDartLikeRemoved);
+        RegisterEvent((int)EntityEvent.OnDartLikeRemoved, OnDartLikeRemoved);
         ConnectProperty("DartType", OnDartTypeChanged);
         // Each handler runs once right after it is connected, so values already present apply at
         // init.
@@ -94,7 +94,7 @@ public class DartLikeBaseComponent : EntityComponent
     {
         // FROZEN stops the animation and shadow updates in EntityTransComponent for the rest of
         // the entity's life.
-        SetEntityState(EntityStates.FROZEN, true);
+        SetEntityState(EntityStateIndex.ES_FROZEN, true);
         EntityManager.Me.RemoveEntity(EntityID);
     }
 }

@@ -12,9 +12,9 @@ public class DeathReliveMsg : TSingleton<DeathReliveMsg>
     public void RegParseFun()
     {
         //复活
-        Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnDieNpcDeathReliveClientCmd), ClientCmdFirstNumber.DEATH_RELIVE_CLIENTCMD, (int)DieReliveClientCmdSecondNumber.DIE_NPC);
-        Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnDiePlayerDeathReliveClientCmd), ClientCmdFirstNumber.DEATH_RELIVE_CLIENTCMD, (int)DieReliveClientCmdSecondNumber.DIE_PLAYER);
-        Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRelivePlayerDeathReliveClientCmd), ClientCmdFirstNumber.DEATH_RELIVE_CLIENTCMD, (int)DieReliveClientCmdSecondNumber.RELIVE_PLAYER);    
+        Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnDieNpcDeathReliveClientCmd), ClientCmdFirstNumber.DEATH_RELIVE_CLIENTCMD, death_relive_command.DIE_NPC_DEATHRELIVE_CLIENTCMD_S);
+        Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnDiePlayerDeathReliveClientCmd), ClientCmdFirstNumber.DEATH_RELIVE_CLIENTCMD, death_relive_command.DIE_PLAYER_DEATHRELIVE_CLIENTCMD_S);
+        Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRelivePlayerDeathReliveClientCmd), ClientCmdFirstNumber.DEATH_RELIVE_CLIENTCMD, death_relive_command.RELIVE_PLAYER_DEATHRELIVE_CLIENTCMD_S);    
     }
 
     //npc死亡
@@ -28,7 +28,7 @@ public class DeathReliveMsg : TSingleton<DeathReliveMsg>
             return;
         }
         // An NPC death raises only the entity event, with no global event.
-        EntityUtil.TriggerEntityEvent(EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_NPC, cmd.tempid), (int)EntityEvent.NPC_DEAD, cmd);
+        EntityUtil.TriggerEntityEvent(EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_NPC, cmd.tempid), (int)EntityEvent.OnNpcDie, cmd);
     }
 
     //人物死亡
@@ -51,12 +51,12 @@ public class DeathReliveMsg : TSingleton<DeathReliveMsg>
         ulong playerId = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_Player, cmd.tempid);
         // The entity event comes first, then the global event with just the tempid, then the self
         // event with the full command.
-        EntityUtil.TriggerEntityEvent(playerId, (int)EntityEvent.PLAYER_DEAD, cmd);
-        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)UtilGlobalEvent.UtilEvent.ep_OnPlayerDiedNpcDeathRelive, cmd.tempid);
+        EntityUtil.TriggerEntityEvent(playerId, (int)EntityEvent.OnPlayerDie, cmd);
+        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)GlobalEvent.OnPlayerDeadGlobal, cmd.tempid);
         // Only the local player gets the self event.
         if (playerId == EntityManager.Me.GetPlayerId())
         {
-            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)UtilGlobalEvent.UtilEvent.ep_OnSelfPlayerDieDeathRelive, cmd);
+            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)GlobalEvent.OnMainPlayerDeath, cmd);
         }
     }
 
@@ -74,13 +74,13 @@ public class DeathReliveMsg : TSingleton<DeathReliveMsg>
             return;
         }
         ulong playerId = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_Player, cmd.tempid);
-        EntityUtil.TriggerEntityEvent(playerId, (int)EntityEvent.PLAYER_RELIVE, cmd);
+        EntityUtil.TriggerEntityEvent(playerId, (int)EntityEvent.OnPlayerRelive, cmd);
         // This event fires for every revived player, including the local one, before the self
         // event.
-        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)UtilGlobalEvent.UtilEvent.ep_OthrePlayerRelive, cmd.tempid);
+        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)GlobalEvent.OnPlayerReliveGlobal, cmd.tempid);
         if (playerId == EntityManager.Me.GetPlayerId())
         {
-            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)UtilGlobalEvent.UtilEvent.ep_OnSelfPlayerRelive, cmd);
+            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)GlobalEvent.OnRelivePlayerDeathReliveClientCmd, cmd);
         }
     }
 }

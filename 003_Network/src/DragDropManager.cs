@@ -220,12 +220,12 @@ class DragDropManager : TSingleton<DragDropManager>
             currentDragDropData = value;
             if (last != null)
             {
-                UtilGlobalEvent._TriggerEvent((int)EGlobalEvent.StopDragDrop, last);
+                UtilGlobalEvent._TriggerEvent((int)GlobalEvent.OnClrDragDropData, last);
             }
 
             if (currentDragDropData != null)
             {
-                UtilGlobalEvent._TriggerEvent((int)EGlobalEvent.StartDragDrop, currentDragDropData);
+                UtilGlobalEvent._TriggerEvent((int)GlobalEvent.OnSetDragDropData, currentDragDropData);
             }
         }
     }

@@ -70,8 +70,8 @@ public class DragonSoulExchangePanel : PanelBase
 
         // Inventory and currency changes share one handler, which refreshes only counts and
         // buttons, never the row order.
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UtilGlobalEventDefine.Name.ItemChange, OnItemManagerChange);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UtilGlobalEventDefine.Name.M_wxMoney, OnItemManagerChange);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.ItemManager_UpdateItem, OnItemManagerChange);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.ItemManager_RefreshMoney, OnItemManagerChange);
 
         InitChipTableList();
     }
@@ -83,8 +83,8 @@ public class DragonSoulExchangePanel : PanelBase
         // The null check skips unregistering when the singleton is absent.
         if (TSingletonX<UtilGlobalEvent>.Me != null)
         {
-            TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent(UtilGlobalEventDefine.Name.ItemChange, OnItemManagerChange);
-            TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent(UtilGlobalEventDefine.Name.M_wxMoney, OnItemManagerChange);
+            TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent(GlobalEvent.ItemManager_UpdateItem, OnItemManagerChange);
+            TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent(GlobalEvent.ItemManager_RefreshMoney, OnItemManagerChange);
         }
     }
 

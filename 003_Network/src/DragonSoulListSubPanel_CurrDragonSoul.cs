@@ -119,7 +119,7 @@ public class DragonSoulListSubPanel_CurrDragonSoul : SubPanelBase
 
         // Change events are handled only while the panel is active; OnDisable removes the same
         // handler.
-        UtilGlobalEvent._RegisterEvent((int)GLOBAL_EVENT.DRAGONSOUL_INFO_CHANGE, new UtilEventHandler(OnDragonSoulInfoChanged));
+        UtilGlobalEvent._RegisterEvent((int)GlobalEvent.DragonSoulInfoChanged, new UtilEventHandler(OnDragonSoulInfoChanged));
     }
 
 
@@ -128,7 +128,7 @@ public class DragonSoulListSubPanel_CurrDragonSoul : SubPanelBase
         base.OnDisable();
         DragonSoulListPanel.Me.ShowDragonSoulCurrModel(false);
 
-        UtilGlobalEvent._UnregisterEvent((int)GLOBAL_EVENT.DRAGONSOUL_INFO_CHANGE, new UtilEventHandler(OnDragonSoulInfoChanged));
+        UtilGlobalEvent._UnregisterEvent((int)GlobalEvent.DragonSoulInfoChanged, new UtilEventHandler(OnDragonSoulInfoChanged));
     }
 
 

@@ -530,7 +530,7 @@ class DragonSoulManager : TSingleton<DragonSoulManager>
 			m_SkillPoint = cmd.skill_point;
 		}
 
-		UtilGlobalEvent._TriggerEvent(UtilGlobalEvent.Type.EModule_UI, new EventArgument<DragonSoulInfoType, List<ushort>>((DragonSoulInfoType)cmd.flag, vUpdate));
+		UtilGlobalEvent._TriggerEvent(GlobalEvent.DragonSoulInfoChanged, new EventArgument<DragonSoulInfoType, List<ushort>>((DragonSoulInfoType)cmd.flag, vUpdate));
 
 		//只有两种情况，全部更新，和龙魂槽变化
 		if ((int)DragonSoulInfoType.DragonSoulTranslater_All == cmd.flag || (int)DragonSoulInfoType.DragonSoulInfoType_UpdateSlot == cmd.flag)

@@ -49,7 +49,7 @@ public class DragonStoneGridPackage : DragonStoneGridBase
             cmd.material_this_id = new UInt32[(int)cmd.material_num];
             cmd.material_this_id[0] = DragDropData.ItemId;
             Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD
-                , (byte)DragonSoulClientCmdSecondNumber.compose_dragonsoulstone, cmd);
+                , dragon_soul_command.COMPOSE_DRAGON_SOUL_STONE_CLIENTCMD_S, cmd);
         }
         else if (tmpDD.SourcePanelType == SourcePanelType.SourcePanel_Type_DragonStoneSlot)
         {
@@ -67,7 +67,7 @@ public class DragonStoneGridPackage : DragonStoneGridBase
             cmd.stone_this_id = tmpDD.ItemId;
             cmd.package_type = (uint)ContainerType.PACKAGE_DRAGON_STOGE;
             Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD
-                , (byte)DragonSoulClientCmdSecondNumber.dragonstone_unequip, cmd);
+                , dragon_soul_command.DRAGON_STONE_UNEQUIP_CLIENTCMD_S, cmd);
 
         }
     }

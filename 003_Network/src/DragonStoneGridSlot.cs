@@ -90,7 +90,7 @@ public class DragonStoneGridSlot : DragonStoneGridBase
                 cmdU.SlotIndex = SlotIdx;
                 cmdU.package_type = (uint)ContainerType.PACKAGE_DRAGON_STOGE;
                 Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD
-                    , (byte)DragonSoulClientCmdSecondNumber.dragonstone_unequip, cmdU);
+                    , dragon_soul_command.DRAGON_STONE_UNEQUIP_CLIENTCMD_S, cmdU);
             }
             // 检测装备的是否类似
             else if (TSingleton<DragonSoulManager>.Me.CheckHaveEquipSameStone(tmpDD.ItemId, ds) >= 0)
@@ -106,7 +106,7 @@ public class DragonStoneGridSlot : DragonStoneGridBase
             cmd.stone_this_id = tmpDD.ItemId;
             cmd.SlotIndex = SlotIdx;
             Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD
-                , (byte)DragonSoulClientCmdSecondNumber.dragonstone_equip, cmd);
+                , dragon_soul_command.DRAGON_STONE_EQUIP_CLIENTCMD_S, cmd);
         }
     }
     #endregion

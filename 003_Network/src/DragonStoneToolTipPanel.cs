@@ -238,7 +238,7 @@ public class DragonStoneToolTipPanel : PanelBase
                             cmd.dragon_soul_id = m_EquipDragonSoulId;
                             cmd.stone_this_id = m_SelectItemId;
                             cmd.SlotIndex = sltIndex;
-                            Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, (byte)ClientCmdSecondNumber.DRAGON_SOUL_EQUIP_STONE, cmd);
+                            Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.DRAGON_STONE_EQUIP_CLIENTCMD_S, cmd);
                         }
                     }
                 }
@@ -256,8 +256,8 @@ public class DragonStoneToolTipPanel : PanelBase
                             req.dragon_soul_id = m_EquipDragonSoulId;
                             req.stone_this_id = m_SelectItemId;
                             req.SlotIndex = index;
-                            req.package_type = (byte)ClientCmdCommonPackageType.DRAGONSOUL_COMMON_PACKAGE;
-                            Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, (byte)ClientCmdSecondNumber.DRAGON_SOUL_UNEQUIP_STONE, req);
+                            req.package_type = (byte)PackageSubType.PackageSubType_DragonSoulStone;
+                            Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.DRAGON_STONE_UNEQUIP_CLIENTCMD_S, req);
                         }
                     }
                 }
@@ -287,14 +287,14 @@ public class DragonStoneToolTipPanel : PanelBase
                                 req.dragon_soul_id = m_EquipDragonSoulId;
                                 req.stone_this_id = m_EquipItemId;
                                 req.SlotIndex = index;
-                                req.package_type = (byte)ClientCmdCommonPackageType.DRAGONSOUL_COMMON_PACKAGE;
-                                Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, (byte)ClientCmdSecondNumber.DRAGON_SOUL_UNEQUIP_STONE, req);
+                                req.package_type = (byte)PackageSubType.PackageSubType_DragonSoulStone;
+                                Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.DRAGON_STONE_UNEQUIP_CLIENTCMD_S, req);
 
                                 DragonStoneEquipClientCmd cmd = new DragonStoneEquipClientCmd();
                                 cmd.dragon_soul_id = m_EquipDragonSoulId;
                                 cmd.stone_this_id = m_SelectItemId;
                                 cmd.SlotIndex = index;
-                                Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, (byte)ClientCmdSecondNumber.DRAGON_SOUL_EQUIP_STONE, cmd);
+                                Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.DRAGON_STONE_EQUIP_CLIENTCMD_S, cmd);
                             }
                         }
                     }

@@ -179,7 +179,7 @@ public class EntityAvatarComponent : EntityComponent, IAvatarComponent
 			}
 		}
 		
-		TriggerEvent(EntityEvent.WEAPON_DETACHED, null);
+		TriggerEvent((int)EntityEvent.OnAvatarDetached, null);
 	}
 
 	//更新子部件
@@ -207,7 +207,7 @@ public class EntityAvatarComponent : EntityComponent, IAvatarComponent
 
 					part_obj.obj.transform.parent = part_obj.virtual_node.transform;
 
-					TriggerEvent(EntityEvent.ATTACHED_WEAPON, AvatarBodyPart.MainWeapon);
+					TriggerEvent((int)EntityEvent.OnWeaponAttached, AvatarBodyPart.MainWeapon);
 				}
 			}
 			else {
@@ -229,7 +229,7 @@ public class EntityAvatarComponent : EntityComponent, IAvatarComponent
 				EntityUtil.AttachMesh(skelton_part.obj, mesh_part.obj);
 			}
 		}
-		TriggerEvent(EntityEvent.CHANGED_SKELETON, skelton_part.resName);
+		TriggerEvent((int)EntityEvent.OnAvatarAttached, skelton_part.resName);
 	}
 	#endregion
 	
@@ -544,7 +544,7 @@ public class EntityAvatarComponent : EntityComponent, IAvatarComponent
 			UnityEngine.Object.Destroy(anim);
 		}
 
-		TriggerEvent(EntityEvent.ATTACHED_WEAPON, partObject.part);
+		TriggerEvent((int)EntityEvent.OnWeaponAttached, partObject.part);
 	}
 	/// <summary>
 	/// There is no isLoading guard here, so a new name replaces a pending request. The older

@@ -31,11 +31,11 @@ public class EntityBuffComponent : EntityComponent
 		m_EntityStatus.Clear();
 		m_avatarLoaded = false;
 		m_NeedPlayEffectBuffList.Clear();
-		RegisterEvent(EventID.AVATAR_ATTACHED,OnAvatarAttached);
+		RegisterEvent((int)EntityEvent.OnAvatarAttached,OnAvatarAttached);
 		//当avatar加载后所有角色一个一个设置
-		RegisterEvent(EventID.ENTITY_MAPSCREENBUFFLIST_SET,OnSetMapScreenBuffList);
+		RegisterEvent((int)EntityEvent.SetMapScreenBuffList,OnSetMapScreenBuffList);
 		//当avatar加载后角色本身相关状态改变会立马设置
-		RegisterEvent(EventID.ENTITY_STATUS_CHANGE,OnEntityStatusChange);
+		RegisterEvent((int)EntityEvent.OnEntityStatusChange,OnEntityStatusChange);
 	}
 	
 	public override void OnInit()
@@ -176,7 +176,7 @@ public class EntityBuffComponent : EntityComponent
 			{
 				m_EntityStatus.Remove(cmd.status);
 				//remove buff
-				TriggerEvent(EventID.ENTITY_EXTEND_FLAG,cmd.status);
+				TriggerEvent((int)EntityEvent.OnEntityBuffRemoved,cmd.status);
 			}
 		}
 		ushort skillId=0,skillLevel=0;
@@ -213,7 +213,7 @@ public class EntityBuffComponent : EntityComponent
 	private void ProcessBuffEffect(uint statusKey,SkillStatusEntry status,BuffOpFlag flag)
 	{
 			// A dead entity starts no buff visuals and keeps any pending delayed effects.
-			bool bDead = HasEntityState((byte)EntityState.EntityState_Dead);
+			bool bDead = HasEntityState(EntityStateIndex.ES_DEAD);
 			if (bDead)
 				return;
 		if (status.DisplayID == 0)

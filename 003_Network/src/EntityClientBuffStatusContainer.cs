@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using GameCmd;
 
 public class EntityClientBuffStatusContainer : EntityComponent
 {
@@ -178,7 +177,7 @@ public class EntityClientBuffStatusContainer : EntityComponent
     else if (0 != (entry.Targets & 0x00000002) && target_type == SceneEntryType.SceneEntry_Player)
     {
     }
-    else if (0 != (entry.Targets & 0x00000004) && HasEntityState((byte)EntityStateType.Dead))
+    else if (0 != (entry.Targets & 0x00000004) && HasEntityState(EntityStateIndex.ES_DEAD))
     {
     }
     else
@@ -213,7 +212,7 @@ public class EntityClientBuffStatusContainer : EntityComponent
       // is not a player, and the target is alive.
       if (0 != (entry.Targets & 0x00000001) && 0 != (entry.Targets & 0x00000002)
         && EntityUtil.GetEntityType(EntityID) != SceneEntryType.SceneEntry_Player
-        && 0 != (entry.Targets & 0x00000004) && !HasEntityState((byte)EntityStateType.Dead))
+        && 0 != (entry.Targets & 0x00000004) && !HasEntityState(EntityStateIndex.ES_DEAD))
       {
         valicate = false;
       }
@@ -259,7 +258,7 @@ public class EntityClientBuffStatusContainer : EntityComponent
 
   protected SkillStatus _addStatus(SkillStatus status)
   {
-    if (HasEntityState((byte)EntityStateType.Dead))
+    if (HasEntityState(EntityStateIndex.ES_DEAD))
     {
       return null;
     }
@@ -420,7 +419,7 @@ public class EntityClientBuffStatusContainer : EntityComponent
     {
       sc.flag = BuffOpFlag.Remove;
     }
-    TriggerEvent(ENTITY_EVENT.PLAYER_STATUS_CHANGE, sc);
+    TriggerEvent((int)EntityEvent.OnEntityStatusChange, sc);
   }
 
   void refreshNineStatus(SkillStatus status)
@@ -435,7 +434,7 @@ public class EntityClientBuffStatusContainer : EntityComponent
     sc.casterId = status.attacker;
     sc.targetId = EntityID;
     sc.skill_id = status.SkillId;
-    TriggerEvent(ENTITY_EVENT.PLAYER_STATUS_CHANGE, sc);
+    TriggerEvent((int)EntityEvent.OnEntityStatusChange, sc);
   }
   
   public void removeStatus(ushort status)

@@ -21,7 +21,7 @@ public class EntityClientDamageComponent : EntityComponent
 
     public override void OnInit()
     {
-        RegisterEvent((int)(EventDefine.EntityBeAttacked), OnBeAttacked);
+        RegisterEvent((int)EntityEvent.ServerPkEntry_beAttacked, OnBeAttacked);
     }
 
     public override void OnShutDown()
@@ -156,7 +156,7 @@ public class EntityClientDamageComponent : EntityComponent
             // skill 0. Nothing else happens, and statuses are not cleared.
             if (SceneEntryState.SceneEntryState_Spawn == this.GetValueT("SceneEntryState", SceneEntryState.SceneEntryState_MAX))
             {
-                TriggerEvent((int)EventDefine.EntityDie, (ushort)0);
+                TriggerEvent((int)EntityEvent.ServerPkEntry_Die, (ushort)0);
             }
             return;
         }
@@ -179,13 +179,13 @@ public class EntityClientDamageComponent : EntityComponent
         {
             // A lethal hit while transformed ends the transformation instead of killing, and HP is
             // left unchanged.
-            TriggerEvent((int)EventDefine.EntityTransFail, null);
+            TriggerEvent((int)EntityEvent.OnServerEndDragonSoulTranslate, null);
             return;
         }
 
         // HP is zeroed before EntityDie fires, so handlers already see 0.
         HpValue = 0;
-        TriggerEvent((int)EventDefine.EntityDie, (object)skillId);
+        TriggerEvent((int)EntityEvent.ServerPkEntry_Die, (object)skillId);
     }
 
     /// <summary>

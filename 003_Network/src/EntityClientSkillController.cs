@@ -36,8 +36,8 @@ public class EntityClientSkillController : EntityComponent
     {
         // Death and rebirth both kill every running spell event, so a spell started before either
         // never keeps ticking afterwards.
-        RegisterEvent((int)MyEventId.DIE, OnEntityDie);
-        RegisterEvent((int)MyEventId.REBORN, OnEntityDie);
+        RegisterEvent((int)EntityEvent.OnPlayerDie, OnEntityDie);
+        RegisterEvent((int)EntityEvent.OnPlayerRelive, OnEntityDie);
     }
 
     public override void OnShutDown()
@@ -114,7 +114,7 @@ public class EntityClientSkillController : EntityComponent
             fast.caster = cmd.caster;
             fast.skill_key = new SkillKey() { id = cmd.skill_id, level = 1 };
             fast.result = 1;
-            TriggerEvent((int)MyEventId.RECV_WD, fast);
+            TriggerEvent((int)EntityEvent.OnAttackResultSkillClientCmd, fast);
             return false;
         }
 
@@ -148,7 +148,7 @@ public class EntityClientSkillController : EntityComponent
         {
             fast.result = 0;
         }
-        TriggerEvent((int)MyEventId.RECV_WD, fast);
+        TriggerEvent((int)EntityEvent.OnAttackResultSkillClientCmd, fast);
         return bResult;
     }
 
@@ -167,7 +167,7 @@ public class EntityClientSkillController : EntityComponent
             }
 
             spell.filterSubSkillTartGet(cmd.target);
-            TriggerEvent((int)MyEventId.FILTER_WD, cmd);
+            TriggerEvent((int)EntityEvent.OnNewSubAttackSkillClientCmd, cmd);
             spell.castSubSkill(cmd.des_pos.XYZ);
         }
         else
@@ -179,7 +179,7 @@ public class EntityClientSkillController : EntityComponent
 
             spell.setEffectIDAndTimeStamp(cmd.effect_id, cmd.time_stamp);
             spell.filterTarget(cmd.target);
-            TriggerEvent((int)MyEventId.FILTER_WD, cmd);
+            TriggerEvent((int)EntityEvent.OnNewSubAttackSkillClientCmd, cmd);
             spell.implyResult(cmd.des_pos.XYZ);
         }
 
@@ -275,7 +275,7 @@ public class EntityClientSkillController : EntityComponent
         // The command's target list is filtered before CHARGE_WD is raised and before prepare
         // runs.
         evt.filterTarget(cmd.target);
-        TriggerEvent((int)MyEventId.CHARGE_WD, cmd);
+        TriggerEvent((int)EntityEvent.OnNewAttackSkillClientCmd, cmd);
         return evt.prepare();
     }
 

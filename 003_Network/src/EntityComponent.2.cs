@@ -37,7 +37,7 @@ public sealed class EntityBaseComponent : EntityComponent
     /// One bit per EntityState, sized by EntityState_Num. An index outside that range makes
     /// BitArray throw.
     /// </summary>
-    public BitArray m_EntityState = new BitArray((int)EntityState.EntityState_Num);
+    public BitArray m_EntityState = new BitArray(EntityStateIndex.ES_MAX_NUM);
 
 	public override void OnPreInit()
     {
@@ -70,7 +70,7 @@ public sealed class EntityBaseComponent : EntityComponent
 		{
 			// OnOtherDie is raised with this entity's id whenever any entity shuts down, not only
 			// on death.
-			TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEventEnum.OnOtherDie, m_entityId);
+			TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnEntityShutDown, m_entityId);
 		}
 	}
 	
@@ -85,7 +85,7 @@ public sealed class EntityBaseComponent : EntityComponent
 			esci.entityStateIndex = entityStateIndex;
 			esci.oldState = oldState;
 			esci.newState = bState;
-			base.TriggerEvent(GlobalEventEnum.OnEntityStateChanged, esci);
+			base.TriggerEvent((int)EntityEvent.EntityStateChanged, esci);
 		}
 	}
 	
@@ -95,11 +95,11 @@ public sealed class EntityBaseComponent : EntityComponent
 		if( ( SceneEntryState.SceneEntryState_Death == state ) ||
 			( SceneEntryState.SceneEntryState_Ghost == state ) )
 		{
-			SetEntityState((int)EntityState.EntityState_Death, true);
+			SetEntityState(EntityStateIndex.ES_DEAD, true);
 		}
 		else
 		{
-			(this as EntityBaseComponent).SetEntityState((int)EntityState.EntityState_Death, false);
+			(this as EntityBaseComponent).SetEntityState(EntityStateIndex.ES_DEAD, false);
 		}
 
 	}	

@@ -58,29 +58,29 @@ public class EntityEffectComponent : EntityComponent
         // register event
         m_compSpell = GetComponent<EntitySpellComponent>();
 
-        RegisterEvent(NiceEventDefine.OnChangeEntityMaterialColor, OnChangeEntityMaterialColor);
+        RegisterEvent((int)EntityEvent.SDChangeEntityMaterial, OnChangeEntityMaterialColor);
 
-        RegisterEvent(NiceEventDefine.EntityOnAnimEvent_TriggerHitEffect, OnAnimEventTriggerHitEffect);
+        RegisterEvent((int)EntityEvent.OnAnimEventTriggerHitEffect, OnAnimEventTriggerHitEffect);
 
-        RegisterEvent(NiceEventDefine.EntityOnAnimEvent_TriggerSelfEffect, OnAnimEventTriggerSelfEffect);
+        RegisterEvent((int)EntityEvent.OnAnimEventTriggerSelfEffect, OnAnimEventTriggerSelfEffect);
 
-        RegisterEvent(NiceEventDefine.EntityOnAnimEvent_TriggerTargetEffect, OnAnimEventTriggerTargetEffect);
+        RegisterEvent((int)EntityEvent.OnAnimEventTriggerTargetEffect, OnAnimEventTriggerTargetEffect);
 
-        RegisterEvent(NiceEventDefine.EntityOnAnimEvent_TriggerFlyEffectHit, OnAnimEventTriggerFlyEffectHit);
+        RegisterEvent((int)EntityEvent.OnAnimEventTriggerFlyEffectHit, OnAnimEventTriggerFlyEffectHit);
 
-        RegisterEvent(NiceEventDefine.OnFlyEffectArrived_EndPoint, OnFlyEffectArrived_EndPoint);
+        RegisterEvent((int)EntityEvent.FlyEffectArrived_EndPoint, OnFlyEffectArrived_EndPoint);
 
-        RegisterEvent(NiceEventDefine.OnFlyEffectArrived_Impede, OnFlyEffectArrived_Impede);
+        RegisterEvent((int)EntityEvent.FlyEffectArrived_Impede, OnFlyEffectArrived_Impede);
 
-        RegisterEvent(NiceEventDefine.EntityOnAnimEvent_AnimationDeactive, OnAnimationDeactive);
+        RegisterEvent((int)EntityEvent.OnAnimationDeactive, OnAnimationDeactive);
 
-        RegisterEvent(NiceEventDefine.OnEffectTrackerDestroy, OnEffectTrackerDestroy);
+        RegisterEvent((int)EntityEvent.EffectTrackerDestroy, OnEffectTrackerDestroy);
 
-        RegisterEvent(NiceEventDefine.EntityOnAnimEvent_BeatBack, OnAnimEventBeatBack);
+        RegisterEvent((int)EntityEvent.OnAnimEventBeatBack, OnAnimEventBeatBack);
 
-        RegisterEvent(NiceEventDefine.OnBufferRemoved, OnBufferRemoved);
+        RegisterEvent((int)EntityEvent.OnEntityBuffRemoved, OnBufferRemoved);
         
-        RegisterEvent(NiceEventDefine.EntityOnAvatarAttached, OnAvatarAttached);
+        RegisterEvent((int)EntityEvent.OnAvatarAttached, OnAvatarAttached);
     }
     
     public override void OnShutDown()
@@ -157,7 +157,7 @@ public class EntityEffectComponent : EntityComponent
     private void OnAnimationDeactive(object arg)
     {
         string anim_name = (string)arg;
-        ForceEffectDestory(NiceEventDefine.EntityOnAnimEvent_AnimationDeactive, anim_name);
+        ForceEffectDestory((int)EntityEvent.OnAnimationDeactive, anim_name);
         // Returns to idle only when the animation that ended is the hurt animation started here.
         if (m_PlayingHurtAnim == anim_name)
         {
@@ -171,7 +171,7 @@ public class EntityEffectComponent : EntityComponent
     {
         // The unboxing cast needs an exact uint in arg.
         uint buffer_key = (uint)arg;
-        ForceEffectDestory(NiceEventDefine.OnBufferRemoved, buffer_key);
+        ForceEffectDestory((int)EntityEvent.OnEntityBuffRemoved, buffer_key);
     }
     
     private void OnEffectTrackerDestroy(object tracker)
@@ -414,17 +414,17 @@ public class EntityEffectComponent : EntityComponent
         // animation.
         if (HasEntityState((int)stEntityState.state_death))
         {
-            TriggerEvent(NiceEventDefine.EntityOnDead);
+            TriggerEvent((int)EntityEvent.OnPlayDeathAnimation, null);
             if (EntityUtil.HasMoveFlag(this, stMoveFlag.beat_back))
             {
-                TriggerEvent(NiceEventDefine.EntityOnMoveSync, MoveNetType.MoveNetType_BeatBack);
+                TriggerEvent((int)EntityEvent.DelayActiveMoveSync, MoveNetType.MoveNetType_BeatBack);
             }
         }
         else
         {
             if (EntityUtil.HasMoveFlag(this, stMoveFlag.beat_back))
             {
-                TriggerEvent(NiceEventDefine.EntityOnMoveSync, MoveNetType.MoveNetType_BeatBack);
+                TriggerEvent((int)EntityEvent.DelayActiveMoveSync, MoveNetType.MoveNetType_BeatBack);
             }
             // Fallback order when no name is given: "hurt_back", then "hurt_float", then "hurt".
             if (!string.IsNullOrEmpty(anim))
@@ -763,12 +763,12 @@ public class EntityEffectComponent : EntityComponent
                     // trigger.
                     if (!string.IsNullOrEmpty(opt.AnimName))
                     {
-                        traker.ForceDestroyEvent = NiceEventDefine.EntityOnAnimEvent_AnimationDeactive;
+                        traker.ForceDestroyEvent = (int)EntityEvent.OnAnimationDeactive;
                         traker.m_UserData = opt.AnimName;
                     }
                     else if (opt.buff_key != 0)
                     {
-                        traker.ForceDestroyEvent = NiceEventDefine.OnBufferRemoved;
+                        traker.ForceDestroyEvent = (int)EntityEvent.OnEntityBuffRemoved;
                         traker.m_UserData = opt.buff_key;
                     }
                 }

@@ -1,6 +1,6 @@
 /// <summary>
 /// Entity event ids fall in three ranges: negative values from -100 downward, client events from 0
-/// to 45, and server events from 10000 upward. Put new ids in the matching range.
+/// to 48, and server events from 10000 upward. Put new ids in the matching range.
 /// EffectTrackerDestroy is -102 here and also in GlobalEvent.
 /// </summary>
 public enum EntityEvent
@@ -58,6 +58,9 @@ public enum EntityEvent
     OnLeaveRunHandler = 43,
     OnShortCutKeyClicked = 44,
     OnRobotEnterInstance = 45,
+    OnClearSpellAction = 46,
+    OnReqQualityLevelUpInfo = 47,
+    OnGetDragonSoul = 48,
 
     /// <summary>
     /// Start of the server range. Server events count up from 10001 after it.
@@ -70,4 +73,7 @@ public enum EntityEvent
     ServerPkEntry_AddEnemy = 10005,
     OnServerDragonSoulTranslate = 10006,
     OnServerEndDragonSoulTranslate = 10007,
+    ServerNpc_PauseAi = 10008,
+    ServerNpc_OwnerDisappear = 10009,
+    ServerNpc_WanderBegin = 10010,
 }

@@ -406,7 +406,7 @@ public class SkillSpellEvent : SkillEventBase
 		attack_cmd.caster.FromEntityID(m_SkillData.CasterId);
 		attack_cmd.skill_key = m_SkillData.m_Skill;
 		attack_cmd.result = (byte)result;
-		m_Caster.TriggerEvent((int)EntityClientEventType.EVENT_ATTACK_RESULT, attack_cmd);
+		m_Caster.TriggerEvent((int)EntityEvent.OnAttackResultSkillClientCmd, attack_cmd);
 	}
 
 	public void sendPlayResult()
@@ -425,7 +425,7 @@ public class SkillSpellEvent : SkillEventBase
 		}
 
 		m_SkillData.setLastPrepareTime();
-		m_Caster.TriggerEvent((int)EntityClientEventType.EVENT_RET_ATTACK, ret_attack_cmd);
+		m_Caster.TriggerEvent((int)EntityEvent.OnRetAttackSkillClientCmd, ret_attack_cmd);
 
 	}
 
@@ -655,7 +655,7 @@ public class SkillSpellEvent : SkillEventBase
 				continue;
 
 			//如果正在死亡状态不做施法运算
-			if (entity.HasEntityState(GameEntityState.GAME_ENTITY_STATE_DYING))
+			if (entity.HasEntityState(EntityStateIndex.ES_DEAD))
 				continue;
 
 			//技能伤害计算不要用服务器的数据
@@ -715,7 +715,7 @@ public class SkillSpellEvent : SkillEventBase
 		for( int i = 0; i < targets.Length; ++i )
 		{
 			EntityBaseComponent target = EntityManager.Me.GetEntityComponent<EntityBaseComponent>(targets[i].GetEntityID());
-			if (null == target || target.HasEntityState(GameEntityState.GAME_ENTITY_STATE_DYING) )
+			if (null == target || target.HasEntityState(EntityStateIndex.ES_DEAD) )
 			{
 				// Rejected entries are zeroed in the caller's array, so the caller can tell which
 				// targets were dropped.
@@ -745,7 +745,7 @@ public class SkillSpellEvent : SkillEventBase
 				continue;
 
 			//如果正在死亡状态不做施法运算
-			if (entity.HasEntityState(GameEntityState.GAME_ENTITY_STATE_DYING))
+			if (entity.HasEntityState(EntityStateIndex.ES_DEAD))
 				continue;
 
 			//技能伤害计算不要用服务器的数据
@@ -968,7 +968,7 @@ public class SpellEventNew : SkillEventBase
 		for (int i = 0; i < targets.Length; ++i)
 		{
 			EntityBaseComponent target = EntityManager.Me.GetEntityComponent<EntityBaseComponent>(targets[i].GetEntityID());
-			if (null == target || target.HasEntityState(GameEntityState.GAME_ENTITY_STATE_DYING))
+			if (null == target || target.HasEntityState(EntityStateIndex.ES_DEAD))
 			{
 				targets[i].target_id = 0;
 				continue;
@@ -1006,7 +1006,7 @@ public class SpellEventNew : SkillEventBase
 				continue;
 
 			//如果正在死亡状态不做施法运算
-			if (entity.HasEntityState(GameEntityState.GAME_ENTITY_STATE_DYING))
+			if (entity.HasEntityState(EntityStateIndex.ES_DEAD))
 				continue;
 
 			//技能伤害计算不要用服务器的数据

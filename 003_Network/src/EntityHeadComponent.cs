@@ -59,14 +59,14 @@ public class EntityHeadComponent : EntityComponent
         OnHPChanged("HP", null, GetPropertyValue("HP"));
 		
 		// 注册事件
-        RegisterEvent(EventDefine.NotifyEntityStateChanged, OnEntityStateChanged);
-        RegisterEvent(EventDefine.OnNotifyEntityHurtDecHp, OnEntityHurtDecHp);
+        RegisterEvent((int)EntityEvent.EntityStateChanged, OnEntityStateChanged);
+        RegisterEvent((int)EntityEvent.EntityHurtDecHp, OnEntityHurtDecHp);
         // 阵营
         ConnectProperty("Country", new UtilPropertyOnValueChanged(OnEntityCountryChange));
         ConnectProperty("MaxHP", new UtilPropertyOnValueChanged(OnMaxHpChanged));
         OnMaxHpChanged("MaxHP", null, GetPropertyValue("MaxHP"));
 
-        RegisterEvent(EventDefine.EntityAvatarAttached, OnAvatarAttached);
+        RegisterEvent((int)EntityEvent.OnAvatarAttached, OnAvatarAttached);
         ConnectProperty("RoleTitleId", new UtilPropertyOnValueChanged(OnRoleTitleIdChanged));
         OnRoleTitleIdChanged("RoleTitleId", null, GetPropertyValue("RoleTitleId"));
     }

@@ -15,7 +15,7 @@ public class EntityHudModelComponent : EntityComponent
     /// </summary>
     public void OnAvatarAttached(System.Object arg)
     {
-        bool isDeath = HasEntityState((UInt16)ENTITY_STATE.Entity_State_Death);
+        bool isDeath = HasEntityState(EntityStateIndex.ES_DEAD);
         if (isDeath)
         {
             EntityAvatarComponent avatar_component = GetComponent<EntityAvatarComponent>();
@@ -36,7 +36,7 @@ public class EntityHudModelComponent : EntityComponent
         EntityStateChangedInfo info = (EntityStateChangedInfo)arg;
         // Only the death state is handled here. The avatar is visible exactly when the entity is
         // not dead.
-        if ((Int32)ENTITY_STATE.Entity_State_Death == info.entityStateIndex)
+        if (EntityStateIndex.ES_DEAD == info.entityStateIndex)
         {
             EntityAvatarComponent avatar_component = GetComponent<EntityAvatarComponent>();
             if (null != avatar_component)

@@ -9,7 +9,7 @@ public class EntityLogicEffectComponent : EntityComponent
     public override void OnInit()
     {
         lastEntityId = 0;
-        RegisterEvent(EventDefine.EntityTouchClickChoose, OnTouchClickEntity);
+        RegisterEvent((int)EntityEvent.OnTouchClickEntity, OnTouchClickEntity);
     }
 
     public override void OnShutDown()

@@ -30,7 +30,7 @@ public class EntityNpcAiConditionComponent : EntityComponent
         }
         ConnectProperty(entity_property.entity_property_hp, OnHpChanged);
         AddHpCondition(GetValueT<string>(entity_property.entity_property_ai_hp_condition, ""));
-        RegisterEvent((int)EntityEventEnum.EntityEventEnum_StateChanged, OnEntityStateChanged);
+        RegisterEvent((int)EntityEvent.EntityStateChanged, OnEntityStateChanged);
 
         // Later changes to the url or the HP thresholds rerun the same setup. Changing the url to
         // empty keeps the previous module.
@@ -56,7 +56,7 @@ public class EntityNpcAiConditionComponent : EntityComponent
     {
         EntityStateChangedInfo info = (EntityStateChangedInfo)arg;
         // The death hook fires only when the dead state is entered.
-        if ((int)EntityStateType.ENTITY_STATE_DEAD == info.entityStateIndex)
+        if (EntityStateIndex.ES_DEAD == info.entityStateIndex)
         {
             if (m_LuaModule != null && m_LuaModule.HasMethod(LuaFunc_OnNpcDead))
             {

@@ -91,8 +91,8 @@ public class EntityNpcServerLogicComponent : EntityComponent {
   {
     m_Started = true;
 
-    RegisterEvent((int)EntityEventEnum.Entity_Event_Server_Npc_KillMe, OnServerNpc_KillMe);
-    RegisterEvent((int)EntityEventEnum.Entity_Event_Server_Npc_Die, OnServerNpc_Die);
+    RegisterEvent((int)EntityEvent.ServerNpc_KillMe, OnServerNpc_KillMe);
+    RegisterEvent((int)EntityEvent.ServerPkEntry_Die, OnServerNpc_Die);
 
     ConnectProperty("LogicID", OnLogicChanged);
     OnLogicChanged("LogicID", 0u, GetValueT<uint>("LogicID"));

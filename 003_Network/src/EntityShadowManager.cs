@@ -106,8 +106,8 @@ public class EntityShadowManager : FxSimpleTerrainDecal {
 		
 		GatherExistEntities ();
 		
-		TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)UtilEventType.EventCmd_AfterEnterRunhandler, new UtilEventHandler(OnRunHandlerEnter));
-		TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)UtilEventType.EventCmd_LeaveRunhandler, new UtilEventHandler(OnRunHandlerLeave));
+		TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.RunHandler_Enter, new UtilEventHandler(OnRunHandlerEnter));
+		TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.RunHandler_Leave, new UtilEventHandler(OnRunHandlerLeave));
 	}
 
 	protected int		m_FrameCount;

@@ -198,7 +198,7 @@ class EntitySkillCastProcesser
     public bool CheckTargetFlag(EntityComponent entity)
     {
         // Dead entities are rejected before any flag check.
-        if (entity.HasEntityState((uint)EntityStateType.EntityState_Death))
+        if (entity.HasEntityState(EntityStateIndex.ES_DEAD))
         {
             return false;
         }
@@ -597,7 +597,7 @@ class EntitySkillCastProcesser
         else 
         {
             // 非副本中使用
-            Network.Message.SendCommand(ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)NewSkillClientCmdSecondNumber.C2M_ATTACK_SKILL, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.NEW_ATTACK_SKILL_CLIENTCMD_CS, cmd);
         }
     }
 }

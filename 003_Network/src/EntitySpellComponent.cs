@@ -61,7 +61,7 @@ public class EntitySpellComponent : EntityComponent
 		RegisterEvent ((int)GameFramework.UtilEventType.EventCmd_AttackResultSkill, new UtilEventHandler (OnAttackResultSkillClientCmd));
 		RegisterEvent ((int)GameFramework.UtilEventType.EventCmd_RetAttackSkill, new UtilEventHandler (OnRetAttackSkillClientCmd));
 		RegisterEvent ((int)GameFramework.EntityEventType.Entity_Event_RecvCasterEffectStateSkill, new UtilEventHandler (OnCasterEffectStateSkillClientCmd));
-		RegisterEvent ((int)UtilEventType.EventCmd_NewAttackSkill, new UtilEventHandler (OnNewAttackSkillClientCmd));
+		RegisterEvent ((int)EntityEvent.OnNewAttackSkillClientCmd, new UtilEventHandler (OnNewAttackSkillClientCmd));
 		RegisterEvent ((int)GameFramework.EntityEventType.Entity_Event_AnimationDeactive, new UtilEventHandler (OnAnimationDeactive));
 	}
 
@@ -397,7 +397,7 @@ public class EntitySpellComponent : EntityComponent
 
 		// create_patrol hits only forward the value to the target and show no numbers.
 		if ((HurtTypeProperty.create_patrol & hurt_type) != 0) {
-			entityBase.TriggerEvent((int)UtilEventType.EventCmd_BeAttackedAddSpell, hurt_value);
+			entityBase.TriggerEvent((int)EntityEvent.EntityHurtDecHp, hurt_value);
 
 			return;
 		}
@@ -419,11 +419,11 @@ public class EntitySpellComponent : EntityComponent
 			// Without back-attack it always forwards.
 			if ((hurt_type & (int)HurtTypeProperty.backattack) != 0) {
 				if ((hurt_type & (int)HurtTypeProperty.critical) != 0) {
-					entityBase.TriggerEvent((int)UtilEventType.EventCmd_BeAttackedAddSpell, hurt_value);
+					entityBase.TriggerEvent((int)EntityEvent.EntityHurtDecHp, hurt_value);
 				}
 			}
 			else {
-				entityBase.TriggerEvent((int)UtilEventType.EventCmd_BeAttackedAddSpell, hurt_value);
+				entityBase.TriggerEvent((int)EntityEvent.EntityHurtDecHp, hurt_value);
 			}
 		}
 
@@ -527,7 +527,7 @@ public class EntitySpellComponent : EntityComponent
 			return;
 
 		if ((HurtTypeProperty.create_patrol & result.flag) != 0) {
-			EntityUtil.TriggerEntityEvent(result.target.GetEntityID(), (int)UtilEventType.EventCmd_BeAttackedAddSpell, result.value);
+			EntityUtil.TriggerEntityEvent(result.target.GetEntityID(), (int)EntityEvent.EntityHurtDecHp, result.value);
 
 			return;
 		}
@@ -608,7 +608,7 @@ public class EntitySpellComponent : EntityComponent
 					displayInfo.entityTrans = obj.transform;
 				}
 			
-				TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)UtilEventType.EventCmd_HurtDisplay, displayInfo);
+				TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)GlobalEvent.ShowDamageDisplayInfo, displayInfo);
 			}
 		}
 
@@ -629,7 +629,7 @@ public class EntitySpellComponent : EntityComponent
 					displayInfo.entityTrans = obj.transform;
 				}
 
-				TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)UtilEventType.EventCmd_HurtDisplay, displayInfo);
+				TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)GlobalEvent.ShowDamageDisplayInfo, displayInfo);
 			}
 		}
 
@@ -660,7 +660,7 @@ public class EntitySpellComponent : EntityComponent
 					displayInfo.entityTrans = obj.transform;
 				}
 
-				TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)UtilEventType.EventCmd_HurtDisplay, displayInfo);
+				TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)GlobalEvent.ShowDamageDisplayInfo, displayInfo);
 			}
 		}
 
@@ -680,7 +680,7 @@ public class EntitySpellComponent : EntityComponent
 					displayInfo.entityTrans = obj.transform;
 				}
 
-				TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)UtilEventType.EventCmd_HurtDisplay, displayInfo);
+				TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)GlobalEvent.ShowDamageDisplayInfo, displayInfo);
 			}
 		}
 
@@ -704,7 +704,7 @@ public class EntitySpellComponent : EntityComponent
 						displayInfo.entityTrans = obj.transform;
 					}
 					
-					TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)UtilEventType.EventCmd_HurtDisplay, displayInfo);
+					TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)GlobalEvent.ShowDamageDisplayInfo, displayInfo);
 				}
 			}
 		}

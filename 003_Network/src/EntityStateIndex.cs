@@ -14,5 +14,13 @@ public static class EntityStateIndex
     public const int ES_NO_MODEL_EFFECT = 9;
     public const int ES_SWITCH_SCENE_CANNOT_MOVE = 10;
     public const int ES_DRAGON_SOUL_TRANSING = 11;
+    public const int ES_FROZEN = 12;
+    public const int ES_HIDE = 13;
+    public const int ES_PARALYSIS = 14;
+    public const int ES_MEDITATION = 15;
+    public const int ES_STIFF = 16;
+    public const int ES_FAKE = 17;
+    public const int ES_LOCK_OPERATOR = 18;
+    public const int ES_FIGHTING = 19;
     public const int ES_MAX_NUM = 64;
 }

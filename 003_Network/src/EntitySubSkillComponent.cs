@@ -34,11 +34,11 @@ public class EntitySubSkillComponent : EntityComponent{
 		m_TrustVerifyKey = 0;
 
 		//事件注册
-		RegisterEvent(SKILL_CLIENT_EVENT.CASTER_EFFECTSTATE_SKILLCLIENTCMD, OnCasterEffectStateSkillClientCmd);
-		RegisterEvent(SKILL_CLIENT_EVENT.SUB_SKILL_EVENT, OnNewSubAttackSkillClientCmd);
+		RegisterEvent((int)EntityEvent.OnCasterEffectStateSkillClientCmd, OnCasterEffectStateSkillClientCmd);
+		RegisterEvent((int)EntityEvent.OnNewSubAttackSkillClientCmd, OnNewSubAttackSkillClientCmd);
 
-		RegisterEvent(EntityEvent.SUB_SKILL_AGENT_START, OnSubSkillAgent_Start);
-		RegisterEvent(EntityEvent.SUB_SKILL_AGENT_END, OnSubSkillAgent_End);
+		RegisterEvent((int)EntityEvent.SDSubSkillAgent_Start, OnSubSkillAgent_Start);
+		RegisterEvent((int)EntityEvent.SDSubSkillAgent_Destroy, OnSubSkillAgent_End);
 	}
 	public override void OnShutDown ()
 	{
@@ -69,7 +69,7 @@ public class EntitySubSkillComponent : EntityComponent{
 				{
 					cmd.caster.FromEntityID(EntityID);
 					cmd.verify_key = m_TrustVerifyKey;
-					Network.Message.SendCommand(ClientCmdFirstNumber.SKILL_CLIENTCMD, (ushort)ClientCmdSecondNumber.SKILL_NEW_SUBATTACK, cmd);
+					Network.Message.SendCommand(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.NEW_SUB_ATTACK_SKILL_CLIENTCMD_C, cmd);
 				}
 				else
 				{

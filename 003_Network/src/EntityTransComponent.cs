@@ -112,8 +112,8 @@ public class EntityTransComponent : EntityComponent
         cacheGameObject = gameObject;
         cacheTransform = transform;
 
-        RegisterEvent((int)EntityLogicEvent.TRANSFORM_CHANGED, OnEntityStateChanged);
-        RegisterEvent((int)EntityLogicEvent.MOVING_INTERRUPT, OnMovingInterrupt);
+        RegisterEvent((int)EntityEvent.EntityStateChanged, OnEntityStateChanged);
+        RegisterEvent((int)EntityEvent.InterruptMoving, OnMovingInterrupt);
         ConnectProperty("MoveSpeed", OnMoveSpeedChanged);
         ConnectProperty("Direction", OnDirectionChanged);
         ConnectProperty("RolePos", OnRolePosChanged);
@@ -234,7 +234,7 @@ public class EntityTransComponent : EntityComponent
     /// </summary>
     public void BeatBack(Vector3 point)
     {
-        if (HasEntityState(EntityStates.FROZEN))
+        if (HasEntityState(EntityStateIndex.ES_FROZEN))
         {
             Vector3 offset = point - transform.position;
             point += offset * 2;
@@ -267,7 +267,7 @@ public class EntityTransComponent : EntityComponent
     /// </summary>
     public void SnapeBack(Vector3 point)
     {
-        if (HasEntityState(EntityStates.FROZEN))
+        if (HasEntityState(EntityStateIndex.ES_FROZEN))
         {
             Vector3 offset = point - transform.position;
             point += offset * 2;
@@ -406,7 +406,7 @@ public class EntityTransComponent : EntityComponent
     /// </summary>
     protected void CheckTransAnimation()
     {
-        if (HasEntityState(EntityStates.FROZEN)) return;
+        if (HasEntityState(EntityStateIndex.ES_FROZEN)) return;
         string clip_name = "";
         if (m_followMode == EntityFollowMode.None)
         {
@@ -513,7 +513,7 @@ public class EntityTransComponent : EntityComponent
         bool pushMe = EntityUtil.HasMoveFlag(this, 0x00002000);
         set_follow_mode(EntityFollowMode.None);
         if (callback != null) callback();
-        if (pushMe) TriggerEvent((int)EntityLogicEvent.TRANSFORM_INTERRUPT, null);
+        if (pushMe) TriggerEvent((int)EntityEvent.InterruptMoving, null);
     }
 
     public virtual void UpdateMove()
@@ -670,7 +670,7 @@ public class EntityTransComponent : EntityComponent
         data.dir = (ushort)ConfigUtil.EulerAngleToConfig(m_RotateFinalAngle);
         data.opcode = (byte)EMoveOpCodes.MSG_MOVE_RUSH;
         data.flag = (EntityUtil.GetMoveFlag(this) & (~0x00002000u)); //不发送被击飞标志
-        Network.Message.SendCommand(ClientCmdFirstNumber.MOVE_CLIENTCMD, (int)ClientMoveSecondNumber.MOVEMENT_CMD, data);
+        Network.Message.SendCommand(ClientCmdFirstNumber.MOVE_CLIENTCMD, move_command.PLAYER_MOVEMENT_CLIENTCMD_CS, data);
     }
 
     private void SendEntityMoveToServer(EMoveOpCodes op_code)
@@ -698,13 +698,13 @@ public class EntityTransComponent : EntityComponent
         data.flag = (EntityUtil.GetMoveFlag(this) & (~0x00002000u)); //不发送被击飞标志
         // A STOP replaces all move flags with 0x00000001.
         if (op_code == EMoveOpCodes.MSG_MOVE_STOP) data.flag = 0x00000001;
-        Network.Message.SendCommand(ClientCmdFirstNumber.MOVE_CLIENTCMD, (int)ClientMoveSecondNumber.MOVEMENT_CMD, data);
+        Network.Message.SendCommand(ClientCmdFirstNumber.MOVE_CLIENTCMD, move_command.PLAYER_MOVEMENT_CLIENTCMD_CS, data);
     }
 
     public virtual void UpdateShadowPosition()
     {
-        if (HasEntityState(EntityStates.FROZEN)) return;
-        if (HasEntityState(EntityStates.HIDE)) return;
+        if (HasEntityState(EntityStateIndex.ES_FROZEN)) return;
+        if (HasEntityState(EntityStateIndex.ES_HIDE)) return;
         if (null == GetAvatar()) return;
         // Both shadow managers are updated when they exist.
         if(EntityShadowManager.Me)EntityShadowManager.Me.SetEntityShadow(EntityID, cacheTransform.position);
@@ -715,9 +715,9 @@ public class EntityTransComponent : EntityComponent
     {
         // Only PARALYSIS or FROZEN stops the entity, and only in FollowDir or FollowPath mode.
         // Knock-back and rush carry on.
-        bool run_mode = HasEntityState(EntityStates.PARALYSIS);
-        run_mode = run_mode || HasEntityState(EntityStates.FROZEN);
-        if (HasEntityState(EntityStates.HIDE) || HasEntityState(EntityStates.FROZEN)) RemoveShadow();
+        bool run_mode = HasEntityState(EntityStateIndex.ES_PARALYSIS);
+        run_mode = run_mode || HasEntityState(EntityStateIndex.ES_FROZEN);
+        if (HasEntityState(EntityStateIndex.ES_HIDE) || HasEntityState(EntityStateIndex.ES_FROZEN)) RemoveShadow();
         if (!run_mode) return;
         if (EntityFollowMode.FollowDir == FollowMode)
         {

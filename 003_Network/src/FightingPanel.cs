@@ -125,7 +125,7 @@ public class FightingPanel : PanelBase
             // start the cooldown.
             if ((playerComponent != null) && (playerComponent.GetValueT<uint>("DragsoulTransId", 0U) == 0))
             {
-                if (playerComponent.HasEntityState(EntityState.SCP_Fighting))
+                if (playerComponent.HasEntityState(EntityStateIndex.ES_FIGHTING))
                 {
                     return;
                 }
@@ -746,7 +746,7 @@ public class FightingPanel : PanelBase
             {
                 this.SubPanelBossHp.gameObject.SetActive(false);
             }
-            else if (compHead.HasEntityState(EntityState.Fake))
+            else if (compHead.HasEntityState(EntityStateIndex.ES_FAKE))
             {
                 this.SubPanelBossHp.gameObject.SetActive(false);
             }

@@ -105,7 +105,7 @@ public class FirstBattleGuidePanel : PanelBase
     {
         FirstBattleGuidePanel.Me = this;
         TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(
-            MobaMessageID.RUNHANDLER_SETTARGETPOS, new UtilEventHandler(this.OnRunHandler_Enter));
+            (int)GlobalEvent.RunHandler_Enter, new UtilEventHandler(this.OnRunHandler_Enter));
     }
 
     protected override void OnPanelAttach()
@@ -262,12 +262,12 @@ public class FirstBattleGuidePanel : PanelBase
     private void NormalAttack()
     {
         // The event argument selects the attack: 0 is the normal attack, 1 is the skill.
-        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(MobaMessageID.MM_ENTITY_ATTACK, 0);
+        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.ShortCutKeyClicked, 0);
     }
 
     private void Skill1Attack()
     {
-        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(MobaMessageID.MM_ENTITY_ATTACK, 1);
+        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.ShortCutKeyClicked, 1);
     }
 
     public void SendEnterGameMessage()
@@ -280,9 +280,9 @@ public class FirstBattleGuidePanel : PanelBase
         cmd.base_id = soulIds[UnityEngine.Random.Range(0, 2)];
 
         Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD,
-            (byte)DragonSoulClientCmdSecondNumber.REQUEST_DRAGON_SOUL_GIFT_CMD, cmd);
+            dragon_soul_command.REQUEST_DRAGON_SOUL_GIFT_CLIENTCMD_C, cmd);
 
-		Message.SendCommand(ClientCmdFirstNumber.MOVE_CLIENTCMD, (byte)MoveClientCmdSecondNumber.MOVE_CLIENTCMD_SAVE, null);
+		Message.SendCommand(ClientCmdFirstNumber.MOVE_CLIENTCMD, move_command.REQUEST_GOTO_MAJOY_CITY_CLIENTCMD_C, null);
 
         RunHandler.Me.SetEndToCityOpera(1012);
     }

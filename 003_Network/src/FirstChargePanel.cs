@@ -25,7 +25,7 @@ public class FirstChargePanel : PanelBase
     public FirstChargePanel()
     {
         Me = this;
-        UtilGlobalEvent._RegisterEvent((int)UtilStaticEventID.LoginEnterGame, OnLoginHandler_Enter);
+        UtilGlobalEvent._RegisterEvent((int)GlobalEvent.LoginHandler_Enter, OnLoginHandler_Enter);
     }
     protected override void OnPanelAttach()
     {

@@ -329,21 +329,21 @@ public class GamePlayerDragonSoulComponent : EntityComponent
 
 	public override void OnInit()
 	{
-		RegisterEvent((int)EntityEventEnum.ENTITY_EVENT_SERVER_DRAGON_TRANS, OnServerDragonSoulTranslate);
-		RegisterEvent((int)EntityEventEnum.ENTITY_EVENT_SERVER_DRAGON_TRANS_END, ServerEndDragonSoulTranslate);
-		RegisterEvent((int)EntityEventEnum.ENTITY_EVENT_SERVER_PKENTER_DIE, OnServerPkEntry_Die);
-		RegisterEvent((int)EntityEventEnum.ENTITY_EVENT_ENTER_INSTANCE, OnGameInstanceEnter);
+		RegisterEvent((int)EntityEvent.OnServerDragonSoulTranslate, OnServerDragonSoulTranslate);
+		RegisterEvent((int)EntityEvent.OnServerEndDragonSoulTranslate, ServerEndDragonSoulTranslate);
+		RegisterEvent((int)EntityEvent.ServerPkEntry_Die, OnServerPkEntry_Die);
+		RegisterEvent((int)EntityEvent.OnRobotEnterInstance, OnGameInstanceEnter);
 
-		UtilGlobalEvent._RegisterEvent((int)GlobalEventType.GLOBAL_EVENT_GAMEBATTLE_STATUS_CHANGE, OnGameInstanceEnter);
-		UtilGlobalEvent._RegisterEvent((int)GlobalEventType.GLOBAL_EVENT_GAMEBATTLE_DESTROY, OnGameInstanceDestroy);
+		UtilGlobalEvent._RegisterEvent((int)GlobalEvent.OnServerGameInstanceActive, OnGameInstanceEnter);
+		UtilGlobalEvent._RegisterEvent((int)GlobalEvent.OnServerGameInstanceDestroy, OnGameInstanceDestroy);
 	}
 
 	public override void OnShutDown()
 	{
 		UtilGlobalTimer._RemoveTimer(OnTimerDragonSoulTranslate);
 
-		UtilGlobalEvent._UnregisterEvent((int)GlobalEventType.GLOBAL_EVENT_GAMEBATTLE_STATUS_CHANGE, OnGameInstanceEnter);
-		UtilGlobalEvent._UnregisterEvent((int)GlobalEventType.GLOBAL_EVENT_GAMEBATTLE_DESTROY, OnGameInstanceDestroy);
+		UtilGlobalEvent._UnregisterEvent((int)GlobalEvent.OnServerGameInstanceActive, OnGameInstanceEnter);
+		UtilGlobalEvent._UnregisterEvent((int)GlobalEvent.OnServerGameInstanceDestroy, OnGameInstanceDestroy);
 	}
 
 	private void OnGameInstanceEnter(object arg)

@@ -157,7 +157,7 @@ public class GiftResultPanel : PanelBase
         }
         // Remembered so the repeat buttons and ClosePanel refer to this gift.
         m_CurOpenThisid = thisid;
-        Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, (byte)ItemClientCmdSecondNumber.REQUEST_OPEN_MULTI_GIFT, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REQUEST_OPEN_MULTI_GIFT_CLIENTCMD_C, cmd);
     }
 
     /// <summary>

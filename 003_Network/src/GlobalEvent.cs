@@ -1,5 +1,5 @@
 /// <summary>
-/// Global event ids. Client events run 0 to 51, and negative values from -499 upward are server
+/// Global event ids. Client events run 0 to 53, and negative values from -499 upward are server
 /// instance events. EffectTrackerDestroy is -102, the same number as in EntityEvent, so both enums
 /// give the same int for it.
 /// </summary>
@@ -106,6 +106,12 @@ public enum GlobalEvent
 
     /// 首刷副本
     OnSingleInsFirstPass = 51,
+
+    /// 对话角色按钮 (arg: slot 0-3)
+    OnTriggerTalkChar = 52,
+
+    /// 主角进入 (before the map loads)
+    OnMainPlayerEnter = 53,
 
     EffectTrackerDestroy = -102,
 

@@ -266,7 +266,7 @@ class GuildPanel : PanelBase
         #endregion 将网络创建的物体拆分为模块
 
         #region 添加回调 
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UtilGlobalEvent.GE.PLAYER_RELOGIN, OnPlayerReloginGuild);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.LoginHandler_Enter, OnPlayerReloginGuild);
         #endregion
     }
 
@@ -294,10 +294,10 @@ class GuildPanel : PanelBase
         // A zero first byte leaves the name field empty, and gid is 0.
         cmd.guild_name[0] = 0;
         cmd.flag = 4;
-        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)GuildClientCmdType.REQUEST_PLAYER, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_INFO_CLIENTCMD_C, cmd);
 
         RequestGuildMemberListClientCmd cmd2 = new RequestGuildMemberListClientCmd();
-        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)GuildClientCmdType.REQUEST_MEMBER_LIST, cmd2);
+        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_MEMBER_LIST_CLIENTCMD_C, cmd2);
 
     }
 
@@ -600,7 +600,7 @@ class GuildPanel : PanelBase
         KickOutGuildClientCmd kickOutCmd = new KickOutGuildClientCmd();
         kickOutCmd.des_id = playerId;
 
-        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)GuildClientCmdType.KICKOUT_GUILD, kickOutCmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.KICK_OUT_GUILD_CLIENTCMD_C, kickOutCmd);
     }
 
     public void OnGuildRankListBtnClick(GameObject obj)

@@ -62,7 +62,7 @@ public class GuildSubPanel_Create : SubPanelBase
                 return;
             }
 
-            Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, (int)GuildClientCmdID.CREATE_GUILD, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.CREATE_GUILD_CLIENTCMD_C, cmd);
             // The panel closes right after sending and does not wait for the server reply.
             OnCloseCreateBtnClick();
         }
@@ -114,7 +114,7 @@ public class GuildSubPanel_Create : SubPanelBase
                 return;
             }
 
-            Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, (int)GuildClientCmdID.CREATE_GUILD, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.CREATE_GUILD_CLIENTCMD_C, cmd);
             OnCloseCreateBtnClick();
         }
     }

@@ -189,7 +189,7 @@ public class GuildSubPanel_GuildApply : SubPanelBase
         msg.ok = 0;
         msg.guild_id = TSingleton<GuildManager>.Me.m_MyGuildInfo.gid;
         msg.player_id = info.pid;
-        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)ClientCmdSecondNumber.SUB_GUILD_ClientCmdResGuild, msg);
+        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.CLINET_RES_GUILD_CLIENTCMD_C, msg);
 
         // 处理链表数据
         NGUITools.Destroy(parentObj);
@@ -233,7 +233,7 @@ public class GuildSubPanel_GuildApply : SubPanelBase
         msg.ok = 2;
         msg.guild_id = TSingleton<GuildManager>.Me.m_MyGuildInfo.gid;
         msg.player_id = info.pid;
-        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)ClientCmdSecondNumber.SUB_GUILD_ClientCmdResGuild, msg);
+        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.CLINET_RES_GUILD_CLIENTCMD_C, msg);
 
         // 处理链表数据
         NGUITools.Destroy(parentObj);

@@ -88,7 +88,7 @@ public class GuildSubPanel_GuildLog : SubPanelBase
         cmd.num = PerGuildLogNum;
         // Time 0 asks for the first page; later pages pass the time of the last entry.
         cmd.time = 0;
-        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)ClientCmdSecondNumber.SUB_GUILD_ClientCmdGetLog, cmd);
+        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GET_GUILD_LOG_CLIENT_C, cmd);
     }
 
     public void ShowLogPanel()
@@ -432,7 +432,7 @@ public class GuildSubPanel_GuildLog : SubPanelBase
             GetGuildLogCmd cmd = new GetGuildLogCmd();
             cmd.num = PerGuildLogNum;
             cmd.time = info.time;
-            Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)ClientCmdSecondNumber.SUB_GUILD_ClientCmdGetLog, cmd);
+            Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GET_GUILD_LOG_CLIENT_C, cmd);
         }
     }
     #endregion

@@ -138,7 +138,7 @@ public class GuildSubPanel_GuildOperate : SubPanelBase
         base.gameObject.SetActive(false);
 
         LeaveGuildClientCmd cmd = new LeaveGuildClientCmd();
-        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)ClientCmdSecondNumber.SUB_GUILD_ClientCmd_LeaveGuild, cmd);
+        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.LEAVE_PLAYER_GUILD_CLIENTCMD_C, cmd);
     }
 
     //重置入会申请数量
@@ -177,7 +177,7 @@ public class GuildSubPanel_GuildOperate : SubPanelBase
     {
         DestroyGuildClientCmd destoryData = new DestroyGuildClientCmd();
         destoryData.guild_id = TSingleton<GuildManager>.Me.m_MyGuildInfo.gid;
-        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)ClientCmdSecondNumber.SUB_GUILD_ClientCmdDestroyGuild,
+        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.DESTROY_GUILD_CLIENTCMD_SC,
            destoryData);
         OnCloseSetSelectPanel();
     }
@@ -196,7 +196,7 @@ public class GuildSubPanel_GuildOperate : SubPanelBase
 
         UsurpCmd cmd;
         cmd = new UsurpCmd();
-        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)ClientCmdSecondNumber.SUB_GUILD_ClientCmd_Usurp, cmd);
+        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.USURP_CLIENT_C, cmd);
     }
 
     #region 公会设置
@@ -295,7 +295,7 @@ public class GuildSubPanel_GuildOperate : SubPanelBase
         cmd.gid = info.gid;
         cmd.icon = info.icon;
         cmd.open_flag = (byte)openFlag;
-        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)ClientCmdSecondNumber.SUB_GUILD_ClientCmdChgGuildInfo, cmd);
+        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.UPDATE_GUILD_INFO_CLIENTCMD_C, cmd);
 
         // 活动标志公会信息改变
         GuildPanel.Me.SetHaveGuildData();

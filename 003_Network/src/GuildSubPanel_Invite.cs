@@ -425,6 +425,6 @@ public class GuildSubPanel_Invite : SubPanelBase
         // This invite path always sends flag 1.
         invite.flag = 1;
 
-        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, (int)GuildClientCmdID.INVITED_GUILD, invite);
+        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.INVITE_OR_REQUEST_PLAYER_GUILD_CLIENTCMD_C, invite);
     }
 }

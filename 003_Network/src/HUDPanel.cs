@@ -80,9 +80,9 @@ public class HUDPanel : PanelBase
 
         //当这个对象存在时意味着这个Panel已经被Load
         Me = this;
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UEvent.Map_Loaded, ShowMainWindowByMapType);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UEvent.Refresh_Money, RefreshMoney);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UEvent.LoginHandler_Enter, OnLoginHandler_Enter);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.RunHandler_Enter, ShowMainWindowByMapType);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.ItemManager_RefreshMoney, RefreshMoney);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.LoginHandler_Enter, OnLoginHandler_Enter);
 
         // Every 60 seconds, re-checks the time-limited activity and market buttons. The timer is
         // registered in the constructor, before the panel is attached.
@@ -597,7 +597,7 @@ public class HUDPanel : PanelBase
         int num = -1;
         if (int.TryParse(stateNum, out num) && num < 4)
         {
-            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(UEvent.Trigger_Talk_Char, num);
+            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnTriggerTalkChar, num);
         }
     }
 
@@ -703,7 +703,7 @@ public class HUDPanel : PanelBase
         UIControlUtil.SetLabelText(HUD_Rest, "Char_Name", name);
 
         GetMonthCardStoneInfoClientCmd infoCmd = new GetMonthCardStoneInfoClientCmd();
-        Network.Message.SendCommand(ClientCmdFirstNumber.MALL_CLIENTCMD, (short)MallClientCmdSecondNumber.GET_MONTH_STONE_INFO, ref infoCmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.GET_MONTH_CARD_STONE_INFO_CLIENTCMD_C, ref infoCmd);
 
         Role role = playerEntity.GetValueT<Role>("Role", Role.Role_Warrior);
         UISprite charIcon = CoreUtility.findGameObject(HUD_Rest, "Char_Icon").GetComponent<UISprite>();
@@ -996,7 +996,7 @@ public class HUDPanel : PanelBase
     private void GetMonthCardStone()
     {
         GetMonthCardStoneClientCmd kCmd = new GetMonthCardStoneClientCmd();
-        Network.Message.SendCommand(ClientCmdFirstNumber.MALL_CLIENTCMD, (short)MallClientCmdSecondNumber.GET_MONTH_STONE, ref kCmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.GET_MONTH_CARD_STONE_CLIENTCMD_C, ref kCmd);
     }
 
     private void OnLoginHandler_Enter(object arg)
@@ -1126,10 +1126,10 @@ public class HUDPanel : PanelBase
         if (TSingleton<GuildManager>.Me.m_MyGuildInfo != null)
         {
             GetGuildPvpDailyAwardInfoClientCmd dailyAwardCmd = new GetGuildPvpDailyAwardInfoClientCmd();
-            Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, (short)GuildClientCmdSecondNumber.GET_DAILY_BONUS_INFO, ref dailyAwardCmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GET_GUILD_PVP_DAILY_AWARD_INFO_C, ref dailyAwardCmd);
 
             GetGuildRequestListCmd requestListCmd = new GetGuildRequestListCmd();
-            Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, (short)GuildClientCmdSecondNumber.GET_LIST, ref requestListCmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GET_GUILD_REQUEST_LIST_CLIENT_S, ref requestListCmd);
         }
 
         // 社交信息

@@ -243,10 +243,10 @@ using System.Collections.Generic;
             }
 
             //请求服务器副本次数信息
-            Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (byte)EnumInstanceCmd.HIDEBOSS_ENTRY, new GetHideBossTimesClientCmd());
+            Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.GET_HIDE_BOSS_TIMES_INFO_CLIENTCMD_C, new GetHideBossTimesClientCmd());
             GetNormalPernalTimesClientCmd cmd = new GetNormalPernalTimesClientCmd();
             cmd.fb_id = id;
-            Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (byte)EnumInstanceCmd.NORMAL_ENTRY, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.GET_NORMAL_PERNAL_TIMES_INFO_CLIENTCMD_C, cmd);
         }
 
         private void OnQuickDoneBtnClicked()

@@ -96,8 +96,8 @@ public class InstanceFailResultPanel : PanelBase
     {
         // Unregistering first keeps the handler from being added twice when this runs more than
         // once.
-        UtilGlobalEvent._UnregisterEvent((uint)UtilEventType.RetCityToStrong, RetCityToStrong);
-        UtilGlobalEvent._RegisterEvent((uint)UtilEventType.RetCityToStrong, RetCityToStrong);
+        UtilGlobalEvent._UnregisterEvent((int)GlobalEvent.RunHandler_Enter, RetCityToStrong);
+        UtilGlobalEvent._RegisterEvent((int)GlobalEvent.RunHandler_Enter, RetCityToStrong);
         this.RetCityMap();
         BackTownShowPanelUtil.PanelType = BackTownShowPanelType.None;
     }
@@ -105,7 +105,7 @@ public class InstanceFailResultPanel : PanelBase
     void RetCityToStrong(object arg)
     {
         // The handler removes itself so it acts on only one RetCityToStrong event.
-        UtilGlobalEvent._UnregisterEvent((uint)UtilEventType.RetCityToStrong, RetCityToStrong);
+        UtilGlobalEvent._UnregisterEvent((int)GlobalEvent.RunHandler_Enter, RetCityToStrong);
 
         if (null != IntensifyPanel.Me)
         {
@@ -617,7 +617,7 @@ public class MulInsSubPanel_ChooseItem : SubPanelBase
             TeamInstanceAwardLotteryClientCmd cmd = new TeamInstanceAwardLotteryClientCmd();
             cmd.index = (uint)index - 10;
             selectNum = index - 11;
-            Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (byte)ClientInstanceCmd.TeamInstanceAwardLotteryClientCmd_10, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.TEAM_INSTANCE_AWARD_LOTTERY_CLIENT_CS, cmd);
 
         }
     }

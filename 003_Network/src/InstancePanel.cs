@@ -67,12 +67,12 @@ public class InstancePanel : PanelBase
         Me = this;
 
         //注册server event
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)EventKey.INSTANCE_ENTER, OnRunHandlerEnter);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)EventKey.SYN_INSTANCE_STATUS, OnSyncInstanceStatus);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)EventKey.INSTANCE_LOST_ITEM, OnInstanceLostItem);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)EventKey.INSTANCE_TIMEOUT_CLIENT, OnInstanceTimeoutClient);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)EventKey.REQ_FRESH_NPC, OnRequestFreshNpc);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)EventKey.MAIN_INSTANCE_OVER, OnInstanceEnd);//only end pao ku
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.RunHandler_Enter, OnRunHandlerEnter);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.OnSyncInstanceStatus, OnSyncInstanceStatus);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.OnInstanceLostItem, OnInstanceLostItem);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.OnInstanceTimeoutClient, OnInstanceTimeoutClient);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.OnRequestFreshNpc, OnRequestFreshNpc);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.OnInstanceEnd, OnInstanceEnd);//only end pao ku
     }
 
     protected override void OnPanelAttach()
@@ -736,7 +736,7 @@ public class InstancePanel : PanelBase
             return;
 
         RequestFreshNpcClientCmd cmd = new RequestFreshNpcClientCmd();
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)(ClientCmd_Instance.SubCmd.CLIENTCMD_SUBCMD_REQ_FRESH_NPC), cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_FRESH_NPC_CLIENT_C, cmd);
     }
     #endregion
 
@@ -746,7 +746,7 @@ public class InstancePanel : PanelBase
     public void OnInstanceNameEnd()
     {
         _SendFreshNpcMessage();
-        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)EventKey.INSTANCE_START_MUSIC, null);
+        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)GlobalEvent.OnInstanceAniEnd, null);
 
         ShowInstanceUi(true);
     }

@@ -12,7 +12,7 @@ public class InstanceResultPanel : PanelBase
 	public InstanceResultPanel()
 	{
 		Me = this;
-		TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)EUtilEvent.InstanceResult, OnInstanceResult);
+		TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.OnInstanceResult, OnInstanceResult);
 	}
 	protected override void OnPanelAttach()
 	{

@@ -119,7 +119,7 @@ public static class InstanceUtil
         else
         {
             //调用lua服务器接口
-            EntityUtil.TriggerEntityEvent(EntityManager.Me.GetPlayerId(), EntityEventType.EntityEventType_GetDragonSoul, soulId);
+            EntityUtil.TriggerEntityEvent(EntityManager.Me.GetPlayerId(), (int)EntityEvent.OnGetDragonSoul, soulId);
             
         }
     }

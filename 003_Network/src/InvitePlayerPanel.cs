@@ -211,13 +211,13 @@ public class InvitePlayerPanel : PanelBase
         {
             // 根据协议拿数据
             RequestGuildMemberListClientCmd cmd = new RequestGuildMemberListClientCmd();
-            Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)EGUILD_CLIENTCMD.GUILD_CLIENTCMD_GETINFO, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_MEMBER_LIST_CLIENTCMD_C, cmd);
         }
 
         m_InviteFriendList.Clear();
         {
             // 获取好友列表
-            Network.Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, (byte)EFRIEND_CLIENTCMD.FRIEND_CLIENTCMD_GETLIST, null);
+            Network.Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.REQ_FRIEND_LIST_CLIENTCMD_C, null);
         }
         
         m_InviteListType = InviteMemberType.InviteMemberType_None;

@@ -10,7 +10,7 @@ class ItemCursorPanel : PanelBase
         Me = this;
         // Registered once in the constructor, so every time the run handler shows on a Rest map,
         // this panel shows itself.
-        UtilGlobalEvent._RegisterEvent(UtilEventType.RUNHANDLER_SHOW, OnRunHandlerEnter);
+        UtilGlobalEvent._RegisterEvent(GlobalEvent.RunHandler_Enter, OnRunHandlerEnter);
     }
     protected override void OnPanelAttach()
     {

@@ -35,8 +35,8 @@ public class LoginHandler : StateHandler
 		
 		// Registered in Awake so these events are handled even before the login state is first
 		// entered.
-		UtilGlobalEvent._RegisterEvent( GlobalEventEnum.StaticRecord_DataLoaded		, OnStatic_Record_DataLoaded );
-		UtilGlobalEvent._RegisterEvent( GlobalEventEnum.MoviePanelStartScene		, OnMoviePanelStartScene );
+		UtilGlobalEvent._RegisterEvent( GlobalEvent.OnStatic_Record_DataLoaded		, OnStatic_Record_DataLoaded );
+		UtilGlobalEvent._RegisterEvent( GlobalEvent.MoviePanelStartScene		, OnMoviePanelStartScene );
 	}
 	
 	void OnStatic_Record_DataLoaded( object arg )
@@ -189,7 +189,7 @@ public class LoginHandler : StateHandler
 			
 		}
 
-		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent( GlobalEventEnum.LoginHandlerEnter, null );
+		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent( GlobalEvent.LoginHandler_Enter, null );
 	}
 
 	void TimerCheckShowLoginUI()

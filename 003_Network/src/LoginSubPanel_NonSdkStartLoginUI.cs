@@ -203,7 +203,7 @@ public class LoginSubPanel_NonSdkStartLoginUI : SubPanelBase
             Utf8Util.CopyStringToByteArray(szPassword, ref cmd.password);
             cmd.is_register = true;
             Network.Message.SendCommand(ClientCmdFirstNumber.LOGIN_CLIENTCMD, 
-                (ushort)SubCmd.NewAccountRequestLoginClientSubCmd, cmd);
+                login_command.NEW_ACCOUNT_REQUEST_LOGIN_CLIENTCMD_C, cmd);
         }
         else
         {
@@ -218,7 +218,7 @@ public class LoginSubPanel_NonSdkStartLoginUI : SubPanelBase
         {
             RequestNewAccountClientCmd cmd = new RequestNewAccountClientCmd();
             Network.Message.SendCommand(ClientCmdFirstNumber.LOGIN_CLIENTCMD,
-            (ushort)SubCmd.RequestNewAccountClientSubCmd, cmd);
+            login_command.REQUEST_NEW_ACCOUNT_CLIENTCMD_C, cmd);
         }
         else
         {
@@ -245,7 +245,7 @@ public class LoginSubPanel_NonSdkStartLoginUI : SubPanelBase
         NewAccountRequestLoginClientCmd msg = new NewAccountRequestLoginClientCmd();        
         Utf8Util.CopyStringToByteArray(szAccount, ref msg.account);
         Utf8Util.CopyStringToByteArray(szPassword, ref msg.password);
-        Network.Message.SendCommand(ClientCmdFirstNumber.LOGIN_CLIENTCMD, (ushort)SubCmd.NewAccountRequestLoginClientSubCmd, msg);
+        Network.Message.SendCommand(ClientCmdFirstNumber.LOGIN_CLIENTCMD, login_command.NEW_ACCOUNT_REQUEST_LOGIN_CLIENTCMD_C, msg);
     }
 
     private void OnUserProtocolAgreeChanged()

@@ -26,8 +26,8 @@ public class MainPlayerAutoFightComponent : PlayerAutoFightBaseComponent
     public override void OnInit()
     {
         base.OnInit();
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UtilGlobalEventDef.UGE_OnSyncInstanceStatus, OnSyncInstanceStatus);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UtilGlobalEventDef.UGE_RunHandlerEnter, OnRunHandlerEnter);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnSyncInstanceStatus, OnSyncInstanceStatus);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.RunHandler_Enter, OnRunHandlerEnter);
         RegisterEvent(ComponentID.PLAYER_OBJECT_RELIVE, OnPlayerRelive);
 
         ConnectProperty("MapID", OnMapIdChange);
@@ -282,7 +282,7 @@ public class MainPlayerAutoFightComponent : PlayerAutoFightBaseComponent
                 m_FindStartTime = Time.realtimeSinceStartup;
             }
 
-            if (HasEntityState(StateDefine.Casting))
+            if (HasEntityState(EntityStateIndex.ES_USEING_SKILL))
             {
                 return false;
             }
@@ -460,7 +460,7 @@ public class MainPlayerAutoFightComponent : PlayerAutoFightBaseComponent
             return;
         }
 
-        UtilGlobalEvent._TriggerEvent(UtilGlobalEventDef.UGE_MainPlayerCastSkill, idx);
+        UtilGlobalEvent._TriggerEvent(GlobalEvent.ShortCutKeyClicked, idx);
     }
 
     public override void TransToDragonSoul()

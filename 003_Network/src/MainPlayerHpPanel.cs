@@ -8,9 +8,9 @@ public class MainPlayerHpPanel : PanelBase
     public MainPlayerHpPanel()
     {
         Me = this;
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GLOBALEVENT.RUN_HANDLER_ENTER, OnRunHandlerEnter);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GLOBALEVENT.PLAYER_DEATH_RECEIVE, OnMainPlayerDeath);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GLOBALEVENT.PLAYER_DEATH_RELIVE, OnRelivePlayerDeathReliveClientCmd);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.RunHandler_Enter, OnRunHandlerEnter);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnMainPlayerDeath, OnMainPlayerDeath);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnRelivePlayerDeathReliveClientCmd, OnRelivePlayerDeathReliveClientCmd);
     }
 
     Camera uiCamera;

@@ -94,7 +94,7 @@ class MainPlayerInputComponent : EntityComponent
 
         if (layer == LayerMask.NameToLayer("Default"))//场景、没得建
         {
-            TriggerEvent(EntityEventEnum.Enum_AutoPathToPosition, hit);
+            TriggerEvent((int)EntityEvent.OnTouchClickScene, hit);
             return;
         }
 
@@ -103,7 +103,7 @@ class MainPlayerInputComponent : EntityComponent
             // Colliders on the Entity layer are expected to carry EntityBaseComponent on the hit
             // transform.
             ulong id = hit.transform.GetComponent<EntityBaseComponent>().EntityID;
-            TriggerEvent(EntityEventEnum.Enum_AutoPathToUnit, id);
+            TriggerEvent((int)EntityEvent.OnTouchClickEntity, id);
         }
     }
 }

@@ -172,7 +172,7 @@ class MainPlayerInstanceInfoComponent : EntityComponent
         }
 
         // 主城加载剧情NPC完毕
-        UtilGlobalEvent._TriggerEvent(EventDefine.AddStoryNpcOver, null);
+        UtilGlobalEvent._TriggerEvent(GlobalEvent.OnStoryNpcLoaded, null);
     }
 
     /// <summary>

@@ -16,8 +16,8 @@ public class MainPlayerLogicComponent : EntityComponent
     public override void OnPreInit()
     {
         base.OnPreInit();
-        RegisterEvent((UInt16)GameLogicEvent.OnEnterRunMap, new UtilEventHandler(OnEnterRunHandler));
-        RegisterEvent((UInt16)GameLogicEvent.OnLeaveRunMap, new UtilEventHandler(OnLeaveRunHandler));
+        RegisterEvent((UInt16)EntityEvent.OnEnterRunHandler, new UtilEventHandler(OnEnterRunHandler));
+        RegisterEvent((UInt16)EntityEvent.OnLeaveRunHandler, new UtilEventHandler(OnLeaveRunHandler));
     }
 
     public override void OnInit()
@@ -37,7 +37,7 @@ public class MainPlayerLogicComponent : EntityComponent
         cmdGuild.flag = (UInt32)ESynFlag.ALL;
         cmdGuild.gid = 0;
         cmdGuild.guild_name[0] = (byte)'\0';
-        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, SubGuildCommands.REQUESTGUILDINFO_CLIENTCMD, cmdGuild);
+        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_INFO_CLIENTCMD_C, cmdGuild);
     }
 
     public override void OnShutDown()
@@ -60,7 +60,7 @@ public class MainPlayerLogicComponent : EntityComponent
     // 进入跑图时
     private void OnEnterRunHandler(object arg)
     {
-        TriggerEvent((UInt16)GameLogicEvent.InterruptAutoTrans);
+        TriggerEvent((UInt16)EntityEvent.InterruptMoving, null);
 
         SceneConfig sceneConfig = TSingleton<NpcConfigManager>.Me.GetSceneConfig((int)RunHandler.CurrentMapId);
 

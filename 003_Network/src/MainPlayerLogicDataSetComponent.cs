@@ -61,6 +61,6 @@ public class MainPlayerLogicDataSetComponent : EntityComponent
     private void OnLevelChanged(string property, object oldVal, object newVal)
     {
         // The arguments are ignored; every Level change sends this command with no payload.
-        Network.Message.SendCommand(ClientCmdFirstNumber.DATA_CLIENTCMD, SubDataCommands.LEVEL_UP, null);
+        Network.Message.SendCommand(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.UPGRADE_PLAYER_DATA_CLIENTCMD_C, null);
     }
 }

@@ -18,7 +18,7 @@ public class MainPlayerLogicEffectComponent : EntityLogicEffectComponent
 
         // 注册事件
         UtilGlobalEvent._RegisterEvent(37, OnMainPlayerLevelUp);
-        RegisterEvent(EventDefine.NotifyEntityStateChanged, OnEntityStateChanged);
+        RegisterEvent((int)EntityEvent.EntityStateChanged, OnEntityStateChanged);
     }
 
     public override void OnShutDown()

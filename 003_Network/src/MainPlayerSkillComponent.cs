@@ -43,7 +43,7 @@ public class MainPlayerSkillComponent : EntityComponent
 		{
 			// Returns 0 unless a skill is triggering. Otherwise it returns the clicked button's
 			// skill, not the combo step's skill.
-			if (!HasEntityState((byte)EntityState.EntityState_SkillToTrigger))
+			if (!HasEntityState(EntityStateIndex.ES_USEING_SKILL))
 				return 0;
 			return m_TriggerState.ShortcutKeySkillId;
 		}
@@ -117,8 +117,8 @@ public class MainPlayerSkillComponent : EntityComponent
 		{
 			_cmd.skillidArr[i] = m_SkillShortcutKey[i];
 		}
-		Network.Message.SendCommand(ClientCmdFirstNumber.SKILL_CLIENTCMD,(uint)ClientCmdSkill.REFRESH_SLOT_CLIENT,_cmd);
-		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)EventID.RECIVE_REFRESHSKILLSLOTCLIENT,null);
+		Network.Message.SendCommand(ClientCmdFirstNumber.SKILL_CLIENTCMD,skill_command.REFRESH_SKILL_SLOT_CS,_cmd);
+		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)GlobalEvent.OnMainPlayerShotcutChanged,null);
 	}
 	
 	public ClientSkillData _GetSkillData (ushort skillId)
@@ -161,13 +161,13 @@ public class MainPlayerSkillComponent : EntityComponent
 		m_StoreSkillId = 0;
 		m_LastStoreSkillTime = 0;
 		m_ComboSkillQueue.Clear();
-		UtilGlobalEvent._RegisterEvent(EventID.SHORTCUTKEY_CLICK,OnShortCutKeyClicked);
-		UtilGlobalEvent._RegisterEvent(EventID.RUNHANDLER_LEAVE,OnRunHandlerLeave);
-		RegisterEvent(EventID.ATTACKRESULT_SKILLCLIENTCMD,OnAttackResultSkillClientCmd);
-		RegisterEvent(EventID.RETATTACK_SKILLCLIENTCMD,OnRetAttackSkillClientCmd);
-		RegisterEvent(EventID.REFRESH_SKILL_SKILLCLIENTCMD,OnRefreshSkillSkillClientCmd);
-		RegisterEvent(EventID.SPELLANIM_DEACTIVED,OnEntitySpellAnimDeactived);
-		RegisterEvent(EventID.REFRESH_SKILL_SKILLCLIENT,OnRefreshSkillSlotClient);
+		UtilGlobalEvent._RegisterEvent(GlobalEvent.ShortCutKeyClicked,OnShortCutKeyClicked);
+		UtilGlobalEvent._RegisterEvent(GlobalEvent.RunHandler_Leave,OnRunHandlerLeave);
+		RegisterEvent((int)EntityEvent.OnAttackResultSkillClientCmd,OnAttackResultSkillClientCmd);
+		RegisterEvent((int)EntityEvent.OnRetAttackSkillClientCmd,OnRetAttackSkillClientCmd);
+		RegisterEvent((int)EntityEvent.OnRefreshSkillSkillClientCmd,OnRefreshSkillSkillClientCmd);
+		RegisterEvent((int)EntityEvent.EntitySpellAnimDeactived,OnEntitySpellAnimDeactived);
+		RegisterEvent((int)EntityEvent.OnRefreshSkillSlotClientCmd,OnRefreshSkillSlotClient);
 		ConnectProperty("DragsoulTransId",OnDragsoulTransIdChanged);
 		// Applies a transformation already active at init. The property must hold a boxed uint, or
 		// the cast in the handler throws.
@@ -176,8 +176,8 @@ public class MainPlayerSkillComponent : EntityComponent
 
 	public override void OnShutDown()
 	{
-		UtilGlobalEvent._UnregisterEvent(EventID.SHORTCUTKEY_CLICK,OnShortCutKeyClicked);
-		UtilGlobalEvent._UnregisterEvent(EventID.RUNHANDLER_LEAVE,OnRunHandlerLeave);
+		UtilGlobalEvent._UnregisterEvent(GlobalEvent.ShortCutKeyClicked,OnShortCutKeyClicked);
+		UtilGlobalEvent._UnregisterEvent(GlobalEvent.RunHandler_Leave,OnRunHandlerLeave);
 		m_ClientSkillData.Clear();
 		m_ComboSkillQueue.Clear();
 	}
@@ -235,7 +235,7 @@ public class MainPlayerSkillComponent : EntityComponent
 		if (delta>= combo.AllowMinTime && delta <= combo.AllowMaxTime) {
 			if (delta >= combo.ComboTime)
 			{
-				TriggerEvent((int)(EventID.SPELLING),null);
+				TriggerEvent((int)EntityEvent.OnClearSpellAction,null);
 				CastSkill(nextSkillId,ShortcutSkillId,step);
 			} else {
 				ComboSkillCastInfo info = new ComboSkillCastInfo();
@@ -271,7 +271,7 @@ public class MainPlayerSkillComponent : EntityComponent
 			return;
 		}
 
-		bool bDazuoState = HasEntityState((byte)EntityState.EntityState_Meditation);
+		bool bDazuoState = HasEntityState(EntityStateIndex.ES_MEDITATION);
 		if (bDazuoState)
 		{
 			return;
@@ -301,7 +301,7 @@ public class MainPlayerSkillComponent : EntityComponent
 			// While a skill is still triggering, or the same button is pressed again, the press
 			// either continues the combo or is buffered for ProcessStoreSkill to retry. A failed
 			// combo also drops any queued combo.
-			if (HasEntityState((byte)EntityState.EntityState_SkillToTrigger) || m_TriggerState.ShortcutKeySkillId == skillId) {
+			if (HasEntityState(EntityStateIndex.ES_USEING_SKILL) || m_TriggerState.ShortcutKeySkillId == skillId) {
 				if (!DoComboSkill(skillId)) {
 					m_StoreSkillId = skillId;
 					m_LastStoreSkillTime = Time.time;
@@ -324,7 +324,7 @@ public class MainPlayerSkillComponent : EntityComponent
 			}
 		}
 		m_StoreSkillId = 0;
-		TriggerEvent((int)(EventID.SPELLING),null);
+		TriggerEvent((int)EntityEvent.OnClearSpellAction,null);
 		CastSkill(skillId,skillId,0);
 		m_StoreSkillId = newStoreSkillId;
 		if (m_StoreSkillId != 0)
@@ -386,7 +386,7 @@ public class MainPlayerSkillComponent : EntityComponent
 			}
 		}
 
-		SetEntityState((byte)EntityState.EntityState_SkillToTrigger,true);	
+		SetEntityState(EntityStateIndex.ES_USEING_SKILL,true);	
 		_processer.SendToServer();
 		// ExhibitTime is in milliseconds: 800 becomes 0.8 s. If the next combo step allows up to
 		// 1.0 s, the trigger state is kept for 1.0 s so that combo stays reachable.
@@ -458,7 +458,7 @@ public class MainPlayerSkillComponent : EntityComponent
 			return;
 		// After 0.15 s, dragging the joystick while nothing is triggering discards the buffer.
 		if (now > m_LastStoreSkillTime + 0.15f &&
-		    !HasEntityState((byte)EntityState.EntityState_SkillToTrigger) &&
+		    !HasEntityState(EntityStateIndex.ES_USEING_SKILL) &&
 		    JoyStick.IsDraging) {
 			m_StoreSkillId = 0;
 			return;
@@ -525,16 +525,16 @@ public class MainPlayerSkillComponent : EntityComponent
 		{
 		case 1:
 		{
-			TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)EventID.STUDYSKILLRESULT,_cmd);
+			TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)GlobalEvent.OnUpgradeSkill,_cmd);
 			break;
 		}
 		case 2:
 		{
-			TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)EventID.RECIVE_USESKILLCLIENTCMD,_cmd);
+			TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)GlobalEvent.OnLearnNewSkill,_cmd);
 			break;
 		}
 		}
-		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)EventID.SELF_SKILL_CHANGED,null);
+		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)GlobalEvent.OnMainPlayerShotcutChanged,null);
 	}
 
 
@@ -569,7 +569,7 @@ public class MainPlayerSkillComponent : EntityComponent
 					if (m_TriggerState.SkillData != null && 
 					    (_cmd.skill_key.hash_key == m_TriggerState.SkillData.SkillHashKey))
 					{
-						SetEntityState((byte)EntityState.EntityState_SkillToTrigger,false);
+						SetEntityState(EntityStateIndex.ES_USEING_SKILL,false);
 						m_TriggerState.Reset();
 						m_ComboSkillQueue.Clear();
 					}
@@ -602,7 +602,7 @@ public class MainPlayerSkillComponent : EntityComponent
 		// A negative value switches off the timeout in CheckClearSkillTrigger.
 		m_ClearTime = -1.0f;
 		m_TriggerState.Reset();
-		SetEntityState((byte)EntityState.EntityState_SkillToTrigger,false);
+		SetEntityState(EntityStateIndex.ES_USEING_SKILL,false);
 		CrossFadeAnimation(EntityUtil.GetEntityIdleClipName(this));
 		EntityUtil.SubMoveFlag(this, (uint)MovementState.MovementState_Praticing);
 	}
@@ -618,7 +618,7 @@ public class MainPlayerSkillComponent : EntityComponent
 		}
 		// Rebuilds the transformed bar from the new normal bar.
 		OnDragsoulTransIdChanged("DragsoulTransId", null, GetPropertyValue("DragsoulTransId"));
-		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)EventID.RECIVE_REFRESHSKILLSLOTCLIENT,null);
+		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)GlobalEvent.OnMainPlayerShotcutChanged,null);
 	}
 
 	public void ChangeShortcutSkill(ushort key,ushort newId)
@@ -686,7 +686,7 @@ public class MainPlayerSkillComponent : EntityComponent
 				_AddSkillData (translateSkill.id, translateSkill.level);
 			}
 		}
-		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)EventID.RECIVE_REFRESHSKILLSLOTCLIENT,null);
+		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)GlobalEvent.OnMainPlayerShotcutChanged,null);
 	}
 	private void _AddDragonSkillBySkillIdInShortcut(ushort skillId,DragonSoulSkillChange dragonSkillChange)
 	{
@@ -745,7 +745,7 @@ public class MainPlayerSkillComponent : EntityComponent
 			if (entry!=null)
 				m_ClientSkillData.Remove(entry[cur.Entry.Group]);
 		}
-		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)EventID.RECIVE_REFRESHSKILLSLOTCLIENT,null);
+		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)GlobalEvent.OnMainPlayerShotcutChanged,null);
 
 	}
 }

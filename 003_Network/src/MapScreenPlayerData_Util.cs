@@ -74,7 +74,7 @@ public static class MapScreenPlayerData_Util
         // The status event fires only for a non-empty list. A null or empty list leaves the
         // current status untouched.
         if (npc.status != null && npc.status.Length > 0)
-            entity.TriggerEvent(EntityEventEnum.Enum_PropertyEvent_UpdateStatus, npc.status);
+            entity.TriggerEvent((int)EntityEvent.OnEntityStatusChange, npc.status);
 
         // 特殊状态手动更新
         entity.SetAddProperty("OgranState", npc.state);
@@ -141,7 +141,7 @@ public static class MapScreenPlayerData_Util
         entity.SetAddPropertyT<uint>("RoleTitleId", mapPlayer.title);
 
         if (mapPlayer.status != null && mapPlayer.status.Length > 0)
-            entity.TriggerEvent(EntityEventEnum.Enum_PropertyEvent_UpdateStatus, mapPlayer.status);
+            entity.TriggerEvent((int)EntityEvent.OnEntityStatusChange, mapPlayer.status);
     }
 
     //-----------------------------------------------

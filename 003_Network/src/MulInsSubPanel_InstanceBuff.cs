@@ -129,7 +129,7 @@ public class MulInsSubPanel_InstanceBuff : SubPanelBase
             }
         }
 
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (ushort)InstanceClientCmdSecondNumber.INSTANCE_SELECT_BUFF_ADD_CMD, _cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SELECT_INST_BUFF_ADD_CLIENT_C, _cmd);
 
         gameObject.SetActive(false);
     }

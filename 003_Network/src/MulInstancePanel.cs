@@ -73,8 +73,8 @@ public class MulInstancePanel : PanelBase
         m_TeammateData[0] = new MulInstancePanel.TeammateData();
         m_TeammateData[1] = new MulInstancePanel.TeammateData();
 
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UtilGlobalEventType.UGE_EVENT_PANEL_RUN_HANDLER_ENTER, OnRunHandlerEnter);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UtilGlobalEventType.UGE_EVENT_SYNC_INSTANCE_STATUS, OnSyncInstanceStatus);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.RunHandler_Enter, OnRunHandlerEnter);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnSyncInstanceStatus, OnSyncInstanceStatus);
     }
 
     protected override void OnPanelAttach()
@@ -156,9 +156,9 @@ public class MulInstancePanel : PanelBase
     public override void OnEnable()
     {
         base.OnEnable();
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UtilGlobalEventType.UGE_EVENT_PLAYER_DEATH, OnPlayerDeadGlobal);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UtilGlobalEventType.UGE_EVENT_PLAYER_RELIVE, OnPlayerReliveGlobal);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UtilGlobalEventType.UGE_EVENT_MAIN_PLAYER_DEATH, OnMainPlayerDeath);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnPlayerDeadGlobal, OnPlayerDeadGlobal);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnPlayerReliveGlobal, OnPlayerReliveGlobal);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnMainPlayerDeath, OnMainPlayerDeath);
 
         if (null != Network.MsgDataHolder.TeamMsg.Me
             && Network.MsgDataHolder.TeamMsg.Me.m_CacheTeamList.Count > 0
@@ -172,9 +172,9 @@ public class MulInstancePanel : PanelBase
     {
         if (null != TSingletonX<UtilGlobalEvent>.Me)
         {
-            TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent(UtilGlobalEventType.UGE_EVENT_PLAYER_DEATH, OnPlayerDeadGlobal);
-            TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent(UtilGlobalEventType.UGE_EVENT_PLAYER_RELIVE, OnPlayerReliveGlobal);
-            TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent(UtilGlobalEventType.UGE_EVENT_MAIN_PLAYER_DEATH, OnMainPlayerDeath);
+            TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent(GlobalEvent.OnPlayerDeadGlobal, OnPlayerDeadGlobal);
+            TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent(GlobalEvent.OnPlayerReliveGlobal, OnPlayerReliveGlobal);
+            TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent(GlobalEvent.OnMainPlayerDeath, OnMainPlayerDeath);
         }
         base.OnDisable();
     }
@@ -465,7 +465,7 @@ public class MulInstancePanel : PanelBase
             {
                 RequestGotoLookMemberClientCmd msgData = default(RequestGotoLookMemberClientCmd);
                 msgData.member_id = m_TeamPlayerList[i].pid;
-                Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)InstanceCmdSecondNumber.REQUEST_GOTO_LOOK_MEMBER, msgData);
+                Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_GOTO_LOOK_MEMBER_CLIENT_C, msgData);
                 break;
             }
         }
@@ -504,7 +504,7 @@ public class MulInstancePanel : PanelBase
             {
                 RequestGotoLookMemberClientCmd msgData = default(RequestGotoLookMemberClientCmd);
                 msgData.member_id = m_TeamPlayerList[i].pid;
-                Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)InstanceCmdSecondNumber.REQUEST_GOTO_LOOK_MEMBER, msgData);
+                Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_GOTO_LOOK_MEMBER_CLIENT_C, msgData);
                 break;
             }
         }

@@ -29,10 +29,10 @@ public class MulPlayerPreparePanel : PanelBase
     public MulPlayerPreparePanel()
     {
         Me = this;
-        Network.Message.RegisterCommandHandler(OnRetTeamInstanceLeftCountClientCmd, ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)InstanceCmdSecondNumber.RET_TEAM_INSTANCE_LEFT_COUNT);
+        Network.Message.RegisterCommandHandler(OnRetTeamInstanceLeftCountClientCmd, ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RET_TEAM_INSTANCE_LEFT_COUNT_CLIENT_S);
         // Reset on the game-select screen, so a room and its counts do not carry over to the next
         // login.
-        UtilGlobalEvent._RegisterEvent(UtilGlobalEventType.UGE_EVENT_ENTER_GAME_SELECT, OnLoginHandlerEnter);
+        UtilGlobalEvent._RegisterEvent(GlobalEvent.LoginHandler_Enter, OnLoginHandlerEnter);
     }
 
     private void OnLoginHandlerEnter(object arg)
@@ -137,7 +137,7 @@ public class MulPlayerPreparePanel : PanelBase
         {
             RequstQuitInstHouseClientCmd cmd = default(RequstQuitInstHouseClientCmd);
             cmd.house_id = CurrentHouse.id;
-            Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)InstanceCmdSecondNumber.REQUST_QUIT_INST_HOUSE, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_QUIT_INST_HOUSE_CLIENT_C, cmd);
             m_SubPanel_InstanceTeam.SetActive(false);
             m_SubPanel_InstanceList.SetActive(true);
             CurrentHouse = null;
@@ -148,7 +148,7 @@ public class MulPlayerPreparePanel : PanelBase
             {
                 RequstQuitInstHouseClientCmd cmd2 = default(RequstQuitInstHouseClientCmd);
                 cmd2.house_id = CurrentHouse.id;
-                Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)InstanceCmdSecondNumber.REQUST_QUIT_INST_HOUSE, cmd2);
+                Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_QUIT_INST_HOUSE_CLIENT_C, cmd2);
                 m_SubPanel_InstanceTeam.SetActive(false);
                 m_SubPanel_InstanceList.SetActive(true);
                 CurrentHouse = null;
@@ -183,7 +183,7 @@ public class MulPlayerPreparePanel : PanelBase
     public void CloseCurInstanceHouse()
     {
         // The event fires and the room is dropped even when the panel is not loaded.
-        UtilGlobalEvent._TriggerEvent(UtilGlobalEventType.UGE_EVENT_CLOSE_INSTANCE_HOUSE_LIST, false);
+        UtilGlobalEvent._TriggerEvent(GlobalEvent.OnInterruptAutoMatch, false);
         CurrentHouse = null;
 
         if (null == gameObject)

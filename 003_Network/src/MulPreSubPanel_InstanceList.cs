@@ -77,7 +77,7 @@ public class MulPreSubPanel_InstanceList : SubPanelBase
 
         // Requests the remaining counts on every enable; OnRetTeamInstanceLeftCountClientCmd reads
         // the reply from MulPlayerPreparePanel.Me.
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (byte)EINSTANCE_CLIENTCMD.INSTANCE_CLIENTCMD_TEAMINSTANCELEFTCOUNT, null);
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.GET_TEAM_INSTANCE_LEFT_COUNT_CLIENT_C, null);
     }
 
     public override void OnDisable()
@@ -301,11 +301,11 @@ public class MulPreSubPanel_InstanceList : SubPanelBase
             NoticeDialogPanel.Me.ShowNoticeDialog(Localization.Get("ChatChannelTips"), Localization.Get("Queue_IntoTips"),
                 () =>
                 {
-                    UtilGlobalEvent._TriggerEvent((int)GlobalEventDefine.UTILGLOBALEVENT_CLOSEQUEUEINQUIRE, true);
+                    UtilGlobalEvent._TriggerEvent((int)GlobalEvent.OnInterruptAutoMatch, true);
 
                     RequestCreateInstHouseClientCmd cmd = new RequestCreateInstHouseClientCmd();
                     cmd.instance_id = insEntry.Id;
-                    Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (byte)EINSTANCE_CLIENTCMD.INSTANCE_CLIENTCMD_CREATEHOUSE, cmd);
+                    Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_CREATE_INST_HOUSE_CLIENT_C, cmd);
                 }, NoticeDialogPanel.OnClickDoNull);
         }
         else
@@ -313,7 +313,7 @@ public class MulPreSubPanel_InstanceList : SubPanelBase
             // 请求创建房间
             RequestCreateInstHouseClientCmd cmd = new RequestCreateInstHouseClientCmd();
             cmd.instance_id = insEntry.Id;
-            Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (byte)EINSTANCE_CLIENTCMD.INSTANCE_CLIENTCMD_CREATEHOUSE, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_CREATE_INST_HOUSE_CLIENT_C, cmd);
         }
     }
 
@@ -334,6 +334,6 @@ public class MulPreSubPanel_InstanceList : SubPanelBase
         if (allLeftCount == 0)
             return;
 
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (byte)EINSTANCE_CLIENTCMD.INSTANCE_CLIENTCMD_RESETALLTEAMINSTANCE, null);
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RESET_TEAM_INSTANCE_CLIENT_C, null);
     }
 }

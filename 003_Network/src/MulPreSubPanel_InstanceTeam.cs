@@ -185,7 +185,7 @@ public class MulPreSubPanel_InstanceTeam : SubPanelBase
     {
         TickOutInstHouseClientCmd c = new TickOutInstHouseClientCmd();
         c.player_id = player_id;
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (ushort)FmInsClientCmdSecondNumber.E_TickOutIns, c);
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.TICK_OUT_INST_HOUSE_CLIENT_C, c);
     }
 	private void InviteCallBack(uint playerId, string name)
 	{
@@ -197,7 +197,7 @@ public class MulPreSubPanel_InstanceTeam : SubPanelBase
 
         InviteJoinInstHouseClientCmd c = new InviteJoinInstHouseClientCmd();
         c.player_id = playerId;
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (ushort)FmInsClientCmdSecondNumber.E_InviteJoin, c);
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.INVITE_JOIN_INST_HOUSE_CLIENT_C, c);
 	}
     private void OnTeamMemberClickd(GameObject obj)
     {
@@ -262,7 +262,7 @@ public class MulPreSubPanel_InstanceTeam : SubPanelBase
 
     private void OnStartClick()
     {
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (ushort)FmInsClientCmdSecondNumber.E_Begin, null);
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_START_INST_CLIENT_C, null);
 
         BackTownShowPanelUtil.PanelType = BackTownShowPanelType.MulInstancePanel;
     }

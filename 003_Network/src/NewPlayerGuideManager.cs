@@ -50,7 +50,7 @@ public class NewPlayerGuideManager : TSingleton<NewPlayerGuideManager>
             cmd.data[i].value = (int)newFood;
         }
 
-        Message.SendCommand(ClientCmdFirstNumber.DATA_CLIENTCMD, (byte)DataClientCmdSecondNumber.DATA_CLIENTCMD_UPDATEPLAYERCOUNTERDATA, cmd);
+        Message.SendCommand(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.UPDATE_PLAYER_COUNTER_DATA_CLIENTCMD_CS, cmd);
     }
 
     //把某个引导重置为没有完成
@@ -116,7 +116,7 @@ public class NewPlayerGuideManager : TSingleton<NewPlayerGuideManager>
         }
         cmd.data[0].value = (int)newFood;
 
-        Message.SendCommand(ClientCmdFirstNumber.DATA_CLIENTCMD, (byte)DataClientCmdSecondNumber.DATA_CLIENTCMD_UPDATEPLAYERCOUNTERDATA, cmd);
+        Message.SendCommand(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.UPDATE_PLAYER_COUNTER_DATA_CLIENTCMD_CS, cmd);
     }
 
     public void SetGuideDoneList(List<int> ids)

@@ -17,10 +17,10 @@ public class NewPlayerGuidePanel : PanelBase
 		IsNeedShowPlayerCurrency= false;
         Me                      = this;
 
-		UtilGlobalEvent._RegisterEvent(UtilGlobalEvent.EventID.EVENT_CONFIRM_ENTERGAME, OnRunHandler_Enter);
-		UtilGlobalEvent._RegisterEvent(UtilGlobalEvent.EventID.EVENT_LOGIN_ENTERGAME, OnLoginHandler_Enter);
-		UtilGlobalEvent._RegisterEvent(UtilGlobalEvent.EventID.EVENT_SDOPERA_DESTROY_BY_NAME, OnOperaTimelineDestroy);
-		UtilGlobalEvent._RegisterEvent(UtilGlobalEvent.EventID.EVENT_PANEL_CLEAR_ALLSTACK, OnPanelStackCleared);
+		UtilGlobalEvent._RegisterEvent(GlobalEvent.RunHandler_Enter, OnRunHandler_Enter);
+		UtilGlobalEvent._RegisterEvent(GlobalEvent.LoginHandler_Enter, OnLoginHandler_Enter);
+		UtilGlobalEvent._RegisterEvent(GlobalEvent.OnOperaTimelineDestroy, OnOperaTimelineDestroy);
+		UtilGlobalEvent._RegisterEvent(GlobalEvent.PanelStackCleared, OnPanelStackCleared);
 		ShowPanel();
 	}
 

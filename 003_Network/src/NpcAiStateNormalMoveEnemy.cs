@@ -52,7 +52,7 @@ public class NpcAiStateNormalMoveEnemy : AIState
     /// </summary>
     public static bool updateMoveEnemy(IAIStateMachine machine)
     {
-        if (machine.Entity.HasEntityState(EntityStateType.ENTITY_STATE_DEAD))
+        if (machine.Entity.HasEntityState(EntityStateIndex.ES_DEAD))
         {
             return false;
         }

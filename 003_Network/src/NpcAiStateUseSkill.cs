@@ -49,7 +49,7 @@ public class NpcAiStateUseSkill : AIState
     /// </summary>
     public static bool updateAttack(IAIStateMachine machine)
     {
-        if (machine.Entity.HasEntityState(EntityStateType.ENTITY_STATE_DEAD))
+        if (machine.Entity.HasEntityState(EntityStateIndex.ES_DEAD))
         {
             return false;
         }

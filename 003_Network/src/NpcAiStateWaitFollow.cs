@@ -28,7 +28,7 @@ public class NpcAiStateWaitFollow : AIState
         if (null == owner)
         {
             // A missing owner raises an entity event, not an AI event.
-            m_Machine.Entity.TriggerEvent((int)(EntityEventEnum.EntityEventEnum_OwnerDisappear), null);
+            m_Machine.Entity.TriggerEvent((int)EntityEvent.ServerNpc_OwnerDisappear, null);
             return;
         }
 

@@ -19,7 +19,7 @@ public class NpcExhibitEffectComponent : EntityComponent
 		this.m_LogicId = 0;
 		// The birth effect waits for AVATAR_ATTACHED because PlayNpcBirthEffect does nothing
 		// without an avatar.
-		this.RegisterEvent(EntityEvent.AVATAR_ATTACHED, new UtilEventHandler(OnAvatarAttached));
+		this.RegisterEvent((int)EntityEvent.OnAvatarAttached, new UtilEventHandler(OnAvatarAttached));
 	}
 
 	public override void OnInit()
@@ -28,8 +28,8 @@ public class NpcExhibitEffectComponent : EntityComponent
 		this.m_OrganAlwaysEffect.Clear();
 		this.m_OrganDeactiveEffect.Clear();
 		this.m_LogicId = GetValueT<uint>("LogicID", 0u);
-		this.RegisterEvent((int)UtilEvent.EFFECT_TRACKER_DESTROY, new UtilEventHandler(OnEffectTrackerDestroy));
-		this.RegisterEvent(EntityEvent.STATE_CHANGED, new UtilEventHandler(OnEntityStateChanged));
+		this.RegisterEvent((int)EntityEvent.EffectTrackerDestroy, new UtilEventHandler(OnEffectTrackerDestroy));
+		this.RegisterEvent((int)EntityEvent.EntityStateChanged, new UtilEventHandler(OnEntityStateChanged));
 		NpcExhibitEffect exhibit = RCD.NpcExhibitEffect(m_LogicId);
 		if (exhibit != null)
 		{
@@ -47,7 +47,7 @@ public class NpcExhibitEffectComponent : EntityComponent
 
 	public override void OnShutDown()
 	{
-		this.UnregisterEvent((int)UtilEvent.EFFECT_TRACKER_DESTROY, new UtilEventHandler(OnEffectTrackerDestroy));
+		this.UnregisterEvent((int)EntityEvent.EffectTrackerDestroy, new UtilEventHandler(OnEffectTrackerDestroy));
 		this.ClearAllNpcExhibitEffect();
 	}
 
@@ -55,7 +55,7 @@ public class NpcExhibitEffectComponent : EntityComponent
 	{
 		// Entering the transport state removes every organ effect, including the always set.
 		// Nothing in this component plays them again.
-		if (HasEntityState(EntityBaseState.ENTITY_STATE_TRANSPORT))
+		if (HasEntityState(EntityStateIndex.ES_SWITCH_SCENE_CANNOT_MOVE))
 		{
 			ClearAllNpcExhibitEffect();
 		}

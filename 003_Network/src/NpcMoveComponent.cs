@@ -30,8 +30,8 @@ public class NpcMoveComponent : EntityComponent
         m_currMoveSync = null;
         m_DelayMovingList.Clear();
         m_compTrans = GetComponent<EntityTransComponent>();
-        RegisterEvent((byte)MovementEvent.Delay_Moving, OnDelayActiveMoveSync);
-        RegisterEvent((byte)MovementEvent.Npc_Move_Sync, OnNpcMoveSyncMsg);
+        RegisterEvent((byte)EntityEvent.DelayActiveMoveSync, OnDelayActiveMoveSync);
+        RegisterEvent((byte)EntityEvent.NpcMoveSyncMsg, OnNpcMoveSyncMsg);
 
         if (null != m_currMoveSync)
         {
@@ -122,7 +122,7 @@ public class NpcMoveComponent : EntityComponent
         // following.
         if (0 != (m_currMoveSync.type & (uint)PostRunState.Sync_Trans))
         {
-            if (!HasEntityState((uint)EntityStateType.EntityState_Retarded) && !EntityUtil.HasMoveFlag(this, (uint)MovementFlagHotKey.HMF_AI_WALK))
+            if (!HasEntityState(EntityStateIndex.ES_STIFF) && !EntityUtil.HasMoveFlag(this, (uint)MovementFlagHotKey.HMF_AI_WALK))
             {
                 // if stunned, then this move sync command is ignored
                 m_compTrans.InterruptTrans();

@@ -118,8 +118,8 @@ public class NpcStorySayingComponent : EntityComponent
         }
         if (TSingletonX<UtilGlobalEvent>.Me != null)
         {
-            UtilGlobalEvent._UnregisterEvent((ushort)UtilEvent.OPERA_CLICK_TO_NEXT, new UtilEventHandler(OnOperaClickToNext));
-            UtilGlobalEvent._UnregisterEvent((ushort)UtilEvent.OPERA_SUBTITLE_CLOSE, new UtilEventHandler(OnOperaSubtitleClose));
+            UtilGlobalEvent._UnregisterEvent((ushort)GlobalEvent.OnOperaClickToNext, new UtilEventHandler(OnOperaClickToNext));
+            UtilGlobalEvent._UnregisterEvent((ushort)GlobalEvent.OnOperaSubtitleClose, new UtilEventHandler(OnOperaSubtitleClose));
         }
     }
 
@@ -136,7 +136,7 @@ public class NpcStorySayingComponent : EntityComponent
 		{
 			// The event is sent only when an avatar exists, but the time stamp above is updated
 			// either way.
-			TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((ushort)UtilEvent.NPCTALK_SAY, new KeyValuePair<ulong, string>(this.EntityID, text));
+			TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((ushort)GlobalEvent.OnNpcTalkBubble, new KeyValuePair<ulong, string>(this.EntityID, text));
 		}
     }
 
@@ -244,14 +244,14 @@ public class NpcStorySayingComponent : EntityComponent
         m_SayingIndex = 0;
         // These handlers live only for one dialogue. They are removed in OnOperaSubtitleClose and
         // also in OnShutDown.
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((ushort)UtilEvent.OPERA_CLICK_TO_NEXT, new UtilEventHandler(OnOperaClickToNext));
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((ushort)UtilEvent.OPERA_SUBTITLE_CLOSE, new UtilEventHandler(OnOperaSubtitleClose));
-        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((ushort)UtilEvent.OPERA_START, EntityID);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((ushort)GlobalEvent.OnOperaClickToNext, new UtilEventHandler(OnOperaClickToNext));
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((ushort)GlobalEvent.OnOperaSubtitleClose, new UtilEventHandler(OnOperaSubtitleClose));
+        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((ushort)GlobalEvent.OnOperaSetSubtitleEntityId, EntityID);
         OperaSubtitleNextParameter next = new OperaSubtitleNextParameter();
         next.text = m_SayingContent[m_SayingIndex];
         string LeftPic = m_SayingHeadImage[m_SayingIndex];
         next.LeftPic = LeftPic;
-        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((ushort)UtilEvent.OPERA_SUBTITLE_NEXT, next);
+        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((ushort)GlobalEvent.OnOperaSubtitleNext, next);
         if (m_SayingIndex < m_SayingSoundName.Count)
         {
             SoundUtil.PlaySound(m_SayingSoundName[m_SayingIndex]);
@@ -280,7 +280,7 @@ public class NpcStorySayingComponent : EntityComponent
             // The close is handled locally first. The broadcast that follows has a null arg, which
             // OnOperaSubtitleClose ignores, so the close is not handled twice.
             OnOperaSubtitleClose(EntityID);
-            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((ushort)UtilEvent.OPERA_SUBTITLE_CLOSE, null);
+            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((ushort)GlobalEvent.OnOperaSubtitleClose, null);
             return;
         }
 
@@ -288,7 +288,7 @@ public class NpcStorySayingComponent : EntityComponent
         next.text = m_SayingContent[m_SayingIndex];
         string LeftPic = m_SayingHeadImage[m_SayingIndex];
         next.LeftPic = LeftPic;
-        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((ushort)UtilEvent.OPERA_SUBTITLE_NEXT, next);
+        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((ushort)GlobalEvent.OnOperaSubtitleNext, next);
     }
 
     void OnOperaSubtitleClose(object arg)
@@ -302,8 +302,8 @@ public class NpcStorySayingComponent : EntityComponent
         {
             return;
         }
-        UtilGlobalEvent._UnregisterEvent((ushort)UtilEvent.OPERA_CLICK_TO_NEXT, new UtilEventHandler(OnOperaClickToNext));
-        UtilGlobalEvent._UnregisterEvent((ushort)UtilEvent.OPERA_SUBTITLE_CLOSE, new UtilEventHandler(OnOperaSubtitleClose));
+        UtilGlobalEvent._UnregisterEvent((ushort)GlobalEvent.OnOperaClickToNext, new UtilEventHandler(OnOperaClickToNext));
+        UtilGlobalEvent._UnregisterEvent((ushort)GlobalEvent.OnOperaSubtitleClose, new UtilEventHandler(OnOperaSubtitleClose));
 
         AnimationState ani = GetAnimationState(EntityAnimationName.talk);
         if (ani)

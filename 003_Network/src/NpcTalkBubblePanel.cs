@@ -25,9 +25,9 @@ public class NpcTalkBubblePanel : PanelBase
     {
         Me = this;
 
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UtilGlobalEventType.UGE_EVENT_PANEL_RUN_HANDLER_ENTER, OnRunHandlerEnter);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UtilGlobalEventType.UGE_EVENT_NPC_TALK_BUBBLE, OnNpcTalkBubble);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UtilGlobalEventType.UGE_EVENT_ENTITY_SHUTDOWN, OnEntityShutDown);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.RunHandler_Enter, OnRunHandlerEnter);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnNpcTalkBubble, OnNpcTalkBubble);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnEntityShutDown, OnEntityShutDown);
     }
 
 

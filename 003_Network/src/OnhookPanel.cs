@@ -58,7 +58,7 @@ public class OnhookPanel : PanelBase
     {
         Me = this;
         // Registered once at construction, so every login resets the panel's state.
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEventID.EventID_LoginHandlerEnter, new UtilEventHandler(OnLoginHandlerEnter));
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.LoginHandler_Enter, new UtilEventHandler(OnLoginHandlerEnter));
     }
 
     #region PROTECTED METHODS
@@ -496,7 +496,7 @@ public class OnhookPanel : PanelBase
             // response arrives while one is already running.
             UtilGlobalTimer._RemoveTimer(new UtilTimer.OnTimerCallback(LastTimeTimer));
             UtilGlobalTimer._AddTimer(0.2f, new UtilTimer.OnTimerCallback(LastTimeTimer));
-            UtilGlobalEvent._TriggerEvent((int)GlobalEventID.EventID_OnHookingEvent, true);
+            UtilGlobalEvent._TriggerEvent((int)GlobalEvent.OnInterruptAutoMatch, true);
         }
         else
         {
@@ -536,7 +536,7 @@ public class OnhookPanel : PanelBase
     }
     public void OnHookonInstanceEnd(HookonInstanceEndClientCmd cmd)
     {
-        UtilGlobalEvent._TriggerEvent((int)GlobalEventID.EventID_OnHookingEvent, false);
+        UtilGlobalEvent._TriggerEvent((int)GlobalEvent.OnInterruptAutoMatch, false);
         UtilGlobalTimer._RemoveTimer(new UtilTimer.OnTimerCallback(LastTimeTimer));
         m_OnhookState = OnhookState.Onhook_Result;
         m_LastTime = 0;

@@ -31,9 +31,9 @@ public class OperaSubtitlePanel : PanelBase
     public OperaSubtitlePanel()
     {
         Me = this;
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent( GLOBALEVENT.GLOBALEVENT_OPERA_SUBTITLE_CLOSE, OnOperaSubtitleClose );
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent( GLOBALEVENT.GLOBALEVENT_OPERA_SUBTITLE_NEXT, OnOperaSubtitleNext );
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GLOBALEVENT.GLOBALEVENT_OPERA_SUBTITLE_ENTITY_ID, OnOperaSetSubtitleEntityId );
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent( GlobalEvent.OnOperaSubtitleClose, OnOperaSubtitleClose );
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent( GlobalEvent.OnOperaSubtitleNext, OnOperaSubtitleNext );
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnOperaSetSubtitleEntityId, OnOperaSetSubtitleEntityId );
     }
 
     protected override void OnPanelAttach()
@@ -338,7 +338,7 @@ public class OperaSubtitlePanel : PanelBase
     void ClickToNext()
     {
         // Sends the entity id so the listener can tell which NPC's dialogue advances.
-        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GLOBALEVENT.GLOBALEVENT_OPERA_SUBTITLE_NEXT_CLICKED, m_EntityId);
+        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnOperaClickToNext, m_EntityId);
     }
 
     // 跳过动画播放

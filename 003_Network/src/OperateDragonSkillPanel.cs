@@ -209,7 +209,7 @@ public class OperateDragonSkillPanel : PanelBase
             cmd.num = (uint)m_SelectedItems.Count;
             cmd.other_book_this_id = m_SelectedItems.ToArray();
 
-            Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, ClientCmdSecondNumber.DragonBookOnDragonEatBook, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.DRAGON_BOOK_ON_DRAGON_EAT_BOOK_CLIENTCMD_C, cmd);
         }
         else if (OperaSubType.OperaSubType_DragonSkillItem == m_OperaSubType)
         {
@@ -218,7 +218,7 @@ public class OperateDragonSkillPanel : PanelBase
             cmd.num = (uint)m_SelectedItems.Count;
             cmd.other_book_this_id = m_SelectedItems.ToArray();
 
-            Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, ClientCmdSecondNumber.DragonBookEatBook, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.DRAGON_BOOK_EAT_BOOK_CLIENTCMD_C, cmd);
         }
     }
 

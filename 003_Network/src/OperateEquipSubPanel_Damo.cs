@@ -239,6 +239,6 @@ public class OperateEquipSubPanel_Damo : SubPanelBase
         RequestDamoClientCmd reqCmd = new RequestDamoClientCmd();
         reqCmd.item_thisid = opearateItemData.ItemThisID;
         Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD,
-            (int)ENUM_ITEM_COMMAND.ENUM_ITEM_COMMAND_REQUEST_DAMO, reqCmd);
+            item_command.REQUST_DAMO_CLIENTCMD_C, reqCmd);
     }
 }

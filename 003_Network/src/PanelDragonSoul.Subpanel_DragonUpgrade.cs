@@ -31,10 +31,10 @@ public class DragonSoulSubPanel_DragonUpgrade : SubPanelBase
 
 		// Registered here and removed in OnDisable, so a hidden panel never refreshes. The two
 		// methods must stay paired.
-		UtilGlobalEvent._RegisterEvent((int)GameEventConstant.GameEvent_GotClientItem, UpdateAllExppillItemNum);
-		UtilGlobalEvent._RegisterEvent((int)GameEventConstant.GameEvent_UpdateClientItem, UpdateAllExppillItemNum);
+		UtilGlobalEvent._RegisterEvent((int)GlobalEvent.ItemManager_AddItem, UpdateAllExppillItemNum);
+		UtilGlobalEvent._RegisterEvent((int)GlobalEvent.ItemManager_UpdateItem, UpdateAllExppillItemNum);
 
-		UtilGlobalEvent._RegisterEvent((int)GameEventConstant.GameEvent_DragonSoulUpdate, OnDragonSoulInfoChanged);
+		UtilGlobalEvent._RegisterEvent((int)GlobalEvent.DragonSoulInfoChanged, OnDragonSoulInfoChanged);
 		// The events fire only on change, so counts are filled once on show.
 		UpdateAllExppillItemNum(null);
 	}
@@ -43,10 +43,10 @@ public class DragonSoulSubPanel_DragonUpgrade : SubPanelBase
 	{
 		base.OnDisable();
 
-		UtilGlobalEvent._UnregisterEvent((int)GameEventConstant.GameEvent_GotClientItem, UpdateAllExppillItemNum);
-		UtilGlobalEvent._UnregisterEvent((int)GameEventConstant.GameEvent_UpdateClientItem, UpdateAllExppillItemNum);
+		UtilGlobalEvent._UnregisterEvent((int)GlobalEvent.ItemManager_AddItem, UpdateAllExppillItemNum);
+		UtilGlobalEvent._UnregisterEvent((int)GlobalEvent.ItemManager_UpdateItem, UpdateAllExppillItemNum);
 
-		UtilGlobalEvent._UnregisterEvent((int)GameEventConstant.GameEvent_DragonSoulUpdate, OnDragonSoulInfoChanged);
+		UtilGlobalEvent._UnregisterEvent((int)GlobalEvent.DragonSoulInfoChanged, OnDragonSoulInfoChanged);
 	}
 
 	public void UpdateCurrDragonSoul()

@@ -17,7 +17,7 @@ class PlayerAlwaysPanel : PanelBase
 
         // Registered in the constructor, before attach, so the world-enter event can show the
         // panel.
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(global::EVENT_TYPE.PLAYER_ENTER_WORLD, OnRunHandler_Enter); 
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.RunHandler_Enter, OnRunHandler_Enter); 
     }
 
     protected override void OnPanelAttach()
@@ -29,7 +29,7 @@ class PlayerAlwaysPanel : PanelBase
         // numbers are drawn.
         if ( null != objTemp ) {
             m_DamageText    = objTemp.GetComponent<AirtFontText>();
-            TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(EVENT_TYPE.SHOW_DAMAGE, OnShowDamageDisplayInfo);
+            TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.ShowDamageDisplayInfo, OnShowDamageDisplayInfo);
         }
 		GameObject joyStick = CoreUtility.findGameObject(gameObject,"JoyStick");
 		if(joyStick){

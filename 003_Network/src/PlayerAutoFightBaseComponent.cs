@@ -120,7 +120,7 @@ public class PlayerAutoFightBaseComponent : EntityComponent
         EntityBaseComponent component = EntityManager.Me.GetEntityComponent<EntityBaseComponent>(m_TargetId);
         if (null != component)
         {
-            if (component.HasEntityState(StateDefine.Dead))
+            if (component.HasEntityState(EntityStateIndex.ES_DEAD))
             {
                 return false;
             }
@@ -156,12 +156,12 @@ public class PlayerAutoFightBaseComponent : EntityComponent
 
         m_TargetId = 0;
 
-        if (HasEntityState(StateDefine.Casting))
+        if (HasEntityState(EntityStateIndex.ES_USEING_SKILL))
         {
             return;
         }
 
-        if (HasEntityState(StateDefine.Delay))
+        if (HasEntityState(EntityStateIndex.ES_STIFF))
         {
             return;
         }
@@ -217,7 +217,7 @@ public class PlayerAutoFightBaseComponent : EntityComponent
     /// </summary>
     protected virtual bool ForeachTarget(EntityComponent entity)
     {
-        if (entity.HasEntityState(StateDefine.Dead))
+        if (entity.HasEntityState(EntityStateIndex.ES_DEAD))
         {
             return true;
         }
@@ -417,7 +417,7 @@ public class PlayerAutoFightBaseComponent : EntityComponent
 
     private void OnEntityStateChanged(object arg)
     {
-        if (HasEntityState(StateDefine.Delay))
+        if (HasEntityState(EntityStateIndex.ES_STIFF))
         {
             EntityTransComponent transComponent = EntityManager.Me.GetPlayerComponent<EntityTransComponent>();
             if (transComponent.IsMoving)
@@ -583,12 +583,12 @@ public class PlayerAutoFightBaseComponent : EntityComponent
         }
 
         // A normal attack in progress does not block; any other cast does.
-        if (HasEntityState(StateDefine.Casting) && !CurSkillIsNormal())
+        if (HasEntityState(EntityStateIndex.ES_USEING_SKILL) && !CurSkillIsNormal())
         {
             return;
         }
 
-        if (HasEntityState(StateDefine.Delay))
+        if (HasEntityState(EntityStateIndex.ES_STIFF))
         {
             return;
         }

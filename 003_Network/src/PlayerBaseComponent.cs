@@ -92,7 +92,7 @@ public class PlayerBaseComponent : EntityComponent
 
     public virtual void OnPlayerDie(object arg)
     {
-        this.SetEntityState((int)EEntityState.EntityState_Die, true);
+        this.SetEntityState(EntityStateIndex.ES_DEAD, true);
 
         // OnAvatarAttached checks for Ghost, so an avatar attached after death is hidden too.
         this.SetValueT<SceneEntryState>("SceneEntryState", SceneEntryState.SceneEntryState_Ghost);
@@ -111,7 +111,7 @@ public class PlayerBaseComponent : EntityComponent
         // arg must be a RelivePlayerDeathReliveClientCmd; its pos becomes the new RolePos.
         RelivePlayerDeathReliveClientCmd msg = (RelivePlayerDeathReliveClientCmd)arg;
 
-        this.SetEntityState((int)EEntityState.EntityState_Die, false);
+        this.SetEntityState(EntityStateIndex.ES_DEAD, false);
 
         this.SetValueT<SceneEntryState>("SceneEntryState", SceneEntryState.SceneEntryState_Normal);
         this.SetValueT<ulong>("LookAtPlayerId", 0);

@@ -15,8 +15,8 @@ public class PlayerMoveComponent : EntityComponent
     {
         m_DelayMovingList.Clear();
         m_compTrans = GetComponent<EntityTransComponent>();
-        RegisterEvent((byte)MovementEvent.Move_Sync, OnPlayerMoveSyncMsg);
-        RegisterEvent((byte)MovementEvent.Delay_Moving, OnDelayActiveMoveSync);
+        RegisterEvent((byte)EntityEvent.PlayerMoveSyncMsg, OnPlayerMoveSyncMsg);
+        RegisterEvent((byte)EntityEvent.DelayActiveMoveSync, OnDelayActiveMoveSync);
     }
 
     public override void OnShutDown()
@@ -92,7 +92,7 @@ public class PlayerMoveComponent : EntityComponent
         if (0 != (recv.flag & (uint)PostRunState.Sync_Trans))
         {
             // if stunned, then this move sync command is ignored
-            if (!HasEntityState((uint)EntityStateType.EntityState_Retarded) && !EntityUtil.HasMoveFlag(this, (uint)MovementFlagHotKey.HMF_AI_WALK))
+            if (!HasEntityState(EntityStateIndex.ES_STIFF) && !EntityUtil.HasMoveFlag(this, (uint)MovementFlagHotKey.HMF_AI_WALK))
             {
                 // Unlike the NPC path, a transfer here moves the player to the point.
                 m_compTrans.FollowPoint(recv.pos.XYZ, sync_move_dir);

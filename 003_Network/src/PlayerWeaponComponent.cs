@@ -23,10 +23,10 @@ public class PlayerWeaponComponent : EntityComponent
         SetAddProperty("WeaponState", PlayerWeaponState.RestState);
 
 		#region 事件处理
-        this.RegisterEvent(UtilEventId.WEAPON_ATTACHED, OnWeaponAttached);
+        this.RegisterEvent((int)EntityEvent.OnWeaponAttached, OnWeaponAttached);
 		// This global subscription must stay paired with the unregister in OnShutDown, or the
 		// handler outlives the entity.
-		UtilGlobalEvent._RegisterEvent(UtilEventId.RUN_HANDLE_ENTER, OnRunHandleEnter);
+		UtilGlobalEvent._RegisterEvent(GlobalEvent.RunHandler_Enter, OnRunHandleEnter);
 		#endregion
 		#region 属性变化处理 ConnectProperty
 		ConnectProperty("WeaponState", OnWeaponStateChanged);
@@ -46,7 +46,7 @@ public class PlayerWeaponComponent : EntityComponent
 
     public override void OnShutDown()
     {
-		UtilGlobalEvent._UnregisterEvent(UtilEventId.RUN_HANDLE_ENTER, OnRunHandleEnter);
+		UtilGlobalEvent._UnregisterEvent(GlobalEvent.RunHandler_Enter, OnRunHandleEnter);
 		ClearWeaponBindEffect();
     }
 
@@ -189,14 +189,14 @@ public class PlayerWeaponComponent : EntityComponent
 
 		// Registered on every hand-over. WeaponHandBack removes itself, so each hand-over gets
 		// exactly one hand-back.
-		RegisterEvent(UtilEventId.WEAPON_UNATTACHING, WeaponHandBack);
+		RegisterEvent((int)EntityEvent.OnAnimEventWeaponHandBack, WeaponHandBack);
     }
 
     private void WeaponHandBack(object arg)
     {
 		// Unregisters before the early returns below, so the handler fires once even when nothing
 		// can be moved back.
-		UnregisterEvent(UtilEventId.WEAPON_UNATTACHING, WeaponHandBack);
+		UnregisterEvent((int)EntityEvent.OnAnimEventWeaponHandBack, WeaponHandBack);
 
         EntityAvatarComponent avatar_comp = GetComponent<EntityAvatarComponent>();
         if (null == avatar_comp)

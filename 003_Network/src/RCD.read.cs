@@ -163,7 +163,7 @@ public static partial class RCD
             // rely on localized UI text yet.
             if (TSingletonX<UtilGlobalEvent>.Me != null)
             {
-                TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)EventID.RCD_LOADED, null);
+                TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)GlobalEvent.OnStatic_Record_DataLoaded, null);
             }
             var ui_local_byte = csv_data.GetDataBlock("UI_Localization");
             if (ui_local_byte != null)

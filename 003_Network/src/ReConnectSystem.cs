@@ -160,7 +160,7 @@ public class ReConnectSystem : TSingleton<ReConnectSystem>
             reconn.check_key = m_ReConnKey;
             reconn.token = PlatformSdkMain.Sdk.GameServerOauthToken;
 
-            Message.SendCommand(ClientCmdFirstNumber.LOGIN_CLIENTCMD, (int)LoginCmdOptionNumber.RECONN_LOGIN, reconn);
+            Message.SendCommand(ClientCmdFirstNumber.LOGIN_CLIENTCMD, login_command.RECONNECT_LOGIN_PLAYERCMD_PARA_C, reconn);
         }
 
         yield break;

@@ -44,9 +44,9 @@ public class RobotPlayerBaseComponent : EntityComponent
         OnClothChanged(PropertyName.ClothID, null, GetPropertyValue(PropertyName.ClothID));
         OnMainWeaponChanged(PropertyName.MainWeaponID, null, GetPropertyValue(PropertyName.MainWeaponID));
 
-        RegisterEvent(PlayerEvent.PlayerEvent_Die, OnPlayerDie);
-        RegisterEvent(PlayerEvent.PlayerEvent_Relive, OnPlayerRelive);
-        RegisterEvent(EntityEvent.AvatarAttached, OnAvatarAttached);
+        RegisterEvent((int)EntityEvent.OnPlayerDie, OnPlayerDie);
+        RegisterEvent((int)EntityEvent.OnPlayerRelive, OnPlayerRelive);
+        RegisterEvent((int)EntityEvent.OnAvatarAttached, OnAvatarAttached);
     }
 
     void OnRoleChanged(string property, object oldValue, object newValue)
@@ -111,16 +111,16 @@ public class RobotPlayerBaseComponent : EntityComponent
                 avatar.SetActive(false);
         }
         //公共状态
-        SetEntityState(EntityState.EntityState_Die, true);
+        SetEntityState(EntityStateIndex.ES_DEAD, true);
         //触发相关事件
-        TriggerEvent(EntityEvent.Die);
+        TriggerEvent((int)EntityEvent.OnPlayerDie, null);
     }
     public virtual void OnPlayerRelive(object arg)
     {
         // The argument must be a RelivePlayerDeathReliveClientCmd, or this cast throws.
         RelivePlayerDeathReliveClientCmd data = (RelivePlayerDeathReliveClientCmd)arg;
         //公共状态
-        SetEntityState(EntityState.EntityState_Die, false);
+        SetEntityState(EntityStateIndex.ES_DEAD, false);
         //恢复显示
         this.SetValueT<SceneEntryState>(PropertyName.SceneEntryState, SceneEntryState.SceneEntryState_Normal);
         this.SetValueT<ulong>(PropertyName.LookAtPlayerId, 0);
@@ -147,7 +147,7 @@ public class RobotPlayerBaseComponent : EntityComponent
             GameObject avatarobj = GetAvatar();
             if (null != avatarobj)
                 avatarobj.SetActive(false);
-            TriggerEvent(EntityEvent.Die);
+            TriggerEvent((int)EntityEvent.OnPlayerDie, null);
         }
     }
     private void CopyMainPlayerProperty()

@@ -49,7 +49,7 @@ public class RobotPlayerSkillComponent : EntityComponent, IPlayerSkillComponent
     {
         get
         {
-            if (!HasEntityState(EntityState.EntityState_SpellAnimPlaying))
+            if (!HasEntityState(EntityStateIndex.ES_USEING_SKILL))
                 return 0;
             return m_TriggerState.ShortcutKeySkillId;
         }
@@ -125,13 +125,13 @@ public class RobotPlayerSkillComponent : EntityComponent, IPlayerSkillComponent
 
         m_ComboSkillQueue.Clear();
 
-        UtilGlobalEvent._RegisterEvent(UtilGlobalEventType.UtilGlobalEventType_RunHandlerLeave, OnRunHandlerLeave);
+        UtilGlobalEvent._RegisterEvent(GlobalEvent.RunHandler_Leave, OnRunHandlerLeave);
 
-        RegisterEvent(PlayerSkillEvent.PlayerSkillEvent_ShortCutKeyClicked, OnShortCutKeyClicked);
-        RegisterEvent(PlayerSkillEvent.PlayerSkillEvent_AttackResultSkillClientCmd, OnAttackResultSkillClientCmd);
-        RegisterEvent(PlayerSkillEvent.PlayerSkillEvent_RefreshSkillSkillClientCmd, OnRefreshSkillSkillClientCmd);
-        RegisterEvent(EntityEvent.SpellAnimDeactived, OnEntitySpellAnimDeactived);
-        RegisterEvent(PlayerDataEvent.PlayerDataEvent_RefreshSkillSlotClient, OnRefreshSkillSlotClient);
+        RegisterEvent((int)EntityEvent.OnShortCutKeyClicked, OnShortCutKeyClicked);
+        RegisterEvent((int)EntityEvent.OnAttackResultSkillClientCmd, OnAttackResultSkillClientCmd);
+        RegisterEvent((int)EntityEvent.OnRefreshSkillSkillClientCmd, OnRefreshSkillSkillClientCmd);
+        RegisterEvent((int)EntityEvent.EntitySpellAnimDeactived, OnEntitySpellAnimDeactived);
+        RegisterEvent((int)EntityEvent.OnRefreshSkillSlotClientCmd, OnRefreshSkillSlotClient);
         
         ConnectProperty(PropertyName.DragsoulTransId, OnDragsoulTransIdChanged);
         // Called once directly so the key tables match a transform that is already active when the
@@ -141,7 +141,7 @@ public class RobotPlayerSkillComponent : EntityComponent, IPlayerSkillComponent
 
     public override void OnShutDown()
     {
-        UtilGlobalEvent._UnregisterEvent(UtilGlobalEventType.UtilGlobalEventType_RunHandlerLeave, OnRunHandlerLeave);
+        UtilGlobalEvent._UnregisterEvent(GlobalEvent.RunHandler_Leave, OnRunHandlerLeave);
 
         m_ClientSkillData.Clear();
         m_ComboSkillQueue.Clear();
@@ -214,7 +214,7 @@ public class RobotPlayerSkillComponent : EntityComponent, IPlayerSkillComponent
         {
             if (diffTime >= skillCombo.ComboTime)
             {
-                TriggerEvent(EntityEvent.AnimatorStop);
+                TriggerEvent((int)EntityEvent.OnClearSpellAction, null);
                 // 如果已经超过组合指令，立刻释放
                 CastSkill(dstSkillId, ShortcutSkillId, step);
             }
@@ -264,7 +264,7 @@ public class RobotPlayerSkillComponent : EntityComponent, IPlayerSkillComponent
         if (HasBoolState(StateBoolType.StateBoolType_CannotUseSkill))
             return;
 
-        if (HasEntityState(EntityState.EntityState_Stiff))
+        if (HasEntityState(EntityStateIndex.ES_STIFF))
             return;
 
         int intIndex = (int)index;
@@ -296,7 +296,7 @@ public class RobotPlayerSkillComponent : EntityComponent, IPlayerSkillComponent
             return;
 
         // 当前动作中，判断是否发射连击指令
-        if (HasEntityState(EntityState.EntityState_SpellAnimPlaying) || m_TriggerState.ShortcutKeySkillId == skillId)
+        if (HasEntityState(EntityStateIndex.ES_USEING_SKILL) || m_TriggerState.ShortcutKeySkillId == skillId)
         {
             if (!DoComboSkill(skillId))
             {
@@ -327,7 +327,7 @@ public class RobotPlayerSkillComponent : EntityComponent, IPlayerSkillComponent
             m_StoreSkillId = 0;
 
             // 清除上一个动作
-            TriggerEvent(EntityEvent.AnimatorStop);
+            TriggerEvent((int)EntityEvent.OnClearSpellAction, null);
 
             // 发动技能
             CastSkill(skillId, skillId, 0);
@@ -392,7 +392,7 @@ public class RobotPlayerSkillComponent : EntityComponent, IPlayerSkillComponent
             }
         }
         // 开始技能前的动画状态   
-        SetEntityState(EntityState.EntityState_SpellAnimPlaying, true);
+        SetEntityState(EntityStateIndex.ES_USEING_SKILL, true);
 
         processer.SendToServer();
         m_ClearTime = (float)skillData.SkillEntry.ExhibitTime * GlobalLogic.VALUE_0_001F;
@@ -472,7 +472,7 @@ public class RobotPlayerSkillComponent : EntityComponent, IPlayerSkillComponent
         if (m_ComboSkillQueue.Count > 0) return;
         // After 0.15 s with no spell animation while the joystick is dragging, movement wins and
         // the stored skill is dropped.
-        if (curTime > m_LastStoreSkillTime + 0.15f && !HasEntityState(EntityState.EntityState_SpellAnimPlaying) && JoyStick.IsDraging)
+        if (curTime > m_LastStoreSkillTime + 0.15f && !HasEntityState(EntityStateIndex.ES_USEING_SKILL) && JoyStick.IsDraging)
         {
             // 轮询法没意义
             m_StoreSkillId = 0;
@@ -558,7 +558,7 @@ public class RobotPlayerSkillComponent : EntityComponent, IPlayerSkillComponent
             if (m_TriggerState.SkillData != null && cmdCast.skill_key.hash_key == m_TriggerState.SkillData.SkillHashKey)
             {
                 // 技能发射确认成功
-                SetEntityState(EntityState.EntityState_SpellAnimPlaying, false);
+                SetEntityState(EntityStateIndex.ES_USEING_SKILL, false);
                 m_TriggerState.Reset();
 
                 m_ComboSkillQueue.Clear();
@@ -613,7 +613,7 @@ public class RobotPlayerSkillComponent : EntityComponent, IPlayerSkillComponent
         m_TriggerState.Reset();
 
         // 去掉技能动作
-        SetEntityState(EntityState.EntityState_SpellAnimPlaying, false);
+        SetEntityState(EntityStateIndex.ES_USEING_SKILL, false);
         CrossFadeAnimation(EntityUtil.GetEntityIdleClipName(this));
 
         // 平滑化高速跑技能判断

@@ -143,7 +143,7 @@ class RunHandler : StateHandler
 				}
 				SceneEffectUtil.LoadSceneEffect(md.ResourceName, md.id );
 			}
-			ecpt.TriggerEvent(GlobalEventEnum.MainPlayerEnterScene, null);
+			ecpt.TriggerEvent((int)EntityEvent.OnEnterRunHandler, null);
 		}
 		
 		// Checked before the pending opera id is cleared below, so the first-time card is skipped
@@ -153,7 +153,7 @@ class RunHandler : StateHandler
 			SysPlaCardPanel.Me.CheckFirstTimeShow();
 		}
 
-		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent( GlobalEventEnum.RunHandlerEnter, null );
+		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent( GlobalEvent.RunHandler_Enter, null );
 
 		LoadingPanel.Me.ClosePanel();
 		TSingleton<MapScreenCache>.Me.processMapPlayer();
@@ -185,7 +185,7 @@ class RunHandler : StateHandler
 	{
 		UtilGlobalTimer._RemoveTimer(SceneEnterRecycleResource);
 
-		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent( GlobalEventEnum.RunHandlerLeave, null );
+		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent( GlobalEvent.RunHandler_Leave, null );
 		
 		EntityManager.Me.DestroyAllEntity();
 		

@@ -17,7 +17,7 @@ public class SDActorTransComponent : EntityTransComponent
         m_followMode = mode;
         if (mode == EntityFollowMode.None)
         {
-            if (!HasEntityState(EntityStates.PARALYSIS) && !HasEntityState(EntityStates.FROZEN)) CrossFadeAnimation(m_IdleAnimName);
+            if (!HasEntityState(EntityStateIndex.ES_PARALYSIS) && !HasEntityState(EntityStateIndex.ES_FROZEN)) CrossFadeAnimation(m_IdleAnimName);
         }
         else
         {

@@ -68,7 +68,7 @@ public class SD_Action_SubTitle : SD_Action_ControllerBase
         if (TickingSubTitleCount <= 0)
         {
             TickingSubTitleCount = 0;
-            UtilGlobalEvent._TriggerEvent(GlobalBattleEvent.SubTitleDelete);
+            UtilGlobalEvent._TriggerEvent(GlobalEvent.OnOperaSubtitleClose);
         }
     }
 
@@ -99,8 +99,8 @@ public class SD_Action_SubTitle : SD_Action_ControllerBase
         m_ContentIndex = 0;
         m_LastClickTime = Time.time;
 
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalBattleEvent.OperaSubTitleClick, OnOperaSubtitleClickToNext);
-        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalBattleEvent.OperaSubTitleShow, (ulong)0);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnOperaClickToNext, OnOperaSubtitleClickToNext);
+        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnOperaSetSubtitleEntityId, (ulong)0);
         ShowCurrentContent();
     }
 
@@ -158,7 +158,7 @@ public class SD_Action_SubTitle : SD_Action_ControllerBase
             parameter.RightPic = item.RightPic;
         }
 
-        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalBattleEvent.OperaSubTitleClickToNext, parameter);
+        TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnOperaSubtitleNext, parameter);
     }
 
     public override void shutdown()
@@ -167,7 +167,7 @@ public class SD_Action_SubTitle : SD_Action_ControllerBase
 
         if (null != TSingletonX<UtilGlobalEvent>.Me)
         {
-            TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent(GlobalBattleEvent.OperaSubTitleClick, OnOperaSubtitleClickToNext);
+            TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent(GlobalEvent.OnOperaClickToNext, OnOperaSubtitleClickToNext);
         }
 
         SubTickingCount();

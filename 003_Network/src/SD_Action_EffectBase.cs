@@ -19,14 +19,14 @@ public class SD_Action_EffectBase : SD_Action
         // Effects destroyed elsewhere report through this event so they can be dropped from
         // m_EffectList.
         if(TSingletonX<UtilGlobalEvent>.Me!=null)
-            TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)UtilGlobalEvent.EventType.EET_DestroyEffectTracker, OnEffectTrackerDestroy);
+            TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.EffectTrackerDestroy, OnEffectTrackerDestroy);
     }
 
     public override void shutdown()
     {
         base.shutdown();
         if (TSingletonX<UtilGlobalEvent>.Me != null)
-            TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent((int)UtilGlobalEvent.EventType.EET_DestroyEffectTracker, OnEffectTrackerDestroy);
+            TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent((int)GlobalEvent.EffectTrackerDestroy, OnEffectTrackerDestroy);
         
         ForceDestroyAllEffect();
 

@@ -69,7 +69,7 @@ public class SD_Timeline : MonoBehaviour
             TSingleton<SDOperaSystem>.Me.removeTimeline(this);
 
         if (null != TSingletonX<UtilGlobalEvent>.Me)
-            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(UtilGlobalEvent.eGlobalEvent.SDOperaStop, m_OperaId);
+            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnOperaTimelineDestroy, m_OperaId);
     }
 
     public virtual SD_Actor getActorById(int id)

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using Module.Log;
-using GameCmd;
 
 class SelectPackagePanel : PanelBase
 {

@@ -72,7 +72,7 @@ public class SkillCastAutoLockProcesser
         // movement is interrupted.
         if (dist < m_SkillDistFar / 1.5f)
         {
-            me.TriggerEvent((UInt16)GameLogicEvent.InterruptAutoTrans);
+            me.TriggerEvent((UInt16)EntityEvent.InterruptMoving, null);
             return SkillCastAutoLockResult.Succeed;
         }
 

@@ -66,12 +66,12 @@ public class SkillHurt
 	public bool implyHurt(EntityClientSkillController attacker, EntityComponent defencer, EntitySkillData skill)
 	{
 		defencer.SetValueT<Int32>("TotalDamage", defencer.GetValueT<Int32>("TotalDamage", 0) + (Int32)m_hp);
-        defencer.TriggerEvent(EntityEventEnum.EntityEvent_DamageEnemy, new EventArgument<EntityComponent, SkillHurt, EntitySkillData>(attacker, this, skill));
-        attacker.TriggerEvent(EntityEventEnum.EntityEvent_DamageByEnemy, new EventArgument<EntityComponent, SkillHurt, EntitySkillData>(defencer, this, skill));
+        defencer.TriggerEvent((int)EntityEvent.ServerPkEntry_beAttacked, new EventArgument<EntityComponent, SkillHurt, EntitySkillData>(attacker, this, skill));
+        attacker.TriggerEvent((int)EntityEvent.ServerPkEntry_AttackMe, new EventArgument<EntityComponent, SkillHurt, EntitySkillData>(defencer, this, skill));
 
 		// Example: m_hp 200, Threat_percent 50, Threat_value 10 gives 200*50/100+10 = 110.
 		Int32 threatvar = (Int32)(m_hp * skill.getPropValue(SkillProp.Prop_Threat_percent) / 100 + skill.getPropValue(SkillProp.Prop_Threat_value));
-		defencer.TriggerEvent(EntityEventEnum.EntityEvent_Threat, new EventArgument<EntityComponent, EntitySkillData, Int32, Int32>(attacker, skill, threatvar, 0));
+		defencer.TriggerEvent((int)EntityEvent.ServerPkEntry_AddEnemy, new EventArgument<EntityComponent, EntitySkillData, Int32, Int32>(attacker, skill, threatvar, 0));
 		if (skill.m_Entry.DecThreat != 0)
 		{
 			// DecThreat is a percent, passed negated. With DecThreat 30 and a current threat of
@@ -332,7 +332,7 @@ public class SkillHurt
         skillCmd.effect_id = effectid;
         skillCmd.time_stamp = time_stamp;
 		
-		attacker.TriggerEvent(EntityEventEnum.EntityEvent_UseSkillEffect, skillCmd);
+		attacker.TriggerEvent((int)EntityEvent.OnAttackResultSkillClientCmd, skillCmd);
 	}
 
 	public void runHurtStatus(EntityClientSkillController attacker, EntityComponent defencer, EntitySkillData skill)

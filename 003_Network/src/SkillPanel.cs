@@ -49,13 +49,13 @@ public class SkillPanel : PanelBase
         m_SkillDemoShow = CoreUtility.AttachUniqueComponent<SkillDemoShow>(CoreUtility.findGameObjectX(m_Role_EquipSkill, "SkillInfos.Texture"));
 
         // 技能学习成功的消息
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)UtilEventId.MainPlayerSkillLevelChanged, SetSkillIdList);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.OnUpgradeSkill, SetSkillIdList);
 
         // 技能重置成功的消息
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)UtilEventId.MainPlayerSkillReset, SetSkillIdList);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.OnLearnNewSkill, SetSkillIdList);
 
         // 技能快捷键设置改变的消息
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)UtilEventId.MainPlayerShortcutChanged, OnMainPlayerShotcutChanged);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.OnMainPlayerShotcutChanged, OnMainPlayerShotcutChanged);
     }
 
     /// <summary>
@@ -161,7 +161,7 @@ public class SkillPanel : PanelBase
         UpDateSkillPoint();
         // Requests the reset cost. Until a reply is stored, m_SkillRestInfo keeps its earlier or
         // default value.
-        Network.Message.SendCommand(ClientCmdFirstNumber.SKILL_CLIENTCMD, (ushort)ClientSkillCmdSecondNumber.SYNC_SKILL_RESET_COST_CLINETCMD, null);
+        Network.Message.SendCommand(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.GET_RESET_SKILL_LEVEL_COST_CLIENTCMD_C, null);
     }
 
     public void SetSkillIdList(object arg)
@@ -222,7 +222,7 @@ public class SkillPanel : PanelBase
                         StudyNormalSkillClientCmd cmd = new StudyNormalSkillClientCmd();
                         cmd.skill_id = nSkillId;
                         cmd.level = 1;
-                        Network.Message.SendCommand(ClientCmdFirstNumber.SKILL_CLIENTCMD, (ushort)ClientSkillCmdSecondNumber.LEVELUP_SKILL_CLIENTCMD, cmd);
+                        Network.Message.SendCommand(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.STUDY_NORMAL_SKILL_CLIENTCMD_C, cmd);
                     }
                 }
             }
@@ -606,7 +606,7 @@ public class SkillPanel : PanelBase
         cmd = new StudyNormalSkillClientCmd();
         cmd.skill_id = m_SelectedSkillId;
         cmd.level = nextEntry.Level;
-        Network.Message.SendCommand(ClientCmdFirstNumber.SKILL_CLIENTCMD, (ushort)ClientSkillCmdSecondNumber.LEVELUP_SKILL_CLIENTCMD, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.STUDY_NORMAL_SKILL_CLIENTCMD_C, cmd);
 
         SoundClipEntry sound = RCD.SoundClipEntry(17);
         // When sound entry 17 is absent, an empty name is passed.
@@ -674,6 +674,6 @@ public class SkillPanel : PanelBase
             return;
         }
 
-        Network.Message.SendCommand(ClientCmdFirstNumber.SKILL_CLIENTCMD, (ushort)ClientSkillCmdSecondNumber.SKILL_RESET_CLIENTCMD, null);
+        Network.Message.SendCommand(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.RESET_SKILL_LEVEL_CLIENTCMD_C, null);
     }
 }

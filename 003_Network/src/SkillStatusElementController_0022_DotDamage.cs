@@ -84,7 +84,7 @@ public class SkillStatusElementController_0022_DotDamage : SkillStatusElementCon
          cmd.effect_id = 0;
          cmd.time_stamp = 0;
 
-        accept.TriggerEvent((int)EntityEventEnum.Entity_Event_SkillResult, cmd);
+        accept.TriggerEvent((int)EntityEvent.OnAttackResultSkillClientCmd, cmd);
         return StatusNotifyType.StatusNotifyType_None;
 
     }

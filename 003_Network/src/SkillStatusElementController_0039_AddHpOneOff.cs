@@ -39,7 +39,7 @@ public class SkillStatusElementController_0039_AddHpOneOff : SkillStatusElementC
             cmd.value = value;
             cmd.flag = (uint)StateSkillEffect.HP;
 
-            accept.TriggerEvent( (int)SkillElementEvent.SkillEffect,cmd );
+            accept.TriggerEvent( (int)EntityEvent.OnAttackResultSkillClientCmd,cmd );
         }
         
         return StatusNotifyType.StatusNotifyType_None;

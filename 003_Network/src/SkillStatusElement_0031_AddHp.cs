@@ -81,7 +81,7 @@ public class SkillStatusElement_0031_AddHp : SkillStatusElementController
             cmd.value = healHP;
             cmd.flag = (uint)(eSkillResult.SKILL_HEAL);
 
-            accept.TriggerEvent((int)EntityEventEnum.Entity_Event_SkillResult, cmd);
+            accept.TriggerEvent((int)EntityEvent.OnAttackResultSkillClientCmd, cmd);
         }
 
         return StatusNotifyType.StatusNotifyType_None;

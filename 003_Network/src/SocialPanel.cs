@@ -23,24 +23,24 @@ public class SocialPanel : PanelBase {
 	{
         Me = this;
 
-        UtilGlobalEvent._RegisterEvent(GLOBALEVENT.LOGIN_HANDLER_ENTER, OnLoginHandlerEnter);
-        UtilGlobalEvent._RegisterEvent(GLOBALEVENT.RUN_HANDLER_ENTER, OnRunHandlerEnter);
+        UtilGlobalEvent._RegisterEvent(GlobalEvent.LoginHandler_Enter, OnLoginHandlerEnter);
+        UtilGlobalEvent._RegisterEvent(GlobalEvent.RunHandler_Enter, OnRunHandlerEnter);
 
         // Handlers are registered in the constructor, before the panel is attached. Replies can
         // arrive while gameObject is still null, which is why the handlers guard each sub panel
         // call.
-        Network.Message.RegisterCommandHandler(OnResFriendListClientCmd, ClientCmdFirstNumber.FRIEND_CLIENTCMD, (int)EFriendCmd.FRIEND_RESFRIENDLIST);
-        Network.Message.RegisterCommandHandler(OnNotifyFriendClientCmd, ClientCmdFirstNumber.FRIEND_CLIENTCMD, (int)EFriendCmd.FRIEND_NTFFRIENDINFO); 
-        Network.Message.RegisterCommandHandler(OnRetQueryFriendClientCmd, ClientCmdFirstNumber.FRIEND_CLIENTCMD, (int)EFriendCmd.FRIEND_RETQUERYFRIEND);
-        Network.Message.RegisterCommandHandler(OnResRemoveFriendClientCmd, ClientCmdFirstNumber.FRIEND_CLIENTCMD, (int)EFriendCmd.FRIEND_RESREMOVEFRIEND);
-        Network.Message.RegisterCommandHandler(OnNotifyFriendVisitClientCmd, ClientCmdFirstNumber.FRIEND_CLIENTCMD, (int)EFriendCmd.FRIEND_NTFFRIENDVISIT);
+        Network.Message.RegisterCommandHandler(OnResFriendListClientCmd, ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.RES_FRIEND_LIST_CLIENTCMD_S);
+        Network.Message.RegisterCommandHandler(OnNotifyFriendClientCmd, ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.NOTIFY_FRIEND_CLIENTCMD_S); 
+        Network.Message.RegisterCommandHandler(OnRetQueryFriendClientCmd, ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.RET_QUERY_FRIEND_CLIENTCMD_S);
+        Network.Message.RegisterCommandHandler(OnResRemoveFriendClientCmd, ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.RES_REMOVE_FRIEND_CLIENTCMD_S);
+        Network.Message.RegisterCommandHandler(OnNotifyFriendVisitClientCmd, ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.NOTIFY_FRIEND_VISIT_CLIENTCMD_S);
 
-        Network.Message.RegisterCommandHandler(RetMailListInfomsg, ClientCmdFirstNumber.MAIL_CLIENTCMD, (int)EMailCmd.MAIL_RET_MAIL_LIST);
-        Network.Message.RegisterCommandHandler(RetNewMailNoticemsg, ClientCmdFirstNumber.MAIL_CLIENTCMD, (int)EMailCmd.MAIL_NOTICENEWMAIL);
-        Network.Message.RegisterCommandHandler(RetMailInfoClientmsg, ClientCmdFirstNumber.MAIL_CLIENTCMD, (int)EMailCmd.MAIL_RELMAILINFO);
-        Network.Message.RegisterCommandHandler(RetDeleteMailResultmsg, ClientCmdFirstNumber.MAIL_CLIENTCMD, (int)EMailCmd.MAIL_RETDELETEMAILRESULT);
-        Network.Message.RegisterCommandHandler(RetGetMailItemResultmsg, ClientCmdFirstNumber.MAIL_CLIENTCMD, (int)EMailCmd.MAIL_RETGETMAILITEMRESULT);
-        Network.Message.RegisterCommandHandler(RetSendMailResultmsg, ClientCmdFirstNumber.MAIL_CLIENTCMD, (int)EMailCmd.MAIL_RETSENDMAILRESULT);
+        Network.Message.RegisterCommandHandler(RetMailListInfomsg, ClientCmdFirstNumber.MAIL_CLIENTCMD, mail_command.REPOND_MAILLIST_CLIENTCMD_S);
+        Network.Message.RegisterCommandHandler(RetNewMailNoticemsg, ClientCmdFirstNumber.MAIL_CLIENTCMD, mail_command.NOTICE_NEWMAIL_CLIENTCMD_S);
+        Network.Message.RegisterCommandHandler(RetMailInfoClientmsg, ClientCmdFirstNumber.MAIL_CLIENTCMD, mail_command.REPOND_MAILINFO_CLIENTCMD_S);
+        Network.Message.RegisterCommandHandler(RetDeleteMailResultmsg, ClientCmdFirstNumber.MAIL_CLIENTCMD, mail_command.REPOND_DELETEMAIL_CLIENTCMD_S);
+        Network.Message.RegisterCommandHandler(RetGetMailItemResultmsg, ClientCmdFirstNumber.MAIL_CLIENTCMD, mail_command.REPOND_GETMAILITEM_CLIENTCMD_S);
+        Network.Message.RegisterCommandHandler(RetSendMailResultmsg, ClientCmdFirstNumber.MAIL_CLIENTCMD, mail_command.RESULT_SENDMAIL_CLIENTCMD_S);
 	}
 
     protected override void OnPanelAttach()
@@ -199,7 +199,7 @@ public class SocialPanel : PanelBase {
         // A request is sent only while the cache is empty. OnLoginHandlerEnter clears both caches
         // so a new login fetches again. An empty reply means another request on every Rest entry.
         if (m_FriendList.Count <= 0)
-            Network.Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, (int)EFriendCmd.FRIEND_GETFRINDLIST);
+            Network.Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.REQ_FRIEND_LIST_CLIENTCMD_C);
         if (TSingleton<MailDataManager>.Me.MailData.Count <= 0)
             TSingleton<MailDataManager>.Me.RequestMailData();
     }
@@ -411,7 +411,7 @@ public class SocialPanel : PanelBase {
             {
                 RequestDeleteMailClientCmd reqdel_cmd = new RequestDeleteMailClientCmd();
                 reqdel_cmd.mail_id = ret_getmailitem_cmd.mail_id[i];
-                Network.Message.SendCommand(ClientCmdFirstNumber.MAIL_CLIENTCMD, (int)EMailCmd.MAIL_REQDELMAIL, reqdel_cmd);
+                Network.Message.SendCommand(ClientCmdFirstNumber.MAIL_CLIENTCMD, mail_command.REQUEST_DELETEMAIL_CLIENTCMD_C, reqdel_cmd);
             }
         }
 

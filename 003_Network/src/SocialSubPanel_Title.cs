@@ -3,7 +3,6 @@ using UnityEngine;
 using Network;
 using Protocol;
 using Config;
-using GameCmd;
 
 /// <summary>
 /// Lists the titles of the chosen type and lets the player equip or unequip owned ones.

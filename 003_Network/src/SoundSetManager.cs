@@ -10,7 +10,7 @@ public class SoundSetManager : MonoBehaviour
     private void Awake()
     {
         Me = this;
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UtilEventID.OnStaticDataLoaded, new UtilEventHandler(this.OnStatic_Record_DataLoaded));
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnStatic_Record_DataLoaded, new UtilEventHandler(this.OnStatic_Record_DataLoaded));
 
         // A value of -1 marks a key that was never saved; if either key is missing, the defaults
         // come from game data instead.

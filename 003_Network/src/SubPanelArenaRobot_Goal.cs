@@ -191,7 +191,7 @@ public class SubPanelArenaRobot_Goal : SubPanelBase
             }
             GetAchievementPriseShadowCmd cmd = new GetAchievementPriseShadowCmd();
             cmd.id = (uint)userData.IntValue;
-            Network.Message.SendCommand(ClientCmdFirstNumber.SHADOW_CLIENTCMD, (int)ClientCmdPersonal.GETACHIEVEMENTPRISE, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.GET_ACHIEVEMENT_PRISE_SHADOWCMD_C, cmd);
         }
     }
 

@@ -62,8 +62,8 @@ public class SubPanelArena_Arena : SubPanelBase
         MatchInfo.SetActive(false);
 
         // Both the arena info and the PVP count requests go out each time the panel is enabled.
-        Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, (int)BattleFieldClientCmdSecondNumber.Arena_Info_Req, new RequestArenaInfoClientCmd());
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)InstanceCmd_SecondNumber.GET_INSTANCELEFTCOUNTCMD, new GetPvpInstanceCountInfoClientCmd() );
+        Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.REQUEST_ARENA_INFO_CLIENTCMD_C, new RequestArenaInfoClientCmd());
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.GET_PVP_INSTANCE_COUNT_INFO_CLIENT_C, new GetPvpInstanceCountInfoClientCmd() );
     }
 
     //=====================================
@@ -92,7 +92,7 @@ public class SubPanelArena_Arena : SubPanelBase
 	{
         RequestMatchArenaClientCmd cmd = new RequestMatchArenaClientCmd();
         cmd.type        = 1;
-		Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, (int)BattleFieldClientCmdSecondNumber.ArenaMatchReq, cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.REQUEST_MATCH_ARENA_CLIENTCMD_C, cmd);
 		// Fight resources are preloaded as soon as the match request is sent, without waiting for
 		// a reply.
 		LoadHandler.PreloadMainPlayerFightResource ();
@@ -101,7 +101,7 @@ public class SubPanelArena_Arena : SubPanelBase
     //=====================================
 	void OnCancelFightClicked()
 	{
-        Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, (int)BattleFieldClientCmdSecondNumber.ArenaCancleMatchReq, new RequestCancleMatchArenaClientCmd() );
+        Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.REQUEST_CANCLE_MATCH_ARENA_CLIENTCMD_C, new RequestCancleMatchArenaClientCmd() );
 	}
 
     //=====================================

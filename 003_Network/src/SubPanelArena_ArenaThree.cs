@@ -92,13 +92,13 @@ public class SubPanelArena_ArenaThree : SubPanelBase
         // team.
         ClearTeamData();
         GetArena3v3InfoClientCmd cmd = new GetArena3v3InfoClientCmd();
-        Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, (int)ClientCmdBattleField.GETARENA3V3INFO, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.GET_ARENA_3V3_INFO_CLIENTCMD_C, cmd);
     }
 
     public void ClickToClose()
     {
         Arena3v3DismissTeamClientCmd cmd = new Arena3v3DismissTeamClientCmd();
-        Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, (int)ClientCmdBattleField.ARENA3V3DISMISSTEAM, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.ARENA_3V3_DISMISS_TEAM_CLIENTCMD_C, cmd);
         TSingletonX<UtilGlobalTimer>.Me.RemoveTimer(OnTimmer200ms);
     }
 
@@ -210,7 +210,7 @@ public class SubPanelArena_ArenaThree : SubPanelBase
             return;
         }
         Arena3v3BeginMatchClientCmd cmd = new Arena3v3BeginMatchClientCmd();
-        Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, (int)ClientCmdBattleField.ARENA3V3BEGINMATCH, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.ARENA_3V3_BEGIN_MATCH_CLIENTCMD_C, cmd);
     }
 
     public void StartMatchingRet()
@@ -288,7 +288,7 @@ public class SubPanelArena_ArenaThree : SubPanelBase
         if (IsMeIsLeader)
         {
             Arena3v3EndMatchClientCmd cmd = new Arena3v3EndMatchClientCmd();
-            Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, (int)ClientCmdBattleField.ARENA3V3ENDMATCH, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.ARENA_3V3_END_MATCH_CLIENTCMD_C, cmd);
         }
         else
         {
@@ -300,7 +300,7 @@ public class SubPanelArena_ArenaThree : SubPanelBase
             Arena3v3LeaveTeamClientCmd cmd = new Arena3v3LeaveTeamClientCmd();
             // The host is identified to the server by the raw 32-byte name in slot 0.
             System.Array.Copy(teamInfo.info[0].name, cmd.host_name, 32);
-            Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, (int)ClientCmdBattleField.ARENA3V3LEAVETEAM, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.ARENA_3V3_LEAVE_TEAM_CLIENTCMD_C, cmd);
         }
     }
 
@@ -325,7 +325,7 @@ public class SubPanelArena_ArenaThree : SubPanelBase
         if (IsMeIsLeader)
         {
             Arena3v3DismissTeamClientCmd cmd = new Arena3v3DismissTeamClientCmd();
-            Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, (int)ClientCmdBattleField.ARENA3V3DISMISSTEAM, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.ARENA_3V3_DISMISS_TEAM_CLIENTCMD_C, cmd);
         }
         else
         {
@@ -336,7 +336,7 @@ public class SubPanelArena_ArenaThree : SubPanelBase
             }
             Arena3v3LeaveTeamClientCmd cmd = new Arena3v3LeaveTeamClientCmd();
             System.Array.Copy(teamInfo.info[0].name, cmd.host_name, 32);
-            Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, (int)ClientCmdBattleField.ARENA3V3LEAVETEAM, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.ARENA_3V3_LEAVE_TEAM_CLIENTCMD_C, cmd);
         }
     }
 
@@ -360,7 +360,7 @@ public class SubPanelArena_ArenaThree : SubPanelBase
         }
         Arena3v3InviteClientCmd cmd = new Arena3v3InviteClientCmd();
         cmd.name_str = name;
-        Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, (int)ClientCmdBattleField.ARENA3V3INVITE, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.ARENA_3V3_INVITE_CLIENTCMD_C, cmd);
     }
 
     public void RetArena3v3LeaveTeam(RetArena3v3LeaveTeamClientCmd cmd)
@@ -380,7 +380,7 @@ public class SubPanelArena_ArenaThree : SubPanelBase
             {
                 ResetPanelData();
                 Arena3v3CreateTeamClientCmd createCmd = new Arena3v3CreateTeamClientCmd();
-                Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, (int)ClientCmdBattleField.ARENA3V3CREATETEAM, createCmd);
+                Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.ARENA_3V3_CREATE_TEAM_CLIENTCMD_C, createCmd);
             }
         }
         else
@@ -436,7 +436,7 @@ public class SubPanelArena_ArenaThree : SubPanelBase
         {
             ResetPanelData();
             Arena3v3CreateTeamClientCmd cmd1 = new Arena3v3CreateTeamClientCmd();
-            Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, (int)ClientCmdBattleField.ARENA3V3CREATETEAM, cmd1);
+            Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.ARENA_3V3_CREATE_TEAM_CLIENTCMD_C, cmd1);
         }
         else
         {

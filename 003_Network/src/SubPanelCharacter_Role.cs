@@ -39,7 +39,7 @@ public class SubPanelCharacter_Role : SubPanelBase
 
         // RefreshPackageGrid dereferences m_ItemPackageContainer, so InitItemContainer must run
         // before it.
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)UtilEvent.UtilEvent_FontSystemSettingChange, RefreshPackageGrid);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.ItemManager_RefreshPackageGrid, RefreshPackageGrid);
         RefreshPackageGrid(null);
         // PropertyChange is set here because OnEnable, which runs after Awake, reads it in
         // ResetChangeAttackHpMaxData.

@@ -36,7 +36,7 @@ public class SubPanelDragonSoulInherit : SubPanelBase
         inheritSoulIconUserData.IntValue = (int)DragonSoulInheritType.INHERIT;
 
         // Registered once in Awake; the handler ignores events while this component is disabled.
-        UtilGlobalEvent._RegisterEvent((int)UtilEventId.OnDragonSoulInfoChanged, OnDragonSoulInfoChanged);
+        UtilGlobalEvent._RegisterEvent((int)GlobalEvent.DragonSoulInfoChanged, OnDragonSoulInfoChanged);
     }
     public override void OnEnable()
     {
@@ -201,6 +201,6 @@ public class SubPanelDragonSoulInherit : SubPanelBase
         DragonSoulInheritClientCmd cmd = new DragonSoulInheritClientCmd();
         cmd.src_id = m_BaseDragonSoulId;
         cmd.dest_id = m_InheritDragonSoulId;
-        Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, (ushort)DragonSoulCmdSecondNumber.DRAGON_SOUL_INHERIT_CLIENTCMD, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.DRAGON_SOUL_INHERIT_CLIENTCMD_S, cmd);
     }
 }

@@ -381,7 +381,7 @@ public class FightingSubPanel_EnemyDirect : SubPanelBase
 
 	bool ForeachEnemy(EntityComponent entity)
 	{
-		if (entity.HasEntityState(ENTITY_STATE.ENTITY_STATE_DEATH))
+		if (entity.HasEntityState(EntityStateIndex.ES_DEAD))
 		{
 			return true;
 		}
@@ -468,7 +468,7 @@ public class FightTopDepthPanel : PanelBase
 	{
 		Me = this;
 
-		UtilGlobalEvent.Me.RegisterEvent(UtilGlobalEvent.Event.RUN_HANDLER_ENTER, OnRunHandlerEnter);
+		UtilGlobalEvent.Me.RegisterEvent(GlobalEvent.RunHandler_Enter, OnRunHandlerEnter);
 	}
 
 	protected override void OnPanelAttach()
@@ -774,6 +774,6 @@ public class FirstCharge2Panel : PanelBase
 	{
 		GetChargeOrderNumber cOrder = new GetChargeOrderNumber();
 		cOrder.product_id = (UInt32)FirstCharge2.FIRST_CHARGE2_GIFT;
-		Message.SendCommand(ClientCmdFirstNumber.CHARGE_CLIENTCMD, (byte)ChargeCmdFirst.GET_CHARGE_ORDER_COMMAND, cOrder);
+		Message.SendCommand(ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.GET_CHARGE_ORDER_NUMBER_C, cOrder);
 	}
 }

@@ -40,7 +40,7 @@ public class SysPlaCardPanel : PanelBase
 
         // The handler only restores the first-time flag; Me always points at the most recently
         // constructed panel.
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UtilGlobalEvent.EventName.OnRestGame, OnReset);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.LoginHandler_Enter, OnReset);
     }
 
     protected override void OnPanelAttach()

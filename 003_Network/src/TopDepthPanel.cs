@@ -74,11 +74,11 @@ internal class TopDepthPanel : PanelBase
     {
         Me = this;
 
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)UtilEventDefine.Event_Global_Run_Enter, OnRunHandlerEnter);
-        UtilGlobalEvent._RegisterEvent((int)UtilEventDefine.Event_Global_Run_Leave, OnRunHandler_Leave);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.RunHandler_Enter, OnRunHandlerEnter);
+        UtilGlobalEvent._RegisterEvent((int)GlobalEvent.RunHandler_Leave, OnRunHandler_Leave);
 
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)UtilEventDefine.Event_Global_MoneyChanged, RefreshMoney);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)UtilEventDefine.Event_Global_Login, OnLoginHandlerEnter);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.ItemManager_RefreshMoney, RefreshMoney);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.LoginHandler_Enter, OnLoginHandlerEnter);
     }
 
     private void _ConnectProperties()
@@ -974,7 +974,7 @@ internal class TopDepthPanel : PanelBase
         _cmd.match_id_team = MatchInfo.match_id_team;
         // fight = 0 declines the match. The accept path sends the same ids with fight = 1.
         _cmd.fight = 0;
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (ushort)INSTANCE_CLIENTCMD_SUBCMD.FIGHT_AUTO_MATCH, _cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.FIGHT_AUTO_MATCH_CLIENT_C, _cmd);
         // Records the time of the latest decline.
         RefuseStartTime = Time.realtimeSinceStartup;
         if (QueuePanel.Me != null)
@@ -995,7 +995,7 @@ internal class TopDepthPanel : PanelBase
 		_cmd.match_id_3v3 = MatchInfo.match_id_3v3;
 		_cmd.match_id_team = MatchInfo.match_id_team;
 		_cmd.fight = 1;
-		Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (ushort)INSTANCE_CLIENTCMD_SUBCMD.FIGHT_AUTO_MATCH, _cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.FIGHT_AUTO_MATCH_CLIENT_C, _cmd);
 	}
 
     public void OnOtherPlayerCancelMatchClientCmd()

@@ -158,7 +158,7 @@ public class CharacterPanel : PanelBase
 		{
 			RequestGuildMemberClientCmd cmd = new RequestGuildMemberClientCmd();
 			cmd.pid = EntityUtil.GetEntityId(EntityManager.Me.GetPlayerId());
-			Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)GuildSecendCmdId.CMD_GUILD_REQUEST_MEMBER, cmd);
+			Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_MEMBER_CLIENTCMD_C, cmd);
 		}
 		else
 		{

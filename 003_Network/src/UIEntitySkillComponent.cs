@@ -90,7 +90,7 @@ public class UIEntitySkillComponent : EntityComponent
 
 		//播放技能动画
         m_skillFinishedSend = false;
-        SetEntityState((UInt16)ENTITY_STATE.Entity_State_CastingSpell, true);
+        SetEntityState(EntityStateIndex.ES_USEING_SKILL, true);
         // Fallback in milliseconds. The timer subtracts 100 per tick, so casting ends after about
         // 20 ticks (2 s) if the animation-end event never arrives.
         m_ClearTime = 2000;
@@ -140,7 +140,7 @@ public class UIEntitySkillComponent : EntityComponent
 
     void OnEntityTimer_100ms()
     {
-        if (HasEntityState((UInt16)ENTITY_STATE.Entity_State_CastingSpell))
+        if (HasEntityState(EntityStateIndex.ES_USEING_SKILL))
         {
             if ((m_ClearTime -= 100.0f) < 0.0f)
             {
@@ -170,7 +170,7 @@ public class UIEntitySkillComponent : EntityComponent
         m_skillFinishedSend = true;
         m_ClearTime = 0;
 
-        SetEntityState((UInt16)ENTITY_STATE.Entity_State_CastingSpell, false);
+        SetEntityState(EntityStateIndex.ES_USEING_SKILL, false);
 
         Animation anim = GetAnimation();
         anim.CrossFade(EntityUtil.GetEntityIdleClipName(this));

@@ -459,7 +459,7 @@ public class GuildBattleSubPanel_Map : SubPanelBase
         //进入公会战
         RequestIntoGuildPvpInstanceClientCmd cmd = new RequestIntoGuildPvpInstanceClientCmd();
         cmd.castle_id = castleInfo.castleInfo.castle_id;
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)EINSTANCECMD.ENTER_GUILDPVP, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_INTO_GUILD_PVP_INSTANCE_CLIENTCMD_C, cmd);
 
         // Makes the return to town reopen the guild panel.
         BackTownShowPanelUtil.PanelType = BackTownShowPanelType.GuildPanel;

@@ -11,8 +11,8 @@ public class UINearNpcTalkComponent : MonoBehaviour {
 
     void Awake()
     {
-        UtilGlobalEvent._RegisterEvent(UtilGlobalEvent.StoryNpcLoaded, OnStoryNpcLoaded);
-        UtilGlobalEvent._RegisterEvent(UtilGlobalEvent.RunHandlerLeave, OnRunHandlerLeave);
+        UtilGlobalEvent._RegisterEvent(GlobalEvent.OnStoryNpcLoaded, OnStoryNpcLoaded);
+        UtilGlobalEvent._RegisterEvent(GlobalEvent.RunHandler_Leave, OnRunHandlerLeave);
 
         // Handler runs once here so story NPCs that loaded before registration are also collected.
         OnStoryNpcLoaded(null);
@@ -20,8 +20,8 @@ public class UINearNpcTalkComponent : MonoBehaviour {
 
     void OnDestroy()
     {
-        UtilGlobalEvent._UnregisterEvent(UtilGlobalEvent.StoryNpcLoaded, OnStoryNpcLoaded);
-        UtilGlobalEvent._UnregisterEvent(UtilGlobalEvent.RunHandlerLeave, OnRunHandlerLeave);
+        UtilGlobalEvent._UnregisterEvent(GlobalEvent.OnStoryNpcLoaded, OnStoryNpcLoaded);
+        UtilGlobalEvent._UnregisterEvent(GlobalEvent.RunHandler_Leave, OnRunHandlerLeave);
     }
 
     void OnStoryNpcLoaded(System.Object arg)

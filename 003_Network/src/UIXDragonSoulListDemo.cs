@@ -45,7 +45,7 @@ internal class UIXDragonSoulListDemo : MonoBehaviour
 		m_DragonListNodes = CoreUtility.findGameObjectX(gameObject, "DragonList.ListNodes");
 		m_DragonCurrNode = CoreUtility.findGameObjectX(gameObject, "DragonList.CurrNode");
 
-		UtilGlobalEvent._RegisterEvent((int)(GameEventConstant.GameEvent_DragonSoulEffect), OnDragonSoulEffect);
+		UtilGlobalEvent._RegisterEvent((int)GlobalEvent.DragonSoulInfoChangeEffect, OnDragonSoulEffect);
 	}
 
 	/*

@@ -111,7 +111,7 @@ public class VipPanel : PanelBase
     public void RequireVipServerData()
     {
         GetVipInfoClientCmd cmd = new GetVipInfoClientCmd();
-        Network.Message.SendCommand(ClientCmdFirstNumber.DATA_CLIENTCMD, (int)DataClientCmdSubNumber.GET_VIP_INFO, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.GET_VIP_INFO_CLIENTCMD_C, cmd);
     }
 
     public void OnMonthCardInfo(MonthCardRecord record)
@@ -255,7 +255,7 @@ public class VipPanel : PanelBase
         BuyStarStone.OnShowBuyStarStone();
 
         // 请求首充双倍标记信息
-        Network.Message.SendCommand(ClientCmdFirstNumber.CHARGE_CLIENTCMD, (int)ChargeClientCmdSubNumber.FIRST_CHARGE_FLAG, null);
+        Network.Message.SendCommand(ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.GET_FIRST_CHARGE_INFO_C, null);
     }
 
     void ShowVipRights()

@@ -173,7 +173,7 @@ public class VipSubPanel_BuyStarStone : SubPanelBase
             GetChargeOrderNumber cmd = new GetChargeOrderNumber();
             // The product id from the clicked button requests an order number.
             cmd.product_id = (uint)userData.IntValue;
-            Network.Message.SendCommand(ClientCmdFirstNumber.CHARGE_CLIENTCMD, (int)ChargeClientCmdSubNumber.GET_CHARGE_ORDER_NUMBER, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.GET_CHARGE_ORDER_NUMBER_C, cmd);
         }
     }
 

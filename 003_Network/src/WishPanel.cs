@@ -183,7 +183,7 @@ public class WishPanel : PanelBase
     public void RequireWishServerData()
     {
         GetWellHisClientCmd sendCmd = new GetWellHisClientCmd();
-        Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, (int)ClientActivityCmd.GetWellHisHandle, sendCmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_Well_HIS_CLIENTCMD_C, sendCmd);
     }
 
     public override void ShowPanel()
@@ -771,6 +771,6 @@ public class WishPanel : PanelBase
         }
         WellClientCmd cmd = new WellClientCmd();
         cmd.id = well.ID;
-        Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, (int)ClientActivityCmd.WellHandle, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.Well_CLIENTCMD_C, cmd);
     }
 }

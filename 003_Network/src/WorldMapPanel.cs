@@ -105,7 +105,7 @@ class WorldMapPanel : PanelBase
     {
         base.OnEnable();
 
-        UtilGlobalEvent._RegisterEvent(UtilGlobalEvent.MainPlayerLevelUp, OnMainPlayerLevelUp);
+        UtilGlobalEvent._RegisterEvent(GlobalEvent.OnMainPlayerLevelUp, OnMainPlayerLevelUp);
 
         m_LockAnimation.SetActive(false);
     }

@@ -118,7 +118,7 @@ namespace FirstBattle
 			if (role)
 			{
 				role.SetValueT<UInt32>("DragsoulTransId", (UInt32)0);
-				role.TriggerEvent(EntityEventEnum.EntityEvent_OnHpModify, null);
+				role.TriggerEvent((int)EntityEvent.EntityHurtDecHp, null);
 			}
 			// step none makes ticks idle during the 2-second delay. The timer does nothing if the
 			// battle stopped or the step changed meanwhile.
@@ -247,7 +247,7 @@ namespace FirstBattle
 
 			TSingleton<ServerSingleInstance.GameNpcManager>.Me.PauseAllNpcAI();
 			EntityUtil.TriggerEntityEvent(EntityManager.Me.GetPlayerId(),
-				EntityEventEnum.EntityEvent_OnHpModify, null);
+				(int)EntityEvent.EntityHurtDecHp, null);
 
 			UtilGlobalTimer._AddOnceTimer(2.0f, () =>
 			{
@@ -290,7 +290,7 @@ namespace FirstBattle
 			TSingleton<FirstBattleSystem>.Me.CanAttack = false;
 
 			EntityUtil.TriggerEntityEvent(EntityManager.Me.GetPlayerId(),
-				EntityEventEnum.EntityEvent_OnHpModify, null);
+				(int)EntityEvent.EntityHurtDecHp, null);
 
 			if (FirstBattleGuidePanel.Me)
 			{

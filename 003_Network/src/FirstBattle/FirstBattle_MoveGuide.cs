@@ -117,7 +117,7 @@ namespace FirstBattle
 
 
             KeyValuePair<UInt64, string> content = new KeyValuePair<ulong, string>(EntityManager.Me.GetPlayerId(), RCD.OperaSubtitleContent(149).Text);
-            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GameEvent.ShowOperaSubtitle, content);
+            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnNpcTalkBubble, content);
 
             // The step advances before the timer is added, so the subtitle is sent once.
             m_step = step.check_in_erea;
@@ -125,7 +125,7 @@ namespace FirstBattle
             // After 6 seconds an empty text is sent for the player to clear the subtitle.
             UtilGlobalTimer._AddOnceTimer(6, () =>
             {
-                UtilGlobalEvent._TriggerEvent(GameEvent.ShowOperaSubtitle, new KeyValuePair<UInt64, string>(EntityManager.Me.GetPlayerId(), ""));
+                UtilGlobalEvent._TriggerEvent(GlobalEvent.OnNpcTalkBubble, new KeyValuePair<UInt64, string>(EntityManager.Me.GetPlayerId(), ""));
             });
         }
 

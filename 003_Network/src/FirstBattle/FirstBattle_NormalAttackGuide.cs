@@ -234,7 +234,7 @@ namespace FirstBattle
             TSingleton<FirstBattleSystem>.Me.CanAttack = false;
 
             //让玩家也触发怪物死亡逻辑 
-            EntityUtil.TriggerEntityEvent(EntityManager.Me.GetPlayerId(), GameEvent.MonsterGroupAllDie);
+            EntityUtil.TriggerEntityEvent(EntityManager.Me.GetPlayerId(), (int)EntityEvent.OnNpcDie, null);
 
             //胜利对话
             UtilGlobalTimer._AddOnceTimer(2.5f, () =>

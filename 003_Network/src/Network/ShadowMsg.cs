@@ -18,13 +18,13 @@ namespace Network
 
                 // All replies share the SHADOW_CLIENTCMD first number, and the option number
                 // selects the handler. Register each option once here.
-                Message.RegisterCommandHandler(this.OnRetRequestFightClientCmd, ClientCmdFirstNumber.SHADOW_CLIENTCMD, (int)ShadowCmdOptionNumber.CMD_RET_REQUEST_FIGHT_SHADOW);
-                Message.RegisterCommandHandler(this.OnRetRankShadowCmd, ClientCmdFirstNumber.SHADOW_CLIENTCMD, (int)ShadowCmdOptionNumber.CMD_RET_RANK_SHADOW);
-                Message.RegisterCommandHandler(this.OnRetRandomRankShadowCmd, ClientCmdFirstNumber.SHADOW_CLIENTCMD, (int)ShadowCmdOptionNumber.CMD_RET_RANDOM_RANK_SHADOW);
-                Message.RegisterCommandHandler(this.OnFightResultShadowCmd, ClientCmdFirstNumber.SHADOW_CLIENTCMD, (int)ShadowCmdOptionNumber.CMD_FIGHT_RESULT_SHADOW);
-                Message.RegisterCommandHandler(this.OnRetAchievementInfoShadowCmd, ClientCmdFirstNumber.SHADOW_CLIENTCMD, (int)ShadowCmdOptionNumber.CMD_RET_ACHIEVEMENT_INFO_SHADOW);
-                Message.RegisterCommandHandler(this.OnRetTimesLimitShadowCmd, ClientCmdFirstNumber.SHADOW_CLIENTCMD, (int)ShadowCmdOptionNumber.CMD_RET_TIMESLIMIT_SHADOW);
-                Message.RegisterCommandHandler(this.OnRetShadowDetailInfoShadowCmd, ClientCmdFirstNumber.SHADOW_CLIENTCMD, (int)ShadowCmdOptionNumber.CMD_RET_SHADOW_DETAIL_INFO_SHADOW);
+                Message.RegisterCommandHandler(this.OnRetRequestFightClientCmd, ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.RET_REQUEST_FIGHT_SHADOWCMD_S);
+                Message.RegisterCommandHandler(this.OnRetRankShadowCmd, ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.RET_RANK_SHADOWCMD_S);
+                Message.RegisterCommandHandler(this.OnRetRandomRankShadowCmd, ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.RET_RANDOM_RANK_SHADOWCMD_S);
+                Message.RegisterCommandHandler(this.OnFightResultShadowCmd, ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.FIGHT_RESULT_SHADOWCMD_S);
+                Message.RegisterCommandHandler(this.OnRetAchievementInfoShadowCmd, ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.RET_ACHIEVEMENT_INFO_SHADOWCMD_S);
+                Message.RegisterCommandHandler(this.OnRetTimesLimitShadowCmd, ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.RET_TIMES_LIMIT_SHADOWCMD_S);
+                Message.RegisterCommandHandler(this.OnRetShadowDetailInfoShadowCmd, ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.RET_SHADOW_DETAIL_INFO_SHADOWCMD_S);
             }
 
  
@@ -302,16 +302,16 @@ namespace Network
                     }
 
                     // 请求所有技能的进度信息。填充界面技能槽
-                    skillComp.TriggerEvent(Event_SkillSystem.ReqAllSkillProgress, refreshSkill1Cmd);
+                    skillComp.TriggerEvent((int)EntityEvent.OnRefreshSkillSlotClientCmd, refreshSkill1Cmd);
 
                     // num must match the length of skill_pro. For example, 1 common, 2 combo and 3
                     // battle skills give 6.
                     refreshSkill2Cmd.num = (ushort)showSkillList.Count;
                     refreshSkill2Cmd.skill_pro = showSkillList.ToArray();
-                    skillComp.TriggerEvent(Event_SkillSystem.RefreshSkillSkillClientCmd, refreshSkill2Cmd);
+                    skillComp.TriggerEvent((int)EntityEvent.OnRefreshSkillSkillClientCmd, refreshSkill2Cmd);
 
 					// Sent last, after the slot and skill lists are filled.
-					skillComp.TriggerEvent(Event_SkillSystem.ReqQualityLevelUpInfo, null);
+					skillComp.TriggerEvent((int)EntityEvent.OnReqQualityLevelUpInfo, null);
                 }
             }
         }

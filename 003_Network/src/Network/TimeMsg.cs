@@ -44,12 +44,12 @@ namespace Network {
             public void RegParseFun()
             {
                 //解析-接收服务器返回的时间
-                Message.RegisterCommandHandler(ParseGameTime, ClientCmdFirstNumber.TIME_CLIENTCMD, (byte)ClientCmdGameTime.GameTimeAndTimer);
+                Message.RegisterCommandHandler(ParseGameTime, ClientCmdFirstNumber.TIME_CLIENTCMD, time_command.GAMETIME_TIMER_CLIENTCMD_PARA);
         
                 //请求服务器当前时间
-                Message.RegisterCommandHandler(ParseReQuestGameTime, ClientCmdFirstNumber.TIME_CLIENTCMD, (byte)ClientCmdGameTime.ReqGameTime);
-                Message.RegisterCommandHandler(ParsePlayerGameTime, ClientCmdFirstNumber.TIME_CLIENTCMD, (byte)ClientCmdGameTime.GameTimeAndPlayer);
-                Message.RegisterCommandHandler(ParseReqClientMAC, ClientCmdFirstNumber.TIME_CLIENTCMD, (byte)ClientCmdGameTime.reqMAC);
+                Message.RegisterCommandHandler(ParseReQuestGameTime, ClientCmdFirstNumber.TIME_CLIENTCMD, time_command.REQUEST_PLAYER_GAMETIME_TIMER_CLIENTCMD_PARA);
+                Message.RegisterCommandHandler(ParsePlayerGameTime, ClientCmdFirstNumber.TIME_CLIENTCMD, time_command.PLAYER_GAMETIME_TIMER_CLIENTCMD_PARA);
+                Message.RegisterCommandHandler(ParseReqClientMAC, ClientCmdFirstNumber.TIME_CLIENTCMD, time_command.REQUEST_CLIENTMAC_TIME_CLIENTCMD_S);
             }
         
             /// <summary>

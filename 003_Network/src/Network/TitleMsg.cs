@@ -13,9 +13,9 @@ namespace Network
             public void RegParseFun()
             {
 				Message.RegisterCommandHandler(this.OnRetAllTitleClientCmd, 
-				    ClientCmdFirstNumber.TITLE_CLIENTCMD, (int)TitleCmdOptionNumber.TITLE_RET_ALL_TITLE_CMD);
+				    ClientCmdFirstNumber.TITLE_CLIENTCMD, title_command.RET_ALL_TITLE_CLIENTCMD_S);
 				Message.RegisterCommandHandler(this.OnStateTitleClientCmd, 
-                    ClientCmdFirstNumber.TITLE_CLIENTCMD, (int)TitleCmdOptionNumber.TITLE_STATE_NOTIFY_CMD);
+                    ClientCmdFirstNumber.TITLE_CLIENTCMD, title_command.STATE_TITLE_CLIENT_S);
             }
 
             private void OnRetAllTitleClientCmd(Message msg)

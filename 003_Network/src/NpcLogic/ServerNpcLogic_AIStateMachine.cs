@@ -56,7 +56,7 @@ namespace NpcLogic
             {
                 UtilGlobalTimer._RemoveTimer(OnEntityTimer_100ms);
                 //AI更新暂停时候的逻辑处理
-                if (!m_Npc.HasEntityState(EntityState.EntityState_Death)) m_Npc.TriggerEvent(NpcEvent.PAUSE_AI_LOGIC);
+                if (!m_Npc.HasEntityState(EntityStateIndex.ES_DEAD)) m_Npc.TriggerEvent((int)EntityEvent.ServerNpc_PauseAi, null);
             }
             else
             {
@@ -79,7 +79,7 @@ namespace NpcLogic
                 return;
             }
             //is death 
-            if (m_Npc.HasEntityState(EntityState.EntityState_Death))
+            if (m_Npc.HasEntityState(EntityStateIndex.ES_DEAD))
             {
                 return;
             }

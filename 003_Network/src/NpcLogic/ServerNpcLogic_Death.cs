@@ -70,7 +70,7 @@ namespace NpcLogic
 			msg.skill_id = skill_id;
 			msg.killer.FromEntityID(m_Npc.GetValueT<ulong>("Killer", 0));
 
-			m_Npc.TriggerEvent((int)GameCmd.enumGameCmd.DIE_NPC_DEATH_RELIVE_CLIENT, msg);
+			m_Npc.TriggerEvent((int)EntityEvent.OnNpcDie, msg);
 		}
 		
 		private void death_killer()

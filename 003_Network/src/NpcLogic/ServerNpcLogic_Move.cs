@@ -104,7 +104,7 @@ namespace NpcLogic
 			setupMoveSpeed ();
 
 			// destroy must remove these with the same handlers.
-			m_Npc.RegisterEvent(EntityEventEnum.Entity_Event_ServerCtrlMoveArrived,OnServerCtrlMoveArrived);
+			m_Npc.RegisterEvent((int)EntityEvent.ServerControlMoveFinished,OnServerCtrlMoveArrived);
 			m_Npc.ConnectProperty("BoolState", OnBoolStateChanged);
 		}
 
@@ -115,7 +115,7 @@ namespace NpcLogic
 		public override void destroy()
 		{
 			base.destroy ();
-			m_Npc.UnregisterEvent(EntityEventEnum.Entity_Event_ServerCtrlMoveArrived,OnServerCtrlMoveArrived);
+			m_Npc.UnregisterEvent((int)EntityEvent.ServerControlMoveFinished,OnServerCtrlMoveArrived);
 			m_Npc.DisconnectProperty("BoolState", OnBoolStateChanged);
 		}
 
@@ -155,7 +155,7 @@ namespace NpcLogic
 				return;
 			}
 			// While locked, the current MoveSpeed value is left as it is.
-			if (m_Npc.HasEntityState(EntityState.IsLockOperator))
+			if (m_Npc.HasEntityState(EntityStateIndex.ES_LOCK_OPERATOR))
 			{
 				return;
 			}
@@ -293,7 +293,7 @@ namespace NpcLogic
 			{
 				msg.des_pos.Add(path[i]);
 			}
-			EntityUtil.TriggerEntityEvent(m_Npc.EntityID, EntityEventEnum.Entity_Event_ServerSyncMove, msg);
+			EntityUtil.TriggerEntityEvent(m_Npc.EntityID, (int)EntityEvent.NpcMoveSyncMsg, msg);
 			return true;
 		}
 
@@ -320,7 +320,7 @@ namespace NpcLogic
 			{
 				msg.des_pos.Add(path[i]);
 			}
-			EntityUtil.TriggerEntityEvent(m_Npc.EntityID, EntityEventEnum.Entity_Event_ServerSyncMove, msg);
+			EntityUtil.TriggerEntityEvent(m_Npc.EntityID, (int)EntityEvent.NpcMoveSyncMsg, msg);
 			return true;
 		}
 
@@ -429,7 +429,7 @@ namespace NpcLogic
 			msg.type = NpcMoveSyncMsg.MoveFlag_KEYBOARD;
 			msg.src_pos = m_Npc.transform.position;
 			msg.des_pos.Add(msg.src_pos);
-			m_Npc.TriggerEvent(EntityEventEnum.Entity_Event_ServerSyncMove, msg);
+			m_Npc.TriggerEvent((int)EntityEvent.NpcMoveSyncMsg, msg);
 		}
 
 		//改变怪物的方向
@@ -679,7 +679,7 @@ namespace NpcLogic
 				msg.des_pos.Add(path[i]);
 			}
 			setupMoveSpeed();
-			EntityUtil.TriggerEntityEvent(m_Npc.EntityID, EntityEventEnum.Entity_Event_ServerSyncMove, msg);
+			EntityUtil.TriggerEntityEvent(m_Npc.EntityID, (int)EntityEvent.NpcMoveSyncMsg, msg);
 		}
 
 		/// <summary>
@@ -712,7 +712,7 @@ namespace NpcLogic
 			}
 
             // Fired before the random point is checked, so it can fire with no move following.
-            m_Npc.TriggerEvent(EntityEventEnum.Entity_Event_WanderBegin, null);
+            m_Npc.TriggerEvent((int)EntityEvent.ServerNpc_WanderBegin, null);
 
 			//既然系统开始控制npc移动了，作为巡逻的目的地怪物有可能不会到了，需要重新赋值
 			m_MoveDstPos = Vector3.zero;
@@ -746,7 +746,7 @@ namespace NpcLogic
 			{
 				return null;
 			}
-			if(helper_npc.HasEntityState(EntityState.BOTH_DEAD))
+			if(helper_npc.HasEntityState(EntityStateIndex.ES_DEAD))
 				return null;
 			//判断阵营
 			Country m_camp;

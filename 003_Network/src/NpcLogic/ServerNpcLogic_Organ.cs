@@ -98,7 +98,7 @@ namespace NpcLogic
 			if (m_is_area_effect && m_BirthAreaId > 0 && null != ServerSingleInstance.GameInstance.Me && ServerSingleInstance.GameInstance.Me.isAreaNpcNumberEmpty(m_BirthAreaId))
 			{
 				// Once the area group has no npcs left, the trap kills itself.
-				m_Npc.TriggerEvent((EntityEventEnum)NPCEntityEvent.PASSIVE_KILL, null);
+				m_Npc.TriggerEvent((int)EntityEvent.ServerNpc_KillMe, null);
 			}
 		}
 

@@ -10,9 +10,9 @@ namespace NpcLogic
 		public ServerNpcLogic_PkEntry(EntityNpcServerLogicComponent npc)
 			: base (npc)
 		{
-			m_Npc.RegisterEvent(EntityEventEnum.Entity_Event_AttackMe, attackMe);
-			m_Npc.RegisterEvent(EntityEventEnum.Entity_Event_HITED, beAttacked);
-			m_Npc.RegisterEvent(EntityEventEnum.Entity_Event_ADD_ENEMY, addEnemy);
+			m_Npc.RegisterEvent((int)EntityEvent.ServerPkEntry_AttackMe, attackMe);
+			m_Npc.RegisterEvent((int)EntityEvent.ServerPkEntry_beAttacked, beAttacked);
+			m_Npc.RegisterEvent((int)EntityEvent.ServerPkEntry_AddEnemy, addEnemy);
 		}
 
 		//------------------------------------------------------------
@@ -22,9 +22,9 @@ namespace NpcLogic
 		public override void destroy()
 		{
 			base.destroy();
-			m_Npc.UnregisterEvent(EntityEventEnum.Entity_Event_AttackMe, attackMe);
-			m_Npc.UnregisterEvent(EntityEventEnum.Entity_Event_HITED, beAttacked);
-			m_Npc.UnregisterEvent(EntityEventEnum.Entity_Event_ADD_ENEMY, addEnemy);
+			m_Npc.UnregisterEvent((int)EntityEvent.ServerPkEntry_AttackMe, attackMe);
+			m_Npc.UnregisterEvent((int)EntityEvent.ServerPkEntry_beAttacked, beAttacked);
+			m_Npc.UnregisterEvent((int)EntityEvent.ServerPkEntry_AddEnemy, addEnemy);
 		}
 
 		private void attackMe(object arg)

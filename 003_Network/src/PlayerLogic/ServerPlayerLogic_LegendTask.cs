@@ -35,7 +35,7 @@ namespace PlayerLogic
 			// A nonzero DragsoulTransId is treated as a companion use and may settle the use-count
 			// targets.
 			m_Player.ConnectProperty( "DragsoulTransId", OnPropertyDragsoulTranIdChanged);
-			UtilGlobalEvent._RegisterEvent( (int)EGlobalEvent.GLOBAL_EVENT_CLIENT_CONFIRM_FINISH_INSTANCE, OnServerGameInstanceConfirmFinish );
+			UtilGlobalEvent._RegisterEvent( (int)GlobalEvent.OnServerGameInstanceConfirmFinish, OnServerGameInstanceConfirmFinish );
 		}
 
 		//---------------------------------------------------------------------------

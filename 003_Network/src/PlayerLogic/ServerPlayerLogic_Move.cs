@@ -17,8 +17,8 @@ namespace PlayerLogic
         {
             m_transComp = m_Player.GetComponent<EntityTransComponent>();
 
-            m_Player.RegisterEvent((int)EEntityEvent.EntityEvent_ServerCtrl_RunHandleArrived, OnServerCtrlMoveArrived);
-            UtilGlobalEvent._RegisterEvent((int)EGlobalEvent.GLOBAL_EVENT_TRANSTO_ONENTER, OnRunHandlerEnter);
+            m_Player.RegisterEvent((int)EntityEvent.ServerControlMoveFinished, OnServerCtrlMoveArrived);
+            UtilGlobalEvent._RegisterEvent((int)GlobalEvent.RunHandler_Enter, OnRunHandlerEnter);
             reset();
         }
 
@@ -33,8 +33,8 @@ namespace PlayerLogic
         public override void destroy()
         {
             base.destroy();
-            UtilGlobalEvent._UnregisterEvent( (int)EGlobalEvent.GLOBAL_EVENT_TRANSTO_ONENTER, OnRunHandlerEnter );
-            m_Player.UnregisterEvent((int)EEntityEvent.EntityEvent_ServerCtrl_RunHandleArrived, OnServerCtrlMoveArrived);
+            UtilGlobalEvent._UnregisterEvent( (int)GlobalEvent.RunHandler_Enter, OnRunHandlerEnter );
+            m_Player.UnregisterEvent((int)EntityEvent.ServerControlMoveFinished, OnServerCtrlMoveArrived);
         }
 
 		/// <summary>
@@ -55,7 +55,7 @@ namespace PlayerLogic
 
             EntityUtil.SetMoveFlag(m_Player, cmd.flag);
             setupMoveSpeed();
-            m_Player.TriggerEvent((int)EEntityEvent.EntityEvent_ServerCtrl_RunHandle, cmd);
+            m_Player.TriggerEvent((int)EntityEvent.PlayerMoveSyncMsg, cmd);
         }
 
         /// <summary>

@@ -11,17 +11,17 @@ namespace PlayerLogic
         public ServerPlayerLogic_PkEntry(EntityPlayerServerLogicComponent player)
             : base(player)
         {
-            m_Player.RegisterEvent((int)EntityEventEnum.EntityEventEnum_Attack, attackMe);
-            m_Player.RegisterEvent((int)EntityEventEnum.EntityEventEnum_BeAttacked, beAttacked);
-            m_Player.RegisterEvent((int)EntityEventEnum.EntityEventEnum_AddThreat, addEnemy);
+            m_Player.RegisterEvent((int)EntityEvent.ServerPkEntry_AttackMe, attackMe);
+            m_Player.RegisterEvent((int)EntityEvent.ServerPkEntry_beAttacked, beAttacked);
+            m_Player.RegisterEvent((int)EntityEvent.ServerPkEntry_AddEnemy, addEnemy);
         }
 
         public override void destroy()
         {
             base.destroy();
-            m_Player.UnregisterEvent((int)EntityEventEnum.EntityEventEnum_Attack, attackMe);
-            m_Player.UnregisterEvent((int)EntityEventEnum.EntityEventEnum_BeAttacked, beAttacked);
-            m_Player.UnregisterEvent((int)EntityEventEnum.EntityEventEnum_AddThreat, addEnemy);
+            m_Player.UnregisterEvent((int)EntityEvent.ServerPkEntry_AttackMe, attackMe);
+            m_Player.UnregisterEvent((int)EntityEvent.ServerPkEntry_beAttacked, beAttacked);
+            m_Player.UnregisterEvent((int)EntityEvent.ServerPkEntry_AddEnemy, addEnemy);
         }
 
         /// <summary>

@@ -8,13 +8,13 @@ namespace PlayerLogic
         {
             // Fight data and HP reset each time a server game instance becomes active. The handler
             // is unregistered in destroy().
-            UtilGlobalEvent._RegisterEvent((int)EntityEventEnum_Global.EntityEvent_Global_ServerGameInstanceActive, OnServerGameInstanceActive);
+            UtilGlobalEvent._RegisterEvent((int)GlobalEvent.OnServerGameInstanceActive, OnServerGameInstanceActive);
         }
 
         public override void destroy()
         {
             base.destroy();
-            UtilGlobalEvent._UnregisterEvent((int)EntityEventEnum_Global.EntityEvent_Global_ServerGameInstanceActive, OnServerGameInstanceActive);
+            UtilGlobalEvent._UnregisterEvent((int)GlobalEvent.OnServerGameInstanceActive, OnServerGameInstanceActive);
         }
 
         void OnServerGameInstanceActive(object arg)

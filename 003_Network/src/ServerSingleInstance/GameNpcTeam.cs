@@ -59,7 +59,7 @@ namespace ServerSingleInstance
         {
             ForEachNpc(delegate(EntityComponent npc)
             {
-                npc.TriggerEvent(EngineCoreEvents.EntityDead);
+                npc.TriggerEvent((int)EntityEvent.ServerNpc_KillMe, null);
                 return true;
             });
         }
@@ -113,7 +113,7 @@ namespace ServerSingleInstance
             int ret = 0;
             ForEachNpcByType(type, delegate(EntityComponent npc)
             {
-                if (!npc.HasEntityState(EntityState.Dead))
+                if (!npc.HasEntityState(EntityStateIndex.ES_DEAD))
                     ++ret;
                 return true;
             });

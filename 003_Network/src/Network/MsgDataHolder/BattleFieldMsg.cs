@@ -105,7 +105,7 @@ namespace Network.MsgDataHolder
             if (ArenaResultPanel.Me != null)
                 ArenaResultPanel.Me.OnInstanceResult(cmd);
             // The AI message box event fires even when the result panel is not open.
-            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(UtilGlobalEvent.GlobalEventType.AIMessageBox, SceneType.SceneType_PVP);
+            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnInstanceEnd, SceneType.SceneType_PVP);
         }
         void RetArenaCountDownmsg(Message msg)
         {

@@ -255,7 +255,7 @@ namespace Network.MsgDataHolder
                 GuildInstancePanel.Me.OnGuildInstancePrise(sPrise);
             }
             // The AI message box event fires whether or not the instance panel is open.
-            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(UtilGlobalEvent.GlobalEventType.AIMessageBox, SceneType.SceneType_Guild);
+            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnInstanceEnd, SceneType.SceneType_Guild);
         }
 
         public void OnRetGuildInstanceCountClientCmd(Message msg)

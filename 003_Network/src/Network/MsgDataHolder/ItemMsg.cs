@@ -33,24 +33,24 @@ namespace Network.MsgDataHolder
             //注册物品变化信息
             //------------------------------------------------------
             //def_item.h
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseListItemResult), ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)ItemSecondNumber.ADDITEM_LIST);//物品列表
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseItemResult), ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)ItemSecondNumber.ADDITEM);//添加
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(RemoveItem), ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)ItemSecondNumber.REMOVEITEM);//删除
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(RefreshItemNum), ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)ItemSecondNumber.REFRESHITEMNUM);//刷新物品数量
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(RefreshItemLocation), ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)ItemSecondNumber.REFRESHITEMLOCATION);//刷新物品位置
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(RefreshItemMoney), ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)ItemSecondNumber.REFRESHITEMMONEY);//刷新钱
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ResponseItemOperationResult), ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)ItemSecondNumber.RESPONSE_ITEM_OPERATION);//物品操作结果
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ResponseItemSwapResult), ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)ItemSecondNumber.SWAP_ITEM);//交换物品位置
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ResponseItemMoveResult), ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)ItemSecondNumber.MOVE_ITEM);//移动物品
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRefreshDataItemClientCmd), ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)ItemSecondNumber.RETREFRESHDATAITEM);//物品数据
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnResponseStrengthenResultCmd), ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)ItemSecondNumber.RETSTRENGTHEN);//装备增 强结果
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnResponseUpLevelResultCmd), ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)ItemSecondNumber.RETUPLEVEL);//装备升级结果
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnResponseUpQualityResultCmd), ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)ItemSecondNumber.RETUP_QUALITY);//装备升品结果
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnResponseDaMoResultCmd), ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)ItemSecondNumber.RETDAMO);//装备打磨结果
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnResponseFuMoResultCmd), ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)ItemSecondNumber.RETFUMO);//装备附魔结果
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnResponseUseGiftResultCmd), ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)ItemSecondNumber.RETUSE_GIFT);//使用礼包结果
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetLeftBuyStrengthCountClientCmd), ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)ItemSecondNumber.RET_LEFT_BUY_STRENGTH_COUNT);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnOpenGiftResultClientCmd), ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)ItemSecondNumber.OPEN_GIFT_RESULT);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseListItemResult), ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_ITEM_LIST_ITEM_CLIENTCMD_S);//物品列表
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseItemResult), ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S);//添加
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(RemoveItem), ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REMOVE_DATA_ITEM_CLIENTCMD_CS);//删除
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(RefreshItemNum), ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_COUNT_ITEM_CLIENTCMD_S);//刷新物品数量
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(RefreshItemLocation), ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_LOCATION_ITEM_CLIENTCMD_S);//刷新物品位置
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(RefreshItemMoney), ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_MONEY_ITEM_CLIENTCMD_S);//刷新钱
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ResponseItemOperationResult), ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.RESPONSE_ITEM_OPERATION_ITEM_CLIENTCMD_S);//物品操作结果
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ResponseItemSwapResult), ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.SWAP_ITEM_CLIENTCMD_CS);//交换物品位置
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ResponseItemMoveResult), ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.MOVE_ITEM_CLIENTCMD_C);//移动物品
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRefreshDataItemClientCmd), ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_DATA_ITEM_CLIENTCMD_S);//物品数据
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnResponseStrengthenResultCmd), ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REPOND_STRENGTHEN_CLIENTCMD_S);//装备增 强结果
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnResponseUpLevelResultCmd), ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REPOND_TUPO_CLIENTCMD_S);//装备升级结果
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnResponseUpQualityResultCmd), ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REPOND_JINJIE_CLIENTCMD_S);//装备升品结果
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnResponseDaMoResultCmd), ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REPOND_DAMO_CLIENTCMD_S);//装备打磨结果
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnResponseFuMoResultCmd), ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REPOND_FUMO_CLIENTCMD_S);//装备附魔结果
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnResponseUseGiftResultCmd), ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REPOND_GIFT_ITEM_CLIENTCMD_S);//使用礼包结果
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetLeftBuyStrengthCountClientCmd), ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.RET_LEFT_STONE_BUY_STRENGTH_COUNT_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnOpenGiftResultClientCmd), ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.OPEN_GIFT_RESULT_CLIENTCMD_S);
            
         }
         //注册物品变化信息

@@ -74,7 +74,7 @@ namespace Network.MsgDataHolder
 
                 // The knockback state is set in the same call that requests the mask, and nothing
                 // in this class clears it.
-                main_player_com.SetEntityState((uint)CreatureState.CreatureState_Knockback, true);
+                main_player_com.SetEntityState(EntityStateIndex.ES_STIFF, true);
             }
         }
 
@@ -98,7 +98,7 @@ namespace Network.MsgDataHolder
 
             // 地图加载之前,播放主角的特效,一段时间后消失
             // 位置要放进来
-            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)UtilGlobalEvent.UtilEventType.MAIN_PLAYER_ENTER, cmd);
+            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)GlobalEvent.OnMainPlayerEnter, cmd);
 
             // 重置动画
             main_player_com.CrossFadeAnimation(EntityUtil.GetEntityIdleClipName(main_player_com));
@@ -169,12 +169,12 @@ namespace Network.MsgDataHolder
 
                 exp_delta += cmd.data.exp;
 
-                TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)UtilGlobalEvent.UtilEventType.MAIN_PLAYER_DATA_CHANGE_ADD_EXP, exp_delta);
+                TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)GlobalEvent.OnMainPlayerExpChange, exp_delta);
              
             }
             else if (before_exp != cmd.data.exp && player.IsDataFilled)
             {
-                TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)UtilGlobalEvent.UtilEventType.MAIN_PLAYER_DATA_CHANGE_ADD_EXP, cmd.data.exp - before_exp);
+                TSingletonX<UtilGlobalEvent>.Me.TriggerEvent((int)GlobalEvent.OnMainPlayerExpChange, cmd.data.exp - before_exp);
             }
             
             // Set last so that the checks above see the state from before this message.
@@ -233,7 +233,7 @@ namespace Network.MsgDataHolder
         {
             UpdateLevelExpDataClientCmd cmd = new UpdateLevelExpDataClientCmd();
             msg.ReadStruct(ref cmd);
-            UtilGlobalEvent._TriggerEvent((int)UtilGlobalEvent.UtilEventType.ADD_EXP_TO_MAIN_PLAYER, cmd);
+            UtilGlobalEvent._TriggerEvent((int)GlobalEvent.OnMainPlayerExpChange, cmd);
         }
 
         //显示被观察者面板详细信息

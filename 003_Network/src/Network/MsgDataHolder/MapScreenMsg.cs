@@ -415,7 +415,7 @@ namespace Network.MsgDataHolder
                 EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_dart, cmd.dart_id));
 
             //抹消掉血条
-            entity_com.TriggerEvent((int)UtilGlobalEvent.UtilEventType.REMOVE_ENTITY, null);
+            entity_com.TriggerEvent((int)EntityEvent.OnDartLikeRemoved, null);
         }
         #endregion
 

@@ -18,13 +18,13 @@ namespace Network.MsgDataHolder
         /// </summary>
         public void RegParseFunc()
         {
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnNpcMoveMentClientCmd), ClientCmdFirstNumber.MOVE_CLIENTCMD, (byte)NpcMoveClientCmdSecondNumber.NPCMOVEMENT);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnBatchNpcMoveClientCmd), ClientCmdFirstNumber.MOVE_CLIENTCMD, (byte)NpcMoveClientCmdSecondNumber.RET_BATCH_NPCMOVEMENT);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnPlayerMoveMentClientCmd), ClientCmdFirstNumber.MOVE_CLIENTCMD, (byte)PalyerMoveClientCmdSecondNumber.PLAYERMOVEMENT);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnPlayerMoveFailClientCmd), ClientCmdFirstNumber.MOVE_CLIENTCMD, (byte)PalyerMoveClientCmdSecondNumber.MOVEFAIL);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSetTransformMapClientCmd), ClientCmdFirstNumber.MOVE_CLIENTCMD, (byte)PalyerMoveClientCmdSecondNumber.REGION_LIST_SYNC);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnNpcChangeDirClientCmd), ClientCmdFirstNumber.MOVE_CLIENTCMD, (byte)NpcMoveClientCmdSecondNumber.NPCMOVECHANGEDIR);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnPlayerActionBroadcast), ClientCmdFirstNumber.MOVE_CLIENTCMD, (byte)PalyerMoveClientCmdSecondNumber.PLAYER_ACTION_BROADCAST);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnNpcMoveMentClientCmd), ClientCmdFirstNumber.MOVE_CLIENTCMD, move_command.NPC_MOVEMENT_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnBatchNpcMoveClientCmd), ClientCmdFirstNumber.MOVE_CLIENTCMD, move_command.BATCH_NPC_MOVE_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnPlayerMoveMentClientCmd), ClientCmdFirstNumber.MOVE_CLIENTCMD, move_command.PLAYER_MOVEMENT_CLIENTCMD_CS);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnPlayerMoveFailClientCmd), ClientCmdFirstNumber.MOVE_CLIENTCMD, move_command.PLAYER_MOVE_FAIL_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSetTransformMapClientCmd), ClientCmdFirstNumber.MOVE_CLIENTCMD, move_command.SYNC_TOREGION_LIST_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnNpcChangeDirClientCmd), ClientCmdFirstNumber.MOVE_CLIENTCMD, move_command.NPC_CHANGEDIR_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnPlayerActionBroadcast), ClientCmdFirstNumber.MOVE_CLIENTCMD, move_command.PLAYER_ACTION_BROADCAST_C);
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace Network.MsgDataHolder
             }
 
             ulong entityID = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_NPC, cmd.npc_id);
-            EntityUtil.TriggerEntityEvent(entityID, EntityEventID.NPC_SYNC_MOVEMENT, ((object)syncCmd));
+            EntityUtil.TriggerEntityEvent(entityID, (int)EntityEvent.NpcMoveSyncMsg, ((object)syncCmd));
         }
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace Network.MsgDataHolder
                 }
 
                 ulong entityID = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_NPC, cmdEntry.npc_id);
-                EntityUtil.TriggerEntityEvent(entityID, EntityEventID.NPC_SYNC_MOVEMENT, syncCmd);
+                EntityUtil.TriggerEntityEvent(entityID, (int)EntityEvent.NpcMoveSyncMsg, syncCmd);
             }
         }
 
@@ -109,7 +109,7 @@ namespace Network.MsgDataHolder
             PlayerMoveMentClientCmd cmd = new PlayerMoveMentClientCmd();
             msg.ReadStruct<PlayerMoveMentClientCmd>(ref cmd);
             ulong entityID = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_Player, cmd.pid);
-            EntityUtil.TriggerEntityEvent(entityID, EntityEventID.PLAYER_SYNC_MOVEMENT, (object)cmd);
+            EntityUtil.TriggerEntityEvent(entityID, (int)EntityEvent.PlayerMoveSyncMsg, (object)cmd);
         }
 
         private void OnSetTransformMapClientCmd(Message msg)

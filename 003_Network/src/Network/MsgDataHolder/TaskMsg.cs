@@ -31,18 +31,18 @@ namespace Network.MsgDataHolder
         {
             // Besides server messages, this subscribes to a local event. That event is what
             // triggers the FINISH_PLAY_MOVIE report.
-            TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(Network.EventID.CLIENT_PLAYER_OPERA_FINISHED_SELF, OnClientOperaFinishedSelf);
+            TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnOperaTimelineDestroy, OnClientOperaFinishedSelf);
 
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(RetTaskInfomsg), ClientCmdFirstNumber.QUEST_CLIENTCMD, (byte)QuestCmdSecondNumber.RET_LEGEND_INFO);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(RetDailyTaskInfomsg), ClientCmdFirstNumber.QUEST_CLIENTCMD, (byte)QuestCmdSecondNumber.RET_LIST_DAILYQUEST);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(RetAwardTaskInfomsg), ClientCmdFirstNumber.QUEST_CLIENTCMD, (byte)QuestCmdSecondNumber.RET_LIST_REWARDQUEST);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(RetLegendTaskInfomsg), ClientCmdFirstNumber.QUEST_CLIENTCMD, (byte)QuestCmdSecondNumber.RET_LIST_LEGENDQUEST);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(RetLegendTaskTrackInfomsg), ClientCmdFirstNumber.QUEST_CLIENTCMD, (byte)QuestCmdSecondNumber.LEGENDQUEST_TARGET_STATUS);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(RetLegendTaskTrackReplacemsg), ClientCmdFirstNumber.QUEST_CLIENTCMD, (byte)QuestCmdSecondNumber.QUEST_USE_LEGEND_SCROLL);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(RetTaskInfomsg), ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.RET_LEGEND_QUEST_NUM_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(RetDailyTaskInfomsg), ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.RET_REQUEST_DAILY_QUEST_LIST_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(RetAwardTaskInfomsg), ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.RET_REQUEST_REWARD_QUEST_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(RetLegendTaskInfomsg), ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.RET_REQUEST_LEGEND_QUEST_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(RetLegendTaskTrackInfomsg), ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.UPDATE_LEGEND_QUEST_TARGET_STATUS_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(RetLegendTaskTrackReplacemsg), ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.QUEST_USE_LEGEND_SCROLL_CLIENTCMD_S);
 
             //过场动画
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnPlayMovieClientCmd), ClientCmdFirstNumber.QUEST_CLIENTCMD, (byte)QuestCmdSecondNumber.PLAY_MOVIE);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnFinishPlayMovieClientCmd), ClientCmdFirstNumber.QUEST_CLIENTCMD, (byte)QuestCmdSecondNumber.FINISH_PLAY_MOVIE);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnPlayMovieClientCmd), ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.PLAY_MOVIE_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnFinishPlayMovieClientCmd), ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.FINISH_PLAY_MOVIE_CLIENTCMD_CSC);
         }
 
         /// <summary>
@@ -130,7 +130,7 @@ namespace Network.MsgDataHolder
             handClient.new_legend_quest_id = newLegendTaskId;
 
             // This is sent only from the confirm callback of the message box.
-            Message.SendCommand(ClientCmdFirstNumber.QUEST_CLIENTCMD, (byte)QuestCmdSecondNumber.CONFIRM_USE_LEGEND_SCROLL, handClient);
+            Message.SendCommand(ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.CONFIRM_USE_LEGEND_SCROLL_CLIENTCMD_S, handClient);
         }
         #endregion
 
@@ -202,7 +202,7 @@ namespace Network.MsgDataHolder
             // 通知结束剧情播放
             FinishPlayMovieClientCmd kFinishPlay;
             kFinishPlay.movie_id = operaId;
-            Message.SendCommand(ClientCmdFirstNumber.QUEST_CLIENTCMD, (byte)QuestCmdSecondNumber.FINISH_PLAY_MOVIE, kFinishPlay);
+            Message.SendCommand(ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.FINISH_PLAY_MOVIE_CLIENTCMD_CSC, kFinishPlay);
 
             // 播放时修改属性，打开倒数计时
             if ( FightingPanel.Me != null )

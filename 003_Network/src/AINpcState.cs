@@ -1,5 +1,4 @@
 using System;
-using ProtoTable;
 using UnityEngine;
 
 /// <summary>

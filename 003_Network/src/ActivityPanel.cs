@@ -1,8 +1,6 @@
-using GameMain;
 using Network;
 using System;
 using UnityEngine;
-using Network.ServerConfig;
 using Network.MsgDataHolder;
 using Cmd = ClientCmdFirstNumber;
 

@@ -1,8 +1,4 @@
-using DataCenter;
-using ManagedServices;
 using UnityEngine;
-using UI;
-using GData;
 
 /// <summary>
 /// Adventure menu. Each feature shows a lock mark and refuses to open until the player's level

@@ -1,8 +1,4 @@
 using System.Collections.Generic;
-using DataCenter;
-using ManagedServices;
-using Templates;
-using UI;
 using UnityEngine;
 
 /// <summary>

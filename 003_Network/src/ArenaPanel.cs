@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using GameFramework;
-using ProtoTable;
 
 /// <summary>
 /// The UI display Process include[ArenaList, 3V3Arena, Ancient Battle Field]

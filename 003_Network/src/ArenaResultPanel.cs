@@ -1,9 +1,6 @@
 using UnityEngine;
-using GameFramework;
 using System;
 using Network;
-using GCanvasIdentity;
-using ProtoTable;
 
 /// <summary>
 /// arena与instance结算界面

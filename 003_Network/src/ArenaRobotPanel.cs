@@ -1,11 +1,5 @@
-using Engine;
 using UnityEngine;
-using Network.Module;
-using Shared;
 using Network;
-using Engine.Transition;
-using Engine.Transition.Modules;
-using Engine.Utility;
 
 
 /// <summary>

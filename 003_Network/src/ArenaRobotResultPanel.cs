@@ -1,11 +1,5 @@
 using System;
 using UnityEngine;
-using Engine.Utility;
-using Engine;
-using Engine.Transition;
-using Engine.Transition.Modules;
-using Network.Module;
-using Shared;
 using Network;
 
 /// <summary>

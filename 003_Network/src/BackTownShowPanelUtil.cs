@@ -1,5 +1,4 @@
 using UnityEngine;
-using GCGame;
 
 /// <summary>
 /// Holds one pending panel to reopen on return to town.

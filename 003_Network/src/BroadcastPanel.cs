@@ -1,7 +1,4 @@
-using GameFramework;
-using ProtoTable;
 using UnityEngine;
-using GCanvasIdentity;
 
 public class BroadcastPanel : PanelBase
 {

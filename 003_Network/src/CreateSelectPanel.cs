@@ -4,7 +4,6 @@ using System;
 using System.Text;
 using System.Collections;
 using System.Linq;
-using DataTable;
 
 public class CreateSelectPanel : PanelBase
 {

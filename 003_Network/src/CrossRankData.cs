@@ -1,5 +1,4 @@
 using Network;
-using CSProtocol;
 using UnityEngine;
 using System.Runtime.CompilerServices;
 

@@ -1,5 +1,3 @@
-using Global;
-using DeleGate;
 using GameLogic;
 
 public enum SourcePanelType : byte

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Global;
 
 /// <summary>
 /// The cursor that follows the mouse and holds a copy of the dragged item.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameEffect.Computer.LuaScript.coroutineExt;
 
     // 龙魂兑换类
     public class DragonSoulFetchPanel : PanelBase

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Network;
 using System;
-using GameEffect;
-using ASCProtocol;
 /// <summary>
 /// 龙魂分解面板
 /// </summary>

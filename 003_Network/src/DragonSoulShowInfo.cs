@@ -1,4 +1,3 @@
-using ResData;
 
 public class DragonSoulShowInfo
 {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using Protocol;
 
 /*
  * 龙魂之石使用的控件

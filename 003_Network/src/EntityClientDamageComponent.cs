@@ -1,7 +1,3 @@
-using Apollo;
-using Attribute;
-using ENTITY;
-using GNET;
 
 public class EntityClientDamageComponent : EntityComponent
 {

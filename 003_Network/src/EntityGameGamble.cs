@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Engine;
-using Engine.Utility;
-using GameEffect;
-using SPELLAPIS;
 
 
 

@@ -1,10 +1,6 @@
 using UnityEngine;
-using ProtoBuf;
-using GameMain;
 using Obj = UtilPropertyObject;
 using Network;
-using SPacket;
-using Common;
 
 // 实体头顶UI信息组件，包含名字、血量、称号
 public class EntityHeadComponent : EntityComponent

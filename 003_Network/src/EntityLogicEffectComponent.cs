@@ -1,7 +1,4 @@
-using GameMain;
-using Common;
 using UnityEngine;
-using ProtoBuf;
 
 // 实体逻辑表现组件
 public class EntityLogicEffectComponent : EntityComponent   

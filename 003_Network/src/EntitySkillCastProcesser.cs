@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Common.ServerConfig;
 using Network;
-using GameResource;
 using GameLogic;
 
 /**

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Protocol;
 
 /// <summary>
 /// Drives afterimage trails per avatar body part, using snapshot components attached to that part's

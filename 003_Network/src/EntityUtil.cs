@@ -1,9 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SDK.Common;
-using pk;
-using GameSystem;
 
 public static class EntityUtil
 {

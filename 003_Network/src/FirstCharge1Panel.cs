@@ -1,7 +1,5 @@
 using UnityEngine;
 using Network;
-using Module.Log;
-using Games.ExchangeShop;
 
 
 /// <summary>

@@ -1,10 +1,6 @@
-using Attribute;
-using GNET;
 using System;
 using UnityEngine;
 using PlayerLogic;
-using PlayerState;
-using Shared;
 
 /// <summary>
 /// Threat is the sum of the lasting and temporary values.

@@ -1,5 +1,3 @@
-using Engine;
-using Engine.Utility;
 
 /// <summary>
 /// Three separate indexes, each an unsigned 32-bit value.

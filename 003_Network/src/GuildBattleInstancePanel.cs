@@ -1,8 +1,4 @@
 using UnityEngine;
-using Games.Item;
-using Games.GlobeDefine;
-using Module.Log;
-using GCGame.Table;
 
 /// <summary>
 /// Guild battle instance panel. It handles the guild-funded inspire buffs (two slots) and the

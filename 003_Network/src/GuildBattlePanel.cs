@@ -1,8 +1,5 @@
 using System;
 using Network;
-using Network.ServerCmd;
-using Network.ClientCmd;
-using Network.Protocol;
 using Network.MsgDataHolder;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Protocol;
 using Network;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,4 @@
 using UnityEngine;
-using CPPType;
-using Network.Packet;
-using Network.Packet.ClientServer;
 using Network;
 
 /// <summary>

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ClientServerCommon;
 using Network;
-using ProtoBuf;
 using System;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using GameMain;
 using Network;
 using System;
 using System.Collections;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Reflection;
-using GameData;
 
 /// <summary>
 /// Guide panel that splits the player's power into weapon, soul and character parts and sends each

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ProtoTable;
 
 //快速获得
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Messenger_Cmd_Map;
 
 /// <summary>
 /// Transitional state. It shows the loading panel and loads the scene for the handler given to

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Messenger_Cmd_Map;
 
 /// <summary>
 /// Login state. On entry it tears down the game world and loads the login scene on the first entry

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameSystem;
 
 public class MainPlayerBaseComponent : EntityComponent
 {

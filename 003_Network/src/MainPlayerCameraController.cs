@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SDK.Common;
-using SDK.Lib;
 
 /// <summary>
 /// Third-person camera parameters for the main player, changed by two-finger gestures and reset

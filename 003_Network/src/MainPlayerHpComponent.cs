@@ -1,10 +1,6 @@
 using UnityEngine;
-using ProtoBuf;
-using GameMain;
-using Common;
 using Obj = UtilPropertyObject;
 using Network;
-using SPacket;
 
 // 主角的显示头顶血量
 public class MainPlayerHpComponent : EntityHeadComponent

@@ -1,13 +1,9 @@
 using UnityEngine;
-using ProtoBuf;
 using System.Collections;
 using System.Collections.Generic;
-using GameMain;
-using Common;
 using Obj = UtilPropertyObject;
 using System;
 using Network;
-using SPacket;
 
 /// <summary>
 /// Stores instance scores sent by the server and spawns story NPCs in the rest map once those

@@ -1,10 +1,7 @@
-using GameMain;
 using Network;
-using SPacket;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Common;
 
 // 玩家主界面邀请事件存储
 public class MainPlayerInviteComponent : EntityComponent

@@ -1,11 +1,7 @@
 using UnityEngine;
-using GameFramework;
 using Network;
 using Network.MsgDataHolder;
-using GCGame.Table;
-using GameEffect;
 using System;
-using GCGame;
 
 /// <summary>
 /// Runs on the main player entity: places it on map entry, idles it in town and requests guild

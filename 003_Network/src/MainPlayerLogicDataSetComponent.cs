@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using GameFramework;
 using System.Collections.Generic;
 
 public class MainPlayerLogicDataSetComponent : EntityComponent

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using GameMain;
-using Common;
 using UnityEngine;
-using ProtoBuf;
 
 // 用于添加主角的实体特效，比如升级特效等
 public class MainPlayerLogicEffectComponent : EntityLogicEffectComponent

@@ -1,5 +1,3 @@
-using GameClient;
-using ProtoTable;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,9 +1,5 @@
 using UnityEngine;
-using ProtoBuf;
-using GameMain;
 using System.Collections.Generic;
-using Common;
-using MogoEngine.RPC;
 
 /// <summary>
 /// 主角的变换组件, 这个组件只记录逻辑数值的T/R/S

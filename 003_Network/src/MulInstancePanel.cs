@@ -1,5 +1,3 @@
-using Protocol;
-using ProtoTable;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

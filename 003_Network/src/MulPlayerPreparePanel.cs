@@ -1,5 +1,3 @@
-using Protocol;
-using ProtoTable;
 using UnityEngine;
 
 /// <summary>

@@ -1,13 +1,9 @@
 using System.Collections.Generic;
 using System.Text;
 using Network;
-using Protocol;
-using SPALDotNet;
 using UnityEngine;
 using System;
 using ScrollView = UIScrollView;
-using ProtoCommon;
-using GCGame;
 
 /// 组队面板
 public class MulPreSubPanel_InstanceTeam : SubPanelBase

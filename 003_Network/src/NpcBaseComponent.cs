@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using GameClient;
-using ProtoTable;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Protocols;
-using GameResource;
 using GameLogic;
-using Collision;
 
 /// <summary>
 /// type holds PostRunState bit flags. The last des_pos entry is the final destination.

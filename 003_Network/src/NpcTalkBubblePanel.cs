@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ProtoTable;
-using GameClient;
 using UnityEngine;
-using Protocol;
 
 /// <summary>
 /// One speech bubble per entity id, placed above the entity in UI space. Empty text removes that

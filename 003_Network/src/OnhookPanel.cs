@@ -1,30 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Module;
-using Module.Log;
-using GameMain;
-using GameMain.Item;
-using GameMain.UI;
-using GameMain.Utility;
-using GameMain.CommonSound;
 using Network;
-using Games.ConstData;
-using Games.GlobeDefine;
-using Games.Items;
-using Games.Role;
-using Games.RoleData;
-using Games.UnionData;
-using Games.GlobeData;
-using Games.Country;
-using Games.UnionCity;
-using Games.LogicObj;
-using Games.Scene;
-using Games.Mission;
-using Games.Equip;
-using Games.ExchangeData;
-using Games.ArenaData;
-using Games.Item;
 public class OnhookPanel : PanelBase
 {
     public static OnhookPanel Me;

@@ -1,6 +1,4 @@
 using UnityEngine;
-using ProtoTable;
-using GameClient;
 
 /// <summary>
 /// Every field starts as an empty string, not null.

@@ -1,5 +1,4 @@
 using Network;
-using ProtoTable;
 using System.Collections.Generic;
 using UnityEngine;
 

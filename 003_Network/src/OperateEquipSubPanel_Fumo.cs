@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Module.Log;
-using GF_SublimeCS2PBC_Messages;
 
 /// <summary>
 /// Enchant sub-panel. It shows the item's main stats and up to four random extra-attribute slots.

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Module.Log;
-using GF_SublimeCS2PBC_Messages;
 
 /// <summary>
 /// Upgrade sub-panel. Both tips are filled from the same item, then the "strength" tip is

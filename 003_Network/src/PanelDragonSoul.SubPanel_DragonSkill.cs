@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using GameDefine;
 
 /// <summary>
 /// Skill-slot sub-panel: one of three skill slots is chosen, then either the equipped book's info

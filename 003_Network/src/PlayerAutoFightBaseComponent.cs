@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GameUtil;
 using UnityEngine;
 
 public class PlayerAutoFightBaseComponent : EntityComponent

@@ -1,4 +1,3 @@
-using GameUtil;
 using UnityEngine;
 
 public class PlayerAutoFightComponent : PlayerAutoFightBaseComponent

@@ -1,6 +1,4 @@
-using GameClient;
 using UnityEngine;
-using ProtoTable;
 
 /// <summary>
 /// Sets a player's default properties, picks model names from role and gear, and shows or hides the

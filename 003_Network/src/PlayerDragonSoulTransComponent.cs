@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
 
-using GameMain ;
 
 /// <summary>
 /// Switches the player to the dragon model when DragsoulTransId becomes nonzero and back when it

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Protocols;
-using GameResource;
 using GameLogic;
-using Collision;
 
 public class PlayerMoveComponent : EntityComponent
 {

@@ -1,4 +1,3 @@
-using ResData;
 public class QuestDaily
 {
     public int id;//int类型，数值唯一

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Config;
 
 /// <summary>
 /// Matchmaking queue panel for 1v1, 3v3 and team dungeons. Me is the last constructed instance. A

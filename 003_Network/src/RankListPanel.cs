@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Games.GlobeDefine;
-using GamePlayer;
 using UnityEngine;
 
 /// <summary> 排行榜界面。 </summary>

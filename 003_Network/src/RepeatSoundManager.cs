@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using std;
 
 /// <summary>
 /// Tracks every looping AudioSource it creates, tagged with its LoopSoundType, so the StopSound

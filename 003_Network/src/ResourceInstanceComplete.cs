@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameUtility;
 
 public static class ResourceInstanceComplete
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using GameUtility;
 
 public static class ResourceLoadComplete
 {

@@ -1,8 +1,5 @@
 using UnityEngine;
-using GCGame;
-using GCGame.Table;
 using Network;
-using GameFramework;
 using System;
 
 /// <summary>

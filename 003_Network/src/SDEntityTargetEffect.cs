@@ -1,4 +1,3 @@
-using GameMain;
 using UnityEngine;
 
 public class SDEntityTargetEffect : SDEntityTargetEffect_

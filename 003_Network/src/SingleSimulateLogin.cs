@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Network;
-using Network.FunctionExtensions;
 
 /// <summary>
 /// 单机模拟--登录等模块

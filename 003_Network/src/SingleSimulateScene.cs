@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Network;
-using Network.FunctionExtensions;
 
 /// <summary>
 /// 单机模拟--场景、Npc、进出场景等模块

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Global;
 using GameLogic;
-using ScriptTable;
-using DataTable;
 
 /// <summary>
 /// One row of the skill list. It shows icon, name, level, combo power, learn level, shortcut slot

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using GameFramework;
 
 /// <summary>
 /// Moves or turns the caster each tick until the target is in skill range, the target is lost or

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ProtoTable;
 
 /// <summary>
 /// Result of one skill hit. calculate fills m_hp and the m_hurt_ret flags, and implyResult applies

@@ -1,7 +1,5 @@
 using UnityEngine;
-using Common.ServerConfig;
 using Network;
-using Protocols;
 
 public class SkillTriggerState
 {

@@ -1,13 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Protocol;
-using SPACKNetMessage;
 using Network;
-using SocketGameClient;
-using GameCommon;
 using System;
-using ProtoCommon;
-using GCGame;
 
 /// 好友面板
 public class SocialSubPanel_Friend : SubPanelBase

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using GameFramework;
-using UI.NewPackageUI;
 
 /// <summary>
 /// Mail sub-panel with two tabs. With the "Button_1" toggle on, it shows the mail list and reader;

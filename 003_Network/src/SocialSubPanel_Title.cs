@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using Network;
-using Protocol;
-using Config;
 
 /// <summary>
 /// Lists the titles of the chosen type and lets the player equip or unequip owned ones.

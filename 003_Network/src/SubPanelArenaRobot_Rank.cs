@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 using Network;
-using Shared;
-using Engine;
-using Engine.Utility;
 
 /// <summary>
 /// Rank tab. Loads rank pages of NumOfRankRequire rows as the list is scrolled to the bottom.

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Rennolia.Game;
-using Module.Log;
 
 /// <summary>
 /// Shop panel for one ShopType at a time. It shows six exchange slots, the player's token balance

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using Network;
 using Network.MsgDataHolder;
-using Network.Packet;
-using Network.Packet.ClientServer;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Module.Log;
 
 /// <summary>
 /// Waiting overlay that closes itself through a one-shot timer, after DefaultOutTime seconds unless

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Rennolia.Game;
 /// <summary>
 /// Lists the star chests of a world-map group, three pages of up to five rewards each. It lets the
 /// player claim the current chest.

@@ -1,4 +1,3 @@
-using Entry.HotFix;
 using UnityEngine;
 
 namespace FirstBattle

@@ -1,4 +1,3 @@
-using AI;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

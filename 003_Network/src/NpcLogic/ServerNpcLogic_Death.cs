@@ -1,11 +1,9 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using GameEffect;
 using ServerSingleInstance;
 using ServerExtension;
 using Network;
-using ExpressionComputed;
 
 namespace NpcLogic
 {

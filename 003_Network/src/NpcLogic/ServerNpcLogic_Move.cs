@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Network;
-using pbmsg;
-using ProtoBuf;
 using UnityEngine;
 using ServerScript;
 using ServerSingleInstance;

@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
-using GameEffect;
 using ServerSingleInstance;
 using Network;
-using ExpressionComputed;
 
 namespace PlayerLogic
 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Module.Log;
 
-using std;
 
 
 namespace PlayerLogic

@@ -1,6 +1,4 @@
 using System;
-using Module.Log;
-using GF;
 
 namespace Network.MsgDataHolder
 {

@@ -1,4 +1,3 @@
-using Module.Log;
 using Network;
 namespace Network.MsgDataHolder
 {

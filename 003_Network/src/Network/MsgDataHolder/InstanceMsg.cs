@@ -1,7 +1,5 @@
 using UnityEngine;
 using Network;
-using Protocol;
-using ProtoTable;
 using System;
 using System.Collections.Generic;
 

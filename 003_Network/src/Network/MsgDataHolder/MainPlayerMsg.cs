@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.Generic;
 using UnityEngine;
-using Games.GlobalDefine;
-using Games.EntityData;
 
 namespace Network.MsgDataHolder
 {

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Games.GlobalDefine;
-using Games.EntityData;
-using Games.ExtendMessage;
 namespace Network.MsgDataHolder
 {
     // npc and other player data Client CMD

@@ -1,8 +1,5 @@
-using Protocols;
-using Protocol;
 
 using Network;
-using GameEffect;
 using UnityEngine;
 
 namespace Network.MsgDataHolder

@@ -1,7 +1,6 @@
 using System;
 
 using Network;
-using GameFramework;
 
 namespace Network.MsgDataHolder
 {

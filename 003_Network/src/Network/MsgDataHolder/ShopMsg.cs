@@ -1,6 +1,3 @@
-using Protocol;
-using Protocols;
-using GameEffect;
 
 namespace Network.MsgDataHolder
 {

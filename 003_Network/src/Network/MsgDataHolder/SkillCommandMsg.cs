@@ -1,6 +1,3 @@
-using Protocols;
-using Protocol;
-using GameEffect;
 using UnityEngine;
 
 namespace Network.MsgDataHolder

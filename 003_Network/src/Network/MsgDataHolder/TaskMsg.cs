@@ -1,5 +1,3 @@
-using Protocols;
-using Protocol;
 using UnityEngine;
 
 namespace Network.MsgDataHolder

@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 using Platforms;
-using GameFramework;
-using Games.GlobeDefine;
-using MX_IPC;
 
 namespace Platforms.SdkWrapper
 {

@@ -90,11 +90,11 @@ public class AddStrenghPanel : PanelBase
 		
 		// The three item events stay registered for the life of the object. Each handler returns
 		// early while the panel is hidden.
-		TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)additional.AdditionalEvent.UpdateItem, this.OnItemManager_UpdateItem);
+		TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.ItemManager_UpdateItem, this.OnItemManager_UpdateItem);
 		
-		TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)additional.AdditionalEvent.RemovedItem, this.OnItemManager_RemovedItem);
+		TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.ItemManager_RemovedItem, this.OnItemManager_RemovedItem);
 		
-		TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)additional.AdditionalEvent.RemovingItem, this.OnItemManager_RemovingItem);
+		TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.ItemManager_RemovingItem, this.OnItemManager_RemovingItem);
 
 	}
 

@@ -6,6 +6,8 @@ using System;
 public class AnimEventFlag
 {
 	public const uint Repeat = 1;
+	// Re-armed when the clip is rewound to before the event.
+	public const uint Reverse = 2;
 		
 	public bool repeat;
 		

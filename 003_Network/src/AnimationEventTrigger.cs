@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using GameLogic;
 
 /// <summary>
 /// Per-entity component that keeps one AnimationEventParent per clip name. Every frame it fires the
@@ -474,7 +475,7 @@ public class AnimationEventTrigger : EntityComponent
         for (int i = 0; i < aep.events.Count; i++)
         {
             AnimationEventInstance var = aep.events[i];
-            if (var.triggered && (var._event.flag & (uint)AnimationEventGlobal.EventSettingFlag.Repeat) == 0)
+            if (var.triggered && (var._event.flag & AnimEventFlag.Repeat) == 0)
             {
                 continue;
             }

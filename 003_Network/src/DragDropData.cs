@@ -5,6 +5,10 @@ public enum SourcePanelType : byte
     kNone = 0,
     kMainPlayerDetail,
     kShortcut,
+    SourcePanel_Type_DragonStonePackage,
+    SourcePanel_Type_DragonStoneSlot,
+    SourcePanel_Type_DragonSoulPackage,
+    SourcePanel_Type_DragonSoulSlot,
     Max
 }
 
@@ -41,6 +45,8 @@ public enum DragDropType : byte
     kObj_To_Bag,
     kObj_To_StoreBox,
     kStoreBox_To_Obj,
+
+    DragDrop_Type_DragonStone,
 
     Max
 }

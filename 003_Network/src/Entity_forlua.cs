@@ -76,34 +76,34 @@ public class Entity_forlua {
         luaState.SetField(-2, "SceneEntry_MainPlayer");
 
 		//BOOL类型
-		luaState.PushInteger((int)eState.ES_DEAD);
+		luaState.PushInteger(EntityStateIndex.ES_DEAD);
 		luaState.SetField(-2, "ES_DEAD");
 
-		luaState.PushInteger((int)eState.ES_JUMP);
+		luaState.PushInteger(EntityStateIndex.ES_JUMP);
 		luaState.SetField(-2, "ES_JUMP");
 
-		luaState.PushInteger((int)eState.ES_RIDE);
+		luaState.PushInteger(EntityStateIndex.ES_RIDE);
 		luaState.SetField(-2, "ES_RIDE");
 
-		luaState.PushInteger((int)eState.ES_CAN_USE_SKILL_CLIENT);
+		luaState.PushInteger(EntityStateIndex.ES_CAN_USE_SKILL_CLIENT);
 		luaState.SetField(-2, "ES_CAN_USE_SKILL_CLIENT");
 
-		luaState.PushInteger((int)eState.ES_CAN_USE_ITEM_CLIENT);
+		luaState.PushInteger(EntityStateIndex.ES_CAN_USE_ITEM_CLIENT);
 		luaState.SetField(-2, "ES_CAN_USE_ITEM_CLIENT");
 
-		luaState.PushInteger((int)eState.ES_SERVER_CONTROL_FLY);
+		luaState.PushInteger(EntityStateIndex.ES_SERVER_CONTROL_FLY);
 		luaState.SetField(-2, "ES_SERVER_CONTROL_FLY");
 
 
-		luaState.PushInteger((int)eState.ES_USEING_SKILL);
+		luaState.PushInteger(EntityStateIndex.ES_USEING_SKILL);
 		luaState.SetField(-2, "ES_USEING_SKILL");
-		luaState.PushInteger((int)eState.ES_NO_SHADOW);
+		luaState.PushInteger(EntityStateIndex.ES_NO_SHADOW);
 		luaState.SetField(-2, "ES_NO_SHADOW");
 
-		luaState.PushInteger((int)eState.ES_NO_MODEL_EFFECT);
+		luaState.PushInteger(EntityStateIndex.ES_NO_MODEL_EFFECT);
 		luaState.SetField(-2, "ES_NO_MODEL_EFFECT");
 
-		luaState.PushInteger((int)eState.ES_SWITCH_SCENE_CANNOT_MOVE);
+		luaState.PushInteger(EntityStateIndex.ES_SWITCH_SCENE_CANNOT_MOVE);
 		luaState.SetField(-2, "ES_SWITCH_SCENE_CANNOT_MOVE");
 
 		// StateBoolType constants share this table with the eState ones. HasEntityState and

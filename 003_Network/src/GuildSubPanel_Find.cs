@@ -65,7 +65,7 @@ public class GuildSubPanel_Find : SubPanelBase
 		// Lets the not-found tip appear only for a search sent from this panel. It is cleared
 		// after one tip, so a later unrequested not-found reply stays silent.
 		IsFindSend = true;
-		Network.Message.SendCommand((ushort)ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)cmd_guild.REQUEST_GUILD_INFO, cmd);
+		Network.Message.SendCommand((ushort)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_INFO_CLIENTCMD_C, cmd);
 	}
 
 	/// <summary>
@@ -137,6 +137,6 @@ public class GuildSubPanel_Find : SubPanelBase
 		cmd.flag = (uint)InviteOrRequestFlag.InviteOrRequestFlag_Apply;
 		cmd.des_guild_id = m_FindGuildInfo.gid;
 		cmd.des_player_id = 0;
-		Network.Message.SendCommand((ushort)ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)cmd_guild.INVITE_OR_REQUEST_GUILD, (cmd));
+		Network.Message.SendCommand((ushort)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.INVITE_OR_REQUEST_PLAYER_GUILD_CLIENTCMD_C, (cmd));
 	}
 }

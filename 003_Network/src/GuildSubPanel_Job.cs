@@ -229,7 +229,7 @@ public class GuildSubPanel_Job : SubPanelBase
 		cmd.gid = TSingleton<GuildManager>.Me.m_MyGuildInfo.gid;
 		cmd.pid = opInfo.pid;
 		cmd.job = job;
-		Network.Message.SendCommand((ushort)ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)cmd_guild.UPDATE_GUILD_MEMBER_INFO, (cmd));
+		Network.Message.SendCommand((ushort)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.UPDATE_GUILD_MEMBER_INFO_CLIENTCMD_C, (cmd));
 
 		// The panel closes as soon as the request is sent, without waiting for the server's reply.
 		OnCloseJobBtnClick();

@@ -63,7 +63,7 @@ public class GuildSubPanel_NoGuild : SubPanelBase
 		RequestGuildInfoListClientCmd cmd = new RequestGuildInfoListClientCmd();
 		cmd.id = 0;
 		cmd.num = GuildSubPanel_NoGuild.NumOfGuildRequire;
-		Network.Message.SendCommand((ushort)ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)cmd_guild.REQUEST_GUILD_INFO_LIST, cmd);
+		Network.Message.SendCommand((ushort)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_INFO_LIST_CLIENTCMD_C, cmd);
 	}
 
 	public override void OnDisable()
@@ -108,7 +108,7 @@ public class GuildSubPanel_NoGuild : SubPanelBase
 		cmd.flag = (uint)InviteOrRequestFlag.InviteOrRequestFlag_Apply;
 		cmd.des_guild_id = guildId;
 		cmd.des_player_id = 0;
-		Network.Message.SendCommand((ushort)ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)cmd_guild.INVITE_OR_REQUEST_GUILD, (cmd));
+		Network.Message.SendCommand((ushort)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.INVITE_OR_REQUEST_PLAYER_GUILD_CLIENTCMD_C, (cmd));
 
 		ResetApplyLabelData();
 	}
@@ -123,7 +123,7 @@ public class GuildSubPanel_NoGuild : SubPanelBase
 		cmd.flag = 5;
 		cmd.gid = (uint)userData.IntValue;
 		cmd.guild_name[0] = (byte)0;
-		Network.Message.SendCommand((ushort)ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)cmd_guild.REQUEST_GUILD_INFO, cmd);
+		Network.Message.SendCommand((ushort)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_INFO_CLIENTCMD_C, cmd);
 	}
 
 	private void ResetApplyLabelData()
@@ -263,7 +263,7 @@ public class GuildSubPanel_NoGuild : SubPanelBase
 	public void FastJoinGuildBtnClick(GameObject obj)
 	{
 		FastRequestGuildCmd cmd = new FastRequestGuildCmd();
-		Network.Message.SendCommand((ushort)ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)cmd_guild.FAST_REQUEST_GUILD, cmd);
+		Network.Message.SendCommand((ushort)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.FAST_REQUEST_GUILD_CLIENT_C, cmd);
 	}
 
 	public void OnGuildGridApply(GameObject obj)
@@ -309,7 +309,7 @@ public class GuildSubPanel_NoGuild : SubPanelBase
 		cmd.flag = (uint)InviteOrRequestFlag.InviteOrRequestFlag_Apply;
 		cmd.des_guild_id = info.gid;
 		cmd.des_player_id = 0;
-		Network.Message.SendCommand((ushort)ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)cmd_guild.INVITE_OR_REQUEST_GUILD, (cmd));
+		Network.Message.SendCommand((ushort)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.INVITE_OR_REQUEST_PLAYER_GUILD_CLIENTCMD_C, (cmd));
 		ResetApplyLabelData();
 	}
 
@@ -335,7 +335,7 @@ public class GuildSubPanel_NoGuild : SubPanelBase
 				cmd.id = (ushort)TSingleton<GuildManager>.Me.m_GuildInfoList[TSingleton<GuildManager>.Me.m_GuildInfoList.Count - 1].gid;
 			}
 			cmd.num = GuildSubPanel_NoGuild.NumOfGuildRequire;
-			Network.Message.SendCommand((ushort)ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)cmd_guild.REQUEST_GUILD_INFO_LIST, cmd);
+			Network.Message.SendCommand((ushort)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_INFO_LIST_CLIENTCMD_C, cmd);
 			m_IsSendGuildRequire = true;
 			// After 5 seconds the in-flight flag is cleared, so a lost reply does not block
 			// loading for good.

@@ -18,7 +18,7 @@ public class NamePanel : PanelBase {
 	public NamePanel ()
 	{
 		Me = this;
-		TSingletonX<UtilGlobalEvent>.Me.RegisterEvent ((int)eEventType.eEventLogicToUI_MainMap, this.OnRunHandlerEnter);
+		TSingletonX<UtilGlobalEvent>.Me.RegisterEvent ((int)GlobalEvent.RunHandler_Enter, this.OnRunHandlerEnter);
 
         this.ShowPanel();	
 	}

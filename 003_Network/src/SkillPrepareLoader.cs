@@ -111,9 +111,9 @@ public class SkillPrepareLoader
             {
                 // Only effect-creating events carry prefab names. The screen-hit event also adds
                 // its hurt and hit-null lists.
-                if (((int)AnimationEventFuncType.AET_CREATE_EFFECT == each_evt.func_type)
-                    || ((int)AnimationEventFuncType.AET_CREATE_DOT_EFFECT == each_evt.func_type)
-                    || ((int)AnimationEventFuncType.AET_ALWAYS_CREATE_EFFECT == each_evt.func_type))
+                if (((int)AnimationEventGlobal.EventFuncType.SelfEffectTrigger == each_evt.func_type)
+                    || ((int)AnimationEventGlobal.EventFuncType.TargetEffectTrigger == each_evt.func_type)
+                    || ((int)AnimationEventGlobal.EventFuncType.HitEffectTrigger == each_evt.func_type))
                 {
                     var evtWrapper = new anim_event_wrap.BaseEffectTriggerWrap();
                     evtWrapper.m_EventStruct = each_evt;
@@ -125,7 +125,7 @@ public class SkillPrepareLoader
                         prefabs.AddRange(evtWrapper.EffectPrefabArray);
                     }
                 }
-                if ((int)AnimationEventFuncType.AET_HIT_SCREEN_GUI_EFFECT == each_evt.func_type)
+                if ((int)AnimationEventGlobal.EventFuncType.FlyEffectHitTrigger == each_evt.func_type)
                 {
                     anim_event_wrap.FlyEffectHitTriggerWrap evtWrapper = new anim_event_wrap.FlyEffectHitTriggerWrap();
                     evtWrapper.m_EventStruct = each_evt;

@@ -661,7 +661,7 @@ public class SubPanelCharacter_Role : SubPanelBase
             // container retrieve
             m_ItemPackageContainer.ListenItemManagerEvent.AddRange(
                 new[] { 
-                    ItemManagerEvent.ItemAdded,
+                    ItemManagerEvent.ItemAdd,
                     ItemManagerEvent.ItemRemoved,
                     ItemManagerEvent.CleanItem,
                     ItemManagerEvent.MovingItem,
@@ -682,7 +682,7 @@ public class SubPanelCharacter_Role : SubPanelBase
             fixedPosPackage.UniformPackageSubType = PackageSubType.PackageSubType_Equip;
             fixedPosPackage.ListenItemManagerEvent.AddRange(
                 new[] { 
-                    ItemManagerEvent.ItemAdded,
+                    ItemManagerEvent.ItemAdd,
                     ItemManagerEvent.ItemRemoved,
                     ItemManagerEvent.CleanItem,
                     ItemManagerEvent.MovingItem,

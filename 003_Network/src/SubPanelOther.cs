@@ -69,7 +69,7 @@ public class SoulRecycleSubPanel_ChooseFragment : SubPanelBase
             List<ItemManagerEvent> itemManagerEvents = m_ItemPackageContainer.ListenItemManagerEvent;
 #if UNITY_EDITOR || UNITY_ANDROID || UNITY_IPHONE
             itemManagerEvents.AddRange(new[] {
-				ItemManagerEvent.ItemAdded, ItemManagerEvent.ItemRemoved, ItemManagerEvent.CleanItem,
+				ItemManagerEvent.ItemAdd, ItemManagerEvent.ItemRemoved, ItemManagerEvent.CleanItem,
 				ItemManagerEvent.MovingItem, ItemManagerEvent.MovedItem,
 				ItemManagerEvent.UpdateItem
 			});

@@ -124,25 +124,25 @@ internal class UIItemPackageContainerBase : UIItemPackageInterface1
                 case ItemManagerEvent.ItemAdd:
                     // Only the events in ListenItemManagerEvent are registered. Changes to that
                     // list take effect on the next OnEnable.
-                    TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((byte)HpItemAddUpdateDel, OnItemManager_ItemAdd);
+                    TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((byte)GlobalEvent.ItemManager_AddItem, OnItemManager_ItemAdd);
                     break;
                 case ItemManagerEvent.ItemRemoving:
-                    TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((byte)HpItemRemoveDel, OnItemManager_ItemRemoving);
+                    TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((byte)GlobalEvent.ItemManager_RemovingItem, OnItemManager_ItemRemoving);
                     break;
                 case ItemManagerEvent.ItemRemoved:
-                    TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((byte)ItemPackageUpdate, OnItemManager_ItemRemoved);
+                    TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((byte)GlobalEvent.ItemManager_RemovedItem, OnItemManager_ItemRemoved);
                     break;
                 case ItemManagerEvent.MovingItem:
-                    TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((byte)LADERHpItemUpdate, OnItemManager_ItemRemoving);
+                    TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((byte)GlobalEvent.ItemManager_MovingItem, OnItemManager_ItemRemoving);
                     break;
                 case ItemManagerEvent.MovedItem:
-                    TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((byte)SpItemUpdate, OnItemManager_MovedItem);
+                    TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((byte)GlobalEvent.ItemManager_MovedItem, OnItemManager_MovedItem);
                     break;
                 case ItemManagerEvent.UpdateItem:
-                    TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((byte)SpItemUpdateDel, OnItemManager_UpdateItem);
+                    TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((byte)GlobalEvent.ItemManager_UpdateItem, OnItemManager_UpdateItem);
                     break;
                 case ItemManagerEvent.CleanItem:
-                    TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((byte)ItemPackageUpdateDel, OnItemManager_CleanItem);
+                    TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((byte)GlobalEvent.ItemManager_CleanItem, OnItemManager_CleanItem);
                     break;
             }
         }
@@ -155,13 +155,13 @@ internal class UIItemPackageContainerBase : UIItemPackageInterface1
         // unregistered.
         if (null == TSingletonX<UtilGlobalEvent>.Me)
             return;
-        TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent((byte)HpItemAddUpdateDel, OnItemManager_ItemAdd);
-        TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent((byte)HpItemRemoveDel, OnItemManager_ItemRemoving);
-        TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent((byte)ItemPackageUpdate, OnItemManager_ItemRemoved);
-        TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent((byte)LADERHpItemUpdate, OnItemManager_ItemRemoving);
-        TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent((byte)SpItemUpdate, OnItemManager_MovedItem);
-        TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent((byte)SpItemUpdateDel, OnItemManager_UpdateItem);
-        TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent((byte)ItemPackageUpdateDel, OnItemManager_CleanItem);
+        TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent((byte)GlobalEvent.ItemManager_AddItem, OnItemManager_ItemAdd);
+        TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent((byte)GlobalEvent.ItemManager_RemovingItem, OnItemManager_ItemRemoving);
+        TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent((byte)GlobalEvent.ItemManager_RemovedItem, OnItemManager_ItemRemoved);
+        TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent((byte)GlobalEvent.ItemManager_MovingItem, OnItemManager_ItemRemoving);
+        TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent((byte)GlobalEvent.ItemManager_MovedItem, OnItemManager_MovedItem);
+        TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent((byte)GlobalEvent.ItemManager_UpdateItem, OnItemManager_UpdateItem);
+        TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent((byte)GlobalEvent.ItemManager_CleanItem, OnItemManager_CleanItem);
     }
 
     public void AddItemManagerEvent(ItemManagerEvent evt)

@@ -98,7 +98,7 @@ namespace GameLogic
             // Re-arms only REVERSE-flagged events that lie after the given time.
             foreach (AnimationEventInstance e in this.events)
             {
-                if (0 != (e._event.flag & (uint)AnimationEventInfo.ANIMATION_EVENT_ACTION_FLAGS.REVERSE))
+                if (0 != (e._event.flag & AnimEventFlag.Reverse))
                 {
                     if (e._event.time > time)
                     {

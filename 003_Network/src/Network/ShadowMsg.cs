@@ -72,7 +72,7 @@ namespace Network
                 mapPlayer.sceneid = ie.MapIdList[0];
                 // Exactly MAX_NAME_SIZE bytes are copied. Both name arrays must be at least that
                 // long, or Array.Copy throws.
-                Array.Copy(cmdMsg.battle_info.m_name, mapPlayer.name, cmd_def.MAX_NAME_SIZE);
+                Array.Copy(cmdMsg.battle_info.m_name, mapPlayer.name, (int)type_define.MAX_NAMESIZE);
                 mapPlayer.speed = 50;
                 // Sex is derived from the role instead of being read from the message.
                 mapPlayer.data.sex = (byte)EntityUtil.GetSexByRole((Role)cmdMsg.battle_info.m_role);

@@ -195,7 +195,7 @@ namespace ServerSingleInstance
             TSingleton<GameNpcManager>.Me.ForeachNpcByType(npc_type,
                 (npc) =>
                 {
-                    if (!npc.HasEntityState((int)_EntityState.DEAD))
+                    if (!npc.HasEntityState(EntityStateIndex.ES_DEAD))
                     {
                         npc_count++;
                     }

@@ -52,7 +52,7 @@ namespace Network.MsgDataHolder
             EntityBaseComponent com =  EntityManager.Me.GetPlayerComponent<EntityBaseComponent>();
             if (com)
             {
-                com.TriggerEvent((int)emGameEvent.EVENT_PLAYER_CMD_TALK, sayTo);
+                com.TriggerEvent((int)EntityEvent.ProcessSayScriptMsg, sayTo);
             }
         }
 

@@ -1,0 +1,7 @@
+/// <summary>
+/// Max is the number of event-layer slots a PlayerActionBroadcast carries.
+/// </summary>
+public enum BroadcastAnimEvent
+{
+    Max = 4,
+}

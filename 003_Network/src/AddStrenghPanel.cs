@@ -131,7 +131,7 @@ public class AddStrenghPanel : PanelBase
 		
 		// This only asks the server for today's count. The panel opens in
 		// OnRetLeftBuyStrengthCountClient when the reply arrives.
-		Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)item_command.GET_LEFT_BUY_STRING_COUNT_CLIENTCMD, cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)item_command.GET_LEFT_STONE_BUY_STRENGTH_COUNT_CLIENTCMD_C, cmd);
 
 	}
 
@@ -279,7 +279,7 @@ public class AddStrenghPanel : PanelBase
 		cmd.thisid = item.ItemThisID;
 		cmd.num = 1;
 		
-		Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)item_command.USE_ITEM_CLIENTCMD, cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)item_command.USE_ITEM_CLIENTCMD_C, cmd);
 
 		// 统计玩家吃肉干事件。
 		DCAgentWrapper.consumeItem(item.ItemBaseID.ToString(), item.ClientData.Type.ToString(), 1, "strength not enougth");
@@ -302,7 +302,7 @@ public class AddStrenghPanel : PanelBase
 		cmd.thisid = item.ItemThisID;
 		cmd.num = 1;
 		
-		Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)item_command.USE_ITEM_CLIENTCMD, cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)item_command.USE_ITEM_CLIENTCMD_C, cmd);
 
 		// 统计玩家吃牛板筋事件。
 		DCAgentWrapper.consumeItem(item.ItemBaseID.ToString(), item.ClientData.Type.ToString(), 1, "strength not enougth");
@@ -330,7 +330,7 @@ public class AddStrenghPanel : PanelBase
 		}
 		
 		UseStoneBuyStrengthClientCmd cmd = default(UseStoneBuyStrengthClientCmd);
-		Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)item_command.USE_STONE_BUY_STRENGTH_CLIENTCMD, cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, (int)item_command.USE_STONE_BUY_STRENGTH_CLIENTCMD_C, cmd);
 	}
 
 	/// <summary>

@@ -828,6 +828,7 @@ public enum ResType
     prefab_entity = 1,                          // 通用实体	
     prefab_effect = 2,                            ///特效
     prefab_ui = 3,                                ///UI
+    ui_Web_image = 4,
     invalid = 255                                 ///无效类型 
 }
 public struct RespondEquipMergeClientCmd

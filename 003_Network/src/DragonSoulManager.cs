@@ -9,6 +9,7 @@ class DragonSoulManager : TSingleton<DragonSoulManager>
 {
 	//最大开启龙魂个数
 	public const int CONST_MAX_ACTIVED_DRAGON_SOUL_COUNT = 50;
+	public const int MAX_EQUIPED_DRAGON_SOUL_COUNT = 3;
 	// 最大活动装备id个数
 	public const int MaxEquipSoulNum = 3;
 	// 最大升阶数
@@ -473,7 +474,7 @@ class DragonSoulManager : TSingleton<DragonSoulManager>
 			vUpdate.Add(cmd.info[i].this_id);
 		}
 
-		if ((int)DragonSoulInfoType.DragonSoilInfoType_RemoveOld == cmd.flag)
+		if ((int)DragonSoulInfoType.GetDragonSoulInfoType_SacrificeDragonSoul == cmd.flag)
 		{
 			for (int i = 0, count = vUpdate.Count; i < count; ++i)
 			{
@@ -484,13 +485,13 @@ class DragonSoulManager : TSingleton<DragonSoulManager>
 		}
 
 		//更新位置：只会修改装备的龙
-		if ((int)DragonSoulInfoType.DragonSoulInfoType_UpdateSlot == cmd.flag)
+		if ((int)DragonSoulInfoType.GetDragonSoulInfoType_UpdateSlot == cmd.flag)
 		{
 			Parse_UpdateSlot(cmd);
 		}
 
 		//全部更新
-		if ((int)DragonSoulInfoType.DragonSoulTranslater_All == cmd.flag)
+		if ((int)DragonSoulInfoType.GetDragonSoulInfoType_All == cmd.flag)
 		{
 			// This clears all data before the loop below refills it, so the dictionary holds only
 			// the souls in this message.
@@ -498,12 +499,12 @@ class DragonSoulManager : TSingleton<DragonSoulManager>
 		}
 
 		//完美继承
-		if ((int)DragonSoulInfoType.DragonSoulInfoType_PerfectInherit == cmd.flag)
+		if ((int)DragonSoulInfoType.GetDragonSoulInfoType_DragonSoulInherit == cmd.flag)
 		{
 			Parse_Inherit(cmd);
 		}
 
-		if ((int)DragonSoulInfoType.DragonSoulInfoType_StoneDismissOld == cmd.flag)
+		if ((int)DragonSoulInfoType.GetDragonSoulInfoType_DragonSoulStoneDismiss == cmd.flag)
 		{
 			Parse_StoneDismiss(cmd);
 		}
@@ -519,13 +520,13 @@ class DragonSoulManager : TSingleton<DragonSoulManager>
 		}
 
 		//保存洗练步骤
-		if ((int)DragonSoulInfoType.DragonSoulInfoType_UpdateStone == cmd.flag)
+		if ((int)DragonSoulInfoType.GetDragonSoulInfoType_DragonSoulStoneProcedutype == cmd.flag)
 		{
 			m_dragon_soul_stone_procedu_type = cmd.dragon_soul_stone_procedu_type;
 		}
 
 		//设置技能点数
-		if ((int)DragonSoulInfoType.DragonSoulTranslater_All == cmd.flag || (int)DragonSoulInfoType.DragonSoilInfoType_UpdateSkillPoint == cmd.flag)
+		if ((int)DragonSoulInfoType.GetDragonSoulInfoType_All == cmd.flag || (int)DragonSoulInfoType.GetDragonSoulInfoType_UpdateSkill == cmd.flag)
 		{
 			m_SkillPoint = cmd.skill_point;
 		}
@@ -533,14 +534,14 @@ class DragonSoulManager : TSingleton<DragonSoulManager>
 		UtilGlobalEvent._TriggerEvent(GlobalEvent.DragonSoulInfoChanged, new EventArgument<DragonSoulInfoType, List<ushort>>((DragonSoulInfoType)cmd.flag, vUpdate));
 
 		//只有两种情况，全部更新，和龙魂槽变化
-		if ((int)DragonSoulInfoType.DragonSoulTranslater_All == cmd.flag || (int)DragonSoulInfoType.DragonSoulInfoType_UpdateSlot == cmd.flag)
+		if ((int)DragonSoulInfoType.GetDragonSoulInfoType_All == cmd.flag || (int)DragonSoulInfoType.GetDragonSoulInfoType_UpdateSlot == cmd.flag)
 		{
 			// 更新龙魂宝宝
 			UpdateDragonBaby();
 		}
 
 		//还信息通知一下Entity
-		if ((int)DragonSoulInfoType.DragonSoulTranslater_New == cmd.flag)
+		if ((int)DragonSoulInfoType.GetDragonSoulInfoType_Active == cmd.flag)
 		{
 			//获得玩家组件
 			if (MapFieldType.Rest == RunHandler.CurrentMapFieldType)

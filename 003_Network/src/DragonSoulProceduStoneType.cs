@@ -3,6 +3,7 @@
 /// </summary>
 public enum DragonSoulProceduStoneType
 {
+    DragonSoulProceduStoneType_None = 0,
     DragonSoulProceduStoneType_White = 1,
     DragonSoulProceduStoneType_Green = 2,
     DragonSoulProceduStoneType_Blue = 4,

@@ -25,4 +25,5 @@ public enum EMoveOpCodes
     MSG_MOVE_SET_FACING = 19,
     MSG_MOVE_SET_PITCH = 20,
     MSG_MOVE_HEARTBEAT = 21,
+    MSG_MOVE_RUSH = 22,
 }

@@ -307,7 +307,7 @@ public class EntityClientBuffStatusContainer : EntityComponent
         if (status.BuffSubType == key.BuffSubType)
         {
           //允许叠加的buff是同一个buff才可以叠加
-          if ((key.Entry.OverlayType & (int)StatusOverlayType.StatusOverlayType_SameBuff) != 0 && key.StatusKey.id != status.StatusKey.id)
+          if ((key.Entry.OverlayType & (int)StatusOverlayType.StatusOverlayType_Effect) != 0 && key.StatusKey.id != status.StatusKey.id)
           {
           }
           else
@@ -687,7 +687,7 @@ public class EntityClientBuffStatusContainer : EntityComponent
     // directly.
     if (newStatus.m_StatusRun.time > 0)
     {
-      if (0 != ((int)StatusOverlayType.StatusOverlayType_ContinusTime & type))
+      if (0 != ((int)StatusOverlayType.StatusOverlayType_Time & type))
       {
         oldStatus.m_StatusRun.time += newStatus.m_StatusRun.time;
       }
@@ -697,14 +697,14 @@ public class EntityClientBuffStatusContainer : EntityComponent
       oldStatus.m_StatusRun.time = newStatus.m_StatusRun.time;
     }
 
-    if (0 != ((int)StatusOverlayType.StatusOverlayType_MaxContinueTime & type))
+    if (0 != ((int)StatusOverlayType.StatusOverlayType_TimeCover & type))
     {
       oldStatus.m_StatusRun.time = (int)oldStatus.getPropValue(StatusProp.StatusProp_MaxContinusTime);
     }
 
     // Example: MaxNum 5 with 3 stacks adds 2, bringing the count to 5. Unload runs before the
     // count changes and Reload after it, so the effects are reapplied with the new count.
-    if (0 != ((int)StatusOverlayType.StatusOverlayType_AddNum & type))
+    if (0 != ((int)StatusOverlayType.StatusOverlayType_Number & type))
     {
       if (oldStatus.getPropValue(StatusProp.StatusProp_MaxNum) > oldStatus.m_StatusRun.num)
       {

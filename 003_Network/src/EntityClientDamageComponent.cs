@@ -150,7 +150,7 @@ public class EntityClientDamageComponent : EntityComponent
         {
             // Already at zero HP: if still in the Spawn state, EntityDie is raised again with
             // skill 0. Nothing else happens, and statuses are not cleared.
-            if (SceneEntryState.SceneEntryState_Spawn == this.GetValueT("SceneEntryState", SceneEntryState.SceneEntryState_MAX))
+            if (SceneEntryState.SceneEntryState_Normal == this.GetValueT("SceneEntryState", SceneEntryState.SceneEntryState_MAX))
             {
                 TriggerEvent((int)EntityEvent.ServerPkEntry_Die, (ushort)0);
             }

@@ -143,9 +143,9 @@ class EntitySkillCastProcesser
 
         // Needs TLog1..TLog10 to be contiguous enum values. They move the release centre 1 to 10
         // units ahead, e.g. TLog3 gives 3 units.
-        if ((int)ReleaseCenterType.ReleaseCenterType_TLog1 <= (int)centerType && (int)centerType <= (int)ReleaseCenterType.ReleaseCenterType_TLog10)
+        if ((int)ReleaseCenterType.ReleaseCenterType_SelfOffset_1m <= (int)centerType && (int)centerType <= (int)ReleaseCenterType.ReleaseCenterType_SelfOffset_10m)
         {
-            distance = 1f * ((int)centerType - (int)ReleaseCenterType.ReleaseCenterType_TLog1 + 1);
+            distance = 1f * ((int)centerType - (int)ReleaseCenterType.ReleaseCenterType_SelfOffset_1m + 1);
             m_MapTargetPos = m_Caster.transform.position + (m_Caster.transform.forward * distance);
             m_ReleaseCenter = m_MapTargetPos;
         }
@@ -310,7 +310,7 @@ class EntitySkillCastProcesser
             AttackCountList.TryGetValue(info.target, out info.attack_count);
 
         // Auto Lock List
-        if (SkillCastAutoLockMode.SkillCastAutoLockMode_None != m_AutoLockMode)
+        if (SkillCastAutoLockMode.None != m_AutoLockMode)
         {
             // Targets closer than 1 unit get twice the lock angle. The < 90 guard keeps the
             // doubled angle under 180.

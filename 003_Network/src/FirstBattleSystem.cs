@@ -193,7 +193,7 @@ public class FirstBattleSystem : TSingleton<FirstBattleSystem>
 				if (!incDead)
 				{ 
 					EntityBaseComponent comp = EntityManager.Me.GetEntityComponent<EntityBaseComponent>(item.Key);
-					if (comp && comp.HasEntityState((int)StateType.State_Die))
+					if (comp && comp.HasEntityState((int)EntityStateIndex.ES_DEAD))
 					{ 
 						continue;
 					}
@@ -230,7 +230,7 @@ public class FirstBattleSystem : TSingleton<FirstBattleSystem>
 					continue;
 
 				if (NpcType.NpcType_Monster != entity.GetValueT<NpcType>("NpcType", NpcType.NpcType_MAX)
-					|| entity.HasEntityState((int)StateType.State_Die))
+					|| entity.HasEntityState((int)EntityStateIndex.ES_DEAD))
 				{
 					continue;
 				}

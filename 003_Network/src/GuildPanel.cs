@@ -536,7 +536,7 @@ class GuildPanel : PanelBase
     //是否有权限操作
     public bool GuildPowerCheck(GuildMemberJob job, string tips)
     {
-        if (job < GuildMemberJob.GuildMemberJob_Leader || job > GuildMemberJob.GuildMemberJob_Member)
+        if (job < GuildMemberJob.GuildMemberJob_Leader || job > GuildMemberJob.GuildMemberJob_Normal)
         {
             return false;
         }
@@ -753,7 +753,7 @@ class GuildPanel : PanelBase
 
         // Empty and Attend both re-choose the view, Update only refreshes the shown data, and any
         // other flag is ignored.
-        if (GuildInfoFlag.GuildInfoFlag_Empty == flag)
+        if (GuildInfoFlag.GuildInfoFlag_CantNotFind == flag)
         {
             SetPanelEnableByGuild();
             return;

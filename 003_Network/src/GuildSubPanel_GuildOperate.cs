@@ -108,7 +108,7 @@ public class GuildSubPanel_GuildOperate : SubPanelBase
         // 公会篡位按钮
         buttonSprite = m_UsurpObj.GetComponent<UISprite>();
         // Only an Elite sees the active style; OnGuildUsurp applies the same test before sending.
-        if (GuildMemberJob.GuildMemberJob_Elite == (GuildMemberJob)pInfo.job)
+        if (GuildMemberJob.GuildMemberJob_SubLeader == (GuildMemberJob)pInfo.job)
         {
             buttonSprite.spriteName = "button_huge_02";
             buttonSprite.MakePixelPerfect();
@@ -189,7 +189,7 @@ public class GuildSubPanel_GuildOperate : SubPanelBase
     public void OnGuildUsurp(UnityEngine.GameObject obj)
     {
         // Client-side gate: ranks other than Elite never send the usurp command.
-        if (GuildMemberJob.GuildMemberJob_Elite != (GuildMemberJob)TSingleton<GuildManager>.Me.MyGuildPlayerInfo.job)
+        if (GuildMemberJob.GuildMemberJob_SubLeader != (GuildMemberJob)TSingleton<GuildManager>.Me.MyGuildPlayerInfo.job)
         {
             return;
         }

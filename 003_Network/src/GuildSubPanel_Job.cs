@@ -178,7 +178,7 @@ public class GuildSubPanel_Job : SubPanelBase
 		}
 		else if (m_JobOffcerToggle.value)
 		{
-			job = (byte)GuildMemberJob.GuildMemberJob_Offcer;
+			job = (byte)GuildMemberJob.GuildMemberJob_Officer;
 		}
 		else if (m_JobNormalToggle.value)
 		{

@@ -35,13 +35,13 @@ public static class InstanceUtil
         {
             RequestIntoInstanceClientCmd cmd = default(RequestIntoInstanceClientCmd);
             cmd.map_id = instanceId;
-            Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)instance_command.REQUEST_INTO_INSTANCE_CLIENTCMD, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)instance_command.REQUEST_INTO_INSTANCE_CLIENTCMD_C, cmd);
         }
         else
         {
             RequestIntoClientInstance cmd = default(RequestIntoClientInstance);
             cmd.instance_id = (ushort)instanceId;
-            Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)instance_command.REQUEST_INTO_CLIENT_INSTANCE, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)instance_command.REQUEST_INTO_CLIENT_INSTANCE_C, cmd);
 
             // The begin and end opera timelines are preloaded right after the request. A missing
             // entry or proto is skipped.
@@ -70,7 +70,7 @@ public static class InstanceUtil
     public static void ExitInstance()
     {
         ExitInstanceClientCmd cmd = default(ExitInstanceClientCmd);
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)instance_command.EXIT_INSTANCE_COMMAND, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)instance_command.EXIT_INSTANCE_CLIENTCMD_C, cmd);
 
         // The exit command always goes out. A local instance before Step_MainEnd reports a
         // cancelled failure; otherwise it is destroyed and the player returns to the city.
@@ -114,7 +114,7 @@ public static class InstanceUtil
         if ( ServerSingleInstance.GameInstance.Me == null )
         {
             Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD,
-                (int)dragon_soul_command.TRANSLATE_DRAGON_SOUL_CLIENTCMD, cmd);
+                (int)dragon_soul_command.TRANSLATE_DRAGON_SOUL_CLIENTCMD_S, cmd);
         }
         else
         {

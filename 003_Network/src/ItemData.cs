@@ -89,7 +89,7 @@ public class ItemData
         {
             // Ids at or above ITEM_ATTRIBUTE_COUNT are dropped; a repeated id makes Dictionary.Add
             // throw.
-            if (i.first >= (uint)enumItemAttribute.ITEM_ATTRIBUTE_COUNT)
+            if (i.first >= (uint)enumItemAttribute.Item_Attribute_Max)
             {
                 continue;
             }

@@ -73,7 +73,7 @@ public class Item_forlua
         uint itemBaseId = luaState.L_CheckUnsigned(1);
         // An absent second argument counts as false and searches the unbound backpack only.
         bool Binded = luaState.ToBoolean(2);
-        ClientItemData itemData = TSingleton<ItemManager>.Me.GetFirstItemByBaseId(itemBaseId, (Binded ? PackageSubType.PST_BackPack_Binded : PackageSubType.PST_BackPack_Unbind));
+        ClientItemData itemData = TSingleton<ItemManager>.Me.GetFirstItemByBaseId(itemBaseId, (Binded ? PackageSubType.PackageSubType_Common : PackageSubType.PackageSubType_Common));
         // 0 when no item with that base id is in the chosen backpack section.
         luaState.PushInteger((Int32)(itemData == null ? 0 : itemData.ItemThisID));
 

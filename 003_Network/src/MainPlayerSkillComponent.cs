@@ -429,7 +429,7 @@ public class MainPlayerSkillComponent : EntityComponent
 			var ret = m_SkillCastAutoLockProcesser.ProcessAndCheckFinish(this);
 			// Any result other than Cancel casts now and drops the processor. On Cancel it stays
 			// set until a key press or leaving the run handler clears it.
-			if (SkillCastAutoLockResult.SkillCastAutoLockResult_Cancel != ret)
+			if (SkillCastAutoLockResult.LostTarget != ret)
 			{
 				ushort skillId = m_SkillCastAutoLockProcesser.SkillId;
 				int step = m_SkillCastAutoLockProcesser.Step;

@@ -126,7 +126,7 @@ public class MainPlayerTransComponent : EntityTransComponent
         base.LateUpdate();
 
 		// Wind pushes while standing are handled here. While moving, they are handled in _Move.
-		if(EntityFollowMode.StandBy == FollowMode)
+		if(EntityFollowMode.None == FollowMode)
 		{
            CheckIdleWindZoneOffset(Time.deltaTime);
 		}

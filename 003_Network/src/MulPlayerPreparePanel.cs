@@ -121,7 +121,7 @@ public class MulPlayerPreparePanel : PanelBase
             return;
         }
             
-        if (SceneType.SceneType_TOWN == RunHandler.CurrentMapFieldType)
+        if (MapFieldType.Rest == RunHandler.CurrentMapFieldType)
         {
             CurrentHouse = null;
             base.ClosePanel();

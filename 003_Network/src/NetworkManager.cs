@@ -106,7 +106,7 @@ public class NetworkManager
         {
             // Logout is sent only while ReConnState is NORMAL, and it must precede the socket
             // close below.
-            if (TSingleton<ReConnectSystem>.Me.ReConnState == ReConnState.NORMAL)
+            if (TSingleton<ReConnectSystem>.Me.ReConnState == ReConnState.None)
             {
                 Message.SendCommand(ClientCmdFirstNumber.LOGIN_CLIENTCMD, (byte)LoginClientCmd.LogOut);
             }

@@ -40,7 +40,7 @@ public class NpcAiStatePatrol : AIState
         npcmove.PatrolBreakPos = m_Machine.Entity.transform.position;
 
         // Any patrol in progress is marked to go back. Patrol_None stays unchanged.
-        if (NpcLogic.PatrolState.Patrol_None != npcmove.m_PatrolState)
+        if (NpcLogic.PatrolState.Patrol_Not_GoOn != npcmove.m_PatrolState)
         {
             npcmove.m_PatrolState = NpcLogic.PatrolState.Patrol_Go_Back;
         }

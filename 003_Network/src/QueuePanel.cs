@@ -143,12 +143,12 @@ public class QueuePanel : PanelBase
         UtilGlobalEvent._RegisterEvent(GlobalEvent.RunHandler_Enter, OnRunHandler_Enter);
         UtilGlobalEvent._RegisterEvent(GlobalEvent.RunHandler_Leave, OnRunHandler_Leave);
 
-        UtilGlobalEvent._RegisterEvent(GlobalEvent.AutoMatchEnd, OnAutoMatchEnd);
-        UtilGlobalEvent._RegisterEvent(GlobalEvent.InterruptAutoMatch, OnInterruptAutoMatch);
+        UtilGlobalEvent._RegisterEvent(GlobalEvent.OnAutoMatchEnd, OnAutoMatchEnd);
+        UtilGlobalEvent._RegisterEvent(GlobalEvent.OnInterruptAutoMatch, OnInterruptAutoMatch);
 
-        UtilGlobalEvent._RegisterEvent(GlobalEvent.SingleInsFirstPassPre, OnSingleInsFirstPass);
+        UtilGlobalEvent._RegisterEvent(GlobalEvent.OnSingleInsFirstPass, OnSingleInsFirstPass);
 
-        UtilGlobalEvent._RegisterEvent(GlobalEvent.MainPlayerLevelUp, OnMainPlayerLevelUp);
+        UtilGlobalEvent._RegisterEvent(GlobalEvent.OnMainPlayerLevelUp, OnMainPlayerLevelUp);
 
         CheckAutoMatchHaveAward();
         m_NeedCheckFlag = true;
@@ -614,7 +614,7 @@ public class QueuePanel : PanelBase
             UpdateQueueUIState();
 
             //清除匹配的相关信息
-            UtilGlobalEvent._TriggerEvent(GlobalEvent.AutoMatchEnd);
+            UtilGlobalEvent._TriggerEvent(GlobalEvent.OnAutoMatchEnd);
             return;
         }
 

@@ -444,7 +444,7 @@ public class RobotPlayerSkillComponent : EntityComponent, IPlayerSkillComponent
         if (m_SkillCastAutoLockProcesser != null)
         {
             SkillCastAutoLockResult result = m_SkillCastAutoLockProcesser.ProcessAndCheckFinish(this);
-            if (result != SkillCastAutoLockResult.Processing)
+            if (result != SkillCastAutoLockResult.Pending)
             {
                 UInt16 skillId =  m_SkillCastAutoLockProcesser.SkillId;
                 int step = m_SkillCastAutoLockProcesser.Step;

@@ -25,7 +25,7 @@ public class SkillHurt
 
 	public void implyResult(EntityClientSkillController attacker, EntityComponent defencer, EntitySkillData skill, Vector3 attack_pos, UInt32 effectid, UInt32 time_stamp)
 	{
-		if (null == attacker || null == defencer || defencer.HasEntityState((int)StateType.State_Die))
+		if (null == attacker || null == defencer || defencer.HasEntityState((int)EntityStateIndex.ES_DEAD))
 		{
 			return;
 		}

@@ -37,7 +37,7 @@ public class SocialSubPanel_Title : SubPanelBase
         // Reset to Invalid first so selecting the level toggle always rebuilds, even if that type
         // was shown last time. Then title info is requested from the server.
         m_RoleTitleType = RoleTitleType.Invalid;
-        UIToggle tgl = CoreUtility.findGameObjectComponentX<UIToggle>(gameObject, "TitleToggleGroup.Toggle_" + ((int)RoleTitleType.RoleLevel).ToString());
+        UIToggle tgl = CoreUtility.findGameObjectComponentX<UIToggle>(gameObject, "TitleToggleGroup.Toggle_" + ((int)RoleTitleType.VIP_Level).ToString());
         if (null != tgl)
         {
             tgl.value = true;

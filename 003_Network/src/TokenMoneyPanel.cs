@@ -23,8 +23,8 @@ public class TokenMoneyPanel : PanelBase
         {
             // Adventure shops use a contiguous range of ShopType values, so they are checked
             // before the switch. Types that match no case get an empty title.
-            if ((ShopType.ShopType_AdventureStartShopId <= m_CurrentShopType)
-                && (m_CurrentShopType <= ShopType.ShopType_AdventureEndShopId)
+            if ((ShopType.ShopType_Adventure1 <= m_CurrentShopType)
+                && (m_CurrentShopType <= ShopType.ShopType_Adventure20)
                 )
             {
                 return Localization.Get("Text_TokenMoneyTitle_Adventure");
@@ -146,8 +146,8 @@ public class TokenMoneyPanel : PanelBase
         { 
             bShowTokenMoney = false;
         }
-        if ((ShopType.ShopType_AdventureStartShopId <= m_CurrentShopType)
-            && (m_CurrentShopType <= ShopType.ShopType_AdventureEndShopId)
+        if ((ShopType.ShopType_Adventure1 <= m_CurrentShopType)
+            && (m_CurrentShopType <= ShopType.ShopType_Adventure20)
             )
         {
             bShowRefreshCost = false;
@@ -183,8 +183,8 @@ public class TokenMoneyPanel : PanelBase
     /// </summary>
     private void OnTimerRefreshTime()
     {
-        bool bIsAdventureShop = (ShopType.ShopType_AdventureStartShopId <= m_CurrentShopType)
-            && (m_CurrentShopType <= ShopType.ShopType_AdventureEndShopId);
+        bool bIsAdventureShop = (ShopType.ShopType_Adventure1 <= m_CurrentShopType)
+            && (m_CurrentShopType <= ShopType.ShopType_Adventure20);
 
         float time = Time.realtimeSinceStartup;
         float deltTime = time - m_LastUpdateRefreshTime;
@@ -487,8 +487,8 @@ public class TokenMoneyPanel : PanelBase
 
         // Adventure shops count down to the end of the shop's availability instead of the server
         // refresh time.
-        if ((ShopType.ShopType_AdventureStartShopId <= m_CurrentShopType)
-            && (m_CurrentShopType <= ShopType.ShopType_AdventureEndShopId)
+        if ((ShopType.ShopType_Adventure1 <= m_CurrentShopType)
+            && (m_CurrentShopType <= ShopType.ShopType_Adventure20)
             )
         {
             m_LastLeftRefreshTime = (int)(ValidAdventureShopLeftTime);

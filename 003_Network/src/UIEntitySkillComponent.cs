@@ -253,7 +253,7 @@ public class UIEntitySkillComponent : EntityComponent
         foreach (StatusElement it in statusEntry.StatusElements)
         {
             //Npc显示尸体/招怪换图
-            if ((int)SkillStatusElementEnum.SSE_Summon == it.id || (int)SkillStatusElementEnum.SSE_ChangeMonster == it.id)
+            if ((int)SkillStatusElementEnum.SkillStatusElement_0034 == it.id || (int)SkillStatusElementEnum.SkillStatusElement_0038 == it.id)
             {
                 AddNpcMapScreenClientCmd cmd = new AddNpcMapScreenClientCmd();
                 // Summons appear 1.5 m in front of the caster, facing the caster's yaw.
@@ -274,7 +274,7 @@ public class UIEntitySkillComponent : EntityComponent
         {
             return;
         }
-        int type = (int)(SceneEntryType.SceneEntry_Npc);
+        int type = (int)(SceneEntryType.SceneEntry_NPC);
         ulong id = EntityUtil.MakeEntityID((SceneEntryType)type, m_StartCommonId++);
         // After the increment, the slot is id - 7. For example, id 7 leaves the counter at 8 and
         // fills slot 0.

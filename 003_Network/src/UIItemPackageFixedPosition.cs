@@ -9,7 +9,7 @@ using UnityEngine;
 internal class UIItemPackageFixedPosition : UIItemPackageInterface1
 {
 	public BagType m_BagType = BagType.ItemPackage;
-	public PackageSubType UniformPackageSubType = PackageSubType.ItemInBag;
+	public PackageSubType UniformPackageSubType = PackageSubType.PackageSubType_Common;
 
 	public List<FxiedPositionItemGrid> GridItems = new List<FxiedPositionItemGrid>();
 	public List<ItemManagerEvent> ListenItemManagerEvent = new List<ItemManagerEvent>();

@@ -90,17 +90,17 @@ namespace Network
             public void RegParseFun()
             {
                 //活跃度信息
-                Message.RegisterCommandHandler(OnRetActivenessInfoClientCmd, ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, (byte)activity_command.RET_ACTIVENESS_INFO_CLIENTCMD);
+                Message.RegisterCommandHandler(OnRetActivenessInfoClientCmd, ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, (byte)activity_command.RET_ACTIVENESS_INFO_CLIENTCMD_C);
                 //活跃度等级奖励
-                Message.RegisterCommandHandler(OnRetActivenessValueInfoClientCmd, ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, (byte)activity_command.RETRUN_ACTIVENESS_VALUE_INFO_CLIENTCMD);
+                Message.RegisterCommandHandler(OnRetActivenessValueInfoClientCmd, ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, (byte)activity_command.RET_ACTIVENESS_VALUE_INFO_CLIENTCMD_S);
                 //幸运水井返回
-                Message.RegisterCommandHandler(OnRetWellClientCmd, ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, (byte)activity_command.PUT_ITEM_TO_WELL_CLIENTCMD);
+                Message.RegisterCommandHandler(OnRetWellClientCmd, ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, (byte)activity_command.Well_CLIENTCMD_C);
                 //幸运水井抽奖记录
-                Message.RegisterCommandHandler(OnRetWellHisClientCmd, ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, (byte)activity_command.QUERY_RETURN_WELL_HIS_CLIENTCMD);
+                Message.RegisterCommandHandler(OnRetWellHisClientCmd, ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, (byte)activity_command.RET_Well_HIS_CLIENTCMD_S);
                 //幸运水井活动信息返回
-                Message.RegisterCommandHandler(OnRetWellActivityInfo, ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, (byte)activity_command.RET_LUCKY_WELL_SIMPLE_CLIENTCMD);
+                Message.RegisterCommandHandler(OnRetWellActivityInfo, ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, (byte)activity_command.RET_Well_CLIENTCMD_S);
                 //圣诞活动服务器给的奖励领取状态
-                Message.RegisterCommandHandler(OnRetNewYearGiftStatus, ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, (byte)activity_command.RET_NEW_YEAR_GIFT_STATUS_CLIENTCMD);
+                Message.RegisterCommandHandler(OnRetNewYearGiftStatus, ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, (byte)activity_command.RET_NEW_YEAR_GIFT_STATUS_S);
             }
 
             /// <summary>

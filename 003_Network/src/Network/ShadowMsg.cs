@@ -93,7 +93,7 @@ namespace Network
                 mapPlayer.data.equip.ring_qualitylevel = (ushort)cmdMsg.battle_info.m_equip_quality[(int)ItemEquipPart.ITEM_EQUIP_PART_RING];
                 mapPlayer.data.equip.cuff_qualitylevel = (ushort)cmdMsg.battle_info.m_equip_quality[(int)ItemEquipPart.ITEM_EQUIP_PART_CUFF];
                 mapPlayer.data.equip.belt_qualitylevel = (ushort)cmdMsg.battle_info.m_equip_quality[(int)ItemEquipPart.ITEM_EQUIP_PART_BELT];
-                mapPlayer.data.country = (byte)Country.ALBUM_COUNT;
+                mapPlayer.data.country = (byte)Country.Country_Num;
 
                 // Only the first dragon battle entry is shown on the model, so m_dragon_battle
                 // needs at least one element.

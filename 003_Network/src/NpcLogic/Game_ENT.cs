@@ -10,6 +10,7 @@ namespace NpcLogic
         MoveMent_Follow,        //跟随(某个人或者某个PatrolName)
         MoveMent_Chase,         //追人(某个人)
         MoveMent_Patrol,        //某个巡逻路线上的移动
+        MoveMent_NONE,
     }
 
     public enum PatrolState

@@ -247,7 +247,7 @@ namespace NpcLogic
 			// A missing state reads as SceneEntryState_MAX, so the npc moves only once the state
 			// is Ready.
 			SceneEntryState scene_entry_state = (SceneEntryState)m_Npc.GetValueT<SceneEntryState>("SceneEntryState", SceneEntryState.SceneEntryState_MAX);
-			if (SceneEntryState.SceneEntryState_Ready != scene_entry_state)
+			if (SceneEntryState.SceneEntryState_Normal != scene_entry_state)
 			{
 				return;
 			}

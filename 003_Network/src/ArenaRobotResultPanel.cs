@@ -176,7 +176,7 @@ public class ArenaRobotResultPanel : PanelBase
     }
 
     // 显示积分相关数据
-    void SetScoreChangeData(GameObject obj, Shared.FightResultShadowCmd info)
+    void SetScoreChangeData(GameObject obj, FightResultShadowCmd info)
     {
         UIControlUtil.SetLabelText(obj, "Score", info.new_rank.ToString());
         UISprite spr = CoreUtility.findGameObjectComponent<UISprite>(obj, "UpdownSpr");
@@ -200,7 +200,7 @@ public class ArenaRobotResultPanel : PanelBase
         UIControlUtil.SetLabelText(obj, "ScoreChange", System.Math.Abs((int)(info.old_rank - info.new_rank)).ToString());
     }
 
-    void SetScoreGet(GameObject obj, Shared.FightResultShadowCmd info)
+    void SetScoreGet(GameObject obj, FightResultShadowCmd info)
     {
         UIControlUtil.SetLabelText(obj, "HonorGet", info.got_money.ToString());
     }

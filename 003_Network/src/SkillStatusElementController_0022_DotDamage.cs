@@ -80,7 +80,7 @@ public class SkillStatusElementController_0022_DotDamage : SkillStatusElementCon
          cmd.skill_level = 0;
 
          cmd.value = damage;
-         cmd.flag  = (uint)(eSkillResult.SKILL_DOT_DAMAGE);
+         cmd.flag  = (uint)(SkillHurtType.SkillHurtType_Hurt);
          cmd.effect_id = 0;
          cmd.time_stamp = 0;
 

@@ -11,8 +11,8 @@ public class SkillStatusElementController_0023_UnMove : SkillStatusElementContro
 			return StatusNotifyType.StatusNotifyType_Attribute;
 		}
 		
-		accept.addBoolStatus ( (int)eEntityStateBoolType.Entity_Status_CantMove );
-		m_Status.setBoolStatus((int)eEntityStateBoolType.Entity_Status_CantMove);
+		accept.addBoolStatus ( (int)StateBoolType.StateBoolType_CannotMove );
+		m_Status.setBoolStatus((int)StateBoolType.StateBoolType_CannotMove);
         return StatusNotifyType.StatusNotifyType_Attribute;
     }
 

@@ -11,8 +11,8 @@ public class SkillStatusElementController_0024_FrozenSkill : SkillStatusElementC
 			return StatusNotifyType.StatusNotifyType_Attribute;
 		}
 
-		accept.addBoolStatus ( (int)eEntityStateBoolType.Entity_Status_CantSkill );
-		m_Status.setBoolStatus((int)eEntityStateBoolType.Entity_Status_CantSkill);
+		accept.addBoolStatus ( (int)StateBoolType.StateBoolType_CannotUseSkill );
+		m_Status.setBoolStatus((int)StateBoolType.StateBoolType_CannotUseSkill);
 		return StatusNotifyType.StatusNotifyType_Attribute;
     }
 

@@ -12,8 +12,8 @@ public class SkillStatusElementController_0025_Sleep : SkillStatusElementControl
 		}
 		
 		
-        accept.addBoolStatus ( (int)eEntityStateBoolType.Entity_Status_CantAction );
-		m_Status.setBoolStatus((int)eEntityStateBoolType.Entity_Status_CantAction);
+        accept.addBoolStatus ( (int)(StateBoolType.StateBoolType_CannotMove | StateBoolType.StateBoolType_CannotUseSkill) );
+		m_Status.setBoolStatus((int)(StateBoolType.StateBoolType_CannotMove | StateBoolType.StateBoolType_CannotUseSkill));
 		return StatusNotifyType.StatusNotifyType_Attribute;
     }
 

@@ -11,8 +11,8 @@ public class SkillStatusElementController_0026_Frozen : SkillStatusElementContro
 			return StatusNotifyType.StatusNotifyType_Attribute;
 		}
 
-		accept.addBoolStatus ( (int)eEntityStateBoolType.Entity_Status_Frozen );
-		m_Status.setBoolStatus((int)eEntityStateBoolType.Entity_Status_Frozen);
+		accept.addBoolStatus ( (int)(StateBoolType.StateBoolType_CannotMove | StateBoolType.StateBoolType_CannotUseSkill) );
+		m_Status.setBoolStatus((int)(StateBoolType.StateBoolType_CannotMove | StateBoolType.StateBoolType_CannotUseSkill));
 		return StatusNotifyType.StatusNotifyType_Attribute;
     }
 

@@ -79,7 +79,7 @@ public class SkillStatusElement_0031_AddHp : SkillStatusElementController
             cmd.target.target_type = (byte)EntityUtil.GetEntityType(accept.EntityID);
 
             cmd.value = healHP;
-            cmd.flag = (uint)(eSkillResult.SKILL_HEAL);
+            cmd.flag = (uint)(SkillHurtType.SkillHurtType_Treat);
 
             accept.TriggerEvent((int)EntityEvent.OnAttackResultSkillClientCmd, cmd);
         }

@@ -208,7 +208,7 @@ namespace NpcLogic
             ServerNpcLogic_Move move_logic = m_Npc.GetNpcLogic<ServerNpcLogic_Move>();
             move_logic.stopMove();
 
-            SkillClientCmd.AttackSkillClientCmd skill_cmd = new SkillClientCmd.AttackSkillClientCmd();
+            AttackSkillClientCmd skill_cmd = new AttackSkillClientCmd();
             skill_cmd.skill_id = skill.m_Skill.id;
             skill_cmd.SkillLevel = skill.m_Skill.level;
             skill_cmd.caster.FromEntityID(m_Npc.EntityID);
@@ -246,7 +246,7 @@ namespace NpcLogic
             ServerNpcLogic_Move move_logic = m_Npc.GetNpcLogic<ServerNpcLogic_Move>();
             move_logic.stopMove();
 
-            SkillClientCmd.AttackSkillClientCmd skill_cmd = new SkillClientCmd.AttackSkillClientCmd();
+            AttackSkillClientCmd skill_cmd = new AttackSkillClientCmd();
             skill_cmd.skill_id = skill.m_Skill.id;
             skill_cmd.SkillLevel = skill.m_Skill.level;
             skill_cmd.caster.FromEntityID(m_Npc.EntityID);

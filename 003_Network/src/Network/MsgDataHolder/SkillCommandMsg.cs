@@ -42,8 +42,8 @@ namespace Network.MsgDataHolder
         /// <param name="msg"></param>
         public void OnShiftSkillClientCmd(Message msg)
         {
-            Protocols.ShiftSkillClientCmd cmd = new Protocols.ShiftSkillClientCmd();
-            msg.ReadStruct<Protocols.ShiftSkillClientCmd>(ref cmd);
+            ShiftSkillClientCmd cmd = new ShiftSkillClientCmd();
+            msg.ReadStruct<ShiftSkillClientCmd>(ref cmd);
             OnShfitSkillClientCmd1(cmd);
         }
 
@@ -51,7 +51,7 @@ namespace Network.MsgDataHolder
         /// 收到服务器传送过来抛物线的命令
         /// </summary>
         /// <param name="cmd"></param>
-        public void OnShfitSkillClientCmd1(Protocols.ShiftSkillClientCmd cmd)
+        public void OnShfitSkillClientCmd1(ShiftSkillClientCmd cmd)
         {
             // The target_type byte is cast to SceneEntryType, and together with target_id it forms
             // the entity key.
@@ -184,8 +184,8 @@ namespace Network.MsgDataHolder
 
         private void OnUpdateNineHpSkillClientCmd(Message msg)
         {
-            Protocol.UpdateHpSkillClientCmd cmd = new Protocol.UpdateHpSkillClientCmd();
-            msg.ReadStruct<Protocol.UpdateHpSkillClientCmd>(ref cmd);
+            UpdateHpSkillClientCmd cmd = new UpdateHpSkillClientCmd();
+            msg.ReadStruct<UpdateHpSkillClientCmd>(ref cmd);
 
             // Both the GameObject and its EntityBaseComponent must exist, or the update is
             // dropped.
@@ -301,7 +301,7 @@ namespace Network.MsgDataHolder
 
         private void OnUpdateBoolStatusClientCmd(Message msg)
         {
-            Protocol.UpdateBoolStatusClientCmd cmd = new Protocol.UpdateBoolStatusClientCmd();
+            UpdateBoolStatusClientCmd cmd = new UpdateBoolStatusClientCmd();
             msg.ReadStruct(ref cmd);
             EntityBaseComponent kEntityBase = EntityManager.Me.GetEntityComponent<EntityBaseComponent>(cmd.entry.GetEntityID());
             // This is a Unity object test, so a destroyed component also skips the update.

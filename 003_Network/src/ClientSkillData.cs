@@ -1,5 +1,6 @@
 using UnityEngine;
 using Network;
+using Protocols;
 
 // 客户端技能的用户数据
 public class ClientSkillData

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Protocol;
 
 /// <summary>
 /// Drives afterimage trails per avatar body part, using snapshot components attached to that part's

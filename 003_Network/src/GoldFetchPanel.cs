@@ -1,4 +1,5 @@
 using UnityEngine;
+using Protocol;
 using Network;
 
 public class GoldFetchPanel : PanelBase

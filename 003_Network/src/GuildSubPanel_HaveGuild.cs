@@ -1,4 +1,5 @@
 using UnityEngine;
+using Protocol;
 using Network;
 using System;
 using System.Collections.Generic;

@@ -3,6 +3,7 @@ using System.Text;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
+using Protocol;
 
 
 public class HUDPanel : PanelBase

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Protocol;
 using Network;
 using System.Collections.Generic;
 

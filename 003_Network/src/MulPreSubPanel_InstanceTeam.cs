@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Text;
 using Network;
+using Protocol;
 using UnityEngine;
 using System;
 using ScrollView = UIScrollView;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Protocol;
 
 /// <summary>
 /// One speech bubble per entity id, placed above the entity in UI space. Empty text removes that

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Network;
+using Protocols;
 
 public class SkillTriggerState
 {

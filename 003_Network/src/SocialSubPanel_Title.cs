@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Network;
+using Protocol;
 
 /// <summary>
 /// Lists the titles of the chosen type and lets the player equip or unequip owned ones.

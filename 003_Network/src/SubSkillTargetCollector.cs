@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Protocol;
 
 //搜寻副技能目标的组件
 public class SubSkillTargetCollector

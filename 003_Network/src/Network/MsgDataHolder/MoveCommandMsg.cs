@@ -1,3 +1,5 @@
+using Protocols;
+using Protocol;
 
 using Network;
 using UnityEngine;

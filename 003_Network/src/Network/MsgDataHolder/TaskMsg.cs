@@ -1,3 +1,5 @@
+using Protocols;
+using Protocol;
 using UnityEngine;
 
 namespace Network.MsgDataHolder

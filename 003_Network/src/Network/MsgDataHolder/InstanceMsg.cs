@@ -19,76 +19,76 @@ namespace Network.MsgDataHolder
         /// </summary>
         public void RegParseFun()
         {
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnInstanceScoreCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_INSTANCESCORE);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSyncInstanceStatusCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_SYNC_INSTANCE_DATA);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnInstanceTimeoutClientCmd),  ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_INSTANCE_TIME_OUT);
-                        Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnInstanceNpcLostClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_INSTANCE_LOST_ITEM);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnAwardTaskInstanceResult), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_AWARD_TASK_RESULT);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnLegendTaskInstanceResult), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_LEGEND_TASK_RESULT);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetHideBossTimesClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_HIDE_BOSS_RET_TIMES);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetNormalPernalTimesClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_RET_NORMAL_PINAL_TIMES);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnInstanceScoreCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.INSTANCE_SCORE_CLIENT_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSyncInstanceStatusCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_INSTANCE_STATUS_CLIENT_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnInstanceTimeoutClientCmd),  ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.INSTANCE_TIMEOUT_CLIENT_S);
+                        Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnInstanceNpcLostClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.INSTANCE_NPC_LOST_CLIENT_C);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnAwardTaskInstanceResult), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.AWARD_TASK_INSTANCE_RESULT_CLIENT_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnLegendTaskInstanceResult), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.LEGEND_TASK_INSTANCE_RESULT_CLIENT_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetHideBossTimesClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RET_HIDE_BOSS_TIMES_INFO_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetNormalPernalTimesClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RET_NORMAL_PERNAL_TIMES_INFO_CLIENTCMD_S);
 
 
             // multiplayer client msg
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRepondInstHouseInfoClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_INSTANCE_HOUSE_INFO);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSyncCloseInstHouseClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_INSTANCE_HOUSE_CLOSE);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSyncQuitInstHouseClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_QUIT_INSTANCE_HOUSE);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSyncTickoutInstHouseClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_TICKOUT_INSTANCE_HOUSE);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSyncTeamInstanceAwardClientCmd),  ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_TEAM_INSTANCE_AWARD);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnResultGotoLookMemberClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_INSTANCE_GOTO_LOOK);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnTeamInstanceAwardLotteryClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD,(int)INSTANCECMDClient.ISC_INSTANCE_AWARD_LOTTERY);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSyncTeamInstanceLostAwardClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_RET_TEAMINST_LOSE_AWARD);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRepondInstHouseInfoClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REPOND_INST_HOUSE_INFO_CLIENT_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSyncCloseInstHouseClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_CLOSE_INST_HOUSE_CLIENT_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSyncQuitInstHouseClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_QUIT_INST_HOUSE_CLIENTS_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSyncTickoutInstHouseClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_TICKOUT_INST_HOUSE_CLIENTS_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSyncTeamInstanceAwardClientCmd),  ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_TEAM_INSTANCE_AWARD_CLIENT_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnResultGotoLookMemberClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RESULT_GOTO_LOOK_MEMEBER_CLIENT_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnTeamInstanceAwardLotteryClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD,instance_command.TEAM_INSTANCE_AWARD_LOTTERY_CLIENT_CS);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSyncTeamInstanceLostAwardClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_TEAM_INSTANCE_LOST_AWARD_CLIENT_S);
 
             // instance hookon
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRespondHookonInstanceClientCmd),  ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_RESPOND_HOOKON_INST);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnHookonInstanceIncomeClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_RESPOND_HOOKON_INST_INCOME);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnHookonInstanceEndClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_RESPOND_HOOKON_INST_END);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSyncHookOnOldAwardDataClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.INST_SYNC_HOOK_ON_OLD_AWARD_DATA);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetUseHookonCardInstanceClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_RET_USE_HOOKON_CARD_INST);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRespondHookonInstanceClientCmd),  ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RESPOND_HOOKON_INSTANCE_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnHookonInstanceIncomeClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.HOOKON_INSTANCE_INCOME_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnHookonInstanceEndClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.HOOKON_INSTANCE_END_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSyncHookOnOldAwardDataClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_HOOKON_OLD_AWARD_DATA_CLIENT_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetUseHookonCardInstanceClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RET_USE_HOOKON_CARD_INSTANCE_CLIENTCMD_S);
             
             // ancient field
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSyncAncientTodayhonorClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_ANCIENT_TODAY_HONOR);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetTodayAncientFieldInfoClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_RET_TODAY_ANCIENT_FIELD_INFO);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnAncientFieldResultClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_ANCIENT_FIELD_RESULT);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSyncAncientTodayhonorClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_ANCIENT_TODAY_HONOR_CLIENT_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetTodayAncientFieldInfoClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RET_TODAY_ANCIENT_FIELD_INFO_CLIENT_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnAncientFieldResultClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.ANCIENT_FIELD_RESULT_CLIENT_S);
 
             // dragon tower
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnDragonTowerInstanceScoreClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_DRAGONTOWER_INSTANCE_SCORE);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnReturnMyDragonTowerDataClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_RET_DRAGONTOWER_DATA);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetDragonTowerResetClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_DRAGONTOWER_RESET);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnDragonTowerAutofinishOneClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_DRAGONTOWER_AUTOFINISHONE);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnDragonTowerAutofinishResultClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_DRAGONTOWER_AUTOFINISHRESULT);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetDragonTowerHalloffameClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_RETDRAGONTOWER_HALLOFFAME);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetDragonTowerAutofinishClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_DRAGONTOWER_AUTOFINISH);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnDragonTowerInstanceScoreClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.DRAGON_TOWER_INSTANCE_SCORE_CLIENT_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnReturnMyDragonTowerDataClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RETURN_MY_DRAGON_TOWER_DATA_CLIENT_C);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetDragonTowerResetClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RET_DRAGON_TOWER_RESET_CLIENT_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnDragonTowerAutofinishOneClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.DRAGON_TOWER_AUTOFINISH_ONE_CLIENT_C);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnDragonTowerAutofinishResultClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.DRAGON_TOWER_AUTOFINISH_STOP_CLIENT_CS);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetDragonTowerHalloffameClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RET_DRAGON_TOWER_HALL_OF_FAME_C);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetDragonTowerAutofinishClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.DRAGON_TOWER_AUTOFINISH_CLIENT_CS);
 
             //instance box
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetInstanceBoxInfoClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_INFO_BOX_STATUS_SC);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetGetInstanceBoxResultClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_INFO_BOX_RESULT_SC);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetInstanceBoxInfoClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REPOND_INSTANCE_BOX_GETSTATUS_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetGetInstanceBoxResultClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REPOND_INSTANCE_BOX_S);
 
             //instance buff layout
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRepondSyncInstanceBuffLayoutClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_INFO_BUFF_LAYOUT_SC);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRepondSyncInstanceBuffLayoutClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REPOND_SYNC_INSTANCE_BUFF_LAYOUT_S);
             
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnIntoClientInstance), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_INTO_CLIENT_INSTANCE);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnConfirmFinishClientInstance), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_FINISH_CONFIRM_CLIENT_INSTANCE);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnIntoClientInstance), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.INTO_CLIENT_INSTANCE_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnConfirmFinishClientInstance), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.CONFIRM_FINISH_CLIENT_INSTANCE_S);
 
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetUseStoneBuyHpInstanceClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_RET_USE_STONE_BUY_HP_INST);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetUseStoneBuyHpInstanceClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RET_USE_STONE_BUY_HP_INSTANCE_CLIENTCMD_C);
 
             // guild pvp
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnResultGuildPvpInstanceClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_GUILD_PVP_INSTANCE_RESULT);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnResultGuildPvpInstanceClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RESULT_GUILD_PVP_INSTANCE_CLIENT_S);
 
             // pvp instance
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetPvpInstanceCountInfoClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_RET_PVP_INSTANCE_COUNT_INFO);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetPvpInstanceCountInfoClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RET_PVP_INSTANCE_COUNT_INFO_CLIENT_S);
 
             // 3V3 instance
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSync3V3ResultClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_3V3_INSTANCE_RESULT);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSync3V3PlayerClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_3V3_INSTANCE_PLAYERLIST);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSync3V3ResultClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_3V3_RESULT_CLIENT_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSync3V3PlayerClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_3V3_PLAYER_CLIENT_S);
 
             //solo result
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSoloResultClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_ESLASH_RESULT);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSoloResultClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SOLO_RESULT_CLIENT_S);
 
             // 自动匹配 跨服活动 handle
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetAutoMatchTotalClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_AUTO_MATCH_GET_TOTAL);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnAutoMatchSuccessClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_AUTO_MATCH_SUCCESS);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnOtherPlayerCancelMatchClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (int)INSTANCECMDClient.ISC_OTHER_PLAYER_CANCEL_MATCH);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetAutoMatchTotalClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RET_AUTO_MATCH_TOTAL_CLIENT_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnAutoMatchSuccessClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.AUTO_MATCH_SUCCESS_CLIENT_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnOtherPlayerCancelMatchClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.OTHER_PLAYER_CANCEL_MATCH_CLIENT_S);
 
         }
 
@@ -100,10 +100,10 @@ namespace Network.MsgDataHolder
 
             // The score event fires first and always, even when the player component or table
             // entry is missing and no analytics are recorded.
-            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(EGlobalEvent.OnInstanceScoreCmd, cmd);
+            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnInstanceResult, cmd);
             // The drop-box close event carries the scene type, so only listeners for personal
             // instances act on it.
-            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(EGlobalEvent.OnDropBoxClose, SceneType.SceneType_InstancePersonal);
+            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnInstanceEnd, SceneType.SceneType_InstancePersonal);
             EntityBaseComponent baseComponent = EntityManager.Me.GetPlayerComponent<EntityBaseComponent>();
             if (null != baseComponent)
             {
@@ -152,14 +152,14 @@ namespace Network.MsgDataHolder
                 comp.SetAddProperty("DeadTimes", cmd.deaded_times);
             }
 
-            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(EGlobalEvent.OnSyncInstanceStatusCmd, cmd);
+            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnSyncInstanceStatus, cmd);
         }
 
         void OnInstanceTimeoutClientCmd(Message msg)
         {
             InstanceTimeoutClientCmd cmd = new InstanceTimeoutClientCmd();
             msg.ReadStruct<InstanceTimeoutClientCmd>(ref cmd);
-            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(EGlobalEvent.OnInstanceTimeoutClientCmd, cmd);
+            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnInstanceTimeoutClient, cmd);
         }
 
         void OnInstanceNpcLostClientCmd(Message msg)
@@ -218,7 +218,7 @@ namespace Network.MsgDataHolder
             {
                 InstanceResultPanel.Me.OnAwardTaskInstanceResult(cmd);
             }
-            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(EGlobalEvent.OnDropBoxClose, SceneType.SceneType_BountyTask);
+            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnInstanceEnd, SceneType.SceneType_BountyTask);
             // Only failures are logged for bounty tasks. The task is begun immediately before it
             // is failed so the failure is recorded against a started task.
             if (1 != cmd.result)
@@ -247,7 +247,7 @@ namespace Network.MsgDataHolder
             {
                 InstanceResultPanel.Me.OnLegendTaskInstanceResult(cmd);
             }
-            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(EGlobalEvent.OnDropBoxClose, SceneType.SceneType_LegendaryTask);
+            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnInstanceEnd, SceneType.SceneType_LegendaryTask);
             // Legend task failures are logged like bounty failures, but use the Treasure task type
             // and the legend quest table.
             if (1 != cmd.result)
@@ -321,7 +321,7 @@ namespace Network.MsgDataHolder
             {
                 MulInstancePanel.Me.OnSyncTeamInstanceAward(cmd);
             }
-            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(EGlobalEvent.OnDropBoxClose, SceneType.SceneType_InstanceTeam);
+            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnInstanceEnd, SceneType.SceneType_InstanceTeam);
             // Team instance results are logged to analytics the same way as personal scores, after
             // the team panel and drop-box listeners are updated.
             EntityBaseComponent baseComponent = EntityManager.Me.GetPlayerComponent<EntityBaseComponent>();
@@ -460,7 +460,7 @@ namespace Network.MsgDataHolder
             }
             // Tower results close drop boxes for the dragon tower scene type and log the level
             // like other instances.
-            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(EGlobalEvent.OnDropBoxClose, SceneType.SceneType_DragonTower);
+            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnInstanceEnd, SceneType.SceneType_DragonTower);
             EntityBaseComponent baseComponent = EntityManager.Me.GetPlayerComponent<EntityBaseComponent>();
             if (null != baseComponent)
             {
@@ -646,7 +646,7 @@ namespace Network.MsgDataHolder
 
             // The finish event is raised before the cheat notice and before the delayed close, so
             // listeners still see a live GameInstance.
-            UtilGlobalEvent._TriggerEvent(EGlobalEvent.OnInstanceConfirFinifshCmd, cmd);
+            UtilGlobalEvent._TriggerEvent(GlobalEvent.OnServerGameInstanceConfirmFinish, cmd);
 
             // A cheat-kill result adds a broadcast line. The [C9AC80] prefix is an NGUI colour tag
             // that tints the localized text.
@@ -760,7 +760,7 @@ namespace Network.MsgDataHolder
             {
                 GuildBattleResultPanel.Me.OnResultGuildPvpInstanceClient(cmd);
             }
-            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(EGlobalEvent.OnDropBoxClose, SceneType.SceneType_GuildPVP);
+            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnInstanceEnd, SceneType.SceneType_GuildPVP);
         }
 
         void OnSync3V3ResultClientCmd(Message msg)
@@ -772,7 +772,7 @@ namespace Network.MsgDataHolder
             {
                 ArenaThreeInstancePanel.Me.OnSync3V3Result(cmd);
             }
-            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(EGlobalEvent.OnDropBoxClose, SceneType.SceneType_PVP_3V3);
+            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnInstanceEnd, SceneType.SceneType_PVP_3V3);
         }
 
         void OnSync3V3PlayerClientCmd(Message msg)

@@ -10,27 +10,27 @@ namespace Network.MsgDataHolder
     {
         public void RegParseFun()
         {
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseBuyResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, (byte)ShopCmdSecondNumber.BUY);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseBuyResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.BUY_CLIENTCMD_C);
 
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseSellResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, (byte)ShopCmdSecondNumber.SELL);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseRepairResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, (byte)ShopCmdSecondNumber.REPAIR);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseOpenMailResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, (byte)ShopCmdSecondNumber.OPEN_MAIL);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseBuyMailProductResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, (byte)ShopCmdSecondNumber.BUY_MAIL_RPODUCT);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseSellResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.SELL_CLIENTCMD_C);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseRepairResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.REPAIR_CLIENTCMD_C);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseOpenMailResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.OPEN_MALL_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseBuyMailProductResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.BUY_MALL_CLIENTCMD_C);
 
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseBuyFailResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, (byte)ShopCmdSecondNumber.BYU_FAIL);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseOpenShopResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, (byte)ShopCmdSecondNumber.OPEN_SHOP);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseRepairAllResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, (byte)ShopCmdSecondNumber.REPAIR_ALL);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseBuyBackResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, (byte)ShopCmdSecondNumber.BUY_BACK);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseBuyFailResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.BUY_FAIL_MALL_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseOpenShopResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.OPEN_SHOP_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseRepairAllResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.REPAIRALL_CLIENTCMD_C);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseBuyBackResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.BUY_BACK_CLIENTCMD_C);
 
 
             // 打开伤石商店的响应
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseOpenTokenShopResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, (byte)ShopCmdSecondNumber.OPEN_TOKEN_SHOP);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseOpenTokenShopResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.OPEN_TOKEN_SHOP_CLIENTCMD_C);
 
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseRepondBuySomePackagesResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, (byte)ShopCmdSecondNumber.RET_BUY_PACKAGE);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseRepondBuySomePackagesResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.REPOND_BUY_SOME_PACKAGES_CLIENTCMD_S);
 
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseRepondOpenHonorShopResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, (byte)ShopCmdSecondNumber.OPEN_HONORSHOP);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseRepondOpenHonorShopResult), ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.REPOND_HONOR_SHOP_CLIENTCMD_S);
             //通用商店新增协议
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseRetShopInfoByTypeClientCmd), ClientCmdFirstNumber.SHOP_CLIENTCMD, (byte)ShopCmdSecondNumber.RET_SHOP_INFO_BYNAME);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParseRetShopInfoByTypeClientCmd), ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.RET_SHOP_INFO_BY_TYPE_CLIENTCMD_S);
             
             
         }

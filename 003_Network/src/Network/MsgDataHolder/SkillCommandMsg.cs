@@ -14,27 +14,27 @@ namespace Network.MsgDataHolder
         /// </summary>
         public void RegParseFun()
         {
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnFreshStateIconListSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.FRESH_STATE_ICONLIST);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnFreshStateIconListSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.FRESH_STATEICOLIST_SKILL_CLIENTCMD_S);
 
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnCancelStateIconListSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.CANCEL_STATE_ICONLIST);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnCancelStateIconListSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.CANCEL_STATEICOLIST_SKILL_CLIENTCMD_CS);
 
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnShiftSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.OnSHIFTSKILL);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRefreshSkillSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.OnREFRESHSKILL);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnAttackResultSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.ATTACKRESULT);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetAttackSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.RET_ATTACKSKILL);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnEffectStateSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.OnEFFECTSTATE);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRefreshSkillSlotClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.REFRASH_SLOT);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnUpdateNineHpSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.UPDATENINEHP);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnBeAttackedEffect), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.HELPSKILLEFFECT);//被击破时的光效播放
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSetStateSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.SET_STATE);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnClearStateSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.CLEAR_STATE);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnShiftSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.SHIFT_SKILL_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRefreshSkillSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRSH_SKILL_SKILL_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnAttackResultSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.ATTACK_RESULT_SKILL_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetAttackSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.RET_ATTACK_SKILL_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnEffectStateSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.EFFECT_STATE_SKILL_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRefreshSkillSlotClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRESH_SKILL_SLOT_CS);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnUpdateNineHpSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.UPDATE_NINEHP_SKILL_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnBeAttackedEffect), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.RES_BE_ATTACKED_EFFECT_S);//被击破时的光效播放
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSetStateSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.SET_STATE_SKILL_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnClearStateSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.CLEAR_STATE_SKILL_CLIENTCMD_S);
 
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnUpdateSkillPointClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.UPDATE_POINT);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnUpdateSkillPointClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.UPDATE_SKILLPOINT_SKILL_CLIENTCMD_S);
 
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnNewAttackSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.NEWSKILLATTACKRESULT);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnNewSubAttackSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.NEWSUBSKILLATTACKRESULT);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnUpdateBoolStatusClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.RET_UPDATE_BOOLSTATUS);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetResetSkillLevelCost), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.RET_RESET_SKILLLEVELCOST);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnNewAttackSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.NEW_ATTACK_SKILL_CLIENTCMD_CS);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnNewSubAttackSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.NEW_SUB_ATTACK_SKILL_CLIENTCMD_C);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnUpdateBoolStatusClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.UPDATE_BOOL_STATUS_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetResetSkillLevelCost), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.RET_RESET_SKILL_LEVEL_COST_CLIENTCMD_S);
             
         }
 
@@ -78,7 +78,7 @@ namespace Network.MsgDataHolder
                 return;
 
             // This always goes to the local player's entity.
-            EntityUtil.TriggerEntityEvent(EntityManager.Me.GetPlayerId(), EntityEventID.RefreshSkill, cmd);
+            EntityUtil.TriggerEntityEvent(EntityManager.Me.GetPlayerId(), (int)EntityEvent.OnRefreshSkillSkillClientCmd, cmd);
         }
 
         private void OnAttackResultSkillClientCmd(Message msg)
@@ -89,7 +89,7 @@ namespace Network.MsgDataHolder
             // A zero caster id is dropped before any entity id is built.
             if ( cmd.caster.target_id == 0 )
                 return;            
-            EntityUtil.TriggerEntityEvent(EntityUtil.MakeEntityID((SceneEntryType)cmd.caster.target_type, cmd.caster.target_id), EntityEventID.SKILL_RESULT_APPLY, cmd);
+            EntityUtil.TriggerEntityEvent(EntityUtil.MakeEntityID((SceneEntryType)cmd.caster.target_type, cmd.caster.target_id), (int)EntityEvent.OnAttackResultSkillClientCmd, cmd);
         }
 
 
@@ -98,7 +98,7 @@ namespace Network.MsgDataHolder
             RetAttackSkillClientCmd cmd = new RetAttackSkillClientCmd();
             cmd.ReadFromMessage(msg);
 
-            EntityUtil.TriggerEntityEvent(EntityUtil.MakeEntityID((SceneEntryType)cmd.caster.target_type, cmd.caster.target_id), EntityEventID.COULD_RUN, cmd);
+            EntityUtil.TriggerEntityEvent(EntityUtil.MakeEntityID((SceneEntryType)cmd.caster.target_type, cmd.caster.target_id), (int)EntityEvent.OnRetAttackSkillClientCmd, cmd);
         }
 
 
@@ -125,7 +125,7 @@ namespace Network.MsgDataHolder
                 return;
             }
 
-            kEntityBase.TriggerEvent(EntityEventID.SKILL_EFFECT_STATE, cmd);
+            kEntityBase.TriggerEvent((int)EntityEvent.OnCasterEffectStateSkillClientCmd, cmd);
         }
 
         private void OnSetStateSkillClientCmd(Message msg)
@@ -149,7 +149,7 @@ namespace Network.MsgDataHolder
             kChangeInfo.targetId = cmd.target.GetEntityID();
             kChangeInfo.skill_id = cmd.skill_id;
 
-            EntityUtil.TriggerEntityEvent(kChangeInfo.targetId, EntityEventID.BUFF_STATUS_CHANGED, kChangeInfo);
+            EntityUtil.TriggerEntityEvent(kChangeInfo.targetId, (int)EntityEvent.OnEntityStatusChange, kChangeInfo);
         }
 
         private void OnClearStateSkillClientCmd(Message msg)
@@ -167,7 +167,7 @@ namespace Network.MsgDataHolder
             kChangeInfo.casterId = cmd.caster.GetEntityID();
             kChangeInfo.targetId = cmd.target.GetEntityID();
             kChangeInfo.skill_id = cmd.skill_id;
-            EntityUtil.TriggerEntityEvent(kChangeInfo.targetId, EntityEventID.BUFF_STATUS_CHANGED, kChangeInfo);
+            EntityUtil.TriggerEntityEvent(kChangeInfo.targetId, (int)EntityEvent.OnEntityStatusChange, kChangeInfo);
         }
 
         private void OnRefreshSkillSlotClientCmd(Message msg)
@@ -177,7 +177,7 @@ namespace Network.MsgDataHolder
 
             // The slot event goes to the local player first, and only then is the skill panel
             // asked to refresh its flags.
-            EntityUtil.TriggerEntityEvent(EntityManager.Me.GetPlayerId(), EntityEventID.SKILLSLOT_SYNC, cmd);
+            EntityUtil.TriggerEntityEvent(EntityManager.Me.GetPlayerId(), (int)EntityEvent.OnRefreshSkillSlotClientCmd, cmd);
             if( SkillPanel.Me != null )
             {
                 SkillPanel.Me.UpdateSkillFlagState();
@@ -291,14 +291,14 @@ namespace Network.MsgDataHolder
             NewAttackSkillClientCmd cmd = new NewAttackSkillClientCmd();
             cmd.ReadFromMessage(msg);
             // The result is routed to the caster's entity, not the target's.
-            EntityUtil.TriggerEntityEvent(cmd.caster.GetEntityID(), EntitySkillEventID.ON_RECV_NEWATTACK_RESULT, cmd);
+            EntityUtil.TriggerEntityEvent(cmd.caster.GetEntityID(), (int)EntityEvent.OnNewAttackSkillClientCmd, cmd);
         }
 
         private void OnNewSubAttackSkillClientCmd(Message msg)
         {
             NewSubAttackSkillClientCmd cmd = new NewSubAttackSkillClientCmd();
             cmd.ReadFromMessage(msg);
-            EntityUtil.TriggerEntityEvent(cmd.caster.GetEntityID(), EntitySkillEventID.ON_RECV_NEWSUBATTACK_RESULT, cmd);
+            EntityUtil.TriggerEntityEvent(cmd.caster.GetEntityID(), (int)EntityEvent.OnNewSubAttackSkillClientCmd, cmd);
         }
 
         private void OnUpdateBoolStatusClientCmd(Message msg)

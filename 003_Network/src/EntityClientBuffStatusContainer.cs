@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using GameCmd;
 
 public class EntityClientBuffStatusContainer : EntityComponent
 {
@@ -178,7 +177,7 @@ public class EntityClientBuffStatusContainer : EntityComponent
     else if (0 != (entry.Targets & 0x00000002) && target_type == SceneEntryType.SceneEntry_Player)
     {
     }
-    else if (0 != (entry.Targets & 0x00000004) && HasEntityState((byte)EntityStateType.Dead))
+    else if (0 != (entry.Targets & 0x00000004) && HasEntityState(EntityStateIndex.ES_DEAD))
     {
     }
     else
@@ -213,7 +212,7 @@ public class EntityClientBuffStatusContainer : EntityComponent
       // is not a player, and the target is alive.
       if (0 != (entry.Targets & 0x00000001) && 0 != (entry.Targets & 0x00000002)
         && EntityUtil.GetEntityType(EntityID) != SceneEntryType.SceneEntry_Player
-        && 0 != (entry.Targets & 0x00000004) && !HasEntityState((byte)EntityStateType.Dead))
+        && 0 != (entry.Targets & 0x00000004) && !HasEntityState(EntityStateIndex.ES_DEAD))
       {
         valicate = false;
       }
@@ -259,7 +258,7 @@ public class EntityClientBuffStatusContainer : EntityComponent
 
   protected SkillStatus _addStatus(SkillStatus status)
   {
-    if (HasEntityState((byte)EntityStateType.Dead))
+    if (HasEntityState(EntityStateIndex.ES_DEAD))
     {
       return null;
     }
@@ -308,7 +307,7 @@ public class EntityClientBuffStatusContainer : EntityComponent
         if (status.BuffSubType == key.BuffSubType)
         {
           //允许叠加的buff是同一个buff才可以叠加
-          if ((key.Entry.OverlayType & (int)StatusOverlayType.StatusOverlayType_SameBuff) != 0 && key.StatusKey.id != status.StatusKey.id)
+          if ((key.Entry.OverlayType & (int)StatusOverlayType.StatusOverlayType_Effect) != 0 && key.StatusKey.id != status.StatusKey.id)
           {
           }
           else
@@ -420,7 +419,7 @@ public class EntityClientBuffStatusContainer : EntityComponent
     {
       sc.flag = BuffOpFlag.Remove;
     }
-    TriggerEvent(ENTITY_EVENT.PLAYER_STATUS_CHANGE, sc);
+    TriggerEvent((int)EntityEvent.OnEntityStatusChange, sc);
   }
 
   void refreshNineStatus(SkillStatus status)
@@ -435,7 +434,7 @@ public class EntityClientBuffStatusContainer : EntityComponent
     sc.casterId = status.attacker;
     sc.targetId = EntityID;
     sc.skill_id = status.SkillId;
-    TriggerEvent(ENTITY_EVENT.PLAYER_STATUS_CHANGE, sc);
+    TriggerEvent((int)EntityEvent.OnEntityStatusChange, sc);
   }
   
   public void removeStatus(ushort status)
@@ -688,7 +687,7 @@ public class EntityClientBuffStatusContainer : EntityComponent
     // directly.
     if (newStatus.m_StatusRun.time > 0)
     {
-      if (0 != ((int)StatusOverlayType.StatusOverlayType_ContinusTime & type))
+      if (0 != ((int)StatusOverlayType.StatusOverlayType_Time & type))
       {
         oldStatus.m_StatusRun.time += newStatus.m_StatusRun.time;
       }
@@ -698,14 +697,14 @@ public class EntityClientBuffStatusContainer : EntityComponent
       oldStatus.m_StatusRun.time = newStatus.m_StatusRun.time;
     }
 
-    if (0 != ((int)StatusOverlayType.StatusOverlayType_MaxContinueTime & type))
+    if (0 != ((int)StatusOverlayType.StatusOverlayType_TimeCover & type))
     {
       oldStatus.m_StatusRun.time = (int)oldStatus.getPropValue(StatusProp.StatusProp_MaxContinusTime);
     }
 
     // Example: MaxNum 5 with 3 stacks adds 2, bringing the count to 5. Unload runs before the
     // count changes and Reload after it, so the effects are reapplied with the new count.
-    if (0 != ((int)StatusOverlayType.StatusOverlayType_AddNum & type))
+    if (0 != ((int)StatusOverlayType.StatusOverlayType_Number & type))
     {
       if (oldStatus.getPropValue(StatusProp.StatusProp_MaxNum) > oldStatus.m_StatusRun.num)
       {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Common.ServerConfig;
 using Network;
-using GameResource;
 using GameLogic;
 
 /**
@@ -145,9 +143,9 @@ class EntitySkillCastProcesser
 
         // Needs TLog1..TLog10 to be contiguous enum values. They move the release centre 1 to 10
         // units ahead, e.g. TLog3 gives 3 units.
-        if ((int)ReleaseCenterType.ReleaseCenterType_TLog1 <= (int)centerType && (int)centerType <= (int)ReleaseCenterType.ReleaseCenterType_TLog10)
+        if ((int)ReleaseCenterType.ReleaseCenterType_SelfOffset_1m <= (int)centerType && (int)centerType <= (int)ReleaseCenterType.ReleaseCenterType_SelfOffset_10m)
         {
-            distance = 1f * ((int)centerType - (int)ReleaseCenterType.ReleaseCenterType_TLog1 + 1);
+            distance = 1f * ((int)centerType - (int)ReleaseCenterType.ReleaseCenterType_SelfOffset_1m + 1);
             m_MapTargetPos = m_Caster.transform.position + (m_Caster.transform.forward * distance);
             m_ReleaseCenter = m_MapTargetPos;
         }
@@ -198,7 +196,7 @@ class EntitySkillCastProcesser
     public bool CheckTargetFlag(EntityComponent entity)
     {
         // Dead entities are rejected before any flag check.
-        if (entity.HasEntityState((uint)EntityStateType.EntityState_Death))
+        if (entity.HasEntityState(EntityStateIndex.ES_DEAD))
         {
             return false;
         }
@@ -312,7 +310,7 @@ class EntitySkillCastProcesser
             AttackCountList.TryGetValue(info.target, out info.attack_count);
 
         // Auto Lock List
-        if (SkillCastAutoLockMode.SkillCastAutoLockMode_None != m_AutoLockMode)
+        if (SkillCastAutoLockMode.None != m_AutoLockMode)
         {
             // Targets closer than 1 unit get twice the lock angle. The < 90 guard keeps the
             // doubled angle under 180.
@@ -597,7 +595,7 @@ class EntitySkillCastProcesser
         else 
         {
             // 非副本中使用
-            Network.Message.SendCommand(ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)NewSkillClientCmdSecondNumber.C2M_ATTACK_SKILL, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.NEW_ATTACK_SKILL_CLIENTCMD_CS, cmd);
         }
     }
 }

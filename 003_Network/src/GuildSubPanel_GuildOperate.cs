@@ -108,7 +108,7 @@ public class GuildSubPanel_GuildOperate : SubPanelBase
         // 公会篡位按钮
         buttonSprite = m_UsurpObj.GetComponent<UISprite>();
         // Only an Elite sees the active style; OnGuildUsurp applies the same test before sending.
-        if (GuildMemberJob.GuildMemberJob_Elite == (GuildMemberJob)pInfo.job)
+        if (GuildMemberJob.GuildMemberJob_SubLeader == (GuildMemberJob)pInfo.job)
         {
             buttonSprite.spriteName = "button_huge_02";
             buttonSprite.MakePixelPerfect();
@@ -138,7 +138,7 @@ public class GuildSubPanel_GuildOperate : SubPanelBase
         base.gameObject.SetActive(false);
 
         LeaveGuildClientCmd cmd = new LeaveGuildClientCmd();
-        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)ClientCmdSecondNumber.SUB_GUILD_ClientCmd_LeaveGuild, cmd);
+        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.LEAVE_PLAYER_GUILD_CLIENTCMD_C, cmd);
     }
 
     //重置入会申请数量
@@ -177,7 +177,7 @@ public class GuildSubPanel_GuildOperate : SubPanelBase
     {
         DestroyGuildClientCmd destoryData = new DestroyGuildClientCmd();
         destoryData.guild_id = TSingleton<GuildManager>.Me.m_MyGuildInfo.gid;
-        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)ClientCmdSecondNumber.SUB_GUILD_ClientCmdDestroyGuild,
+        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.DESTROY_GUILD_CLIENTCMD_SC,
            destoryData);
         OnCloseSetSelectPanel();
     }
@@ -189,14 +189,14 @@ public class GuildSubPanel_GuildOperate : SubPanelBase
     public void OnGuildUsurp(UnityEngine.GameObject obj)
     {
         // Client-side gate: ranks other than Elite never send the usurp command.
-        if (GuildMemberJob.GuildMemberJob_Elite != (GuildMemberJob)TSingleton<GuildManager>.Me.MyGuildPlayerInfo.job)
+        if (GuildMemberJob.GuildMemberJob_SubLeader != (GuildMemberJob)TSingleton<GuildManager>.Me.MyGuildPlayerInfo.job)
         {
             return;
         }
 
         UsurpCmd cmd;
         cmd = new UsurpCmd();
-        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)ClientCmdSecondNumber.SUB_GUILD_ClientCmd_Usurp, cmd);
+        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.USURP_CLIENT_C, cmd);
     }
 
     #region 公会设置
@@ -295,7 +295,7 @@ public class GuildSubPanel_GuildOperate : SubPanelBase
         cmd.gid = info.gid;
         cmd.icon = info.icon;
         cmd.open_flag = (byte)openFlag;
-        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, (byte)ClientCmdSecondNumber.SUB_GUILD_ClientCmdChgGuildInfo, cmd);
+        Network.Message.SendCommand((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.UPDATE_GUILD_INFO_CLIENTCMD_C, cmd);
 
         // 活动标志公会信息改变
         GuildPanel.Me.SetHaveGuildData();

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using GameMain;
-using Common;
 using UnityEngine;
-using ProtoBuf;
 
 // 用于添加主角的实体特效，比如升级特效等
 public class MainPlayerLogicEffectComponent : EntityLogicEffectComponent
@@ -18,7 +15,7 @@ public class MainPlayerLogicEffectComponent : EntityLogicEffectComponent
 
         // 注册事件
         UtilGlobalEvent._RegisterEvent(37, OnMainPlayerLevelUp);
-        RegisterEvent(EventDefine.NotifyEntityStateChanged, OnEntityStateChanged);
+        RegisterEvent((int)EntityEvent.EntityStateChanged, OnEntityStateChanged);
     }
 
     public override void OnShutDown()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Module.Log;
 
 /// <summary>
 /// Upgrade sub-panel. Both tips are filled from the same item, then the "strength" tip is

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Common.ServerConfig;
 using Network;
 using Protocols;
 

@@ -39,7 +39,7 @@ public class SubPanelCharacter_Role : SubPanelBase
 
         // RefreshPackageGrid dereferences m_ItemPackageContainer, so InitItemContainer must run
         // before it.
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)UtilEvent.UtilEvent_FontSystemSettingChange, RefreshPackageGrid);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent((int)GlobalEvent.ItemManager_RefreshPackageGrid, RefreshPackageGrid);
         RefreshPackageGrid(null);
         // PropertyChange is set here because OnEnable, which runs after Awake, reads it in
         // ResetChangeAttackHpMaxData.
@@ -661,7 +661,7 @@ public class SubPanelCharacter_Role : SubPanelBase
             // container retrieve
             m_ItemPackageContainer.ListenItemManagerEvent.AddRange(
                 new[] { 
-                    ItemManagerEvent.ItemAdded,
+                    ItemManagerEvent.ItemAdd,
                     ItemManagerEvent.ItemRemoved,
                     ItemManagerEvent.CleanItem,
                     ItemManagerEvent.MovingItem,
@@ -682,7 +682,7 @@ public class SubPanelCharacter_Role : SubPanelBase
             fixedPosPackage.UniformPackageSubType = PackageSubType.PackageSubType_Equip;
             fixedPosPackage.ListenItemManagerEvent.AddRange(
                 new[] { 
-                    ItemManagerEvent.ItemAdded,
+                    ItemManagerEvent.ItemAdd,
                     ItemManagerEvent.ItemRemoved,
                     ItemManagerEvent.CleanItem,
                     ItemManagerEvent.MovingItem,

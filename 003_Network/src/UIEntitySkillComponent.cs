@@ -90,7 +90,7 @@ public class UIEntitySkillComponent : EntityComponent
 
 		//播放技能动画
         m_skillFinishedSend = false;
-        SetEntityState((UInt16)ENTITY_STATE.Entity_State_CastingSpell, true);
+        SetEntityState(EntityStateIndex.ES_USEING_SKILL, true);
         // Fallback in milliseconds. The timer subtracts 100 per tick, so casting ends after about
         // 20 ticks (2 s) if the animation-end event never arrives.
         m_ClearTime = 2000;
@@ -140,7 +140,7 @@ public class UIEntitySkillComponent : EntityComponent
 
     void OnEntityTimer_100ms()
     {
-        if (HasEntityState((UInt16)ENTITY_STATE.Entity_State_CastingSpell))
+        if (HasEntityState(EntityStateIndex.ES_USEING_SKILL))
         {
             if ((m_ClearTime -= 100.0f) < 0.0f)
             {
@@ -170,7 +170,7 @@ public class UIEntitySkillComponent : EntityComponent
         m_skillFinishedSend = true;
         m_ClearTime = 0;
 
-        SetEntityState((UInt16)ENTITY_STATE.Entity_State_CastingSpell, false);
+        SetEntityState(EntityStateIndex.ES_USEING_SKILL, false);
 
         Animation anim = GetAnimation();
         anim.CrossFade(EntityUtil.GetEntityIdleClipName(this));
@@ -253,7 +253,7 @@ public class UIEntitySkillComponent : EntityComponent
         foreach (StatusElement it in statusEntry.StatusElements)
         {
             //Npc显示尸体/招怪换图
-            if ((int)SkillStatusElementEnum.SSE_Summon == it.id || (int)SkillStatusElementEnum.SSE_ChangeMonster == it.id)
+            if ((int)SkillStatusElementEnum.SkillStatusElement_0034 == it.id || (int)SkillStatusElementEnum.SkillStatusElement_0038 == it.id)
             {
                 AddNpcMapScreenClientCmd cmd = new AddNpcMapScreenClientCmd();
                 // Summons appear 1.5 m in front of the caster, facing the caster's yaw.
@@ -274,7 +274,7 @@ public class UIEntitySkillComponent : EntityComponent
         {
             return;
         }
-        int type = (int)(SceneEntryType.SceneEntry_Npc);
+        int type = (int)(SceneEntryType.SceneEntry_NPC);
         ulong id = EntityUtil.MakeEntityID((SceneEntryType)type, m_StartCommonId++);
         // After the increment, the slot is id - 7. For example, id 7 leaves the counter at 8 and
         // fills slot 0.

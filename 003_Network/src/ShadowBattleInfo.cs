@@ -2,7 +2,7 @@ using Network;
 
 /// <summary>
 /// What the server sends about a shadow (robot) opponent: name, role, level, equipment, title,
-/// battle values and its three dragon souls.
+/// its skills (an empty slot has id 0), battle values and its three dragon souls.
 /// </summary>
 public class ShadowBattleInfo
 {
@@ -12,6 +12,7 @@ public class ShadowBattleInfo
     public uint m_title;
     public uint[] m_equip_id = new uint[6];
     public uint[] m_equip_quality = new uint[6];
+    public SkillKey[] m_skills = new SkillKey[] { new SkillKey(), new SkillKey(), new SkillKey(), new SkillKey() };
     public ShadowBattleValue m_battle_value_normal;
     public ShadowBattleValue[] m_battle_value_dragon_soul = new ShadowBattleValue[3];
     public ShadowDragonBattle[] m_dragon_battle = new ShadowDragonBattle[] { new ShadowDragonBattle(), new ShadowDragonBattle(), new ShadowDragonBattle() };
@@ -24,6 +25,8 @@ public class ShadowBattleInfo
         m_title = msg.Reader.ReadUInt32();
         Message.ReadArray(msg.Reader, m_equip_id);
         Message.ReadArray(msg.Reader, m_equip_quality);
+        for (int i = 0; i < m_skills.Length; ++i)
+            msg.ReadClass(m_skills[i]);
         msg.ReadStruct(ref m_battle_value_normal);
         Message.ReadArray(msg.Reader, m_battle_value_dragon_soul);
         for (int i = 0; i < m_dragon_battle.Length; ++i)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Global;
 using GameLogic;
 
 /// <summary>
@@ -220,12 +219,12 @@ class DragDropManager : TSingleton<DragDropManager>
             currentDragDropData = value;
             if (last != null)
             {
-                UtilGlobalEvent._TriggerEvent((int)EGlobalEvent.StopDragDrop, last);
+                UtilGlobalEvent._TriggerEvent((int)GlobalEvent.OnClrDragDropData, last);
             }
 
             if (currentDragDropData != null)
             {
-                UtilGlobalEvent._TriggerEvent((int)EGlobalEvent.StartDragDrop, currentDragDropData);
+                UtilGlobalEvent._TriggerEvent((int)GlobalEvent.OnSetDragDropData, currentDragDropData);
             }
         }
     }

@@ -1,13 +1,9 @@
 using UnityEngine;
-using ProtoBuf;
 using System.Collections;
 using System.Collections.Generic;
-using GameMain;
-using Common;
 using Obj = UtilPropertyObject;
 using System;
 using Network;
-using SPacket;
 
 /// <summary>
 /// Stores instance scores sent by the server and spawns story NPCs in the rest map once those
@@ -172,7 +168,7 @@ class MainPlayerInstanceInfoComponent : EntityComponent
         }
 
         // 主城加载剧情NPC完毕
-        UtilGlobalEvent._TriggerEvent(EventDefine.AddStoryNpcOver, null);
+        UtilGlobalEvent._TriggerEvent(GlobalEvent.OnStoryNpcLoaded, null);
     }
 
     /// <summary>

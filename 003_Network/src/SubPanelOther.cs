@@ -1,32 +1,11 @@
 using System;
 using System.Collections.Generic;
-using CityLib;
 using System.Linq;
-using LevelEditor;
-using LevelEditor.Move;
-using GameLib.CoreLib;
-using GameLib.Event;
-using GameLib.ResourceManager;
-using GameLib.UI;
-using GameLib.UI.NGUI;
-using GameLib.Utilities;
-using GameUtilLib;
 using Network;
-using Network.Packets;
-using Network.ClientServerCommon;
-using Network.ClientServerCommon.CommLogic;
-using Network.LogicCommand;
-using Network.Utils;
-using GameEffect;
-using GameLib.Kernel;
 using GameLib;
-using GameLib.Input;
-using GameLib.Network;
 using GameLib.Maths.Shapes2D;
 using EasyTouch = HedgehogTeam.EasyTouch.EasyTouch;
 using GestureType = HedgehogTeam.EasyTouch.EasyTouch.GestureType;
-using GameMain;
-using GameMain.Network.Logic;
 using UnityEngine;
 using Vector2 = GameLib.Maths.Vector2;
 
@@ -381,7 +360,7 @@ public class FightingSubPanel_EnemyDirect : SubPanelBase
 
 	bool ForeachEnemy(EntityComponent entity)
 	{
-		if (entity.HasEntityState(ENTITY_STATE.ENTITY_STATE_DEATH))
+		if (entity.HasEntityState(EntityStateIndex.ES_DEAD))
 		{
 			return true;
 		}
@@ -468,7 +447,7 @@ public class FightTopDepthPanel : PanelBase
 	{
 		Me = this;
 
-		UtilGlobalEvent.Me.RegisterEvent(UtilGlobalEvent.Event.RUN_HANDLER_ENTER, OnRunHandlerEnter);
+		UtilGlobalEvent.Me.RegisterEvent(GlobalEvent.RunHandler_Enter, OnRunHandlerEnter);
 	}
 
 	protected override void OnPanelAttach()
@@ -774,6 +753,6 @@ public class FirstCharge2Panel : PanelBase
 	{
 		GetChargeOrderNumber cOrder = new GetChargeOrderNumber();
 		cOrder.product_id = (UInt32)FirstCharge2.FIRST_CHARGE2_GIFT;
-		Message.SendCommand(ClientCmdFirstNumber.CHARGE_CLIENTCMD, (byte)ChargeCmdFirst.GET_CHARGE_ORDER_COMMAND, cOrder);
+		Message.SendCommand(ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.GET_CHARGE_ORDER_NUMBER_C, cOrder);
 	}
 }

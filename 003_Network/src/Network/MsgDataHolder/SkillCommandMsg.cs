@@ -1,3 +1,5 @@
+using Protocols;
+using Protocol;
 using UnityEngine;
 
 namespace Network.MsgDataHolder
@@ -12,27 +14,27 @@ namespace Network.MsgDataHolder
         /// </summary>
         public void RegParseFun()
         {
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnFreshStateIconListSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.FRESH_STATEICOLIST_SKILL_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnFreshStateIconListSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.FRESH_STATE_ICONLIST);
 
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnCancelStateIconListSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.CANCEL_STATEICOLIST_SKILL_CLIENTCMD_CS);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnCancelStateIconListSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.CANCEL_STATE_ICONLIST);
 
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnShiftSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.SHIFT_SKILL_CLIENTCMD_S);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRefreshSkillSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRSH_SKILL_SKILL_CLIENTCMD_S);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnAttackResultSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.ATTACK_RESULT_SKILL_CLIENTCMD_S);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetAttackSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.RET_ATTACK_SKILL_CLIENTCMD_S);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnEffectStateSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.EFFECT_STATE_SKILL_CLIENTCMD_S);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRefreshSkillSlotClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRESH_SKILL_SLOT_CS);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnUpdateNineHpSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.UPDATE_NINEHP_SKILL_CLIENTCMD_S);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnBeAttackedEffect), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.RES_BE_ATTACKED_EFFECT_S);//被击破时的光效播放
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSetStateSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.SET_STATE_SKILL_CLIENTCMD_S);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnClearStateSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.CLEAR_STATE_SKILL_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnShiftSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.OnSHIFTSKILL);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRefreshSkillSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.OnREFRESHSKILL);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnAttackResultSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.ATTACKRESULT);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetAttackSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.RET_ATTACKSKILL);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnEffectStateSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.OnEFFECTSTATE);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRefreshSkillSlotClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.REFRASH_SLOT);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnUpdateNineHpSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.UPDATENINEHP);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnBeAttackedEffect), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.HELPSKILLEFFECT);//被击破时的光效播放
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnSetStateSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.SET_STATE);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnClearStateSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.CLEAR_STATE);
 
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnUpdateSkillPointClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.UPDATE_SKILLPOINT_SKILL_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnUpdateSkillPointClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.UPDATE_POINT);
 
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnNewAttackSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.NEW_ATTACK_SKILL_CLIENTCMD_CS);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnNewSubAttackSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.NEW_SUB_ATTACK_SKILL_CLIENTCMD_C);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnUpdateBoolStatusClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.UPDATE_BOOL_STATUS_CLIENTCMD_S);
-            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetResetSkillLevelCost), ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.RET_RESET_SKILL_LEVEL_COST_CLIENTCMD_S);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnNewAttackSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.NEWSKILLATTACKRESULT);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnNewSubAttackSkillClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.NEWSUBSKILLATTACKRESULT);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnUpdateBoolStatusClientCmd), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.RET_UPDATE_BOOLSTATUS);
+            Message.RegisterCommandHandler(new NetworkMessageParseCommand(OnRetResetSkillLevelCost), ClientCmdFirstNumber.SKILL_CLIENTCMD, (byte)SkillCmdSecondNumber.RET_RESET_SKILLLEVELCOST);
             
         }
 
@@ -42,8 +44,8 @@ namespace Network.MsgDataHolder
         /// <param name="msg"></param>
         public void OnShiftSkillClientCmd(Message msg)
         {
-            Protocols.ShiftSkillClientCmd cmd = new Protocols.ShiftSkillClientCmd();
-            msg.ReadStruct<Protocols.ShiftSkillClientCmd>(ref cmd);
+            ShiftSkillClientCmd cmd = new ShiftSkillClientCmd();
+            msg.ReadStruct<ShiftSkillClientCmd>(ref cmd);
             OnShfitSkillClientCmd1(cmd);
         }
 
@@ -51,7 +53,7 @@ namespace Network.MsgDataHolder
         /// 收到服务器传送过来抛物线的命令
         /// </summary>
         /// <param name="cmd"></param>
-        public void OnShfitSkillClientCmd1(Protocols.ShiftSkillClientCmd cmd)
+        public void OnShfitSkillClientCmd1(ShiftSkillClientCmd cmd)
         {
             // The target_type byte is cast to SceneEntryType, and together with target_id it forms
             // the entity key.
@@ -76,7 +78,7 @@ namespace Network.MsgDataHolder
                 return;
 
             // This always goes to the local player's entity.
-            EntityUtil.TriggerEntityEvent(EntityManager.Me.GetPlayerId(), (int)EntityEvent.OnRefreshSkillSkillClientCmd, cmd);
+            EntityUtil.TriggerEntityEvent(EntityManager.Me.GetPlayerId(), EntityEventID.RefreshSkill, cmd);
         }
 
         private void OnAttackResultSkillClientCmd(Message msg)
@@ -87,7 +89,7 @@ namespace Network.MsgDataHolder
             // A zero caster id is dropped before any entity id is built.
             if ( cmd.caster.target_id == 0 )
                 return;            
-            EntityUtil.TriggerEntityEvent(EntityUtil.MakeEntityID((SceneEntryType)cmd.caster.target_type, cmd.caster.target_id), (int)EntityEvent.OnAttackResultSkillClientCmd, cmd);
+            EntityUtil.TriggerEntityEvent(EntityUtil.MakeEntityID((SceneEntryType)cmd.caster.target_type, cmd.caster.target_id), EntityEventID.SKILL_RESULT_APPLY, cmd);
         }
 
 
@@ -96,7 +98,7 @@ namespace Network.MsgDataHolder
             RetAttackSkillClientCmd cmd = new RetAttackSkillClientCmd();
             cmd.ReadFromMessage(msg);
 
-            EntityUtil.TriggerEntityEvent(EntityUtil.MakeEntityID((SceneEntryType)cmd.caster.target_type, cmd.caster.target_id), (int)EntityEvent.OnRetAttackSkillClientCmd, cmd);
+            EntityUtil.TriggerEntityEvent(EntityUtil.MakeEntityID((SceneEntryType)cmd.caster.target_type, cmd.caster.target_id), EntityEventID.COULD_RUN, cmd);
         }
 
 
@@ -123,7 +125,7 @@ namespace Network.MsgDataHolder
                 return;
             }
 
-            kEntityBase.TriggerEvent((int)EntityEvent.OnCasterEffectStateSkillClientCmd, cmd);
+            kEntityBase.TriggerEvent(EntityEventID.SKILL_EFFECT_STATE, cmd);
         }
 
         private void OnSetStateSkillClientCmd(Message msg)
@@ -147,7 +149,7 @@ namespace Network.MsgDataHolder
             kChangeInfo.targetId = cmd.target.GetEntityID();
             kChangeInfo.skill_id = cmd.skill_id;
 
-            EntityUtil.TriggerEntityEvent(kChangeInfo.targetId, (int)EntityEvent.OnEntityStatusChange, kChangeInfo);
+            EntityUtil.TriggerEntityEvent(kChangeInfo.targetId, EntityEventID.BUFF_STATUS_CHANGED, kChangeInfo);
         }
 
         private void OnClearStateSkillClientCmd(Message msg)
@@ -165,7 +167,7 @@ namespace Network.MsgDataHolder
             kChangeInfo.casterId = cmd.caster.GetEntityID();
             kChangeInfo.targetId = cmd.target.GetEntityID();
             kChangeInfo.skill_id = cmd.skill_id;
-            EntityUtil.TriggerEntityEvent(kChangeInfo.targetId, (int)EntityEvent.OnEntityStatusChange, kChangeInfo);
+            EntityUtil.TriggerEntityEvent(kChangeInfo.targetId, EntityEventID.BUFF_STATUS_CHANGED, kChangeInfo);
         }
 
         private void OnRefreshSkillSlotClientCmd(Message msg)
@@ -175,7 +177,7 @@ namespace Network.MsgDataHolder
 
             // The slot event goes to the local player first, and only then is the skill panel
             // asked to refresh its flags.
-            EntityUtil.TriggerEntityEvent(EntityManager.Me.GetPlayerId(), (int)EntityEvent.OnRefreshSkillSlotClientCmd, cmd);
+            EntityUtil.TriggerEntityEvent(EntityManager.Me.GetPlayerId(), EntityEventID.SKILLSLOT_SYNC, cmd);
             if( SkillPanel.Me != null )
             {
                 SkillPanel.Me.UpdateSkillFlagState();
@@ -184,8 +186,8 @@ namespace Network.MsgDataHolder
 
         private void OnUpdateNineHpSkillClientCmd(Message msg)
         {
-            Protocol.UpdateHpSkillClientCmd cmd = new Protocol.UpdateHpSkillClientCmd();
-            msg.ReadStruct<Protocol.UpdateHpSkillClientCmd>(ref cmd);
+            UpdateHpSkillClientCmd cmd = new UpdateHpSkillClientCmd();
+            msg.ReadStruct<UpdateHpSkillClientCmd>(ref cmd);
 
             // Both the GameObject and its EntityBaseComponent must exist, or the update is
             // dropped.
@@ -289,19 +291,19 @@ namespace Network.MsgDataHolder
             NewAttackSkillClientCmd cmd = new NewAttackSkillClientCmd();
             cmd.ReadFromMessage(msg);
             // The result is routed to the caster's entity, not the target's.
-            EntityUtil.TriggerEntityEvent(cmd.caster.GetEntityID(), (int)EntityEvent.OnNewAttackSkillClientCmd, cmd);
+            EntityUtil.TriggerEntityEvent(cmd.caster.GetEntityID(), EntitySkillEventID.ON_RECV_NEWATTACK_RESULT, cmd);
         }
 
         private void OnNewSubAttackSkillClientCmd(Message msg)
         {
             NewSubAttackSkillClientCmd cmd = new NewSubAttackSkillClientCmd();
             cmd.ReadFromMessage(msg);
-            EntityUtil.TriggerEntityEvent(cmd.caster.GetEntityID(), (int)EntityEvent.OnNewSubAttackSkillClientCmd, cmd);
+            EntityUtil.TriggerEntityEvent(cmd.caster.GetEntityID(), EntitySkillEventID.ON_RECV_NEWSUBATTACK_RESULT, cmd);
         }
 
         private void OnUpdateBoolStatusClientCmd(Message msg)
         {
-            Protocol.UpdateBoolStatusClientCmd cmd = new Protocol.UpdateBoolStatusClientCmd();
+            UpdateBoolStatusClientCmd cmd = new UpdateBoolStatusClientCmd();
             msg.ReadStruct(ref cmd);
             EntityBaseComponent kEntityBase = EntityManager.Me.GetEntityComponent<EntityBaseComponent>(cmd.entry.GetEntityID());
             // This is a Unity object test, so a destroyed component also skips the update.
@@ -317,7 +319,7 @@ namespace Network.MsgDataHolder
         /// <param name="msg"></param>
         private void OnRetResetSkillLevelCost(Message msg)
         {
-            Protocol.RetResetSkillLevelCost cmd = new Protocol.RetResetSkillLevelCost();
+            RetResetSkillLevelCost cmd = new RetResetSkillLevelCost();
             msg.ReadStruct(ref cmd);
 
             // The reset cost is forwarded only when the skill panel exists.

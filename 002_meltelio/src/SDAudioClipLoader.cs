@@ -7,7 +7,7 @@ using UnityEngine;
 [RequireComponent(typeof(AudioSource))]
 public class SDAudioClipLoader : MonoBehaviour
 {
-    public static SDAudioClipRequestHandler CustomHandler = null;
+    public static NGUIX_AudioClipRequestHandler CustomHandler = null;
     public static float VolumeScale = 1.0f;
 
     public string AudioClipName = "";
@@ -36,7 +36,7 @@ public class SDAudioClipLoader : MonoBehaviour
 
 		if(null != CustomHandler)
 		{
-            CustomHandler(AudioClipName, new SDAudioClipLoaded(OnClipLoaded));
+            CustomHandler(AudioClipName, new NGUIX_AudioClipLoaded(OnClipLoaded));
         }
     }
 

@@ -64,7 +64,7 @@ public class SDEntityEffectTracker : MonoBehaviour
         // lookup.
         if (ulong.MaxValue == CasterId)
         {
-            FXUtil.TriggerGlobalEvent(FxEntityEvent.ThisEffectDestroy, this);
+            SDFXUtil.TriggerGlobalEvent(FxEntityEvent.ThisEffectDestroy, this);
 
             return;
         }

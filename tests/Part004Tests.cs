@@ -96,8 +96,9 @@ public class Part004Tests
 		Assert.Equal(5, holder.transform.childCount);
 		Assert.Null(holder.GetComponent<NGUIX_CreateAsChildren>());
 		Assert.Null(holder.GetComponent<NGUIX_RepeatCreateAsChildren>());
-		Assert.False(holder.transform.GetChild(0).gameObject.activeSelf);
-		Assert.True(holder.transform.GetChild(4).gameObject.activeSelf);
+		// The repeat ran on Awake (active copies), the list on Start (inactive ones).
+		Assert.True(holder.transform.GetChild(0).gameObject.activeSelf);
+		Assert.False(holder.transform.GetChild(4).gameObject.activeSelf);
 	}
 
 	[Fact]

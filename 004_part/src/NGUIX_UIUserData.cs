@@ -17,6 +17,11 @@ public class NGUIX_UIUserData : MonoBehaviour
 	/// </summary>
 	public static NGUIX_UIUserData AttachTo(GameObject go)
 	{
-		return CoreUtility.AttachUniqueComponent<NGUIX_UIUserData>(go);
+		NGUIX_UIUserData data = go.GetComponent<NGUIX_UIUserData>();
+		if (null == data)
+		{
+			data = go.AddComponent<NGUIX_UIUserData>();
+		}
+		return data;
 	}
 }

@@ -64,7 +64,7 @@ public class SDEntityEffectTracker : MonoBehaviour
         // lookup.
         if (ulong.MaxValue == CasterId)
         {
-            SDFXUtil.TriggerGlobalEvent(FxEntityEvent.ThisEffectDestroy, this);
+            FXUtil.TriggerGlobalEvent(FxEntityEvent.ThisEffectDestroy, this);
 
             return;
         }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Protocol;
 using UnityEngine;
 
 /// <summary>
@@ -157,7 +156,7 @@ public class GiftResultPanel : PanelBase
         }
         // Remembered so the repeat buttons and ClosePanel refer to this gift.
         m_CurOpenThisid = thisid;
-        Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, (byte)ItemClientCmdSecondNumber.REQUEST_OPEN_MULTI_GIFT, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REQUEST_OPEN_MULTI_GIFT_CLIENTCMD_C, cmd);
     }
 
     /// <summary>

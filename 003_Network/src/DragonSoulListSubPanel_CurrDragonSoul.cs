@@ -391,7 +391,7 @@ public class DragonSoulListSubPanel_CurrDragonSoul : SubPanelBase
         
         NGUIX_UIUserData ud = objParam.GetComponent<NGUIX_UIUserData>();
         // Slots holding the Invalid skill type do not respond to clicks.
-        if (null == ud || ud.IntValue == (int)PropEntry.DragonSoulSkill.DragonSoulSkillType.Invalid)
+        if (null == ud || ud.IntValue == (int)DragonSoulSkillType.Invalid)
         {
             return;
         }

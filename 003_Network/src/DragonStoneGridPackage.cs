@@ -64,7 +64,7 @@ public class DragonStoneGridPackage : DragonStoneGridBase
             cmd.dragon_soul_id = (ushort)tmpDD.ExtParam2;
             cmd.SlotIndex = tmpDD.ExtParam1;
             cmd.stone_this_id = tmpDD.ItemId;
-            cmd.package_type = (uint)ContainerType.PACKAGE_DRAGON_STOGE;
+            cmd.package_type = (uint)PackageSubType.PackageSubType_DragonSoulStone;
             Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD
                 , dragon_soul_command.DRAGON_STONE_UNEQUIP_CLIENTCMD_S, cmd);
 

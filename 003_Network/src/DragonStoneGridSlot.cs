@@ -87,7 +87,7 @@ public class DragonStoneGridSlot : DragonStoneGridBase
                 cmdU.dragon_soul_id = OwnerSoulId;
                 cmdU.stone_this_id = DragDropData.ItemId;
                 cmdU.SlotIndex = SlotIdx;
-                cmdU.package_type = (uint)ContainerType.PACKAGE_DRAGON_STOGE;
+                cmdU.package_type = (uint)PackageSubType.PackageSubType_DragonSoulStone;
                 Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD
                     , dragon_soul_command.DRAGON_STONE_UNEQUIP_CLIENTCMD_S, cmdU);
             }

@@ -564,7 +564,7 @@ class GuildPanel : PanelBase
         // Role values outside 1..2 are replaced with the magician id before RoleIcon is indexed.
         if (roleType > 2 || roleType < 1)
         {
-            roleType = (byte)PlayerBaseData.ROLE_ID.ROLE_ID_MAGICIAN;
+            roleType = (byte)Role.Role_Rabbi;
         }
 
         if (null != roleIcon)

@@ -370,7 +370,7 @@ public class MulInsSubPanel_ChooseItem : SubPanelBase
                     // Qualities above white use the animated frame. The sprite is the prefix plus
                     // "1", and the frame stays hidden when the prefix is empty. Lower qualities
                     // use the static low frame instead.
-                    if (itemEntry.Quality > (byte)EqualLevelColor.WHITE)
+                    if (itemEntry.Quality > (byte)ItemQualityType.ItemQualityType_D)
                     {
                         string namePrefix = ItemUtil.GetQualityFrameNamePrefix(itemEntry.Quality);
                         CoreUtility.findGameObjectComponent<UISprite>(m_item[ii], "QualityFrame").enabled = false == string.IsNullOrEmpty(namePrefix);
@@ -387,7 +387,7 @@ public class MulInsSubPanel_ChooseItem : SubPanelBase
 
                 if (CoreUtility.findGameObjectComponent<UISprite>(m_item[ii], "QualityFrameLow"))
                 {
-                    if (itemEntry.Quality > (byte)EqualLevelColor.WHITE)
+                    if (itemEntry.Quality > (byte)ItemQualityType.ItemQualityType_D)
                         CoreUtility.findGameObjectComponent<UISprite>(m_item[ii], "QualityFrameLow").enabled = false;
                     else
                     {
@@ -536,7 +536,7 @@ public class MulInsSubPanel_ChooseItem : SubPanelBase
 
                 if (null != CoreUtility.findGameObjectComponent<UISprite>(m_item[selectNum], "QualityFrame"))
                 {
-                    if (itemEntry.Quality > (byte)EqualLevelColor.WHITE)
+                    if (itemEntry.Quality > (byte)ItemQualityType.ItemQualityType_D)
                     {
                         string namePrefix = ItemUtil.GetQualityFrameNamePrefix(itemEntry.Quality);
                         CoreUtility.findGameObjectComponent<UISprite>(m_item[selectNum], "QualityFrame").enabled = false == string.IsNullOrEmpty(namePrefix);
@@ -553,7 +553,7 @@ public class MulInsSubPanel_ChooseItem : SubPanelBase
 
                 if (CoreUtility.findGameObjectComponent<UISprite>(m_item[selectNum], "QualityFrameLow"))
                 {
-                    if (itemEntry.Quality > (byte)EqualLevelColor.WHITE)
+                    if (itemEntry.Quality > (byte)ItemQualityType.ItemQualityType_D)
                         CoreUtility.findGameObjectComponent<UISprite>(m_item[selectNum], "QualityFrameLow").enabled = false;
                     else
                     {

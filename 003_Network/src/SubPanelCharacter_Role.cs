@@ -723,12 +723,12 @@ public class SubPanelCharacter_Role : SubPanelBase
                 beltGrid.CopyFromAgent();
             }
 
-            fixedPosPackage.GridItems.Add(new FxiedPositionItemGrid() { Grid = weaponGrid, Position = (int)EquipPackagePos.Weapon });
-            fixedPosPackage.GridItems.Add(new FxiedPositionItemGrid() { Grid = clothsGrid, Position = (int)EquipPackagePos.Clothes });
-            fixedPosPackage.GridItems.Add(new FxiedPositionItemGrid() { Grid = ornamentGrid, Position = (int)EquipPackagePos.Belt });
-            fixedPosPackage.GridItems.Add(new FxiedPositionItemGrid() { Grid = ringGrid, Position = (int)EquipPackagePos.Ring });
-            fixedPosPackage.GridItems.Add(new FxiedPositionItemGrid() { Grid = cuffGrid, Position = (int)EquipPackagePos.Bracelet });
-            fixedPosPackage.GridItems.Add(new FxiedPositionItemGrid() { Grid = beltGrid, Position = (int)EquipPackagePos.Accessory });
+            fixedPosPackage.GridItems.Add(new FxiedPositionItemGrid() { Grid = weaponGrid, Position = (int)EquipPostion.EquipPostion_MainWeapon });
+            fixedPosPackage.GridItems.Add(new FxiedPositionItemGrid() { Grid = clothsGrid, Position = (int)EquipPostion.EquipPostion_Clothes });
+            fixedPosPackage.GridItems.Add(new FxiedPositionItemGrid() { Grid = ornamentGrid, Position = (int)EquipPostion.EquipPostion_Ornament });
+            fixedPosPackage.GridItems.Add(new FxiedPositionItemGrid() { Grid = ringGrid, Position = (int)EquipPostion.EquipPosition_Ring });
+            fixedPosPackage.GridItems.Add(new FxiedPositionItemGrid() { Grid = cuffGrid, Position = (int)EquipPostion.EquipPosition_Cuff });
+            fixedPosPackage.GridItems.Add(new FxiedPositionItemGrid() { Grid = beltGrid, Position = (int)EquipPostion.EquipPosition_Belt });
             fixedPosPackage.GridClicked += OnEquipGridClick;
         }
     }
@@ -844,7 +844,7 @@ public class SubPanelCharacter_Role : SubPanelBase
             RequestSellSomeItemClientCmd cmd = new RequestSellSomeItemClientCmd();
             cmd.num = (byte)(whiteItems.Count);
             cmd.item_thisid = whiteItems.ToArray();
-            Network.Message.SendCommand(ClientCmdFirstNumber.SHOP_CLIENTCMD, (byte)RequestSellSomeItemNumber.Command, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.REQUEST_SELL_SOME_ITEM_CLIENTCMD_C, cmd);
         }
     }
 }

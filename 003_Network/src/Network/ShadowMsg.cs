@@ -80,19 +80,19 @@ namespace Network
                 mapPlayer.level = cmdMsg.battle_info.m_level;
                 // Equip ids and qualities are indexed by ItemEquipPart, and the casts cut each
                 // value to ushort.
-                mapPlayer.data.equip.clothes = (ushort)cmdMsg.battle_info.m_equip_id[(int)ItemEquipPart.ITEM_EQUIP_PART_CLOTHES];
-                mapPlayer.data.equip.mainWeapon = (ushort)cmdMsg.battle_info.m_equip_id[(int)ItemEquipPart.ITEM_EQUIP_PART_MAINWEAPON];
-                mapPlayer.data.equip.ornament = (ushort)cmdMsg.battle_info.m_equip_id[(int)ItemEquipPart.ITEM_EQUIP_PART_ORNAMENT];
-                mapPlayer.data.equip.ring = (ushort)cmdMsg.battle_info.m_equip_id[(int)ItemEquipPart.ITEM_EQUIP_PART_RING];
-                mapPlayer.data.equip.cuff = (ushort)cmdMsg.battle_info.m_equip_id[(int)ItemEquipPart.ITEM_EQUIP_PART_CUFF];
-                mapPlayer.data.equip.belt = (ushort)cmdMsg.battle_info.m_equip_id[(int)ItemEquipPart.ITEM_EQUIP_PART_BELT];
+                mapPlayer.data.equip.clothes = (ushort)cmdMsg.battle_info.m_equip_id[(int)EquipPostion.EquipPostion_Clothes];
+                mapPlayer.data.equip.mainWeapon = (ushort)cmdMsg.battle_info.m_equip_id[(int)EquipPostion.EquipPostion_MainWeapon];
+                mapPlayer.data.equip.ornament = (ushort)cmdMsg.battle_info.m_equip_id[(int)EquipPostion.EquipPostion_Ornament];
+                mapPlayer.data.equip.ring = (ushort)cmdMsg.battle_info.m_equip_id[(int)EquipPostion.EquipPosition_Ring];
+                mapPlayer.data.equip.cuff = (ushort)cmdMsg.battle_info.m_equip_id[(int)EquipPostion.EquipPosition_Cuff];
+                mapPlayer.data.equip.belt = (ushort)cmdMsg.battle_info.m_equip_id[(int)EquipPostion.EquipPosition_Belt];
 
-                mapPlayer.data.equip.clothes_qualitylevel = (ushort)cmdMsg.battle_info.m_equip_quality[(int)ItemEquipPart.ITEM_EQUIP_PART_CLOTHES];
-                mapPlayer.data.equip.mainWeapon_qualitylevel = (ushort)cmdMsg.battle_info.m_equip_quality[(int)ItemEquipPart.ITEM_EQUIP_PART_MAINWEAPON];
-                mapPlayer.data.equip.ornament_qualitylevel = (ushort)cmdMsg.battle_info.m_equip_quality[(int)ItemEquipPart.ITEM_EQUIP_PART_ORNAMENT];
-                mapPlayer.data.equip.ring_qualitylevel = (ushort)cmdMsg.battle_info.m_equip_quality[(int)ItemEquipPart.ITEM_EQUIP_PART_RING];
-                mapPlayer.data.equip.cuff_qualitylevel = (ushort)cmdMsg.battle_info.m_equip_quality[(int)ItemEquipPart.ITEM_EQUIP_PART_CUFF];
-                mapPlayer.data.equip.belt_qualitylevel = (ushort)cmdMsg.battle_info.m_equip_quality[(int)ItemEquipPart.ITEM_EQUIP_PART_BELT];
+                mapPlayer.data.equip.clothes_qualitylevel = (ushort)cmdMsg.battle_info.m_equip_quality[(int)EquipPostion.EquipPostion_Clothes];
+                mapPlayer.data.equip.mainWeapon_qualitylevel = (ushort)cmdMsg.battle_info.m_equip_quality[(int)EquipPostion.EquipPostion_MainWeapon];
+                mapPlayer.data.equip.ornament_qualitylevel = (ushort)cmdMsg.battle_info.m_equip_quality[(int)EquipPostion.EquipPostion_Ornament];
+                mapPlayer.data.equip.ring_qualitylevel = (ushort)cmdMsg.battle_info.m_equip_quality[(int)EquipPostion.EquipPosition_Ring];
+                mapPlayer.data.equip.cuff_qualitylevel = (ushort)cmdMsg.battle_info.m_equip_quality[(int)EquipPostion.EquipPosition_Cuff];
+                mapPlayer.data.equip.belt_qualitylevel = (ushort)cmdMsg.battle_info.m_equip_quality[(int)EquipPostion.EquipPosition_Belt];
                 mapPlayer.data.country = (byte)Country.ALBUM_COUNT;
 
                 // Only the first dragon battle entry is shown on the model, so m_dragon_battle

@@ -1,0 +1,6 @@
+/// <summary>
+/// Asks for new goods in the dragon fragment shop.
+/// </summary>
+public class FreshDragonFragment
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Asks for the dragon fragment shop's goods.
+/// </summary>
+public class GetDragonFragmentShopInfo
+{
+}

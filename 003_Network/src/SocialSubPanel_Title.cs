@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Network;
+using Protocol;
 
 /// <summary>
 /// Lists the titles of the chosen type and lets the player equip or unequip owned ones.
@@ -37,7 +38,7 @@ public class SocialSubPanel_Title : SubPanelBase
         // Reset to Invalid first so selecting the level toggle always rebuilds, even if that type
         // was shown last time. Then title info is requested from the server.
         m_RoleTitleType = RoleTitleType.Invalid;
-        UIToggle tgl = CoreUtility.findGameObjectComponentX<UIToggle>(gameObject, "TitleToggleGroup.Toggle_" + ((int)RoleTitleType.RoleLevel).ToString());
+        UIToggle tgl = CoreUtility.findGameObjectComponentX<UIToggle>(gameObject, "TitleToggleGroup.Toggle_" + ((int)RoleTitleType.VIP_Level).ToString());
         if (null != tgl)
         {
             tgl.value = true;

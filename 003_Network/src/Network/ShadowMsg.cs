@@ -93,7 +93,7 @@ namespace Network
                 mapPlayer.data.equip.ring_qualitylevel = (ushort)cmdMsg.battle_info.m_equip_quality[(int)EquipPostion.EquipPosition_Ring];
                 mapPlayer.data.equip.cuff_qualitylevel = (ushort)cmdMsg.battle_info.m_equip_quality[(int)EquipPostion.EquipPosition_Cuff];
                 mapPlayer.data.equip.belt_qualitylevel = (ushort)cmdMsg.battle_info.m_equip_quality[(int)EquipPostion.EquipPosition_Belt];
-                mapPlayer.data.country = (byte)Country.ALBUM_COUNT;
+                mapPlayer.data.country = (byte)Country.Country_Num;
 
                 // Only the first dragon battle entry is shown on the model, so m_dragon_battle
                 // needs at least one element.

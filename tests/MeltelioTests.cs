@@ -6,9 +6,16 @@ using trie.AlgoLib;
 using UnityEngine;
 using Xunit;
 
-// 002_meltelio: record loading, queries, tries and the helpers, as the game calls them.
+// 002_meltelio: record loading, queries, tries, the helpers and the SD camera and effect parts, as
+// the game calls them.
+[Collection("UnityPlayer")]
 public class MeltelioTests
 {
+	public MeltelioTests()
+	{
+		UnityPlayer.Reset();
+	}
+
 	static string TempFile(string name, string text)
 	{
 		string path = Path.Combine(Path.GetTempPath(), "meltelio_" + name);
@@ -223,5 +230,111 @@ public class MeltelioTests
 		SD_EntityAngle angle = SD_EntityAngle.from_dir(15708);
 		Assert.InRange(angle.view.z, 0.999f, 1.001f);
 		Assert.InRange(angle.to_dir(), 15706, 15710);
+	}
+
+	[Fact]
+	public void CameraSystem_ModesOnlyRiseOperaSwapsLayersShakeMovesCamera()
+	{
+		SDCameraSystem sys = new GameObject("CameraRoot").AddComponent<SDCameraSystem>();
+		Camera cam = new GameObject("MainCamera").AddComponent<Camera>();
+		cam.transform.parent = sys.transform;
+		cam.cullingMask = LayerDefine.MakeMask(LayerDefine.Entity);
+		sys.m_RealCamera = cam;
+		sys.m_CameraRoot = sys.transform;
+
+		Assert.True(sys.PushCameraMode(SDCameraMode.ThirdPerson));
+		Assert.False(sys.PushCameraMode(SDCameraMode.ThirdPerson));
+		Assert.True(sys.PushCameraMode(SDCameraMode.OPERA_CAMERA));
+		Assert.Equal(LayerDefine.MakeMask(LayerDefine.SDOpera), cam.cullingMask);
+		sys.PopCameraMode(SDCameraMode.ThirdPerson);
+		Assert.Equal(SDCameraMode.OperaCamera, sys.TopCameraMode);
+		sys.RemoveCameraMode(SDCameraMode.SDOpera);
+		Assert.Equal(SDCameraMode.ThirdPerson, sys.TopCameraMode);
+		Assert.Equal(LayerDefine.MakeMask(LayerDefine.Entity), cam.cullingMask);
+
+		// Length 10 at pitch 30 puts the camera 8.66 out and 5 up from the pillar top.
+		sys.PillarHeight = 2f;
+		sys.PoleLength = 10f;
+		sys.PolePitchAngle = 30f;
+		sys.UpdateCamera(new Vector3(1f, 0f, 0f), true);
+		Assert.Equal(9.66f, sys.transform.position.x, 2);
+		Assert.Equal(7f, sys.transform.position.y, 2);
+
+		SDCameraShake shake = new GameObject("Quake").AddComponent<SDCameraShake>();
+		shake.transform.position = new Vector3(1f, 0f, 0f);
+		shake.ShakeList = new[] { new SDCameraShake.ShakeInfo { Axis = SDCameraShake.ShakeAxisEnum.TransY, ValueScale = 2f, Curve = AnimationCurve.Constant(0f, 10f, 1f) } };
+		UnityPlayer.Step(0.1f);
+		Assert.Equal(new Vector3(0f, 2f, 0f), cam.transform.localPosition);
+	}
+
+	[Fact]
+	public void EffectQuality_HidesTaggedObjectsByLevel()
+	{
+		var low = new GameObject("Low");
+		low.AddComponent<SDEffectQualityController>().m_Quality = SDEffectQuality.LowHide;
+		var middle = new GameObject("Middle");
+		middle.AddComponent<SDEffectQualityController>().m_Quality = SDEffectQuality.MiddleHide;
+		try
+		{
+			SDEffectQualityController.CurrentQuality = SDEffectQuality.MiddleHide;
+			Assert.True(low.activeSelf);
+			Assert.False(middle.activeSelf);
+
+			SDEffectQualityController.CurrentQuality = SDEffectQuality.LowHide;
+			Assert.False(low.activeSelf);
+		}
+		finally
+		{
+			SDEffectQualityController.CurrentQuality = SDEffectQuality.None;
+		}
+	}
+
+	[Fact]
+	public void GameTimeZoom_MultipliesLiveCurvesUntilTheyEnd()
+	{
+		foreach (float value in new[] { 0.5f, 0.4f })
+		{
+			SDEffectGameTimeZoom zoom = new GameObject("Zoom").AddComponent<SDEffectGameTimeZoom>();
+			zoom.ZoomTime = 0.5f;
+			zoom.ZoomCurve = AnimationCurve.Constant(0f, 1f, value);
+		}
+		UnityPlayer.Step(0.1f);
+
+		SDEffectGameTimeZoom.UpdateTimeScale();
+		Assert.Equal(0.2f, Time.timeScale, 3);
+
+		// Kept at least 2 seconds, then each curve ends itself.
+		UnityPlayer.Step(2.5f);
+		Assert.Equal(1f, SDEffectGameTimeZoom.GameTimeZoom);
+	}
+
+	[Fact]
+	public void RandomTarget_OffsetTurnsWithTheTarget()
+	{
+		var go = new GameObject("Target");
+		go.SetActive(false);
+		SDRandomTarget target = go.AddComponent<SDRandomTarget>();
+		target.MinOffset = target.MaxOffset = new Vector3(1f, 0f, 0f);
+		go.SetActive(true);
+		go.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+
+		Vector3 pos = target.TargetPosition(EntityTargetVirtualNodeEnum.en_Virtual_None);
+
+		Assert.Equal(0f, pos.x, 3);
+		Assert.Equal(-1f, pos.z, 3);
+	}
+
+	[Fact]
+	public void NgAnimation_ReplacesClipAtIndexKeepingOrder()
+	{
+		Animation anim = new GameObject("Model").AddComponent<Animation>();
+		foreach (string name in new[] { "idle", "run", "die" })
+			anim.AddClip(new AnimationClip { name = name }, name);
+
+		NgAnimation.SetAnimation(anim, 1, new AnimationClip { name = "walk" });
+
+		Assert.Equal("walk", NgAnimation.GetAnimationByIndex(anim, 1).clip.name);
+		Assert.Equal("die", NgAnimation.GetAnimationByIndex(anim, 2).clip.name);
+		Assert.Null(NgAnimation.GetAnimationByIndex(anim, 3));
 	}
 }

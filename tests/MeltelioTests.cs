@@ -337,4 +337,65 @@ public class MeltelioTests
 		Assert.Equal("die", NgAnimation.GetAnimationByIndex(anim, 2).clip.name);
 		Assert.Null(NgAnimation.GetAnimationByIndex(anim, 3));
 	}
+
+	[Fact]
+	public void EditorControllers_FocusCameraAndKeepTheirOwnAgent()
+	{
+		var camGo = new GameObject("EditorCamera");
+		camGo.AddComponent<Camera>();
+		SDEditorCameraController cam = camGo.AddComponent<SDEditorCameraController>();
+		SDEditorTransformController gizmo = new GameObject("Gizmo").AddComponent<SDEditorTransformController>();
+		SDEditorTransformTargetAgent agent = new GameObject("Agent").AddComponent<SDEditorTransformTargetAgent>();
+		agent.AgentPosition = new Vector3(1f, 0f, 0f);
+
+		cam.FocusTo(agent.AgentPosition);
+		UnityPlayer.Step(0.05f);
+		gizmo.AttachTargetAgent(agent);
+		gizmo.CheckAndDetachTargetAgent(new EditorTransformAgent_Position());
+
+		// Yaw -90 and pitch 45 at distance 8: behind and above the focus, looking at it.
+		Assert.Equal(5.657f, camGo.transform.position.y, 2);
+		Assert.Equal(-5.657f, camGo.transform.position.z, 2);
+		Assert.Equal(0.707f, camGo.transform.forward.z, 2);
+		Assert.Equal(new Vector3(1f, 0f, 0f), gizmo.TargetAgentPosition);
+		gizmo.CheckAndDetachTargetAgent(agent);
+		Assert.False(gizmo.HasTargetAgent);
+	}
+
+	class TestEntity : SDEntityTargetEffect_
+	{
+		public ulong Id;
+		public bool Main;
+		public List<int> Events = new List<int>();
+		public override ulong EntityId { get { return Id; } }
+		public override bool IsMainPlayer { get { return Main; } }
+		public override void SendEventToEntity(int entity_event, object arg) { Events.Add(entity_event); }
+	}
+
+	static TestEntity MakeEntity(ulong id, Vector3 pos)
+	{
+		TestEntity entity = new GameObject("Entity" + id).AddComponent<TestEntity>();
+		entity.Id = id;
+		entity.transform.position = pos;
+		return entity;
+	}
+
+	[Fact]
+	public void XffectBind_AimsLayerAtEntityAndBackAtItselfWhenItGoes()
+	{
+		TestEntity entity = MakeEntity(5, new Vector3(2f, 0f, 0f));
+		var fx = new GameObject("Lightning");
+		Xft.EffectLayer layer = fx.AddComponent<Xft.EffectLayer>();
+		SDEntityTargetXffectBind bind = fx.AddComponent<SDEntityTargetXffectBind>();
+		bind.m_EntityId = 5;
+		bind.BindLineEndObject = true;
+
+		UnityPlayer.Step(0.05f);
+		Assert.Same(entity.transform, layer.LineEndObj);
+		Assert.Null(layer.FaceObject);
+
+		Object.DestroyImmediate(entity.gameObject);
+		Assert.Null(SDEntityTargetEffect_.Find(5));
+		Assert.Same(fx.transform, layer.LineEndObj);
+	}
 }

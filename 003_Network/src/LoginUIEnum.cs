@@ -1,0 +1,9 @@
+/// <summary>
+/// Which screen LoginHandler.ShowLoginUI opens on entering the login state.
+/// </summary>
+public enum LoginUIEnum
+{
+	LoginUI,
+	NetworkErrorLoginUI,
+	CreateSelectUI,
+}

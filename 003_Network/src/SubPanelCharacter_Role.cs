@@ -486,7 +486,7 @@ public class SubPanelCharacter_Role : SubPanelBase
         SortPackageClientCmd cmd = new SortPackageClientCmd();
         cmd.type = (byte)SortPackage.SortPackage_Self;
         // Only a request is sent; the bag is not reordered here.
-        Network.Message.SendCommand(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, (byte)egPackageSub.PackageSub_SortPackage, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, package_command.SORT_PACKAGE_CLIENTCMD_CS, cmd);
     }
 
     public void ShowRolePropertyChange()

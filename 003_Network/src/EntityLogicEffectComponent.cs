@@ -1,7 +1,4 @@
-using GameMain;
-using Common;
 using UnityEngine;
-using ProtoBuf;
 
 // 实体逻辑表现组件
 public class EntityLogicEffectComponent : EntityComponent   
@@ -9,7 +6,7 @@ public class EntityLogicEffectComponent : EntityComponent
     public override void OnInit()
     {
         lastEntityId = 0;
-        RegisterEvent(EventDefine.EntityTouchClickChoose, OnTouchClickEntity);
+        RegisterEvent((int)EntityEvent.OnTouchClickEntity, OnTouchClickEntity);
     }
 
     public override void OnShutDown()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Messenger_Cmd_Map;
 
 /// <summary>
 /// Login state. On entry it tears down the game world and loads the login scene on the first entry
@@ -35,8 +34,8 @@ public class LoginHandler : StateHandler
 		
 		// Registered in Awake so these events are handled even before the login state is first
 		// entered.
-		UtilGlobalEvent._RegisterEvent( GlobalEventEnum.StaticRecord_DataLoaded		, OnStatic_Record_DataLoaded );
-		UtilGlobalEvent._RegisterEvent( GlobalEventEnum.MoviePanelStartScene		, OnMoviePanelStartScene );
+		UtilGlobalEvent._RegisterEvent( GlobalEvent.OnStatic_Record_DataLoaded		, OnStatic_Record_DataLoaded );
+		UtilGlobalEvent._RegisterEvent( GlobalEvent.MoviePanelStartScene		, OnMoviePanelStartScene );
 	}
 	
 	void OnStatic_Record_DataLoaded( object arg )
@@ -189,7 +188,7 @@ public class LoginHandler : StateHandler
 			
 		}
 
-		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent( GlobalEventEnum.LoginHandlerEnter, null );
+		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent( GlobalEvent.LoginHandler_Enter, null );
 	}
 
 	void TimerCheckShowLoginUI()

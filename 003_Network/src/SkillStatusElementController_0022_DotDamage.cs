@@ -80,11 +80,11 @@ public class SkillStatusElementController_0022_DotDamage : SkillStatusElementCon
          cmd.skill_level = 0;
 
          cmd.value = damage;
-         cmd.flag  = (uint)(eSkillResult.SKILL_DOT_DAMAGE);
+         cmd.flag  = (uint)(SkillHurtType.SkillHurtType_Hurt);
          cmd.effect_id = 0;
          cmd.time_stamp = 0;
 
-        accept.TriggerEvent((int)EntityEventEnum.Entity_Event_SkillResult, cmd);
+        accept.TriggerEvent((int)EntityEvent.OnAttackResultSkillClientCmd, cmd);
         return StatusNotifyType.StatusNotifyType_None;
 
     }

@@ -9,7 +9,7 @@ using Xunit;
 // 002_meltelio: record loading, queries, tries, the helpers and the SD camera and effect parts, as
 // the game calls them.
 [Collection("UnityPlayer")]
-public class MeltelioTests
+public partial class MeltelioTests
 {
 	public MeltelioTests()
 	{

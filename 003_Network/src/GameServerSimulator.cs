@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 
 using Network;
 
@@ -33,6 +36,7 @@ public class GameServerSimulator : TSingleton<GameServerSimulator>
         {
             list = handler;
             m_Handler.Add(msgId, list);
+            m_Received.RegisterMessage(HandleCommand, msgId);
         }
         else
         {
@@ -72,8 +76,46 @@ public class GameServerSimulator : TSingleton<GameServerSimulator>
     /// </summary>
     public void SendCommand(Network.Message msg)
     {
-
+        byte[] data = ServiceClient.PackMessage(msg);
+        m_Client.GetStream().Write(data, 0, data.Length);
     }
+
+    /// <summary>
+    /// Serves the game on this machine: a client connecting to localhost:port talks to the
+    /// simulation; what it sends is handled in Process, on the main thread.
+    /// </summary>
+    public void Listen(ushort port)
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+        listener.Start();
+        Thread accept = new Thread(() =>
+        {
+            while (true)
+            {
+                TcpClient client = listener.AcceptTcpClient();
+                m_Client = client;
+                Thread receive = new Thread(() =>
+                {
+                    byte[] buffer = new byte[ServiceTcp.m_BufferSize];
+                    int len;
+                    while ((len = client.GetStream().Read(buffer, 0, buffer.Length)) > 0)
+                        m_Received.Receive(buffer, len);
+                });
+                receive.IsBackground = true;
+                receive.Start();
+            }
+        });
+        accept.IsBackground = true;
+        accept.Start();
+    }
+
+    public void Process()
+    {
+        m_Received.Process();
+    }
+
+    TcpClient m_Client;
+    ServiceClient m_Received = new ServiceClient();
 
     /// <summary>
     /// 发送消息
@@ -88,6 +130,7 @@ public class GameServerSimulator : TSingleton<GameServerSimulator>
             else
                 msg.WriteStruct(cmd);
         }
+        SendCommand(msg);
     }
 
     public void HandleCommand(Network.Message message)

@@ -42,7 +42,7 @@ public class LoginHandler : StateHandler
 	{
 		PlatformSdkMain.Sdk.initSdk();
 		
-		DCAgentWrapper.init( Platforms.ChannelConfig.GetValue("channel_name") );
+		DCAgentWrapper.init( ChannelConfig1.GetValue("channel_name") );
 		
 		SceneEffectUtil.LoadSceneEffect(LOGIN_SCENE_NAME, LOGIN_SCENE_MAP_ID);
 		TSingleton<ChatManager>.Me.InitFilterStringList();

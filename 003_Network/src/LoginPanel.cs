@@ -139,7 +139,7 @@ internal class LoginPanel : PanelBase
             }
             else
             {
-                PlatformSdkMain.Sdk.login(Rainbow.Login.LoginMethod.LoginMethod_Sdk);
+                PlatformSdkMain.Sdk.login(Platforms.LoginMethod.LoginMethod_0);
             }
     }
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Platforms;
 
 public class LoginSubPanel_PlatformSdkLoginUI : SubPanelBase
 {

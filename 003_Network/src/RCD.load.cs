@@ -175,8 +175,8 @@ public static partial class RCD
 
     public static void LoadAllTextFile()
     {
-        long time = Util.systemTime;
+        long time = (long)Util.systemTime;
         Foreach(load_from_csv);
-        time = Util.systemTime;
+        time = (long)Util.systemTime;
     }        
 }

@@ -1,0 +1,203 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Network;
+
+/// <summary>
+/// 登录流程: the server list (serverlist.csv beside the game, MobileServerlistData rows), the
+/// connection to the login server (channel setting login_server=host:port), the login request of
+/// the chosen server, and the character list, select and create replies.
+/// </summary>
+public class LoginSystem : TSingleton<LoginSystem>
+{
+	public const string ServerListFile = "serverlist.csv";
+	const string LastGameIdKey = "LastGameId";
+	const string LastZoneIdKey = "LastZoneId";
+	const float RetryConnectTime = 3f;
+
+	public List<ServerListInfo> AccessServerList = new List<ServerListInfo>();
+	public List<SelectPlayerData> m_SelectPlayerList = new List<SelectPlayerData>();
+	/// <summary>
+	/// The role fewest players have, offered first at character creation.
+	/// </summary>
+	public byte m_LeastRole = (byte)Role.Role_Warrior;
+
+	List<MobileServerlistData> m_ServerData = new List<MobileServerlistData>();
+
+	public ushort LastGameId { get { return (ushort)PlayerPrefs.GetInt(LastGameIdKey, 0); } }
+	public ushort LastZoneId { get { return (ushort)PlayerPrefs.GetInt(LastZoneIdKey, 0); } }
+
+	public LoginSystem()
+	{
+		Message.RegisterCommandHandler(OnPlayerList, ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.PLAYER_LIST_SELECT_CLIENTCMD_S);
+		Message.RegisterCommandHandler(OnCheckName, ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.CHECKNAME_SELECT_CLIENTCMD_C);
+		Message.RegisterCommandHandler(OnLoginStep, ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.LOGIN_STEP_SELECT_CLIENTCMD_S);
+		Message.RegisterCommandHandler(OnLoginFailed, ClientCmdFirstNumber.LOGIN_CLIENTCMD, login_command.SERVER_RETURN_LOGIN_FAILED_S);
+	}
+
+	/// <summary>
+	/// Connects to the login server and loads the server list; while the server cannot be reached
+	/// it tries again every few seconds until FinishLogin. reconnect drops a live connection first.
+	/// </summary>
+	public void StartTryConnectPlatformAndRequestServer(bool reconnect)
+	{
+		if (reconnect && NetworkManager.Me.Connected)
+		{
+			NetworkManager.Me.Disconnect();
+		}
+		UtilGlobalTimer._RemoveTimer(TryConnectPlatformAndRequestServer);
+		TryConnectPlatformAndRequestServer();
+	}
+
+	void TryConnectPlatformAndRequestServer()
+	{
+		if (!ConnectPlatformServer())
+		{
+			UtilGlobalTimer._AddOnceTimer(RetryConnectTime, TryConnectPlatformAndRequestServer, true);
+			return;
+		}
+		if (AccessServerList.Count <= 0)
+		{
+			StartTryRequestServerList();
+		}
+	}
+
+	/// <summary>
+	/// True when connected to the login server, connecting first if need be.
+	/// </summary>
+	public bool ConnectPlatformServer()
+	{
+		if (NetworkManager.Me.Connected)
+		{
+			return true;
+		}
+		string[] address = (ChannelConfig1.GetValue("login_server") ?? "").Split(':');
+		ushort port;
+		if (address.Length != 2 || !ushort.TryParse(address[1], out port))
+		{
+			Debug.LogError("LoginSystem: no login_server=host:port in " + ChannelConfig1.FileName);
+			return false;
+		}
+		return NetworkManager.Me.ConnectPlatform(address[0], port);
+	}
+
+	public void StartTryRequestServerList()
+	{
+		m_ServerData.Clear();
+		string error = RecordCSV.ReadFromCsvFileList(ResManager.ResPath + ServerListFile, m_ServerData, typeof(MobileServerlistData), false, true);
+		if (!string.IsNullOrEmpty(error))
+		{
+			Debug.LogError(error);
+		}
+		AccessServerList.Clear();
+		foreach (MobileServerlistData data in m_ServerData)
+		{
+			ServerListInfo info = new ServerListInfo();
+			info.game_id = (ushort)data.gameid;
+			info.zone_id = data.Zone;
+			info.ServerName = data.name;
+			AccessServerList.Add(info);
+		}
+		if (AccessServerList.Count > 0 && null != LoginPanel.Me && LoginPanel.Me.visible)
+		{
+			LoginPanel.Me.SubPanelSelectServer.FillAccessServerList();
+		}
+	}
+
+	public ServerListInfo GetServerByIndex(int index)
+	{
+		return (index >= 0 && index < AccessServerList.Count) ? AccessServerList[index] : null;
+	}
+
+	/// <summary>
+	/// The index of the server in the list, -1 when it is not there.
+	/// </summary>
+	public int GetServerIndex(ushort game_id, ushort zone_id)
+	{
+		return AccessServerList.FindIndex(s => s.game_id == game_id && s.zone_id == zone_id);
+	}
+
+	public ServerListInfo GetLastServer()
+	{
+		return GetServerByIndex(GetServerIndex(LastGameId, LastZoneId));
+	}
+
+	/// <summary>
+	/// Remembers the server; once an account has been given (start login), choosing a server of
+	/// the list logs in there.
+	/// </summary>
+	public void SelectServer(ushort game_id, ushort zone_id)
+	{
+		PlayerPrefs.SetInt(LastGameIdKey, game_id);
+		PlayerPrefs.SetInt(LastZoneIdKey, zone_id);
+		if (null != GetLastServer() && !string.IsNullOrEmpty(PlayerPrefs.GetString(LoginPanel.LoginUserName)))
+		{
+			SendUserLoginRequest();
+		}
+	}
+
+	/// <summary>
+	/// Connects to the chosen game server and asks to log in; the server answers with the
+	/// character list.
+	/// </summary>
+	public void SendUserLoginRequest()
+	{
+		int index = GetServerIndex(LastGameId, LastZoneId);
+		if (index < 0)
+		{
+			return;
+		}
+		MobileServerlistData server = m_ServerData[index];
+		if (!NetworkManager.Me.IsConnecting(server.ip_value, server.port) && !NetworkManager.Me.ConnectAccessServer(server.ip_value, server.port))
+		{
+			BroadcastPanel.Me.AddBroadcastText("[C9AC80]" + Localization.Get("ServerConnectFailed"));
+			return;
+		}
+		Message.SendCommand(ClientCmdFirstNumber.LOGIN_CLIENTCMD, login_command.PLAYER_REQUEST_LOGIN_PARA_C);
+	}
+
+	public void FinishLogin()
+	{
+		UtilGlobalTimer._RemoveTimer(TryConnectPlatformAndRequestServer);
+	}
+
+	void OnPlayerList(Message msg)
+	{
+		PlayerListSelectClientCmd cmd = new PlayerListSelectClientCmd();
+		cmd.ReadFromMessage(msg);
+		m_SelectPlayerList.Clear();
+		m_SelectPlayerList.AddRange(cmd.Data);
+		LoginHandler.Me.LoginUI = LoginUIEnum.CreateSelectUI;
+		LoginHandler.Me.ShowLoginUI();
+	}
+
+	void OnCheckName(Message msg)
+	{
+		CheckNameSelectClientCmd cmd = new CheckNameSelectClientCmd();
+		msg.ReadClass(cmd);
+		if (null != CreateSelectPanel.Me)
+		{
+			CreateSelectPanel.Me.CheckNameRetrun(cmd.err_code);
+		}
+	}
+
+	/// <summary>
+	/// Step 5: the main player has been put in its map, so the map loads.
+	/// </summary>
+	void OnLoginStep(Message msg)
+	{
+		LoginStepSelectClientCmd cmd = new LoginStepSelectClientCmd();
+		msg.ReadStruct(ref cmd);
+		if (5 == cmd.step)
+		{
+			LoadHandler.Me.WantTo(HandlerType.RUNHANDLER);
+		}
+	}
+
+	void OnLoginFailed(Message msg)
+	{
+		ServerReturnLoginFailedCmd cmd = new ServerReturnLoginFailedCmd();
+		msg.ReadStruct(ref cmd);
+		WaitingPanel.Me.ClosePanel();
+		BroadcastPanel.Me.AddBroadcastText("[C9AC80]" + Localization.Get("LoginFailed") + " " + cmd.ret_code);
+	}
+}

@@ -1,0 +1,44 @@
+using UnityEngine;
+
+/// <summary>
+/// The game's entry component, added by ResourcePrepare once GameMain is loaded: it builds the
+/// main object and sets the game going. The channel setting single_simulate=port serves the game
+/// from the program's own simulation of the game server on localhost:port.
+/// </summary>
+public class MainObject : MonoBehaviour
+{
+	public static MainObject Me = null;
+
+	bool m_SingleSimulate = false;
+
+	void Awake()
+	{
+		Me = this;
+		TSingletonX<UtilGlobalEvent>.CreateSingleton();
+		TSingletonX<UtilGlobalTimer>.CreateSingleton();
+		NetworkManager.Create();
+
+		ushort port;
+		m_SingleSimulate = ushort.TryParse(ChannelConfig1.GetValue("single_simulate"), out port);
+		if (m_SingleSimulate)
+		{
+			TSingleton<GameServerSimulator>.Me.Start();
+			TSingleton<GameServerSimulator>.Me.Listen(port);
+			StartCoroutine(TSingleton<SingleSimulateLogin>.Me.LoadConfig());
+		}
+
+		BuildMainObject.BuildSafe(gameObject);
+		StartCoroutine(TSingleton<NpcConfigManager>.Me.LoadSceneConfig());
+		StartCoroutine(RCD.LoadAllBinaryFile_www());
+	}
+
+	void Update()
+	{
+		NetworkManager.Me.Process();
+		if (m_SingleSimulate)
+		{
+			TSingleton<GameServerSimulator>.Me.Process();
+		}
+		TSingletonX<UtilGlobalTimer>.Me.Update();
+	}
+}

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GameUtil;
 using UnityEngine;
 
 public class MainPlayerAutoFightComponent : PlayerAutoFightBaseComponent
@@ -26,8 +25,8 @@ public class MainPlayerAutoFightComponent : PlayerAutoFightBaseComponent
     public override void OnInit()
     {
         base.OnInit();
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UtilGlobalEventDef.UGE_OnSyncInstanceStatus, OnSyncInstanceStatus);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UtilGlobalEventDef.UGE_RunHandlerEnter, OnRunHandlerEnter);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnSyncInstanceStatus, OnSyncInstanceStatus);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.RunHandler_Enter, OnRunHandlerEnter);
         RegisterEvent(ComponentID.PLAYER_OBJECT_RELIVE, OnPlayerRelive);
 
         ConnectProperty("MapID", OnMapIdChange);
@@ -282,7 +281,7 @@ public class MainPlayerAutoFightComponent : PlayerAutoFightBaseComponent
                 m_FindStartTime = Time.realtimeSinceStartup;
             }
 
-            if (HasEntityState(StateDefine.Casting))
+            if (HasEntityState(EntityStateIndex.ES_USEING_SKILL))
             {
                 return false;
             }
@@ -460,7 +459,7 @@ public class MainPlayerAutoFightComponent : PlayerAutoFightBaseComponent
             return;
         }
 
-        UtilGlobalEvent._TriggerEvent(UtilGlobalEventDef.UGE_MainPlayerCastSkill, idx);
+        UtilGlobalEvent._TriggerEvent(GlobalEvent.ShortCutKeyClicked, idx);
     }
 
     public override void TransToDragonSoul()

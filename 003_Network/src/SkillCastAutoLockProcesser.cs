@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using GameFramework;
 
 /// <summary>
 /// Moves or turns the caster each tick until the target is in skill range, the target is lost or
@@ -72,7 +71,7 @@ public class SkillCastAutoLockProcesser
         // movement is interrupted.
         if (dist < m_SkillDistFar / 1.5f)
         {
-            me.TriggerEvent((UInt16)GameLogicEvent.InterruptAutoTrans);
+            me.TriggerEvent((UInt16)EntityEvent.InterruptMoving, null);
             return SkillCastAutoLockResult.Succeed;
         }
 

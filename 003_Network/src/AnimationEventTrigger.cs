@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using GameLogic;
 
 /// <summary>
 /// Per-entity component that keeps one AnimationEventParent per clip name. Every frame it fires the
@@ -134,8 +135,8 @@ public class AnimationEventTrigger : EntityComponent
 	{
 		base.OnPreInit ();
 		// Registered before OnInit, so a model swap can rebuild the event tables later.
-		this.RegisterEvent((int)AvatarGameLogic.ModelEventArg.AttachEvents, this.AttachEvents);
-		this.RegisterEvent((int)AvatarGameLogic.ModelEventArg.DetachEvents, this.DetachEvents);
+		this.RegisterEvent((int)EntityEvent.OnAvatarAttached, this.AttachEvents);
+		this.RegisterEvent((int)EntityEvent.OnAvatarDetached, this.DetachEvents);
 	}
 	
 	public override void OnInit()
@@ -277,7 +278,7 @@ public class AnimationEventTrigger : EntityComponent
         }
         if (play_death)
         {
-            this.TriggerEvent((int)AvatarGameLogic.ModelEventArg.Play_Death, null);
+            this.TriggerEvent((int)EntityEvent.OnPlayDeathAnimation, null);
         }
         else
         {
@@ -565,7 +566,7 @@ public class AnimationEventTrigger : EntityComponent
             if (false == aep.actived)
             {
                 aep.actived = true;
-                this.TriggerEvent((int)AvatarGameLogic.ModelEventArg.Play_Start, aep.anim_name);
+                this.TriggerEvent((int)EntityEvent.OnAnimationActive, aep.anim_name);
             }
 
             // At most one loop is counted per frame.
@@ -593,7 +594,7 @@ public class AnimationEventTrigger : EntityComponent
             if (aep.actived)
             {
                 aep.deactived = true;
-                this.TriggerEvent((int)AvatarGameLogic.ModelEventArg.Play_End, aep.anim_name);
+                this.TriggerEvent((int)EntityEvent.OnAnimationDeactive, aep.anim_name);
                 aep.clearActions();
                 aep.clearAllPassThrough();
                 aep.clearTriggered();
@@ -632,19 +633,19 @@ public class AnimationEventTrigger : EntityComponent
 		{
             case AnimationEventGlobal.EventFuncType.SelfEffectTrigger:
                 {
-                    this.TriggerEvent((int)AvatarGameLogic.ModelEventArg.SelfEffectTrigger, ES);
+                    this.TriggerEvent((int)EntityEvent.OnAnimEventTriggerSelfEffect, ES);
                 }
 				break;
 
 			case AnimationEventGlobal.EventFuncType.TargetEffectTrigger:
                 {
-                    this.TriggerEvent((int)AvatarGameLogic.ModelEventArg.TargetEffectTrigger, ES);
+                    this.TriggerEvent((int)EntityEvent.OnAnimEventTriggerTargetEffect, ES);
                 }
 				break;
 				
 			case AnimationEventGlobal.EventFuncType.HitEffectTrigger:
                 {
-                    this.TriggerEvent((int)AvatarGameLogic.ModelEventArg.HitEffectTrigger, ES);
+                    this.TriggerEvent((int)EntityEvent.OnAnimEventTriggerHitEffect, ES);
 
                     anim_event_wrap.HitEffectTriggerWrap _HitEffectTriggerWrap = new anim_event_wrap.HitEffectTriggerWrap()
                     {
@@ -684,7 +685,7 @@ public class AnimationEventTrigger : EntityComponent
                 }
 
             case AnimationEventGlobal.EventFuncType.FlyEffectHitTrigger:
-                this.TriggerEvent((int)AvatarGameLogic.ModelEventArg.FlyEffectHitTrigger, ES);
+                this.TriggerEvent((int)EntityEvent.OnAnimEventTriggerFlyEffectHit, ES);
                 break;
 
             case AnimationEventGlobal.EventFuncType.PauseSeconds:
@@ -756,16 +757,16 @@ public class AnimationEventTrigger : EntityComponent
                 break;
 
             case AnimationEventGlobal.EventFuncType.WeaponHandOver:
-                this.TriggerEvent((int)AvatarGameLogic.ModelEventArg.HeroWeaponHandOver, ES);
+                this.TriggerEvent((int)EntityEvent.OnAnimEventWeaponHandOver, ES);
                 break;
 				
 			case AnimationEventGlobal.EventFuncType.WeaponHandBack:
-                this.TriggerEvent((int)AvatarGameLogic.ModelEventArg.HeroWeaponHandBack, ES);
+                this.TriggerEvent((int)EntityEvent.OnAnimEventWeaponHandBack, ES);
                 break;
 				
 			case AnimationEventGlobal.EventFuncType.HeatBackTrigger:
                 {
-                    this.TriggerEvent((int)AvatarGameLogic.ModelEventArg.HeatBackTrigger, ES);
+                    this.TriggerEvent((int)EntityEvent.OnAnimEventBeatBack, ES);
                 }
 				break;
 

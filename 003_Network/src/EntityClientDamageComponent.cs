@@ -110,7 +110,7 @@ public class EntityClientDamageComponent : EntityComponent
         }
 
         uint curHp = HpValue;
-        if (Apollo.MapFieldType.FirstBattle == Apollo.RunHandler.CurrentMapFieldType)
+        if (MapFieldType.FirstBattle == RunHandler.CurrentMapFieldType)
         {
             if (IsMainPlayer)
             {
@@ -619,7 +619,7 @@ public class EntityClientDamageComponent : EntityComponent
         {
             // In FirstBattle a transformed main player triples the stats just built instead of
             // using the spirit formula.
-            if (Apollo.MapFieldType.FirstBattle == Apollo.RunHandler.CurrentMapFieldType && 0 != this.GetValueT("DragsoulTransId", 0U))
+            if (MapFieldType.FirstBattle == RunHandler.CurrentMapFieldType && 0 != this.GetValueT("DragsoulTransId", 0U))
             {
                 MaxHp_Attack_x_3();
                 return;

@@ -318,7 +318,7 @@ public class EntityEffectComponent : EntityComponent
 		// The main player, empty names and dead entities never get a hurt animation.
 		if (IsMainPlayer) { return; }
         if (string.IsNullOrEmpty(hurt_anim)) { return; }
-        if (HasEntityState((int)stEntityState.state_death)) { return; }
+        if (HasEntityState(EntityStateIndex.ES_DEAD)) { return; }
         {
             uint npc_id = this.GetValueT<uint>("LogicID", 0u);
             NpcProperty npcProp = RCD.NpcProperty((int)npc_id);
@@ -412,17 +412,17 @@ public class EntityEffectComponent : EntityComponent
     {        
         // A dead entity raises EntityOnDead and still syncs the beat-back move, but plays no hurt
         // animation.
-        if (HasEntityState((int)stEntityState.state_death))
+        if (HasEntityState(EntityStateIndex.ES_DEAD))
         {
             TriggerEvent((int)EntityEvent.OnPlayDeathAnimation, null);
-            if (EntityUtil.HasMoveFlag(this, stMoveFlag.beat_back))
+            if (EntityUtil.HasMoveFlag(this, (uint)MoveFlag.MF_BeatBack))
             {
                 TriggerEvent((int)EntityEvent.DelayActiveMoveSync, MoveNetType.MoveNetType_BeatBack);
             }
         }
         else
         {
-            if (EntityUtil.HasMoveFlag(this, stMoveFlag.beat_back))
+            if (EntityUtil.HasMoveFlag(this, (uint)MoveFlag.MF_BeatBack))
             {
                 TriggerEvent((int)EntityEvent.DelayActiveMoveSync, MoveNetType.MoveNetType_BeatBack);
             }

@@ -25,11 +25,11 @@ public class SpellCastTarget
 		m_DirPos = cmd.des_pos.XYZ;
 		m_SrcPos = caster.transform.position;
 
-		if ((int)SkillSelectTarget.SkillTarget_TargetSelf == skill_entry.ReleaseType)
+		if ((int)SkillReleaseType.SkillReleaseType_Self == skill_entry.ReleaseType)
 		{
 			m_Target = cmd.target;
 		}
-		else if ((int)SkillSelectTarget.SkillTarget_SingleTarget == skill_entry.ReleaseType)
+		else if ((int)SkillReleaseType.SkillReleaseType_Target == skill_entry.ReleaseType)
 		{
 			// A single-target cast is rejected when the target entity is not loaded on this
 			// client.
@@ -42,7 +42,7 @@ public class SpellCastTarget
 		Vector3 rowDir = m_DirPos - m_SrcPos;
 		rowDir = rowDir.normalized;
 
-        if ((int)SkillSelectTarget.SkillTarget_Direction == skill_entry.ReleaseType)
+        if ((int)SkillReleaseType.SkillReleaseType_Front == skill_entry.ReleaseType)
         {
             float distance = skill_entry.DistanceFar;
             if ( distance > 0.0f )
@@ -57,7 +57,7 @@ public class SpellCastTarget
 
         // Place skills start at the caster; DesPos still follows a live target entity when one is
         // set.
-        if ((int)SkillSelectTarget.SkillTarget_Place == skill_entry.ReleaseType )
+        if ((int)SkillReleaseType.SkillReleaseType_Grid == skill_entry.ReleaseType )
         {
              m_DesPos = m_SrcPos;
         }
@@ -80,16 +80,16 @@ public class SpellCastTarget
 		m_DirPos = cmd.des_pos.XYZ;
 		m_SrcPos = caster.transform.position;
 
-		switch ((SkillSelectTarget)(int)skill_entry.ReleaseType)
+		switch ((SkillReleaseType)(int)skill_entry.ReleaseType)
 		{
 			//施放者
-			case SkillSelectTarget.SkillTarget_TargetSelf:
+			case SkillReleaseType.SkillReleaseType_Self:
 				{
 					m_Target = cmd.caster;
 					break;
 				}
 			//单体
-			case SkillSelectTarget.SkillTarget_SingleTarget:
+			case SkillReleaseType.SkillReleaseType_Target:
 				{
 					// With an empty or missing target array, or an unloaded first entity, m_Target
 					// is left unchanged and the read still succeeds.
@@ -103,7 +103,7 @@ public class SpellCastTarget
 					break;
 				}
 			//方向
-			case SkillSelectTarget.SkillTarget_Direction:
+			case SkillReleaseType.SkillReleaseType_Front:
 				{
 					Vector3 rowDir = m_DirPos - m_SrcPos;
 					rowDir = rowDir.normalized;

@@ -13,8 +13,8 @@ public class EntityNpcAiConditionComponent : EntityComponent
     
     public override void OnPreInit()
     {
-        SetAddProperty(entity_property.entity_property_ai_script_url, "");
-        SetAddPropertyT<string>(entity_property.entity_property_ai_hp_condition, "");
+        SetAddProperty(EntityPropertyID.AiScriptUrl, "");
+        SetAddPropertyT<string>(EntityPropertyID.AiHpCondition, "");
 
     }
 
@@ -23,24 +23,24 @@ public class EntityNpcAiConditionComponent : EntityComponent
     /// </summary>
     public override void OnInit()
     {
-        string luaFileName = GetValueT<string>(entity_property.entity_property_ai_script_url, "");
+        string luaFileName = GetValueT<string>(EntityPropertyID.AiScriptUrl, "");
         if (!string.IsNullOrEmpty(luaFileName))
         {
             m_LuaModule = UniLuaCSharpModule.Find(luaFileName);
         }
-        ConnectProperty(entity_property.entity_property_hp, OnHpChanged);
-        AddHpCondition(GetValueT<string>(entity_property.entity_property_ai_hp_condition, ""));
+        ConnectProperty(EntityPropertyID.HP, OnHpChanged);
+        AddHpCondition(GetValueT<string>(EntityPropertyID.AiHpCondition, ""));
         RegisterEvent((int)EntityEvent.EntityStateChanged, OnEntityStateChanged);
 
         // Later changes to the url or the HP thresholds rerun the same setup. Changing the url to
         // empty keeps the previous module.
-        ConnectProperty(entity_property.entity_property_ai_script_url, OnAiScriptUrlChanged);
-        ConnectProperty(entity_property.entity_property_ai_hp_condition, OnAiHpCondition);
+        ConnectProperty(EntityPropertyID.AiScriptUrl, OnAiScriptUrlChanged);
+        ConnectProperty(EntityPropertyID.AiHpCondition, OnAiHpCondition);
     }
 
     void OnAiScriptUrlChanged(string propertyId, object oldValue, object newValue)
     {
-        string luaFileName = GetValueT<string>(entity_property.entity_property_ai_script_url, "");
+        string luaFileName = GetValueT<string>(EntityPropertyID.AiScriptUrl, "");
         if (!string.IsNullOrEmpty(luaFileName))
         {
             m_LuaModule = UniLuaCSharpModule.Find(luaFileName);
@@ -49,7 +49,7 @@ public class EntityNpcAiConditionComponent : EntityComponent
 
     void OnAiHpCondition(string propertyId, object oldValue, object newValue)
     {
-        AddHpCondition(GetValueT<string>(entity_property.entity_property_ai_hp_condition, ""));
+        AddHpCondition(GetValueT<string>(EntityPropertyID.AiHpCondition, ""));
     }
 
     void OnEntityStateChanged(object arg)
@@ -72,7 +72,7 @@ public class EntityNpcAiConditionComponent : EntityComponent
     /// </summary>
     void OnHpChanged(string propertyId, object oldValue, object newValue)
     {
-        uint maxHp = GetValueT<uint>(entity_property.entity_property_maxhp, 0);
+        uint maxHp = GetValueT<uint>(EntityPropertyID.MaxHP, 0);
         // Without a max HP no rate can be computed.
         if (0 == maxHp)
         {

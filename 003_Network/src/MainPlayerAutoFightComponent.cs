@@ -27,7 +27,7 @@ public class MainPlayerAutoFightComponent : PlayerAutoFightBaseComponent
         base.OnInit();
         TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnSyncInstanceStatus, OnSyncInstanceStatus);
         TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.RunHandler_Enter, OnRunHandlerEnter);
-        RegisterEvent(ComponentID.PLAYER_OBJECT_RELIVE, OnPlayerRelive);
+        RegisterEvent((int)EntityEvent.OnPlayerRelive, OnPlayerRelive);
 
         ConnectProperty("MapID", OnMapIdChange);
         ConnectProperty("InstanceId", OnInstanceIdChange);

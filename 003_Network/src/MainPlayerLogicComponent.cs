@@ -91,8 +91,8 @@ public class MainPlayerLogicComponent : EntityComponent
             }
             
             // Forces the RolePos change to be emitted before the new value is set.
-            ForceEmitPropertyValueChanged(EntityPropertyName.RolePos);            
-            SetValueT(EntityPropertyName.RolePos, rolePosRecord);
+            ForceEmitPropertyValueChanged(EntityPropertyID.RolePos);            
+            SetValueT(EntityPropertyID.RolePos, rolePosRecord);
         }
 
         if (null != sceneConfig && MapFieldType.Rest != RunHandler.CurrentMapFieldType)
@@ -110,15 +110,15 @@ public class MainPlayerLogicComponent : EntityComponent
         TSingleton<DragonSoulManager>.Me.UpdateDragonBaby();
 
         // 清除变身中状态
-        SetEntityState(EntityConst.StateTransing, false);
+        SetEntityState(EntityStateIndex.ES_DRAGON_SOUL_TRANSING, false);
 
         if (MapFieldType.Rest == RunHandler.CurrentMapFieldType)
         {
             // 进入城镇时清除变身
-            SetValueT(EntityPropertyName.DragsoulTransId, 0u);
+            SetValueT(EntityPropertyID.DragsoulTransId, 0u);
 
             // 清除攻击状态
-            SetEntityState(EntityConst.StateAttack, false);
+            SetEntityState(EntityStateIndex.ES_FIGHTING, false);
         }
 
         // 循环待机动画
@@ -136,11 +136,11 @@ public class MainPlayerLogicComponent : EntityComponent
         // Rescheduled first, so the early returns below never stop the loop.
         UtilGlobalTimer._AddOnceTimer(UnityEngine.Random.Range(5f, 25f), OnTimerCheckPlayLiesAnimation);
 
-        if (HasEntityState(EntityConst.StateAttack))
+        if (HasEntityState(EntityStateIndex.ES_FIGHTING))
             return;
-        if (HasEntityState(EntityConst.StateManPower))
+        if (HasEntityState(EntityStateIndex.ES_USEING_SKILL))
             return;
-        if (HasEntityState(EntityConst.StateNo))
+        if (HasEntityState(EntityStateIndex.ES_DEAD))
             return;
 
         EntityTransComponent entityTrans = GetComponent<EntityTransComponent>();
@@ -149,7 +149,7 @@ public class MainPlayerLogicComponent : EntityComponent
         if (MapFieldType.Rest != RunHandler.CurrentMapFieldType)
             return;
 
-        if (entityTrans.FollowMode == EntityMoveToType.Normal)
+        if (entityTrans.FollowMode == EntityFollowMode.None)
         {
             AnimationState state = this.GetAnimationState("lies");
             if (state)

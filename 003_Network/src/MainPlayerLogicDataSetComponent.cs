@@ -52,9 +52,9 @@ public class MainPlayerLogicDataSetComponent : EntityComponent
     public override void OnInit()
     {
         base.OnInit();
-        ConnectProperty(EntityPropertyName.Level, OnLevelChanged);
+        ConnectProperty(EntityPropertyID.Level, OnLevelChanged);
         // Called once at init so the request goes out even if Level never changes.
-        OnLevelChanged(EntityPropertyName.Level,0,0);
+        OnLevelChanged(EntityPropertyID.Level,0,0);
     }
 
     private void OnLevelChanged(string property, object oldVal, object newVal)

@@ -13,16 +13,16 @@ public class MainPlayerPersionalInstanceComponent : EntityComponent {
   {
     m_ServerPlayer = GetComponent<EntityPlayerServerLogicComponent>();
 
-    UtilGlobalEvent._RegisterEvent((int)GlobalLogic.EventID.EventID_Logic_EnterScene, OnRunHandler_Enter);
-    UtilGlobalEvent._RegisterEvent((int)GlobalLogic.EventID.EventID_GameInstance_Active, OnServerGameInstanceActive);
-    UtilGlobalEvent._RegisterEvent((int)GlobalLogic.EventID.EventID_GameInstance_Destroy, OnServerGameInstanceDestroy);
+    UtilGlobalEvent._RegisterEvent((int)GlobalEvent.RunHandler_Enter, OnRunHandler_Enter);
+    UtilGlobalEvent._RegisterEvent((int)GlobalEvent.OnServerGameInstanceActive, OnServerGameInstanceActive);
+    UtilGlobalEvent._RegisterEvent((int)GlobalEvent.OnServerGameInstanceDestroy, OnServerGameInstanceDestroy);
   }
 
   public override void OnShutDown()
   {
-    UtilGlobalEvent._UnregisterEvent((int)GlobalLogic.EventID.EventID_Logic_EnterScene, OnRunHandler_Enter);
-    UtilGlobalEvent._UnregisterEvent((int)GlobalLogic.EventID.EventID_GameInstance_Active, OnServerGameInstanceActive);
-    UtilGlobalEvent._UnregisterEvent((int)GlobalLogic.EventID.EventID_GameInstance_Destroy, OnServerGameInstanceDestroy);
+    UtilGlobalEvent._UnregisterEvent((int)GlobalEvent.RunHandler_Enter, OnRunHandler_Enter);
+    UtilGlobalEvent._UnregisterEvent((int)GlobalEvent.OnServerGameInstanceActive, OnServerGameInstanceActive);
+    UtilGlobalEvent._UnregisterEvent((int)GlobalEvent.OnServerGameInstanceDestroy, OnServerGameInstanceDestroy);
   }
 
   void OnServerGameInstanceDestroy(System.Object arg)

@@ -16,7 +16,7 @@ public class NpcAiStateGoHome : AIState
     {
         base.OnEnter();
         // The entity cannot fight for the whole return. OnExit restores this.
-        m_Machine.Entity.SetValueT<bool>(entity_property.entity_property_can_fight, false);
+        m_Machine.Entity.SetValueT<bool>(EntityPropertyID.IsCanFight, false);
         m_Machine.UpdateInterval = 600;
     }
 
@@ -57,7 +57,7 @@ public class NpcAiStateGoHome : AIState
         else
         {
             // An entity with a master never walks home. It tries to follow again instead.
-            if (0 != m_Machine.Entity.GetValueT<ulong>(entity_key.entity_key_master, 0))
+            if (0 != m_Machine.Entity.GetValueT<ulong>(EntityPropertyID.Master, 0))
             {
                 m_Machine.SendEvent(AIEventEnum.AE_LOST_FOLLOW);
                 return;
@@ -87,7 +87,7 @@ public class NpcAiStateGoHome : AIState
     protected override void OnExit()
     {
         base.OnExit();
-        m_Machine.Entity.SetValueT<bool>(entity_property.entity_property_can_fight, true);
+        m_Machine.Entity.SetValueT<bool>(EntityPropertyID.IsCanFight, true);
 
         NpcLogic.ServerNpcLogic_Move npcmove = m_Machine.Entity.GetNpcLogic<NpcLogic.ServerNpcLogic_Move>();
         // Restores the move speed changed by chasing or following.

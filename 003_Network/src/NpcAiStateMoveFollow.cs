@@ -28,7 +28,7 @@ public class NpcAiStateMoveFollow : AIState
     {
         base.OnUpdate();
 
-        ulong fid = m_Machine.Entity.GetValueT<ulong>(entity_key.entity_key_master, 0);
+        ulong fid = m_Machine.Entity.GetValueT<ulong>(EntityPropertyID.Master, 0);
         EntityComponent owner = EntityManager.Me.GetEntityComponent<EntityComponent>((ulong)fid);
         if (null == owner)
         {
@@ -49,7 +49,7 @@ public class NpcAiStateMoveFollow : AIState
         }
 
         // Within 4 units the entity stays put. A zero-speed entity never paths.
-        if (toDis > NeedFollowDistance && m_Machine.Entity.GetValueT<float>(entity_property.entity_property_speed, 0.0f)>0.001f)
+        if (toDis > NeedFollowDistance && m_Machine.Entity.GetValueT<float>(EntityPropertyID.MoveSpeed, 0.0f)>0.001f)
         {
             npcmove.goToFindPath(pos, NpcLogic.MoveMentType.MoveMent_Follow, owner);
         }

@@ -17,7 +17,7 @@ public class NpcAiStateMoveRandom : AIState
         base.OnEnter();
 
         // An entity with near-zero speed parks here with an interval of int.MaxValue.
-        if (m_Machine.Entity.GetValueT<float>(entity_property.entity_property_speed, 0.0f) < 0.0001f)
+        if (m_Machine.Entity.GetValueT<float>(EntityPropertyID.MoveSpeed, 0.0f) < 0.0001f)
         {
             m_Machine.UpdateInterval = int.MaxValue;
             return;

@@ -34,7 +34,7 @@ public class NpcAiStateNormalMoveEnemy : AIState
         // this tick.
         if (aiskill.doAiSkill())
         {
-            if (!m_Machine.Entity.HasMoveFlag((uint)movement.direction_flag.FLAG_CROSS))
+            if (!m_Machine.Entity.HasMoveFlag((uint)MoveFlag.MF_Cross))
             {
                 NpcLogic.ServerNpcLogic_Move npcMove = m_Machine.Entity.GetNpcLogic<NpcLogic.ServerNpcLogic_Move>();
                 npcMove.stopMove();
@@ -97,7 +97,7 @@ public class NpcAiStateNormalMoveEnemy : AIState
         }
 
         // A zero-speed entity does not path but still returns true.
-        if (machine.Entity.GetValueT<float>(entity_property.entity_property_speed, 0.0f) > 0.001f)
+        if (machine.Entity.GetValueT<float>(EntityPropertyID.MoveSpeed, 0.0f) > 0.001f)
         {
             // 寻路
             npcMove.goToFindPath(target.transform.position, NpcLogic.MoveMentType.MoveMent_Chase, target);

@@ -67,10 +67,10 @@ public class NpcAiStateUseSkill : AIState
         // position if that skill needs no enemy. AE_LOSE_ENEMY is sent either way.
         if (null == target)
         {
-            if (machine.Entity.GetValueT<ulong>(entity_key.entity_key_master, 0) != 0)
+            if (machine.Entity.GetValueT<ulong>(EntityPropertyID.Master, 0) != 0)
             {
                 EntitySkillData skillData = aiskill.getSkill(aiskill.m_NormalSkillId);
-                if (skillData != null&&skillData.m_Entry.ReleaseType==(int)EntityEnums.SKILL_RELEASE_TYPE.SKILL_RELEASE_NO_ENEMY)
+                if (skillData != null&&skillData.m_Entry.ReleaseType==(int)SkillReleaseType.SkillReleaseType_Self)
                 {
                     aiskill.useSkill(skillData, machine.Entity.transform.position);
                 }

@@ -23,7 +23,7 @@ public class NpcAiStateWaitFollow : AIState
     {
         base.OnUpdate();
 
-        ulong fid = m_Machine.Entity.GetValueT<ulong>(entity_key.entity_key_master, 0);
+        ulong fid = m_Machine.Entity.GetValueT<ulong>(EntityPropertyID.Master, 0);
         EntityComponent owner = EntityManager.Me.GetEntityComponent<EntityComponent>((ulong)fid);
         if (null == owner)
         {

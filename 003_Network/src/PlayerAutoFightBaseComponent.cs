@@ -66,8 +66,8 @@ public class PlayerAutoFightBaseComponent : EntityComponent
     {
         base.OnInit();
         ConnectProperty("Country", OnPropertyCountryChanged);
-        RegisterEvent(ComponentID.PLAYER_OBJECT_STATE, OnEntityStateChanged);
-        RegisterEvent(ComponentID.PLAYER_OBJECT_DEAD, OnPlayerDie);
+        RegisterEvent((int)EntityEvent.EntityStateChanged, OnEntityStateChanged);
+        RegisterEvent((int)EntityEvent.OnPlayerDie, OnPlayerDie);
 
         m_PlayerCountry = GetValueT("Country", Country.Country_Num);
     }

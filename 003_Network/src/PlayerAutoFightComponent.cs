@@ -8,7 +8,7 @@ public class PlayerAutoFightComponent : PlayerAutoFightBaseComponent
         base.OnInit();
         // Searches players, monsters and the special monster in every scene.
         m_CanSerchType = (uint)(SearchTargetType.AttackTargetType_Player | SearchTargetType.AttackTargetType_Monster | SearchTargetType.AttackTargetType_SpecialMonster);
-        RegisterEvent(ComponentID.PLAYER_OBJECT_INSTANCING, OnGameInstanceEnter);
+        RegisterEvent((int)EntityEvent.OnRobotEnterInstance, OnGameInstanceEnter);
     }
 
     void OnGameInstanceEnter(object arg)
@@ -25,7 +25,7 @@ public class PlayerAutoFightComponent : PlayerAutoFightBaseComponent
             return;
         }
 
-        TriggerEvent(ComponentID.PLAYER_OBJECT_REQ_CAST, idx);
+        TriggerEvent((int)EntityEvent.OnShortCutKeyClicked, idx);
     }
 
     public override void TransToDragonSoul()

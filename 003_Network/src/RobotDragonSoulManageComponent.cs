@@ -122,7 +122,7 @@ public class RobotDragonSoulManageComponent : EntityComponent
     /// </summary>
     public void UpdateDragonBaby()
     {
-        Role role = this.GetValueT<Role>(PropertyName.Role, Role.Role_Num);
+        Role role = this.GetValueT<Role>(EntityPropertyID.Role, Role.Role_Num);
         List<DragonBabyBaseComponent> babylist = DragonBabyBaseComponent.FindByMaster(EntityID);
         UInt16[] dslist = m_DragonSoulData.Keys.ToArray();
 

@@ -12,36 +12,36 @@ public class RobotPlayerBaseComponent : EntityComponent
     /// </summary>
     public override void OnPreInit()
     {
-        SetAddProperty(PropertyName.ModelMeshName, string.Empty);
-        SetAddProperty(PropertyName.MainWeaponID, (uint)0);
-        SetAddProperty(PropertyName.Orgnament, (uint)0);
-        SetAddProperty(PropertyName.ClothID, (uint)0);
+        SetAddProperty(EntityPropertyID.ModelMeshName, string.Empty);
+        SetAddProperty(EntityPropertyID.MainWeaponID, (uint)0);
+        SetAddProperty(EntityPropertyID.Orgnament, (uint)0);
+        SetAddProperty(EntityPropertyID.ClothID, (uint)0);
 
-        SetAddProperty(PropertyName.RolePos, new Vector3());
-        SetAddProperty(PropertyName.Direction, 0.0f);
-        SetAddProperty(PropertyName.MoveSpeed, 6f);
+        SetAddProperty(EntityPropertyID.RolePos, new Vector3());
+        SetAddProperty(EntityPropertyID.Direction, 0.0f);
+        SetAddProperty(EntityPropertyID.MoveSpeed, 6f);
 
-        SetAddProperty(PropertyName.MoveFlag, (uint)0);
+        SetAddProperty(EntityPropertyID.MoveFlag, (uint)0);
 
         MapPlayer data = new MapPlayer();
         MapScreenPlayerData_Util._FillMapPlayer(this, data);
-        this.SetAddPropertyT<UInt32>(PropertyName.InstanceId, 0);
-        SetAddProperty(PropertyName.MapID, (uint)0);
+        this.SetAddPropertyT<UInt32>(EntityPropertyID.InstanceId, 0);
+        SetAddProperty(EntityPropertyID.MapID, (uint)0);
         PlayerMainData mainData = new PlayerMainData();
         MapScreenPlayerData_Util._FillPlayerMainData(this, mainData);
     }
 
     public override void OnInit()
     {
-        ConnectProperty(PropertyName.Role, OnRoleChanged);
-        ConnectProperty(PropertyName.MainWeaponID, OnMainWeaponChanged);
-        ConnectProperty(PropertyName.ClothID, OnClothChanged);
+        ConnectProperty(EntityPropertyID.Role, OnRoleChanged);
+        ConnectProperty(EntityPropertyID.MainWeaponID, OnMainWeaponChanged);
+        ConnectProperty(EntityPropertyID.ClothID, OnClothChanged);
 
         // The handlers are called once directly so the current values are applied, not only later
         // changes.
-        OnRoleChanged(PropertyName.Role, null, GetPropertyValue(PropertyName.Role));
-        OnClothChanged(PropertyName.ClothID, null, GetPropertyValue(PropertyName.ClothID));
-        OnMainWeaponChanged(PropertyName.MainWeaponID, null, GetPropertyValue(PropertyName.MainWeaponID));
+        OnRoleChanged(EntityPropertyID.Role, null, GetPropertyValue(EntityPropertyID.Role));
+        OnClothChanged(EntityPropertyID.ClothID, null, GetPropertyValue(EntityPropertyID.ClothID));
+        OnMainWeaponChanged(EntityPropertyID.MainWeaponID, null, GetPropertyValue(EntityPropertyID.MainWeaponID));
 
         RegisterEvent((int)EntityEvent.OnPlayerDie, OnPlayerDie);
         RegisterEvent((int)EntityEvent.OnPlayerRelive, OnPlayerRelive);
@@ -51,18 +51,18 @@ public class RobotPlayerBaseComponent : EntityComponent
     void OnRoleChanged(string property, object oldValue, object newValue)
     {
         // 判断是否是变形状态
-        if(this.GetValueT<uint>(PropertyName.DragsoulTransId) != 0)
+        if(this.GetValueT<uint>(EntityPropertyID.DragsoulTransId) != 0)
         {
             return;
         }
         Role role = (Role)newValue;
         String modelName = EntityUtil.GetModelName(role);
-        this.SetValueT<string>(PropertyName.ModelName, modelName);
+        this.SetValueT<string>(EntityPropertyID.ModelName, modelName);
     }
     void OnMainWeaponChanged(string property, object oldValue, object newValue)
     {
         // 判断是否是变形状态
-        if(this.GetValueT<uint>(PropertyName.DragsoulTransId) != 0)
+        if(this.GetValueT<uint>(EntityPropertyID.DragsoulTransId) != 0)
         {
             return;
         }
@@ -73,15 +73,15 @@ public class RobotPlayerBaseComponent : EntityComponent
             return;
 
         // The equip tag depends on Sex, which is treated as male when the property is unset.
-        string weaponName = ItemUtil.GetEquipTagBySex(rc.Tag, this.GetValueT<Sex>(PropertyName.Sex, Sex.Sex_Male));
+        string weaponName = ItemUtil.GetEquipTagBySex(rc.Tag, this.GetValueT<Sex>(EntityPropertyID.Sex, Sex.Sex_Male));
 
-        this.SetValueT<string>(PropertyName.MainWeaponName, weaponName);
+        this.SetValueT<string>(EntityPropertyID.MainWeaponName, weaponName);
     }
 
     void OnClothChanged(string property, object oldValue, object newValue)
     {
         // 判断是否是变形状态
-        if(this.GetValueT<uint>(PropertyName.DragsoulTransId) != 0)
+        if(this.GetValueT<uint>(EntityPropertyID.DragsoulTransId) != 0)
         {
             return;
         }
@@ -93,8 +93,8 @@ public class RobotPlayerBaseComponent : EntityComponent
             return;
         }
 
-        string clothName = ItemUtil.GetEquipTagBySex(rc.Tag, this.GetValueT<Sex>(PropertyName.Sex, Sex.Sex_Male));
-        this.SetValueT<string>(PropertyName.ModelMeshName, clothName);
+        string clothName = ItemUtil.GetEquipTagBySex(rc.Tag, this.GetValueT<Sex>(EntityPropertyID.Sex, Sex.Sex_Male));
+        this.SetValueT<string>(EntityPropertyID.ModelMeshName, clothName);
     }
 
     public virtual void OnPlayerDie(object arg)
@@ -103,7 +103,7 @@ public class RobotPlayerBaseComponent : EntityComponent
         // ServerSingleInstance.GameInstance.Me. The die state and Die event always follow.
         if (ServerSingleInstance.GameInstance.Me == null)
         {
-            this.SetValueT<SceneEntryState>(PropertyName.SceneEntryState, SceneEntryState.SceneEntryState_Ghost);
+            this.SetValueT<SceneEntryState>(EntityPropertyID.SceneEntryState, SceneEntryState.SceneEntryState_Ghost);
             //关闭角色显示
             GameObject avatar = GetAvatar();
             if (null != avatar)
@@ -121,16 +121,16 @@ public class RobotPlayerBaseComponent : EntityComponent
         //公共状态
         SetEntityState(EntityStateIndex.ES_DEAD, false);
         //恢复显示
-        this.SetValueT<SceneEntryState>(PropertyName.SceneEntryState, SceneEntryState.SceneEntryState_Normal);
-        this.SetValueT<ulong>(PropertyName.LookAtPlayerId, 0);
+        this.SetValueT<SceneEntryState>(EntityPropertyID.SceneEntryState, SceneEntryState.SceneEntryState_Normal);
+        this.SetValueT<ulong>(EntityPropertyID.LookAtPlayerId, 0);
 
         GameObject avatar = GetAvatar();
         if (null != avatar)
             avatar.SetActive(true);
 
-        ForceEmitPropertyValueChanged(PropertyName.RolePos);
+        ForceEmitPropertyValueChanged(EntityPropertyID.RolePos);
 
-        this.SetValueT<Vector3>(PropertyName.RolePos, data.pos.XYZ);
+        this.SetValueT<Vector3>(EntityPropertyID.RolePos, data.pos.XYZ);
 
         CrossFadeAnimation(EntityUtil.GetEntityIdleClipName(this));
     }
@@ -140,7 +140,7 @@ public class RobotPlayerBaseComponent : EntityComponent
     /// </summary>
     public void OnAvatarAttached(object arg)
     {
-        SceneEntryState state = this.GetValueT<SceneEntryState>(PropertyName.SceneEntryState, SceneEntryState.SceneEntryState_Normal);
+        SceneEntryState state = this.GetValueT<SceneEntryState>(EntityPropertyID.SceneEntryState, SceneEntryState.SceneEntryState_Normal);
         if (SceneEntryState.SceneEntryState_Ghost == state)
         {
             GameObject avatarobj = GetAvatar();

@@ -34,7 +34,7 @@ public class RobotPlayerSkillComponent : EntityComponent, IPlayerSkillComponent
     {
         get
         {
-            if(this.GetValueT<uint>(PropertyName.DragsoulTransId) != 0)
+            if(this.GetValueT<uint>(EntityPropertyID.DragsoulTransId) != 0)
             {
                 return m_SkillShortcutKeyByDargonSoul;
             }
@@ -132,10 +132,10 @@ public class RobotPlayerSkillComponent : EntityComponent, IPlayerSkillComponent
         RegisterEvent((int)EntityEvent.EntitySpellAnimDeactived, OnEntitySpellAnimDeactived);
         RegisterEvent((int)EntityEvent.OnRefreshSkillSlotClientCmd, OnRefreshSkillSlotClient);
         
-        ConnectProperty(PropertyName.DragsoulTransId, OnDragsoulTransIdChanged);
+        ConnectProperty(EntityPropertyID.DragsoulTransId, OnDragsoulTransIdChanged);
         // Called once directly so the key tables match a transform that is already active when the
         // component starts.
-        OnDragsoulTransIdChanged(PropertyName.DragsoulTransId, null, GetPropertyValue(PropertyName.DragsoulTransId));
+        OnDragsoulTransIdChanged(EntityPropertyID.DragsoulTransId, null, GetPropertyValue(EntityPropertyID.DragsoulTransId));
     }
 
     public override void OnShutDown()
@@ -640,7 +640,7 @@ public class RobotPlayerSkillComponent : EntityComponent, IPlayerSkillComponent
         }
         
         // Re-applies the current transform so the transformed key table follows the new slots.
-        OnDragsoulTransIdChanged(PropertyName.DragsoulTransId, null, GetPropertyValue(PropertyName.DragsoulTransId));
+        OnDragsoulTransIdChanged(EntityPropertyID.DragsoulTransId, null, GetPropertyValue(EntityPropertyID.DragsoulTransId));
     }
 
     /// <summary>

@@ -332,7 +332,7 @@ namespace NpcLogic
             }
             // If the server-controlled step is still marked but the entity's move flag has lost
             // ServerCtrl, that move is closed first so the speed below is the normal one.
-            if (m_ServerCtrl != ServerCtrlStep.ServerCtrlStep_None && EntityUtil.HasMoveFlag(m_Npc, NpcMoveSyncMsg.MoveFlag_ServerCtrl) == false)
+            if (m_ServerCtrl != ServerCtrlStep.ServerCtrlStep_None && EntityUtil.HasMoveFlag(m_Npc, (uint)EMOVE_STATUS.EMS_SERVERCTRL) == false)
             {
                 OnServerCtrlMoveArrived(null);
             }
@@ -664,7 +664,7 @@ namespace NpcLogic
 			m_ServerCtrlSpeed = speed;
 			// The ServerCtrl bit is always added so goToFindPath can tell the move is still
 			// running.
-			m_ServerCtrlFlag = flag | NpcMoveSyncMsg.MoveFlag_ServerCtrl;
+			m_ServerCtrlFlag = flag | (uint)EMOVE_STATUS.EMS_SERVERCTRL;
 			uint move_flag = m_ServerCtrlFlag;
 			// Set before setupMoveSpeed so m_ServerCtrlSpeed takes effect.
 			m_ServerCtrl = ServerCtrlStep.ServerCtrlStep_Move;

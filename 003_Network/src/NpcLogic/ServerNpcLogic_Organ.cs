@@ -8,7 +8,7 @@ namespace NpcLogic
 		//------NPC数据加载
 
 		//陷阱的碰撞盒类型
-		protected ORGAN_COLL_TYPE m_coll_type;
+		protected OrganType m_coll_type;
 		//碰撞盒的宽度
 		protected int m_width;
 		//碰撞盒的长度
@@ -42,7 +42,7 @@ namespace NpcLogic
 		{
 			NpcProperty CfgNpc = RCD.NpcProperty((int)npc.GetValueT<uint>("LogicID", 0));
 			// Fills width and length from the collision box setting.
-			m_coll_type = (ORGAN_COLL_TYPE)CfgNpc.CollisionBoxParse(out m_width, out m_length);
+			m_coll_type = (OrganType)CfgNpc.CollisionBoxParse(out m_width, out m_length);
 			m_effect_time = CfgNpc.EffectTime;
 			m_uneffect_time = CfgNpc.UnEffectTime;
 			//根据配表填写这里

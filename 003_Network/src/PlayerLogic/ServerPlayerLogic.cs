@@ -25,14 +25,14 @@ namespace PlayerLogic
 			: base(player)
 		{
 			// Both handlers are removed in destroy; keep the two lists matched.
-			m_Player.RegisterEvent((int)GameLogicDef.GLEvent_Type.SERVER_PKENTRY_DIE, OnServerPkEntry_Die);
-			UtilGlobalEvent._RegisterEvent((int)GameLogicDef.GLOBAL_Type.SERVER_CONFIRM_FINISH, OnServerGameInstanceConfirmFinish);
+			m_Player.RegisterEvent((int)EntityEvent.ServerPkEntry_Die, OnServerPkEntry_Die);
+			UtilGlobalEvent._RegisterEvent((int)GlobalEvent.OnServerGameInstanceConfirmFinish, OnServerGameInstanceConfirmFinish);
 		}
 
 		public override void destroy()
 		{
-			m_Player.UnregisterEvent((int)GameLogicDef.GLEvent_Type.SERVER_PKENTRY_DIE, OnServerPkEntry_Die);
-			UtilGlobalEvent._UnregisterEvent((int)GameLogicDef.GLOBAL_Type.SERVER_CONFIRM_FINISH, OnServerGameInstanceConfirmFinish);
+			m_Player.UnregisterEvent((int)EntityEvent.ServerPkEntry_Die, OnServerPkEntry_Die);
+			UtilGlobalEvent._UnregisterEvent((int)GlobalEvent.OnServerGameInstanceConfirmFinish, OnServerGameInstanceConfirmFinish);
 			base.destroy();
 		}
 
@@ -92,7 +92,7 @@ namespace PlayerLogic
 		{
 			clearCallNpc();
 			
-			m_Player.TriggerEvent((int)GameLogicDef.GLEvent_Type.DEACTIVE_SKILL, null);
+			m_Player.TriggerEvent((int)EntityEvent.OnClearSpellAction, null);
 			EntityClientBuffStatusContainer buff_num = m_Player.GetComponent<EntityClientBuffStatusContainer>();
 			if (buff_num)
 			{

@@ -52,10 +52,10 @@ namespace PlayerLogic
             // If the target has a master, that owner also gets a share of the threat. The share is
             // scaled by the target's CallerThreat percent and truncated by integer division. For
             // example, 200 * 50 / 100 = 100, and 3 * 50 / 100 = 1.
-            EntityComponent owner = EntityManager.Me.GetEntityComponent<EntityComponent>(target.GetValueT<ulong>(entity_key.entity_key_master));
+            EntityComponent owner = EntityManager.Me.GetEntityComponent<EntityComponent>(target.GetValueT<ulong>(EntityPropertyID.Master));
             if (null != owner)
             {
-                NpcProperty prop = RCD.NpcProperty((int)target.GetValueT<uint>(entity_key.entity_key_LogicID));
+                NpcProperty prop = RCD.NpcProperty((int)target.GetValueT<uint>(EntityPropertyID.LogicID));
                 int threat1 = threat * prop.CallerThreat / 100;
 
                 EventArgument<EntityComponent, EntitySkillData, int, int> param1 = new EventArgument<EntityComponent, EntitySkillData, int, int>(owner, null, threat1, 0);

@@ -1,0 +1,7 @@
+/// <summary>
+/// What a guild info request asks the server to send.
+/// </summary>
+public enum ESynFlag : uint
+{
+    ALL = 0xFFFFFFFF,
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Called for each property by EntityPropertyContainer.ForeachProperty.
+/// </summary>
+public delegate void FroeachPropertyExec(UtilProperty property);

@@ -1,0 +1,6 @@
+/// <summary>
+/// Kind of an invitation (InvitaEvent.type).
+/// </summary>
+public enum InvitationType : byte
+{
+}

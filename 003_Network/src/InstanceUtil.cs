@@ -76,7 +76,7 @@ public static class InstanceUtil
         // cancelled failure; otherwise it is destroyed and the player returns to the city.
         if (null != ServerSingleInstance.GameInstance.Me)
         {
-            if (ServerSingleInstance.GameInstance.Me.Step < InstanceStep.Step_MainEnd)
+            if (ServerSingleInstance.GameInstance.Me.Step < FBStatusStep.BATTLE_FINISH_FB_STEP)
             {
                 ServerSingleInstance.GameInstance.Me.SendInstanceEnd(ClientInstanceResult.ClientInstanceResult_Failed_Cancel);
             }

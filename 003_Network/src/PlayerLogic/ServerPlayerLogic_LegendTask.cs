@@ -110,7 +110,7 @@ namespace PlayerLogic
 			if( ServerSingleInstance.GameInstance.Me == null )
 				return;
 
-			if( (int)ServerSingleInstance.GameInstance.Me.Step >= (int)EInstanceStep.EInstanceStep_Struck )
+			if( (int)ServerSingleInstance.GameInstance.Me.Step >= (int)FBStatusStep.BATTLE_FINISH_FB_STEP )
 				return;
 
 			refreshTargetStatus(QuestlegendTargetStatusCheckReason.QuestlegendTargetStatusCheckReason_TimeTick);

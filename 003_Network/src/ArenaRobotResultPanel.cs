@@ -176,7 +176,7 @@ public class ArenaRobotResultPanel : PanelBase
     }
 
     // 显示积分相关数据
-    void SetScoreChangeData(GameObject obj, Shared.FightResultShadowCmd info)
+    void SetScoreChangeData(GameObject obj, FightResultShadowCmd info)
     {
         UIControlUtil.SetLabelText(obj, "Score", info.new_rank.ToString());
         UISprite spr = CoreUtility.findGameObjectComponent<UISprite>(obj, "UpdownSpr");
@@ -200,7 +200,7 @@ public class ArenaRobotResultPanel : PanelBase
         UIControlUtil.SetLabelText(obj, "ScoreChange", System.Math.Abs((int)(info.old_rank - info.new_rank)).ToString());
     }
 
-    void SetScoreGet(GameObject obj, Shared.FightResultShadowCmd info)
+    void SetScoreGet(GameObject obj, FightResultShadowCmd info)
     {
         UIControlUtil.SetLabelText(obj, "HonorGet", info.got_money.ToString());
     }
@@ -208,7 +208,7 @@ public class ArenaRobotResultPanel : PanelBase
     void ResetPlayerTexture()
     {
         MainPlayerBaseComponent playerBase = EntityManager.Me.GetPlayerComponent<MainPlayerBaseComponent>();
-        Shared.Role role = playerBase.GetValueT<Shared.Role>("Role", Shared.Role.Role_Warrior);
+        Role role = playerBase.GetValueT<Role>("Role", Role.Role_Warrior);
 
         NGUIX_UITextureHolder backHolder = CoreUtility.findGameObjectComponent<NGUIX_UITextureHolder>(gameObject, "BackTexture");
         if (null != backHolder)

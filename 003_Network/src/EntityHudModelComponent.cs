@@ -5,8 +5,8 @@ public class EntityHudModelComponent : EntityComponent
 {
 	public override void OnInit()
 	{
-		RegisterEvent((UInt16)UtilAction.Action_AttachAvatar, OnAvatarAttached);
-		RegisterEvent((UInt16)UtilAction.Action_EntityStateChanged, OnEntityStateChanged);
+		RegisterEvent((int)EntityEvent.OnAvatarAttached, OnAvatarAttached);
+		RegisterEvent((int)EntityEvent.EntityStateChanged, OnEntityStateChanged);
 	}
 
     /// <summary>
@@ -86,7 +86,7 @@ public class EntityHudModelComponent : EntityComponent
         SceneEntryState state = GetValueT<SceneEntryState>("SceneEntryState", SceneEntryState.SceneEntryState_Normal);
         if (SceneEntryState.SceneEntryState_Death == state)
         {
-            TriggerEvent((UInt16)UtilAction.Action_OnDeath, null);
+            TriggerEvent((int)EntityEvent.OnPlayDeathAnimation, null);
             return;
         }
 

@@ -191,6 +191,6 @@ public class NpcBaseComponent : EntityComponent
         m_DeathCoroutine = StartCoroutine(DoDeathAlphaFadeout());
 
         // OnEntityDestroy fires when the fade starts, not when the entity is removed.
-        TriggerEvent((int)GameClient.EEntityEvent.OnEntityDestroy, null);
+        TriggerEvent((int)GameLogicDef.GLEvent_Type.ENTITY_DESTROY, null);
     }
 }

@@ -37,7 +37,7 @@ public class PlayerAutoFightComponent : PlayerAutoFightBaseComponent
             // 0 means no soul is available to transform into.
             if (0 != soulid)
             {
-                EntityUtil.TriggerEntityEvent(EntityID, LogicDefine.EntityEvent_PlayerTransDragonSoul, soulid);
+                EntityUtil.TriggerEntityEvent(EntityID, (int)EntityEvent.OnServerDragonSoulTranslate, soulid);
             }
         }
     }

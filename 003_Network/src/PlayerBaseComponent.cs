@@ -33,9 +33,9 @@ public class PlayerBaseComponent : EntityComponent
         OnClothChanged("ClothID", null, GetPropertyValue("ClothID"));
         OnMainWeaponChanged("MainWeaponID", null, GetPropertyValue("MainWeaponID"));
 
-        RegisterEvent((int)GameClient.EEntityEvent.OnEntityDie, OnPlayerDie);
-        RegisterEvent((int)GameClient.EEntityEvent.OnReliveDone, OnPlayerRelive);
-        RegisterEvent((int)GameClient.EEntityEvent.OnAvatarAttached, OnAvatarAttached);
+        RegisterEvent((int)EntityEvent.OnPlayerDie, OnPlayerDie);
+        RegisterEvent((int)EntityEvent.OnPlayerRelive, OnPlayerRelive);
+        RegisterEvent((int)EntityEvent.OnAvatarAttached, OnAvatarAttached);
     }
 
     private void OnRoleChanged(string property, object oldValue, object newValue)
@@ -101,7 +101,7 @@ public class PlayerBaseComponent : EntityComponent
             avatar.SetActive(false);
         }
 
-        TriggerEvent((int)GameClient.EEntityEvent.OnEntityDestroy, null);
+        TriggerEvent((int)GameLogicDef.GLEvent_Type.ENTITY_DESTROY, null);
     }
 
     public virtual void OnPlayerRelive(object arg)
@@ -138,7 +138,7 @@ public class PlayerBaseComponent : EntityComponent
                 avatar.SetActive(false);
             }
 
-            TriggerEvent((int)GameClient.EEntityEvent.OnEntityDestroy, null);
+            TriggerEvent((int)GameLogicDef.GLEvent_Type.ENTITY_DESTROY, null);
         }
     }
 }

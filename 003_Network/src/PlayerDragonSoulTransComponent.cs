@@ -30,7 +30,7 @@ public class PlayerDragonSoulTransComponent : EntityComponent
 
         if (this.IsMainPlayer)
         {
-            UtilGlobalEvent._RegisterEvent((int)GameMain.GameEvent.BASE_RUNHANDLER_ENTER, this.OnRunHandler_Enter);
+            UtilGlobalEvent._RegisterEvent((int)GlobalEvent.RunHandler_Enter, this.OnRunHandler_Enter);
         }
     }
 
@@ -41,7 +41,7 @@ public class PlayerDragonSoulTransComponent : EntityComponent
 
         if (this.IsMainPlayer)
         {
-            UtilGlobalEvent._UnregisterEvent((int)GameMain.GameEvent.BASE_RUNHANDLER_ENTER, this.OnRunHandler_Enter);
+            UtilGlobalEvent._UnregisterEvent((int)GlobalEvent.RunHandler_Enter, this.OnRunHandler_Enter);
         }
     }
 
@@ -160,7 +160,7 @@ public class PlayerDragonSoulTransComponent : EntityComponent
     }
     IEnumerator SetDragonSuolModel(EntityDisplayInfo entry, DragonSoulEntry dragon_entry, uint weapon_id)
     {
-        SetEntityState((int)GameMain.EntityState.TOOGLED_DRAGONSOUL_SHIFT, true);
+        SetEntityState(EntityStateIndex.ES_DRAGON_SOUL_TRANSING, true);
 
         // Only the main player broadcasts the animation, and only while
         // ServerSingleInstance.GameInstance.Me is null.
@@ -228,7 +228,7 @@ public class PlayerDragonSoulTransComponent : EntityComponent
 
             this.SetValueT<string>("ModelName", entry.ModelName);
 
-            SetEntityState((int)GameMain.EntityState.TOOGLED_DRAGONSOUL_SHIFT, false);
+            SetEntityState(EntityStateIndex.ES_DRAGON_SOUL_TRANSING, false);
         }
     }
 
@@ -238,7 +238,7 @@ public class PlayerDragonSoulTransComponent : EntityComponent
     /// </summary>
     IEnumerator SetBackPlayerModel()
     {
-        SetEntityState((int)GameMain.EntityState.TOOGLED_DRAGONSOUL_SHIFT, true);
+        SetEntityState(EntityStateIndex.ES_DRAGON_SOUL_TRANSING, true);
 
         /// change anim
         {
@@ -248,7 +248,7 @@ public class PlayerDragonSoulTransComponent : EntityComponent
             // weapon is still drawn.
             for (; i <= 20; i++)
             {
-                if (!HasEntityState((int)GameMain.EntityState.WEAPONSTATE_DRAW))
+                if (!HasEntityState((int)GameLogicDef.GLEntityState.WEAPONSTATE_DRAW))
                     break;
                 yield return new WaitForSeconds(0.1f);
             }
@@ -323,7 +323,7 @@ public class PlayerDragonSoulTransComponent : EntityComponent
                 }
             }
 
-            SetEntityState((int)GameMain.EntityState.TOOGLED_DRAGONSOUL_SHIFT, false);
+            SetEntityState(EntityStateIndex.ES_DRAGON_SOUL_TRANSING, false);
         }
     }
 

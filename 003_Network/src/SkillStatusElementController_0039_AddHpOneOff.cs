@@ -37,7 +37,7 @@ public class SkillStatusElementController_0039_AddHpOneOff : SkillStatusElementC
             cmd.target.target_id = EntityUtil.GetEntityId(accept.EntityID);
             cmd.target.target_type = (byte)EntityUtil.GetEntityType(accept.EntityID);
             cmd.value = value;
-            cmd.flag = (uint)StateSkillEffect.HP;
+            cmd.flag = (uint)eSkillResult.SKILL_HEAL;
 
             accept.TriggerEvent( (int)EntityEvent.OnAttackResultSkillClientCmd,cmd );
         }

@@ -45,7 +45,7 @@ public class UIEntitySkillComponent : EntityComponent
         m_ClearTime = 0.0f;
         SetValueT<PlayerWeaponState>("WeaponState", PlayerWeaponState.FightState);
 
-        RegisterEvent((UInt16)UtilAction.Action_OnSpellAnimDeactived_Anim, OnEntitySpellAnimDeactived);
+        RegisterEvent((int)EntityEvent.EntitySpellAnimDeactived, OnEntitySpellAnimDeactived);
     }
 
     public override void OnShutDown()
@@ -133,7 +133,7 @@ public class UIEntitySkillComponent : EntityComponent
 		cmd.time_stamp = (uint)(now.Minute*1000000 + now.Second*100000 + now.Millisecond);
 		cmd.verify_key = 0x01;
 
-		TriggerEvent((UInt16)UtilAction.Action_ClientSkillCmd, cmd);
+		TriggerEvent((int)EntityEvent.OnNewAttackSkillClientCmd, cmd);
 
         AddSkillStatus(skill);
 	}
@@ -213,7 +213,7 @@ public class UIEntitySkillComponent : EntityComponent
             // one buff is cached.
             if (m_cacheBuff.Count > 0)
             {
-                TriggerEvent((UInt16)UtilAction.Action_OnSkillCharacterState, buff_list);
+                TriggerEvent((int)EntityEvent.SetMapScreenBuffList, buff_list);
             }
         }
     }
@@ -233,7 +233,7 @@ public class UIEntitySkillComponent : EntityComponent
         EntityStatusChangeInfo data = new EntityStatusChangeInfo();
         data.status = state.statusKey;
         data.flag = BuffOpFlag.Remove;
-        TriggerEvent((UInt16)UtilAction.Action_RemoveCharacterState, data);
+        TriggerEvent((int)EntityEvent.OnEntityStatusChange, data);
 
         foreach (ulong it in state.summon)
         {

@@ -475,7 +475,7 @@ public class AnimationEventTrigger : EntityComponent
         for (int i = 0; i < aep.events.Count; i++)
         {
             AnimationEventInstance var = aep.events[i];
-            if (var.triggered && (var._event.flag & (uint)AnimationEventGlobal.EventSettingFlag.Repeat) == 0)
+            if (var.triggered && (var._event.flag & AnimEventFlag.Repeat) == 0)
             {
                 continue;
             }

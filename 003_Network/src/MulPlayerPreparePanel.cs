@@ -1,3 +1,4 @@
+using Protocol;
 using UnityEngine;
 
 /// <summary>
@@ -121,7 +122,7 @@ public class MulPlayerPreparePanel : PanelBase
             return;
         }
             
-        if (SceneType.SceneType_TOWN == RunHandler.CurrentMapFieldType)
+        if (MapFieldType.Rest == RunHandler.CurrentMapFieldType)
         {
             CurrentHouse = null;
             base.ClosePanel();

@@ -72,7 +72,7 @@ namespace Network
                 mapPlayer.sceneid = ie.MapIdList[0];
                 // Exactly MAX_NAME_SIZE bytes are copied. Both name arrays must be at least that
                 // long, or Array.Copy throws.
-                Array.Copy(cmdMsg.battle_info.m_name, mapPlayer.name, cmd_def.MAX_NAME_SIZE);
+                Array.Copy(cmdMsg.battle_info.m_name, mapPlayer.name, (int)type_define.MAX_NAMESIZE);
                 mapPlayer.speed = 50;
                 // Sex is derived from the role instead of being read from the message.
                 mapPlayer.data.sex = (byte)EntityUtil.GetSexByRole((Role)cmdMsg.battle_info.m_role);
@@ -93,7 +93,7 @@ namespace Network
                 mapPlayer.data.equip.ring_qualitylevel = (ushort)cmdMsg.battle_info.m_equip_quality[(int)ItemEquipPart.ITEM_EQUIP_PART_RING];
                 mapPlayer.data.equip.cuff_qualitylevel = (ushort)cmdMsg.battle_info.m_equip_quality[(int)ItemEquipPart.ITEM_EQUIP_PART_CUFF];
                 mapPlayer.data.equip.belt_qualitylevel = (ushort)cmdMsg.battle_info.m_equip_quality[(int)ItemEquipPart.ITEM_EQUIP_PART_BELT];
-                mapPlayer.data.country = (byte)Country.ALBUM_COUNT;
+                mapPlayer.data.country = (byte)Country.Country_Num;
 
                 // Only the first dragon battle entry is shown on the model, so m_dragon_battle
                 // needs at least one element.

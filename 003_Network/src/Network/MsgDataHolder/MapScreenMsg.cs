@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Games.GlobalDefine;
-using Games.EntityData;
-using Games.ExtendMessage;
 namespace Network.MsgDataHolder
 {
     // npc and other player data Client CMD
@@ -415,7 +412,7 @@ namespace Network.MsgDataHolder
                 EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_dart, cmd.dart_id));
 
             //抹消掉血条
-            entity_com.TriggerEvent((int)UtilGlobalEvent.UtilEventType.REMOVE_ENTITY, null);
+            entity_com.TriggerEvent((int)EntityEvent.OnDartLikeRemoved, null);
         }
         #endregion
 

@@ -350,7 +350,7 @@ public class AncientBattlePanel : PanelBase
     {
         SyncInstanceStatusClientCmd syncInstancestatus = (SyncInstanceStatusClientCmd)arg;
         // Shows only for this map type, and only when hidden, so ShowPanel is not repeated.
-        if (syncInstancestatus.fb_type == (byte)MapType.MAP_TYPE_AUNICET
+        if (syncInstancestatus.fb_type == (byte)SceneType.SceneType_Ancient
           && !visible)
         {
             ShowPanel();

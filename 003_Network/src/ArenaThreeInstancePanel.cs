@@ -113,7 +113,7 @@ public class ArenaThreeInstancePanel : PanelBase
     {
         SyncInstanceStatusClientCmd cmd = (SyncInstanceStatusClientCmd)arg;
         // Only a 3v3 status opens the panel. The countdown below runs whatever fb_type is.
-        if ((int)FBTYPE.FBTYPE_3V3 == (int)cmd.fb_type && !visible)
+        if ((int)SceneType.SceneType_PVP_3V3 == (int)cmd.fb_type && !visible)
         {
             ShowPanel();
         }

@@ -205,9 +205,9 @@ public class GuildBattleInstancePanel : PanelBase
         Me = this;
 
         // Handlers are registered on every construction of the panel.
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UtilGlobalType.OnMainPlayerDeath, OnMainPlayerDeath);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UtilGlobalType.OnSyncInstanceStatus, OnSyncInstanceStatus);
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(UtilGlobalType.OnRelivePlayerDeathReliveClient, OnRelivePlayerDeathReliveClient);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnMainPlayerDeath, OnMainPlayerDeath);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnSyncInstanceStatus, OnSyncInstanceStatus);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnRelivePlayerDeathReliveClientCmd, OnRelivePlayerDeathReliveClient);
     }
 
     protected override void OnPanelAttach()

@@ -68,7 +68,7 @@ public class GuildSubPanel_Invite : SubPanelBase
             return;
         }
         // The list is shown only when the reply reaches SetFriendList.
-        Network.Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, (int)FriendOperType.LIST, null);        
+        Network.Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.REQ_FRIEND_LIST_CLIENTCMD_C, null);        
     }
 
     /// <summary>

@@ -306,7 +306,7 @@ public class MulPreSubPanel_InstanceTeam : SubPanelBase
         string filteredMessage = TSingleton<ChatManager>.Me.ChatFilter(message);
 
         CommonChatClientCmd chatCmd = new CommonChatClientCmd();
-        chatCmd.type = (int)GameCommon.ePlayerMessageType.Instance;
+        chatCmd.type = (int)CHAT_CHANNEL.CC_HOUSE;
         chatCmd.camp = 0;
         chatCmd.Message = filteredMessage;
         Network.Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, 1, chatCmd);

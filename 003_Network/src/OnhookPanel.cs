@@ -159,7 +159,7 @@ public class OnhookPanel : PanelBase
         UISprite sprite = CoreUtility.findGameObjectComponent<UISprite>(m_CardGridObj, "Icon");
         if (null != sprite)
         {
-            IconSource iconSrc = Games.GlobeData.RCD.RCD.IconSouce(1000u);
+            IconSource iconSrc = RCD.IconSouce(1000u);
             if (iconSrc != null)
             {
                 sprite.spriteName = iconSrc.Image;
@@ -317,7 +317,7 @@ public class OnhookPanel : PanelBase
 
     public void OnhookThisInstance(UInt16 id)
     {
-        m_CurOnhookIns = Games.GlobeData.RCD.RCD.InstanceEntry(id);
+        m_CurOnhookIns = RCD.InstanceEntry(id);
         m_OnhookState = OnhookState.Onhook_Set;
         ShowPanel();
     }
@@ -464,7 +464,7 @@ public class OnhookPanel : PanelBase
             {
                 // A start response can arrive without a local selection, for example after login,
                 // so the instance is resolved from the response.
-                m_CurOnhookIns = Games.GlobeData.RCD.RCD.InstanceEntry((UInt16)cmd.instance_id);
+                m_CurOnhookIns = RCD.InstanceEntry((UInt16)cmd.instance_id);
             }
 
             m_OnhookState = OnhookState.Onhook_Ing;

@@ -187,7 +187,7 @@ public class GuildBattleSubPanel_Map : SubPanelBase
     {
         //请求同步竞价信息
         RequestSyncCastleBidInfoClientCmd cmd = new RequestSyncCastleBidInfoClientCmd();
-        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, (int)EGUILDCLTCMD.SYNC_CASTLE_BID_INFO, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_SYNC_CASTLE_BID_INFO_C, cmd);
 
         //根据城堡id查找对应城堡
         NGUIX_UIUserData userData = obj.GetComponent<NGUIX_UIUserData>();
@@ -498,7 +498,7 @@ public class GuildBattleSubPanel_Map : SubPanelBase
             return;
 
         GetGuildPvpDailyAwardClientCmd cmd = new GetGuildPvpDailyAwardClientCmd();
-        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, (int)EGUILDCLTCMD.GET_GUILD_PVP_DAILY_AWARD, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GET_GUILD_PVP_DAILY_AWARD_C, cmd);
     }
 
     public void OnRetGuildPvpDailyAwardClient(RetGuildPvpDailyAwardClientCmd cmd)

@@ -130,7 +130,7 @@ class WorldMapPanel : PanelBase
         SetWorldMapInfo();
 
         // While an onhook state is active, the onhook panel is shown again above this one.
-        if (OnhookPanel.Me.CurOnhookState != EOnhookState_.Null)
+        if (OnhookPanel.Me.CurOnhookState != OnhookPanel.OnhookState.Onhook_Set)
         {
             OnhookPanel.Me.ShowPanel();
         }
@@ -459,7 +459,7 @@ class WorldMapPanel : PanelBase
         {
             RequestInstanceBoxGetStatusClientCmd cmd = new RequestInstanceBoxGetStatusClientCmd();
             cmd.group_id = (uint)group_index;
-            Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (Byte)InstanceClientCmdData.request_instance_box_status, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_INSTANCE_BOX_GETSTATUS_C, cmd);
         }
 
         UInt16 instID = 0;

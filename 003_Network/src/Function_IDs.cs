@@ -1,0 +1,7 @@
+/// <summary>
+/// Ids of UIControlEnable rows of functions.
+/// </summary>
+public enum Function_IDs
+{
+    FUNCID_DRAGONSOULINHERIT = 117,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds the callback type of the timers UtilGlobalTimer runs.
+/// </summary>
+public class UtilTimer
+{
+    public delegate void OnTimerCallback();
+}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Protocol;
 using Network;
 using System;
 using System.Collections.Generic;
@@ -78,10 +79,10 @@ public class GuildSubPanel_HaveGuild : SubPanelBase
         TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(20, new UtilEventHandler(this.OnPlayerReloginGuild));
         // The flag is reset once it has been used, so later Awake calls start unsigned unless it
         // is set again.
-        if (MsgDataHolder.GuildMsg.Me.IsGuildSign)
+        if (Network.MsgDataHolder.GuildMsg.Me.IsGuildSign)
         {
             this.GuildSign(true);
-            MsgDataHolder.GuildMsg.Me.IsGuildSign = false;
+            Network.MsgDataHolder.GuildMsg.Me.IsGuildSign = false;
         }
         else
         {

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Network;
+using Protocol;
 
 /// <summary>
 /// Lists the titles of the chosen type and lets the player equip or unequip owned ones.
@@ -37,13 +38,13 @@ public class SocialSubPanel_Title : SubPanelBase
         // Reset to Invalid first so selecting the level toggle always rebuilds, even if that type
         // was shown last time. Then title info is requested from the server.
         m_RoleTitleType = RoleTitleType.Invalid;
-        UIToggle tgl = CoreUtility.findGameObjectComponentX<UIToggle>(gameObject, "TitleToggleGroup.Toggle_" + ((int)RoleTitleType.RoleLevel).ToString());
+        UIToggle tgl = CoreUtility.findGameObjectComponentX<UIToggle>(gameObject, "TitleToggleGroup.Toggle_" + ((int)RoleTitleType.VIP_Level).ToString());
         if (null != tgl)
         {
             tgl.value = true;
             OnTitleToggleGroupChanged(tgl);
         }
-        Message.SendCommand(ClientCmdFirstNumber.TITLE_CLIENTCMD, (ushort)TitleClientCmd.RetTitleInfoClientCmdEnum);
+        Message.SendCommand(ClientCmdFirstNumber.TITLE_CLIENTCMD, (ushort)title_command.GET_ALL_TITLE_CLIENTCMD_C);
     }
 
     /// <summary>
@@ -197,7 +198,7 @@ public class SocialSubPanel_Title : SubPanelBase
 
         SelectTitleClientCmd cmd = new SelectTitleClientCmd();
         cmd.select_id = (ushort)userData.IntValue;
-        Message.SendCommand(ClientCmdFirstNumber.TITLE_CLIENTCMD, (ushort)TitleClientCmd.SelectTitleClientCmdEnum, cmd);
+        Message.SendCommand(ClientCmdFirstNumber.TITLE_CLIENTCMD, (ushort)title_command.SELECT_TITLE_CLIENTCMD_C, cmd);
     }
 
     /// <summary>
@@ -233,6 +234,6 @@ public class SocialSubPanel_Title : SubPanelBase
 
         SelectTitleClientCmd cmd = new SelectTitleClientCmd();
         cmd.select_id = (ushort)0;
-        Message.SendCommand(ClientCmdFirstNumber.TITLE_CLIENTCMD, (ushort)TitleClientCmd.SelectTitleClientCmdEnum, cmd);
+        Message.SendCommand(ClientCmdFirstNumber.TITLE_CLIENTCMD, (ushort)title_command.SELECT_TITLE_CLIENTCMD_C, cmd);
     }
 }

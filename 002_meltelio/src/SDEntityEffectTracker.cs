@@ -64,7 +64,7 @@ public class SDEntityEffectTracker : MonoBehaviour
         // lookup.
         if (ulong.MaxValue == CasterId)
         {
-            SDFXUtil.TriggerGlobalEvent(FxEntityEvent.ThisEffectDestroy, this);
+            FXUtil.TriggerGlobalEvent((int)GlobalEvent.EffectTrackerDestroy, this);
 
             return;
         }
@@ -82,7 +82,7 @@ public class SDEntityEffectTracker : MonoBehaviour
 
         if (is_caster_alive)
         {
-            is_caster_alive.SendEventToEntity(FxEntityEvent.ThisEffectDestroy, this);
+            is_caster_alive.SendEventToEntity((int)EntityEvent.EffectTrackerDestroy, this);
         }
     }
 }

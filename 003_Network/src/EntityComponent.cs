@@ -39,7 +39,7 @@ public class EntityComponent : MonoBehaviour
 	{
 		this.m_EntityEventComponent.UnregisterEvent(eventID, handler);
 	}
-	public void TriggerEvent(int eventID, object arg)
+	public void TriggerEvent(int eventID, object arg = null)
 	{
 		this.m_EntityEventComponent.TriggerEvent(eventID, arg);
 	}
@@ -81,7 +81,7 @@ public class EntityComponent : MonoBehaviour
 			property.ForceEmitValueChanged();
 		}
 	}
-	public T GetValueT<T>(string PropertyID, T defaultValue)
+	public T GetValueT<T>(string PropertyID, T defaultValue = default(T))
 	{
 		return this.m_EntityPropertyContainer.GetValueT<T>(PropertyID, defaultValue);
 	}
@@ -279,7 +279,7 @@ public class EntityComponent : MonoBehaviour
 			component._CrossFadeAnimation(anim_name, fade_time, playMode);
 		}
 	}
-	public void PlayAnimation(string anim_name, PlayMode playMode)
+	public void PlayAnimation(string anim_name, PlayMode playMode = PlayMode.StopSameLayer)
 	{
 		if (string.IsNullOrEmpty(anim_name))
 		{

@@ -33,7 +33,7 @@ public static class EntityComponentCache
         entity.SetActive(false);
 
         // Clears the id so the pooled object no longer answers to its old entity.
-        comp.entityid = 0;
+        comp.set_entityid(0);
 
         m_EntityCache.Add(entity);
     }
@@ -41,7 +41,7 @@ public static class EntityComponentCache
     /// <summary>
     /// 取出一个已缓存的对象
     /// </summary>
-    public static GameObject FetchEntity(SceneEntryType entryType, Type incComp, Type excComp)
+    public static GameObject FetchEntity(SceneEntryType entryType, Type incComp, Type excComp = null)
     {
         GameObject entity = null;
 
@@ -60,7 +60,7 @@ public static class EntityComponentCache
                 continue;
 
             // 类型不匹配
-            if (EntityUtil.GetEntityType(comp.entityid) != entryType)
+            if (EntityUtil.GetEntityType(comp.get_entityid()) != entryType)
                 continue;
 
             // incComp must be present and excComp absent; a null type skips that check. The first

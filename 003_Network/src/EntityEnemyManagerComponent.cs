@@ -101,7 +101,7 @@ public class EntityEnemyManagerComponent : EntityComponent {
     return enemy_def;
   }
 
-  public void addThreat(EntityComponent enemy, int threatVal, int tempThreatVal, bool recursion)
+  public void addThreat(EntityComponent enemy, int threatVal, int tempThreatVal, bool recursion = true)
   {
     if (null == enemy)
       return;

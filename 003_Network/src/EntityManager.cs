@@ -46,7 +46,7 @@ public class EntityManager
         }
         GameObject obEntity = null;
 
-        ulong entityId = entity.GetComponent<EntityBaseComponent>().entityid;
+        ulong entityId = entity.GetComponent<EntityBaseComponent>().get_entityid();
 
         m_Entities.TryGetValue(entityId, out obEntity);
 
@@ -220,7 +220,7 @@ public class EntityManager
 
                 if (!inc_main_player)
                 {
-                    m_Entities.Add(comp_base.entityid, obj);
+                    m_Entities.Add(comp_base.get_entityid(), obj);
                 }
                 else
                 {

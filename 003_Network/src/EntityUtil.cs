@@ -71,14 +71,14 @@ public static class EntityUtil
     public static SceneEntryType GetEntityType(ulong entityId)
     {
         uint type1 = 0, id1 = 0;
-        UnionTools.reduce(entityId, ref type1, ref id1);
+        UnionTools.reduce(entityId, out type1, out id1);
         return (SceneEntryType)type1;
     }
 
     public static uint GetEntityId(ulong entityId)
     {
         uint type1 = 0, id1 = 0;
-        UnionTools.reduce(entityId, ref type1, ref id1);
+        UnionTools.reduce(entityId, out type1, out id1);
         return id1;
     }
 

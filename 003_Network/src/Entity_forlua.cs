@@ -485,7 +485,7 @@ public class Entity_forlua {
 			EntityBaseComponent e = npc.GetComponent<EntityBaseComponent>();
 			// A pooled object keeps its existing components; only its id is reassigned before
 			// initialisation.
-			e.entityid = npcEntityId;
+			e.set_entityid(npcEntityId);
 		}
 		// For example, entry 12 with logic id 305 is named "Npc_12_305".
 		npc.name = "Npc_" + entryId.ToString() + "_" + npcLogicId.ToString();

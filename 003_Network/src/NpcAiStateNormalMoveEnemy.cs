@@ -34,7 +34,7 @@ public class NpcAiStateNormalMoveEnemy : AIState
         // this tick.
         if (aiskill.doAiSkill())
         {
-            if (!m_Machine.Entity.HasMoveFlag((uint)MoveFlag.MF_Cross))
+            if (!EntityUtil.HasMoveFlag(m_Machine.Entity, (uint)MoveFlag.MF_Cross))
             {
                 NpcLogic.ServerNpcLogic_Move npcMove = m_Machine.Entity.GetNpcLogic<NpcLogic.ServerNpcLogic_Move>();
                 npcMove.stopMove();

@@ -44,15 +44,15 @@ public class OperaSubtitlePanel : PanelBase
         IsNeedShowPanelEffect = false;
 
         base.OnPanelAttach();
-        m_TalkContentBg = gameObject.findGameObjectComponent<UIWidget>("TalkContentBg");
-        m_LeftPic = gameObject.findGameObjectComponent<NGUIX_UITextureHolder>("LeftPic");
-        m_RightPic = gameObject.findGameObjectComponent<NGUIX_UITextureHolder>("RightPic");
-        m_OperaContent = gameObject.findGameObjectComponent<UILabel>("SubtitleContent");
-        m_OperaName = gameObject.findGameObjectComponent<UILabel>("SubtitleName");
+        m_TalkContentBg = CoreUtility.findGameObjectComponent<UIWidget>(gameObject, "TalkContentBg");
+        m_LeftPic = CoreUtility.findGameObjectComponent<NGUIX_UITextureHolder>(gameObject, "LeftPic");
+        m_RightPic = CoreUtility.findGameObjectComponent<NGUIX_UITextureHolder>(gameObject, "RightPic");
+        m_OperaContent = CoreUtility.findGameObjectComponent<UILabel>(gameObject, "SubtitleContent");
+        m_OperaName = CoreUtility.findGameObjectComponent<UILabel>(gameObject, "SubtitleName");
 
-        m_SkipBtnObj = gameObject.findGameObject("SkipTimelineBtn");
+        m_SkipBtnObj = CoreUtility.findGameObject(gameObject, "SkipTimelineBtn");
 
-        m_FunctionBtnObj = gameObject.findGameObject("FunctionBtn");
+        m_FunctionBtnObj = CoreUtility.findGameObject(gameObject, "FunctionBtn");
     }
 
     OperaSubtitleNextParameter m_tempParam = null;
@@ -147,7 +147,7 @@ public class OperaSubtitlePanel : PanelBase
                     }
                 }
             }
-            m_FunctionBtnObj.SetLabelText("Label", npcTalkContent.FunctionName);
+            UIControlUtil.SetLabelText(m_FunctionBtnObj, "Label", npcTalkContent.FunctionName);
         }
 
         // Hidden during plain dialogue; OnOperaSubtitleClose shows it again only on Rest maps.

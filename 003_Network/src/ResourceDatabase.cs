@@ -107,7 +107,7 @@ public class ResourceDatabase
     /// starts. A state that exists but is not loaded is handed to the loader again. A return of
     /// true means the request was accepted, not that the resource has loaded.
     /// </summary>
-    public bool RequestResource(ResType resType, string resName, OnResouceLoaded on_load, object userData)
+    public bool RequestResource(ResType resType, string resName, OnResouceLoaded on_load = null, object userData = null)
     {
         if (null == resName || resName.Length == 0)
         {

@@ -57,7 +57,7 @@ public class SingleTextureStore : TSingleton<SingleTextureStore>
         UnityEngine.GameObject.DontDestroyOnLoad(texture);
     }
 
-    public void RequestTexture(string name, SingleTextureLoaded on_load, object user_data)
+    public void RequestTexture(string name, SingleTextureLoaded on_load = null, object user_data = null)
     {
         BackgroundWorker.Me.StartCoroutine(_DoLoadTexture(name, on_load, user_data, 100));
     }

@@ -23,7 +23,7 @@ public class SkillHurt
 		m_hurt_ret = 0;
 	}
 
-	public void implyResult(EntityClientSkillController attacker, EntityComponent defencer, EntitySkillData skill, Vector3 attack_pos, UInt32 effectid, UInt32 time_stamp)
+	public void implyResult(EntityClientSkillController attacker, EntityComponent defencer, EntitySkillData skill, Vector3 attack_pos, UInt32 effectid = 0, UInt32 time_stamp = 0)
 	{
 		if (null == attacker || null == defencer || defencer.HasEntityState((int)EntityStateIndex.ES_DEAD))
 		{

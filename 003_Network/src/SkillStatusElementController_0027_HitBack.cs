@@ -43,7 +43,7 @@ public class SkillStatusElementController_0027_HitBack : SkillStatusElementContr
                 var moveLogic = playerServerLogicComponent.GetPlayerLogic<PlayerLogic.ServerPlayerLogic_Move>();
                 if (moveLogic != null)
                 {
-                    moveLogic.serverCtrlMove(points, (uint)eMoveMask.MoveMask_HitBackReq, 500);
+                    moveLogic.serverCtrlMove(points, (uint)PostRunState.Sync_Beat_Back, 500);
                 }
             }
         }

@@ -63,7 +63,7 @@ public class SkillStatusElementController_0028_Flick : SkillStatusElementControl
                 var moveLogic = playerServerLogicComponent.GetPlayerLogic<PlayerLogic.ServerPlayerLogic_Move>();
                 if (moveLogic != null)
                 {
-                    moveLogic.serverCtrlMove(points, (uint)eMoveMask.MoveMask_FlickReq, 500);
+                    moveLogic.serverCtrlMove(points, (uint)PostRunState.Sync_Snape_Back, 500);
                 }
             }
         }
@@ -75,7 +75,7 @@ public class SkillStatusElementController_0028_Flick : SkillStatusElementControl
                 var moveLogic = component.GetNpcLogic<NpcLogic.ServerNpcLogic_Move>();
                 if (moveLogic != null)
                 {
-                    moveLogic.serverCtrlMove(points, (uint)eMoveMask.MoveMask_FlickReq, 500);
+                    moveLogic.serverCtrlMove(points, (uint)PostRunState.Sync_Snape_Back, 500);
                 }
             }
         }

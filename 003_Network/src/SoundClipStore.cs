@@ -45,7 +45,7 @@ public class SoundClipStore : TSingleton<SoundClipStore>
         m_LoadedSoundClip[sound_name] = state;
     }
 
-    public void RequestClip(string name, AudioClipeLoaded on_load, object user_data, bool isStream = false)
+    public void RequestClip(string name, AudioClipeLoaded on_load = null, object user_data = null, bool isStream = false)
     {
 
         BackgroundWorker.Me.StartCoroutine(_DoLoadClip(name, on_load, user_data, 100, isStream));

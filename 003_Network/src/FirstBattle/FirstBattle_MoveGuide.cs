@@ -93,7 +93,7 @@ namespace FirstBattle
             if (null == PlayerAlwaysPanel.Me.gameObject)
                 return;
 
-            GameObject joy_stickBg = PlayerAlwaysPanel.Me.gameObject.findGameObjectX("JoyStick.JoyStickBackground");
+            GameObject joy_stickBg = CoreUtility.findGameObjectX(PlayerAlwaysPanel.Me.gameObject, "JoyStick.JoyStickBackground");
             if (null == joy_stickBg)
             {
                 // With no joystick in the panel the guide ends rather than blocking the tutorial.

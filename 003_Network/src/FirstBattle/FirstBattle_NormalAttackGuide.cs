@@ -1,4 +1,5 @@
 using UnityEngine;
+using ServerSingleInstance;
 
 namespace FirstBattle
 {

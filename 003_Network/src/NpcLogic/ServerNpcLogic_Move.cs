@@ -387,7 +387,7 @@ namespace NpcLogic
                 }
             }
 
-            bool findpath = navmeshGo(src_pos, real_des_pos, NpcMoveSyncMsg.MoveFlag_MovePath);
+            bool findpath = navmeshGo(src_pos, real_des_pos, (uint)MoveFlag.MF_MovePath);
             if (!findpath)
             {
                 mayNeedGoHome();
@@ -424,7 +424,7 @@ namespace NpcLogic
 		{
 			NpcMoveSyncMsg msg = new NpcMoveSyncMsg();
 			// A stop is sent as a keyboard-type move whose only point is the current position.
-			msg.type = NpcMoveSyncMsg.MoveFlag_KEYBOARD;
+			msg.type = (uint)MoveFlag.MF_Keyboard;
 			msg.src_pos = m_Npc.transform.position;
 			msg.des_pos.Add(msg.src_pos);
 			m_Npc.TriggerEvent((int)EntityEvent.NpcMoveSyncMsg, msg);
@@ -725,7 +725,7 @@ namespace NpcLogic
 			{
 				return;
 			}
-			navmeshGo1(src_pos, pos, NpcMoveSyncMsg.MoveFlag_MovePath);
+			navmeshGo1(src_pos, pos, (uint)MoveFlag.MF_MovePath);
 			// Set even when the path search fails.
 			m_MovementType = MoveMentType.MoveMent_Random;
 		}

@@ -100,7 +100,7 @@ namespace Network.MsgDataHolder
                 {
                     EntityBaseComponent entityBase = gameObject.GetComponent<EntityBaseComponent>();
                     // A cached entity keeps its previous id until it is overwritten here.
-                    entityBase.entityid = e_id;
+                    entityBase.set_entityid(e_id);
                 }
 
                 gameObject.name = "Npc_" + map_npc.map_entry_base.id.ToString() + "_" + map_npc.table_id.ToString();
@@ -227,7 +227,7 @@ namespace Network.MsgDataHolder
                 else
                 {
                     EntityBaseComponent entityBase = player.GetComponent<EntityBaseComponent>();
-                    entityBase.entityid = e_id;
+                    entityBase.set_entityid(e_id);
                 }
 
                 player.name = "Player " + mapPlayer.map_entry_base.id.ToString();
@@ -317,7 +317,7 @@ namespace Network.MsgDataHolder
                     else
                     {
                         EntityBaseComponent entityBase = baby.GetComponent<EntityBaseComponent>();
-                        entityBase.entityid = e_baby_id;
+                        entityBase.set_entityid(e_baby_id);
                     }
 
                     baby.name = "DragonBaby_" + EntityUtil.GetEntityId(e_baby_id) + "_" + mapPlayer.data.hold_dragon_soul_base_id.ToString();

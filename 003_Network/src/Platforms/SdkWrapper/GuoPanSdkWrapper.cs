@@ -12,7 +12,7 @@ namespace Platforms.SdkWrapper
 
         public override int PlatformID
         {
-            get { return (int)EPLATFORM.GUOPAN; }
+            get { return (int)PlatformsID.GuoPan; }
         } 
 
         public override void initSdk()

@@ -6,7 +6,7 @@ namespace Platforms.SdkWrapper {
     /// </summary>
     class HuaWeiSdkWrapper : IPlatformSdkWrapper {
         public static HuaWeiSdkWrapper Me;
-        override public int PlatformID { get { return (int)EPlatform.EPlatform_HuaWei; } }
+        override public int PlatformID { get { return (int)PlatformsID.HuaWei; } }
 
         string m_Sid = "";
 

@@ -58,14 +58,14 @@ namespace Platforms.SdkWrapper
 
         public override int PlatformID
         {
-            get { return (int)EPLATFORM.KUAIYONG; }
+            get { return (int)PlatformsID.KuaiYong7659; }
         } 
 
         public override void initSdk()
         {
             // Me stays null until initSdk runs.
             Me = this;
-            MainObject.Me.gameObject.AttachUniqueComponent<KuaiYongSdkCallbackComponent>();
+            CoreUtility.AttachUniqueComponent<KuaiYongSdkCallbackComponent>(MainObject.Me.gameObject);
         }
 
         public override void exitSdk()

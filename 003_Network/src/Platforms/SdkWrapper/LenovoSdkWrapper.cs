@@ -48,13 +48,13 @@ namespace Platforms.SdkWrapper
 
         public override int PlatformID
         {
-            get { return (int)EPLATFORM.LENOVO; }
+            get { return (int)PlatformsID.Lenovo; }
         } 
 
         public override void initSdk()
         {
             Me = this;
-            MainObject.Me.gameObject.AttachUniqueComponent<LenovoSdkCallbackComponent>();
+            CoreUtility.AttachUniqueComponent<LenovoSdkCallbackComponent>(MainObject.Me.gameObject);
         }
 
         public override void exitSdk()

@@ -50,13 +50,13 @@ namespace Platforms.SdkWrapper
 
         public override int PlatformID
         {
-            get { return (int)EPLATFORM.LIEBAOPARTY; }
+            get { return (int)PlatformsID.LieBaoParty; }
         } 
 
         public override void initSdk()
         {
             Me = this;
-            MainObject.Me.gameObject.AttachUniqueComponent<LieBaoPartySdkCallbackComponent>();
+            CoreUtility.AttachUniqueComponent<LieBaoPartySdkCallbackComponent>(MainObject.Me.gameObject);
         }
 
         public override void exitSdk()

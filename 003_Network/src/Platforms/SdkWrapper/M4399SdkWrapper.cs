@@ -54,7 +54,7 @@ namespace Platforms.SdkWrapper
         
         public override int PlatformID
         {
-            get { return (int)EPLATFORM.M4399; }
+            get { return (int)PlatformsID.M4399; }
         }
 
         public override void initSdk()

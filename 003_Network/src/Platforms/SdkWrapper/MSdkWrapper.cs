@@ -36,7 +36,7 @@ namespace Platforms.SdkWrapper
 
         public override int PlatformID
         {
-            get { return (int)EPLATFORM.MSDK; }
+            get { return (int)PlatformsID.Tencent; }
         }
 
         public override void initSdk()

@@ -53,13 +53,13 @@ namespace Platforms.SdkWrapper
 
         public override int PlatformID
         {
-            get { return (int)EPLATFORM.MIANSHANGDIAN; }
+            get { return (int)PlatformsID.MainShangDian; }
         } 
 
         public override void initSdk()
         {
             Me = this;
-            MainObject.Me.gameObject.AttachUniqueComponent<MianShangDianSdkCallbackComponent>();
+            CoreUtility.AttachUniqueComponent<MianShangDianSdkCallbackComponent>(MainObject.Me.gameObject);
         }
 
         public override void exitSdk()

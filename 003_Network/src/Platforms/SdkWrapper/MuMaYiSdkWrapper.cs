@@ -56,14 +56,14 @@ namespace Platforms.SdkWrapper
 
         public override int PlatformID
         {
-            get { return (int)EPLATFORM.MUMAYI; }
+            get { return (int)PlatformsID.MuMaYi; }
         } 
 
         public override void initSdk()
         {
             Me = this;
             // The callback component is attached before the Java initSdk call is made.
-            MainObject.Me.gameObject.AttachUniqueComponent<MuMaYiSdkCallbackComponent>();
+            CoreUtility.AttachUniqueComponent<MuMaYiSdkCallbackComponent>(MainObject.Me.gameObject);
 
             // The debug flag is always true here and is passed as the third initSdk argument.
             bool debug = true;

@@ -41,7 +41,7 @@ namespace Platforms.SdkWrapper
                 GamePlatformInfo info = RCD.SelectDic<int, GamePlatformInfo>( m_PlatformId);
                 if( info == null)
                 {
-                    return RCD.SelectDic<int, GamePlatformInfo>((int)EPLATFORM.APPEVERLIFE);
+                    return RCD.SelectDic<int, GamePlatformInfo>((int)PlatformsID.Null_Release);
                 }
 
                 return info;

@@ -81,7 +81,7 @@ namespace Platforms.SdkWrapper
         }
 
         public override int PlatformID
-        { get { return (int)PlatformID2Define.PID2D_Oppo; } }
+        { get { return (int)PlatformsID.Oppo; } }
 
         public override void initSdk()
         {

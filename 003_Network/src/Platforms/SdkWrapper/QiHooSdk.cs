@@ -33,7 +33,7 @@ public class QiHooSdkWrapper : IPlatformSdkWrapper
     public static QiHooSdkWrapper Me;
 
     public override int PlatformID
-    { get { return (int)PlatformID2Define.PID2D_QiHoo; } }
+    { get { return (int)PlatformsID.QiHoo; } }
 
     string m_Sid = "";
 

@@ -42,7 +42,7 @@ public class QuickSdkCallbackComponent : MonoBehaviour, ISDKListener
         }
         else if (code == Consts.EXIT_DIALOG_BUTTON_CANCEL)
         {
-            DebugUtility.LogWarning("user don't quit");
+            Debug.LogWarning("user don't quit");
         }
     }
 
@@ -74,7 +74,7 @@ namespace Platforms.SdkWrapper
 public class QuickSdkWrapper : IPlatformSdkWrapper
 {
     public override int PlatformID
-    { get { return (int)PlatformID2Define.PID2D_QuickSdk; } }
+    { get { return (int)PlatformsID.QuickSdk; } }
 
     public override void initSdk()
     {

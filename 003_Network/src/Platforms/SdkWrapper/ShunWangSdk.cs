@@ -111,7 +111,7 @@ public class ShunWangSdkWrapper : IPlatformSdkWrapper
     }
 
     public override int PlatformID
-    { get { return (int)PlatformID2Define.PID2D_ShunWang; } }
+    { get { return (int)PlatformsID.ShunWang; } }
 
     public override void initSdk()
     {

@@ -76,7 +76,7 @@ public class SoGoSdkWrapper : IPlatformSdkWrapper
     }
 
     public override int PlatformID
-    { get { return (int)PlatformID2Define.PID2D_SouGou; } }
+    { get { return (int)PlatformsID.SoGou; } }
 
     public override void initSdk()
     {

@@ -76,7 +76,7 @@ public class UCSdkWrapper : IPlatformSdkWrapper
     public static UCSdkWrapper Me;
 
     public override int PlatformID
-    { get { return (int)PlatformID2Define.PID2D_UC; } }
+    { get { return (int)PlatformsID.Uc; } }
 
     string m_Sid = "";
 

@@ -74,7 +74,7 @@ namespace Platforms.SdkWrapper
         }
         #endregion ;	// end sdk_jni
 
-        override public int PlatformID { get { return (int)EPlatform.EPlatform_Vivo; } }
+        override public int PlatformID { get { return (int)PlatformsID.Vivo; } }
 
         override public void initSdk()
         {

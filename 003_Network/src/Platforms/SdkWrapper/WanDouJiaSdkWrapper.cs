@@ -60,7 +60,7 @@ namespace Platforms.SdkWrapper
         }
         #endregion ;	// end sdkapi
 
-        override public int PlatformID { get { return (int)EPlatform.EPlatform_WANDOUJIA; } }
+        override public int PlatformID { get { return (int)PlatformsID.WanDouJia; } }
 
         override public void initSdk()
         {

@@ -44,7 +44,7 @@ namespace Platforms.SdkWrapper
         #endregion ;	// end callsdk
 
 
-        override public int PlatformID { get { return (int)EPlatform.EPlatform_XIAOMI; } }
+        override public int PlatformID { get { return (int)PlatformsID.XiaoMi; } }
 
         override public void initSdk()
         {

@@ -10,7 +10,7 @@ namespace Platforms.SdkWrapper
     {
         public static YiJieSdkWrapper Me;
 
-        override public int PlatformID { get { return (int)EPlatform.EPlatform_YiJie; } }
+        override public int PlatformID { get { return (int)PlatformsID.YiJie; } }
 
         override public void initSdk()
         {

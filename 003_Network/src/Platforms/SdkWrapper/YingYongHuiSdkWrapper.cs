@@ -60,7 +60,7 @@ namespace Platforms.SdkWrapper
         }
         #endregion ;	// end sdkapi
 
-        override public int PlatformID { get { return (int)EPlatform.EPlatform_YINGYONGHUI; } }
+        override public int PlatformID { get { return (int)PlatformsID.YingYongHui; } }
 
         override public void initSdk()
         {

@@ -49,17 +49,17 @@ public class AnySDKAgentComponent : MonoBehaviour
 
         switch (code)
         {
-            case (int)RetUser.RetUserInitSuccess:
+            case (int)UserActionResultCode.kInitSuccess:
                 Debug.Log("InitSuccess");
                 // Login starts automatically once the SDK has initialised.
                 AnySDKUser.getInstance().login();
                 break;
 
-            case (int)RetUser.RetUserInitFail:
+            case (int)UserActionResultCode.kInitFail:
                 Debug.Log("InitFail");
                 break;
 
-            case (int)RetUser.RetUserLoginSuccess:
+            case (int)UserActionResultCode.kLoginSuccess:
                 {
                     Debug.Log("LoginSuccess");
                     // Only a message containing "login:" goes on. The token is everything after
@@ -82,19 +82,19 @@ public class AnySDKAgentComponent : MonoBehaviour
                     break;
                 }
 
-            case (int)RetUser.RetUserLoginNetworkError:
+            case (int)UserActionResultCode.kLoginNetworkError:
                 Debug.Log("LoginNetworkError");
                 break;
 
-            case (int)RetUser.RetUserLoginFail:
+            case (int)UserActionResultCode.kLoginFail:
                 Debug.Log("LoginFail");
                 break;
 
-            case (int)RetUser.RetUserLoginCancel:
+            case (int)UserActionResultCode.kLoginCancel:
                 Debug.Log("LoginCancel");
                 break;
 
-            case (int)RetUser.RetUserLogoutSuccess:
+            case (int)UserActionResultCode.kLogoutSuccess:
                 Debug.Log("LogoutSuccess");
                 break;
             default:
@@ -117,22 +117,22 @@ public class AnySDKAgentComponent : MonoBehaviour
         // Payment results are only logged and change no game state here.
         switch (code)
         {
-            case (int)RetIAP.RetIAPPaySuccess:      //支付成功
+            case (int)PayResultCode.kPaySuccess:      //支付成功
                 Debug.Log("PaySuccess");
                 break;
-            case (int)RetIAP.RetIAPPayFail:         //支付失败
+            case (int)PayResultCode.kPayFail:         //支付失败
                 Debug.Log("PayFail");
                 break;
-            case (int)RetIAP.RetIAPPayCancel:       //支付取消
+            case (int)PayResultCode.kPayCancel:       //支付取消
                 Debug.Log("PayCancel");
                 break;
-            case (int)RetIAP.RetIAPPayNetworkError: //支付超时
+            case (int)PayResultCode.kPayNetworkError: //支付超时
                 Debug.Log("PayNetworkError");
                 break;
-            case (int)RetIAP.RetIAPPayProductionInforIncomplete://道具信息不完整
+            case (int)PayResultCode.kPayProductionInforIncomplete://道具信息不完整
                 Debug.Log("PayProductionInforIncomplete");
                 break;
-            case (int)RetIAP.RetIAPPayNowPaying:    //支付处理中
+            case (int)PayResultCode.kPayNowPaying:    //支付处理中
                 Debug.Log("PayNowPaying");
                 break;
             default:

@@ -169,6 +169,7 @@ public class UniLuaCSharpModule{
 		int iFuncRef = -1;
 		if( !ModuleMethod.TryGetValue(func,out iFuncRef)
 			|| -1 == iFuncRef ){
+			UniLuaUtil.GlobalLuaState.PushNil(); // calling nil fails in PCall: the default is returned
 			return false;
 		}
 		//取得想要执行的方法
@@ -187,6 +188,7 @@ public class UniLuaCSharpModule{
 			if( ThreadStatus.LUA_OK == status ){
 				return true;
 			}
+			l.Pop(1); // the error message
 		}catch(Exception){
 			return false;
 		}
@@ -222,7 +224,7 @@ public class UniLuaCSharpModule{
 	public RET CallMethodRet<RET>(string func){
 		GetFunction(func);
 		if( PCall(0,1) ){
-			return GetReturn<RET>();
+			RET ret = GetReturn<RET>(); UniLuaUtil.GlobalLuaState.Pop(1); return ret;
 		}
 		return default(RET);
 	}
@@ -231,7 +233,7 @@ public class UniLuaCSharpModule{
 		GetFunction(func);
 		PushArg<T>(t);
 		if( PCall(1,1) ){
-			return GetReturn<RET>();
+			RET ret = GetReturn<RET>(); UniLuaUtil.GlobalLuaState.Pop(1); return ret;
 		}
 		return default(RET);
 	}
@@ -241,7 +243,7 @@ public class UniLuaCSharpModule{
 		PushArg<T1>(t1);
 		PushArg<T2>(t2);
 		if( PCall(2,1) ){
-			return GetReturn<RET>();
+			RET ret = GetReturn<RET>(); UniLuaUtil.GlobalLuaState.Pop(1); return ret;
 		}
 		return default(RET);
 	}
@@ -253,7 +255,7 @@ public class UniLuaCSharpModule{
 		PushArg<T2>(t2);
 		PushArg<T3>(t3);
 		if( PCall(3,1) ){
-			return GetReturn<RET>();
+			RET ret = GetReturn<RET>(); UniLuaUtil.GlobalLuaState.Pop(1); return ret;
 		}
 		return default(RET);
 	}

@@ -2,7 +2,7 @@ using Platforms;
 using Platforms.SdkWrapper;
 
 /// <summary>
-/// The platform SDK the game signs in and pays through. Without a platform SDK in the build it is
+/// The platform SDK the game signs in and pays through: the wrapper the channel config names, else
 /// the NullSdkWrapper of the debug platform: the game's own login screen, payments as GM recharge.
 /// </summary>
 public static class PlatformSdkMain
@@ -15,7 +15,11 @@ public static class PlatformSdkMain
 		{
 			if (null == ms_Sdk)
 			{
-				ms_Sdk = new NullSdkWrapper(PlatformsID.Null_Debug);
+				// The channel setting platform_sdk names the wrapper class, e.g. platform_sdk=QuickSdkWrapper.
+				System.Type type = System.Type.GetType("Platforms.SdkWrapper." + ChannelConfig1.GetValue("platform_sdk"));
+				ms_Sdk = (null != type && type.IsSubclassOf(typeof(IPlatformSdkWrapper)))
+					? (IPlatformSdkWrapper)System.Activator.CreateInstance(type)
+					: new NullSdkWrapper(PlatformsID.Null_Debug);
 			}
 			return ms_Sdk;
 		}

@@ -24,7 +24,7 @@ public class QuickSdkCallbackComponent : MonoBehaviour, ISDKListener
         }
         else
         {
-            QuickSdkWrapper.Me.login(Platforms.SdkWrapper.LoginMethod.LoginMethod_0);
+            QuickSdkWrapper.Me.login(Platforms.LoginMethod.LoginMethod_0);
         }
     }
 
@@ -59,7 +59,7 @@ public class QuickSdkCallbackComponent : MonoBehaviour, ISDKListener
         else
         {
             Debug.Log("login failed after logout: " + message);
-            QuickSdkWrapper.Me.login(Platforms.SdkWrapper.LoginMethod.LoginMethod_0);
+            QuickSdkWrapper.Me.login(Platforms.LoginMethod.LoginMethod_0);
         }
 
     }

@@ -168,6 +168,6 @@ public class OperateEquipSubPanel_Strength : SubPanelBase
 
         RequestStrengthenClientCmd data = new RequestStrengthenClientCmd();
         data.item_thisid = currItem.ItemThisID;
-        GF_SublimeCS2PBC_Messages.Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, 37, data);
+        Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, 37, data);
     }
 }

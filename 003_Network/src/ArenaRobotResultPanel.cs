@@ -208,7 +208,7 @@ public class ArenaRobotResultPanel : PanelBase
     void ResetPlayerTexture()
     {
         MainPlayerBaseComponent playerBase = EntityManager.Me.GetPlayerComponent<MainPlayerBaseComponent>();
-        Shared.Role role = playerBase.GetValueT<Shared.Role>("Role", Shared.Role.Role_Warrior);
+        Role role = playerBase.GetValueT<Role>("Role", Role.Role_Warrior);
 
         NGUIX_UITextureHolder backHolder = CoreUtility.findGameObjectComponent<NGUIX_UITextureHolder>(gameObject, "BackTexture");
         if (null != backHolder)

@@ -415,14 +415,14 @@ public class EntityEffectComponent : EntityComponent
         if (HasEntityState(EntityStateIndex.ES_DEAD))
         {
             TriggerEvent((int)EntityEvent.OnPlayDeathAnimation, null);
-            if (EntityUtil.HasMoveFlag(this, stMoveFlag.beat_back))
+            if (EntityUtil.HasMoveFlag(this, (uint)MoveFlag.MF_BeatBack))
             {
                 TriggerEvent((int)EntityEvent.DelayActiveMoveSync, MoveNetType.MoveNetType_BeatBack);
             }
         }
         else
         {
-            if (EntityUtil.HasMoveFlag(this, stMoveFlag.beat_back))
+            if (EntityUtil.HasMoveFlag(this, (uint)MoveFlag.MF_BeatBack))
             {
                 TriggerEvent((int)EntityEvent.DelayActiveMoveSync, MoveNetType.MoveNetType_BeatBack);
             }

@@ -7,11 +7,11 @@ public class DragonSoulData
     public const int DRAGON_SOUL_STONE_COUNT = 4;
 
     public ushort this_id;
-    public int base_id;
+    public ushort base_id;
     public bool is_active;
     public float translate_time;
     public ushort level;
-    public uint quality;
+    public ushort quality;
     public uint cur_exp;
     public uint need_exp;
     public uint cur_quality_exp;
@@ -23,9 +23,9 @@ public class DragonSoulData
     public int life_add;
     public uint speed;
     public uint power;
-    public uint attack_bean_num;
-    public uint hp_bean_num;
-    public uint speed_bean_num;
+    public int attack_bean_num;
+    public int hp_bean_num;
+    public int speed_bean_num;
     public SkillKey translate_skill = new SkillKey();
     public SkillKey end_translate_skill = new SkillKey();
     public SkillKey big_skill = new SkillKey();
@@ -35,7 +35,7 @@ public class DragonSoulData
 
     public string QualityColor { get { return null != Entry ? Entry.QualityColor : ColorStringUtil.White; } }
 
-    public uint StarNum { get { return attack_bean_num + hp_bean_num + speed_bean_num; } }
+    public uint StarNum { get { return (uint)(attack_bean_num + hp_bean_num + speed_bean_num); } }
 
     public long TotalAttack { get { return attack + (long)attack_add; } }
 

@@ -5,9 +5,9 @@
 public class DragonSoulInfo
 {
     public ushort this_id;
-    public int base_id;
+    public ushort base_id;
     public ushort level;
-    public uint quality;
+    public ushort quality;
     public uint cur_exp;
     public uint cur_quality_exp;
     public uint cur_stone;
@@ -16,9 +16,9 @@ public class DragonSoulInfo
     public uint hp;
     public uint speed;
     public uint power;
-    public uint attack_bean_num;
-    public uint hp_bean_num;
-    public uint speed_bean_num;
+    public int attack_bean_num;
+    public int hp_bean_num;
+    public int speed_bean_num;
     public SkillKey translate_skill = new SkillKey();
     public SkillKey end_translate_skill = new SkillKey();
     public SkillKey big_skill = new SkillKey();
@@ -31,5 +31,5 @@ public class DragonSoulInfo
     /// <summary>
     /// Stars are the beans fed to attack, HP and speed.
     /// </summary>
-    public uint StarNum { get { return attack_bean_num + hp_bean_num + speed_bean_num; } }
+    public uint StarNum { get { return (uint)(attack_bean_num + hp_bean_num + speed_bean_num); } }
 }

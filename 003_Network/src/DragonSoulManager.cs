@@ -546,7 +546,7 @@ class DragonSoulManager : TSingleton<DragonSoulManager>
 			//获得玩家组件
 			if (MapFieldType.Rest == RunHandler.CurrentMapFieldType)
 			{
-				EntityBaseComponent entityBase = EntityManager.Me.GetPlayerComponent<MainPlayerBaseComponent>();
+				EntityComponent entityBase = EntityManager.Me.GetPlayerComponent<MainPlayerBaseComponent>();
 				// 等级
 				var level = entityBase.GetValueT<uint>("Level", 0);
 			}

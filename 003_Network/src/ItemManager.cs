@@ -181,7 +181,7 @@ public class ItemManager : TSingleton<ItemManager>
         return first;
     }
 
-    public uint GetItemCount(uint baseId, PackageSubType packageType)
+    public uint GetItemCount(uint baseId, PackageSubType packageType = PackageSubType.PackageSubType_Common)
     {
         uint count = 0;
         foreach (ClientItemData item in m_Items.Values)
@@ -189,6 +189,22 @@ public class ItemManager : TSingleton<ItemManager>
             if (item.ItemBaseID == baseId && item.GetPackageSubType() == packageType)
             {
                 count += item.GetItemNum();
+            }
+        }
+        return count;
+    }
+
+    /// <summary>
+    /// How many grids of the package hold an item.
+    /// </summary>
+    public uint GetItemCount(PackageSubType packageType)
+    {
+        uint count = 0;
+        foreach (ClientItemData item in m_Items.Values)
+        {
+            if (item.GetPackageSubType() == packageType)
+            {
+                ++count;
             }
         }
         return count;

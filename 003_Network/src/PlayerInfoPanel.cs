@@ -67,18 +67,18 @@ public class PlayerInfoPanel : PanelBase
         IsNeedShowPlayerCurrency = false;
 
         base.OnPanelAttach();
-        m_LeftBtnObj = gameObject.findGameObject("LeftBtn");
-        m_MiddleMsgList[0] = gameObject.findGameObject("MiddleBtn_0");
-        m_MiddleMsgList[1] = gameObject.findGameObject("MiddleBtn_1");
-        m_Middlelabels[0] = gameObject.findGameObjectComponent<UILabel>("MiddleLLabel");
-        m_Middlelabels[1] = gameObject.findGameObjectComponent<UILabel>("MiddleRLabel");
-        m_OnlineObj = gameObject.findGameObject("OnlineInfo");
-        m_OfflineObj = gameObject.findGameObject("OfflineTips");
-        m_ButtonObj = gameObject.findGameObject("Button");
+        m_LeftBtnObj = CoreUtility.findGameObject(gameObject, "LeftBtn");
+        m_MiddleMsgList[0] = CoreUtility.findGameObject(gameObject, "MiddleBtn_0");
+        m_MiddleMsgList[1] = CoreUtility.findGameObject(gameObject, "MiddleBtn_1");
+        m_Middlelabels[0] = CoreUtility.findGameObjectComponent<UILabel>(gameObject, "MiddleLLabel");
+        m_Middlelabels[1] = CoreUtility.findGameObjectComponent<UILabel>(gameObject, "MiddleRLabel");
+        m_OnlineObj = CoreUtility.findGameObject(gameObject, "OnlineInfo");
+        m_OfflineObj = CoreUtility.findGameObject(gameObject, "OfflineTips");
+        m_ButtonObj = CoreUtility.findGameObject(gameObject, "Button");
 
         for (int i = 0; i < 6;i++ )
         {
-            UIItemGrid itemGrid = CoreUtility.AttachUniqueComponent<UIItemGrid>(m_OnlineObj.findGameObject("EquipBag_" + i));
+            UIItemGrid itemGrid = CoreUtility.AttachUniqueComponent<UIItemGrid>(CoreUtility.findGameObject(m_OnlineObj, "EquipBag_" + i));
             if (itemGrid)
             {
                 itemGrid.CopyFromAgent();
@@ -191,7 +191,7 @@ public class PlayerInfoPanel : PanelBase
 
         string FriendButtonName = m_IsMyFriend ? Localization.Get("Text_DelFriend") : Localization.Get("ChatWhisper_AddFriend");
 
-        UILabel label = gameObject.findGameObjectComponent<UILabel>("RightLabel");
+        UILabel label = CoreUtility.findGameObjectComponent<UILabel>(gameObject, "RightLabel");
         if (null != label)
         {
             label.text = FriendButtonName;
@@ -251,7 +251,7 @@ public class PlayerInfoPanel : PanelBase
             }
 		}
         // 设置职业头像
-        var WatchPlayerRoleIcon = gameObject.findGameObjectComponent<UISprite>("RoleIcon");
+        var WatchPlayerRoleIcon = CoreUtility.findGameObjectComponent<UISprite>(gameObject, "RoleIcon");
         // Any other value, including 0, becomes 2 so m_RoleIconBig stays in range.
         if (Role > 2 || Role < 1)
             Role = 2;
@@ -368,7 +368,7 @@ public class PlayerInfoPanel : PanelBase
     /// <summary>
     /// 查看玩家协议
     /// </summary>
-    public void CheckPlayerInfo(uint playerId, CheckInfoFrom check, List<CheckInfoData> list)
+    public void CheckPlayerInfo(uint playerId, CheckInfoFrom check, List<CheckInfoData> list = null)
     {
         // The list is kept now and used when the reply arrives.
         m_CheckFrom = check;

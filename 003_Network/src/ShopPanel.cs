@@ -198,7 +198,7 @@ class ShopPanel : PanelBase
         cmd.shop_id = (ushort)CurrentShopId;
         cmd.goods_id = result;
         cmd.item_num = 1;
-        Shop shop = RCD.Shop(cmd.shop_id, cmd.goods_id);
+        Shop shop = RCD.Shop(cmd.shop_id, (ushort)cmd.goods_id);
         if (shop != null)
         {
             MoneyKind buyMoneyKind = MoneyKind.MoneyKind_Normal;

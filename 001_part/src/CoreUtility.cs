@@ -10,7 +10,7 @@ public static class CoreUtility
 	/// <summary>
 	/// Returns the T on obj, adding one only when there is none.
 	/// </summary>
-	public static T AttachUniqueComponent<T>(GameObject obj) where T : Component
+	public static T AttachUniqueComponent<T>(this GameObject obj) where T : Component
 	{
 		T comp = obj.GetComponent<T>();
 		if (null == comp)
@@ -160,7 +160,7 @@ public static class CoreUtility
 		trans.parent = parent;
 	}
 
-	public static void clearLocalTransform(Transform trans)
+	public static void clearLocalTransform(this Transform trans)
 	{
 		trans.localPosition = Vector3.zero;
 		trans.localRotation = Quaternion.identity;

@@ -272,9 +272,9 @@ public class JsonObject
         return null;
     }
 
-    public object GetField<T>(string field) where T : struct
+    public T GetField<T>(string field) where T : struct
     {
-        return GetField(field, typeof(T));
+        return (T)GetField(field, typeof(T));
     }
 
     /// <summary>

@@ -21,6 +21,22 @@ public class LoginHandler : StateHandler
 	Vector3 m_LoginRolePos = Vector3.zero;
 	public SelectPlayerData m_LoginPlayerData = null;
 	
+	/// <summary>
+	/// Drops the game connection.
+	/// </summary>
+	public void FreeConn()
+	{
+		NetworkManager.Me.Disconnect();
+	}
+
+	/// <summary>
+	/// Delivers a named login event to the components of the login state.
+	/// </summary>
+	public void TriggerEvent(string eventName, object arg)
+	{
+		gameObject.SendMessage(eventName, arg, SendMessageOptions.DontRequireReceiver);
+	}
+
 	void clearRoleData()
 	{
 		m_LoginMapID = 0;

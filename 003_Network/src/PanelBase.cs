@@ -1006,7 +1006,7 @@ public class PanelBase
     /// <summary>
     /// 显示noticedialog。
     /// </summary>
-    public static void ShowMessageBox(string title, string message, NoticeDelegate onOk, NoticeDelegate onCancel)
+    public static void ShowMessageBox(string title, string message, NoticeDelegate onOk, NoticeDelegate onCancel = null)
     {
         if (NoticeDialogPanel.Me)
         {

@@ -25,8 +25,8 @@ public static class PlatformSdkMain
 		}
 	}
 
-	public static void pay(string orderId, uint productId)
+	public static void pay(long orderId, uint productId)
 	{
-		Sdk.pay(orderId, productId);
+		Sdk.pay(orderId.ToString(), productId);
 	}
 }

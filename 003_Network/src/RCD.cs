@@ -137,6 +137,31 @@ public static partial class RCD
         return SelectTopList<TFIELD, RECORD>(field, fieldName, string.Empty);
     }
 
+    /// <summary>
+    /// The first record, in table order, whose field fieldName equals field.
+    /// </summary>
+    public static RECORD SelectTopList<TFIELD, RECORD>(TFIELD field, string fieldName, string rcd_name) where RECORD : class
+    {
+        System.Collections.IEnumerable records = get_record(typeof(RECORD), rcd_name) as System.Collections.IEnumerable;
+        if (records is System.Collections.IDictionary)
+        {
+            records = ((System.Collections.IDictionary)records).Values;
+        }
+        System.Reflection.FieldInfo info = typeof(RECORD).GetField(fieldName);
+        if (records == null || info == null)
+        {
+            return null;
+        }
+        foreach (object record in records)
+        {
+            if (object.Equals(info.GetValue(record), field))
+            {
+                return (RECORD)record;
+            }
+        }
+        return null;
+    }
+
     public static ICollection<RECORD> SelectAll<RECORD>(string rcd_name, string where, string order)
     {
         return null;

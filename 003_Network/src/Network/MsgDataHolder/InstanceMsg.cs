@@ -433,8 +433,7 @@ namespace Network.MsgDataHolder
 
             if (ArenaPanel.Me != null)
             {
-                // left_times is passed to the arena screen as an int.
-                ArenaPanel.Me.OnRetTodayAncientFieldInfo((int)cmd.left_times);
+                ArenaPanel.Me.OnRetTodayAncientFieldInfo(cmd.left_times);
             }
         }
 

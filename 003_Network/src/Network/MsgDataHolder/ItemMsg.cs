@@ -84,7 +84,7 @@ namespace Network.MsgDataHolder
             // still leads to a PlaySound call, with an empty name.
             if (item.GetPackageSubType() == PackageSubType.PackageSubType_Common)
             {
-                SoundClipEntry se = RCD.SoundClipEntry((uint)SoundData.DefSoundID.Item);
+                SoundClipEntry se = RCD.SoundClipEntry((int)SoundData.DefSoundID.Item);
                 string strSound = se != null ? se.Name : "";
                 SoundUtil.PlaySound(strSound);
             }
@@ -144,7 +144,7 @@ namespace Network.MsgDataHolder
                 // check.
                 if (RCD.ItemDataEntry(cmd.base_id).Type == (uint)UtilItemDefine.ItemType.ITM_SPEAKER)
                 {
-                    SoundClipEntry se = RCD.SoundClipEntry((uint)SoundData.DefSoundID.UseBugle);
+                    SoundClipEntry se = RCD.SoundClipEntry((int)SoundData.DefSoundID.UseBugle);
                     string strSound = se != null ? se.Name : "";
                     SoundUtil.PlaySound(strSound);
                 }

@@ -73,11 +73,14 @@ namespace Platforms.SdkWrapper
 {
 public class QuickSdkWrapper : IPlatformSdkWrapper
 {
+    public static QuickSdkWrapper Me;
+
     public override int PlatformID
     { get { return (int)PlatformsID.QuickSdk; } }
 
     public override void initSdk()
     {
+        Me = this;
         QuickSdkCallbackComponent callback = CoreUtility.AttachUniqueComponent<QuickSdkCallbackComponent>(MainObject.Me.gameObject);
         QuickSDK.getInstance().setListener(callback);
         QuickSDK.getInstance().init();

@@ -528,7 +528,7 @@ internal class UIItemGrid : MonoBehaviour
 
             if (IntensifyValue != 0)
             {
-                UISprite Frame = Intensify.gameObject.findGameObjectComponent<UISprite>("StrenghFrame");
+                UISprite Frame = CoreUtility.findGameObjectComponent<UISprite>(Intensify.gameObject, "StrenghFrame");
                 if (null != Frame)
                 {
                     Frame.spriteName = GetStrenghFrameName(item.ClientData.Quality);

@@ -7,7 +7,7 @@ public class DragonSoulData
     public const int DRAGON_SOUL_STONE_COUNT = 4;
 
     public ushort this_id;
-    public int base_id;
+    public ushort base_id;
     public bool is_active;
     public float translate_time;
     public ushort level;

@@ -252,7 +252,7 @@ class DragonSoulManager : TSingleton<DragonSoulManager>
 
 		var dsEntry = RCD.DragonSoulEntry(info.base_id);
 
-		ds.base_id = info.base_id;
+		ds.base_id = (ushort)info.base_id;
 		// The server sends milliseconds, for example 1500 becomes 1.5 seconds.
 		ds.translate_time = (float)info.translate_time * 0.001f;
 		ds.level = info.level;
@@ -546,7 +546,7 @@ class DragonSoulManager : TSingleton<DragonSoulManager>
 			//获得玩家组件
 			if (MapFieldType.Rest == RunHandler.CurrentMapFieldType)
 			{
-				EntityBaseComponent entityBase = EntityManager.Me.GetPlayerComponent<MainPlayerBaseComponent>();
+				EntityBaseComponent entityBase = EntityManager.Me.GetPlayerComponent<EntityBaseComponent>();
 				// 等级
 				var level = entityBase.GetValueT<uint>("Level", 0);
 			}

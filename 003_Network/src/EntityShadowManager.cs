@@ -18,7 +18,7 @@ public class EntityShadowManager : FxSimpleTerrainDecal {
 		if (null == comp_entity)
 			return false;
 
-		if (comp_entity.HasEntityState((int)GameFramework.EntityStateType.State_Dead))
+		if (comp_entity.HasEntityState(EntityStateIndex.ES_DEAD))
 			return false;
 
 		SceneEntryType enType = EntityUtil.GetEntityType(id);

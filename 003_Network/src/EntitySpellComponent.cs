@@ -58,11 +58,11 @@ public class EntitySpellComponent : EntityComponent
 		m_compSubSkill = GetComponent<EntitySubSkillComponent> ();
 		m_compEffect = GetComponent<EntityEffectComponent> ();
 
-		RegisterEvent ((int)GameFramework.UtilEventType.EventCmd_AttackResultSkill, new UtilEventHandler (OnAttackResultSkillClientCmd));
-		RegisterEvent ((int)GameFramework.UtilEventType.EventCmd_RetAttackSkill, new UtilEventHandler (OnRetAttackSkillClientCmd));
-		RegisterEvent ((int)GameFramework.EntityEventType.Entity_Event_RecvCasterEffectStateSkill, new UtilEventHandler (OnCasterEffectStateSkillClientCmd));
+		RegisterEvent ((int)EntityEvent.OnAttackResultSkillClientCmd, new UtilEventHandler (OnAttackResultSkillClientCmd));
+		RegisterEvent ((int)EntityEvent.OnRetAttackSkillClientCmd, new UtilEventHandler (OnRetAttackSkillClientCmd));
+		RegisterEvent ((int)EntityEvent.OnCasterEffectStateSkillClientCmd, new UtilEventHandler (OnCasterEffectStateSkillClientCmd));
 		RegisterEvent ((int)EntityEvent.OnNewAttackSkillClientCmd, new UtilEventHandler (OnNewAttackSkillClientCmd));
-		RegisterEvent ((int)GameFramework.EntityEventType.Entity_Event_AnimationDeactive, new UtilEventHandler (OnAnimationDeactive));
+		RegisterEvent ((int)EntityEvent.OnAnimationDeactive, new UtilEventHandler (OnAnimationDeactive));
 	}
 
 	public override void OnShutDown ()
@@ -82,7 +82,7 @@ public class EntitySpellComponent : EntityComponent
 		{
 			m_SpellState.stepAnim = "";
 			_OpEventLayer(false);
-			TriggerEvent((int)GameFramework.UtilEventType.EventCmd_SpellEnd, m_SpellState.m_SkillHashKey.id);
+			TriggerEvent((int)EntityEvent.EntitySpellAnimDeactived, m_SpellState.m_SkillHashKey.id);
 		}
 	}
 
@@ -148,7 +148,7 @@ public class EntitySpellComponent : EntityComponent
 	private void ActiveExhibit()
 	{
 		// Dead entities and an empty step animation play nothing.
-		if(HasEntityState((int)GameFramework.EntityStateType.State_Dead))
+		if(HasEntityState(EntityStateIndex.ES_DEAD))
 			return;
 		
 		if(m_SpellState.stepAnim == "")
@@ -463,7 +463,7 @@ public class EntitySpellComponent : EntityComponent
 		ShowHurtText (cache.HurtType, target_id, cache.casterId, show_value);
 
 		//检查一下，如果剩余值为0了，有可能没收到动画结束，强制发送动画结束事件给目标实体
-		if(cache.HurtValue == 0 && entityBase.HasEntityState((int)GameFramework.EntityStateType.State_Hurt)){
+		if(cache.HurtValue == 0 && entityBase.HasEntityState(EntityStateIndex.ES_STIFF)){
 			entityBase.TriggerEvent(16, null);
 		}
 	}

@@ -53,7 +53,7 @@ public class GamePlayerDragonSoulComponent : EntityComponent
 				DragonSoulData dsData = TSingleton<DragonSoulManager>.Me.getDsDataByThisId(id);
 				if (null != dsData)
 				{
-					m_Souls.Add(new GameDragonSoul(dsData, null));
+					m_Souls.Add(new GameDragonSoul(dsData, default));
 				}
 			}
 		}

@@ -12,5 +12,6 @@ public class ItemLost
     public Vector3 XYZ
     {
         get { return pos.XYZ; }
+        set { pos.XYZ = value; }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 public class QuestLegend
 {
+    public const int TargetNum = (int)InstanceResultPanel.LegendConditionNum;
     public int id;//int类型，数值唯一
     public int Level;
     public string Name = "";

@@ -6,5 +6,12 @@ namespace GameLib.Maths.Shapes2D
     /// </summary>
     public struct Transform
     {
+        /// <summary>
+        /// Back to the default value, which is the identity placement.
+        /// </summary>
+        public void SetIdentity()
+        {
+            this = new Transform();
+        }
     }
 }

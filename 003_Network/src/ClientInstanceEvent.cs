@@ -1,10 +1,12 @@
 /// <summary>
 /// One event recorded by a client-run instance (see InstanceEventUtil), sent with
-/// FinishClientInstance. What param_1 to param_3 hold depends on EventType.
+/// FinishClientInstance. What param_1 to param_3 hold depends on EventType; clock is when it
+/// happened, in server seconds (GameInstance sets it).
 /// </summary>
-public struct ClientInstanceEvent
+public class ClientInstanceEvent
 {
     public ClientInstanceEventType EventType;
+    public uint clock;
     public SkillTarget caster;
     public SkillTarget target;
     public uint param_1;

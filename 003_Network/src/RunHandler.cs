@@ -187,7 +187,7 @@ class RunHandler : StateHandler
 
 		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent( GlobalEvent.RunHandler_Leave, null );
 		
-		EntityManager.Me.DestroyAllEntity();
+		EntityManager.Me.DestroyAllEntity(false);
 		
 		TSingleton<RepeatSoundManager>.Me.StopSound( LoopSoundType.SceneBackgrounMusic, true );
 		SceneEffectUtil.UnloadSceneEffect();

@@ -51,7 +51,7 @@ public class SD_Action_PlaySound : SD_Action_SoundBase
             return ;
         
         if (m_LoopPlay)
-            RepeatSoundManager.Me.StopSound(LoopSoundType.OperaLoopMusic, m_Mp3Name);
+            RepeatSoundManager.Me.StopSound(LoopSoundType.OperaLoopMusic, m_Mp3Name, true);
 
         // Background music is re-enabled after the opera loop stops, which undoes what start did.
         if (m_StopBackgroundMusic)

@@ -31,7 +31,7 @@ public class SDTimelineProto
         if (action is SD_Action_Entity_Create) // create sd npc
         {
             SD_Action_Entity_Create tmp = (SD_Action_Entity_Create)action;
-            EntityUtil.RequestLoadNpc((uint)tmp.EntityDisplayId, true, false);
+            EntityUtil.RequestLoadNpc((int)tmp.EntityDisplayId, true, false);
             return;
         }
 
@@ -68,13 +68,13 @@ public class SDTimelineProto
             else if (SceneEntryType.SceneEntry_NPC == tmp.m_EntryType
                 || SceneEntryType.SceneEntry_StoryNpc == tmp.m_EntryType)
             {
-                EntityUtil.RequestLoadNpc((uint)tmp.EntityDisplayId_forDebug, true, true);
+                EntityUtil.RequestLoadNpc((int)tmp.EntityDisplayId_forDebug, true, true);
             }
         }
         else if (action is SD_Action_Entity_AttachSceneNpc)
         {
             SD_Action_Entity_AttachSceneNpc tmp = (SD_Action_Entity_AttachSceneNpc)action;
-            EntityUtil.RequestLoadNpc((uint)tmp.EntityDisplayId, true, true);
+            EntityUtil.RequestLoadNpc((int)tmp.EntityDisplayId, true, true);
         }
     }
 

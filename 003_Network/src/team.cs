@@ -28,7 +28,7 @@ public static class group_define
     /// </summary>
     public static string getGroupItemModeStr(byte mode)
     {
-        if (mode > define_group_item_mode.GROUP_ITEM_MODE_MAX) mode = define_group_item_mode.GROUP_ITEM_MODE_MAX;
+        if (mode > (byte)GroupIncomeMode.GroupIncome_Max) mode = (byte)GroupIncomeMode.GroupIncome_Max;
         return mode_str[mode];
     }
 

@@ -91,7 +91,7 @@ namespace ServerScript
             NpcDef npc = new NpcDef();
             npc.id = npc_id;
             // The spawned NPC faces the way the owner faces.
-            npc.dir = ConfigUtil.EulerAngleToConfig(entityCmpt.GetFaceAngle());
+            npc.dir = ConfigUtil.EulerAngleToConfig(entityCmpt.transform.eulerAngles.y);
 
             SceneConfig scene_conf = TSingleton<NpcConfigManager>.Me.GetSceneConfig((int)RunHandler.CurrentMapId);
             if (scene_conf != null)

@@ -182,7 +182,7 @@ public class CreateSelectPanel : PanelBase
         }
 
         SelectPlayerData selectedData = TSingleton<LoginSystem>.Me.m_SelectPlayerList[m_selectCharIndex - 1];
-        ulong entityId = EntityUtil.MakeEntityID((uint)SceneEntryType.SceneEntry_UI, selectedData.charid);
+        ulong entityId = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_UI, selectedData.charid);
 
 		_DeleteSelectPlayer();
     }
@@ -360,7 +360,7 @@ public class CreateSelectPanel : PanelBase
         // Builds one preview index per role and sex. For a role value of 2 and a sex value of 1 it
         // gives 2 * 10 + 1 = 21. Pairs stay distinct while the sex value is below 10.
         uint entityIndex = index * 10 + sexidex;
-        m_createmodelid = EntityUtil.MakeEntityID((uint)SceneEntryType.SceneEntry_UI, entityIndex);
+        m_createmodelid = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_UI, entityIndex);
 
         //主角模型队列
         GameObject testObjUI = new GameObject("CreatePlayer");
@@ -412,7 +412,7 @@ public class CreateSelectPanel : PanelBase
 
         // The select preview uses the character id as its entity index, unlike the create
         // preview's role and sex index.
-        m_createmodelid = EntityUtil.MakeEntityID((uint)SceneEntryType.SceneEntry_UI, data.charid);
+        m_createmodelid = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_UI, data.charid);
 
         //主角模型队列
         GameObject testObjUI = new GameObject("CreatePlayer");

@@ -52,7 +52,7 @@ public class DragonSoulListPanel : PanelBase
             // The 3D preview scene is created from the first prefab and kept across scene loads;
             // OnEnable and OnDisable show and hide it and attach and detach its render texture.
             m_UIXDragonSoulListDemo = UnityEngine.Object.Instantiate(holder.m_Prefabs[0]).AddComponent<UIXDragonSoulListDemo>();
-            DontDestroyOnLoad(m_UIXDragonSoulListDemo.gameObject);
+            GameObject.DontDestroyOnLoad(m_UIXDragonSoulListDemo.gameObject);
             UISceneTargetTextureController ctr = m_UIXDragonSoulListDemo.BuildTargetTexture();
             if (ctr)
             {

@@ -4,6 +4,6 @@
 public class DragonSoulStoneProcedu
 {
     public int id;
-    public uint Cost;
+    public string Cost;
     public uint CostMoney;
 }

@@ -70,7 +70,7 @@ public class DragonSoulSubPanel_DragonProperty : SubPanelBase
 			return;
 		}
 		this.m_OldLevel = soul.level;
-		this.m_OldQuality = soul.quality;
+		this.m_OldQuality = (ushort)soul.quality;
 		base.gameObject.SetActive(true);
 		this.m_CurrSoulId = soul.this_id;
 		this.SetProperty(soul);
@@ -112,7 +112,7 @@ public class DragonSoulSubPanel_DragonProperty : SubPanelBase
 	private void SetProgressGroup(DragonSoulData soul)
 	{
 		GameObject progressGroup = CoreUtility.findGameObject(base.gameObject, "ProgressGroup");
-		int beans = soul.attack_bean_num;
+		int beans = (int)soul.attack_bean_num;
 		GameObject damageProgress = CoreUtility.findGameObject(progressGroup, "Damage_progress");
 		// Each row has ten sprites, Sprite_1 to Sprite_10. A count of 4 lights four; 10 or more
 		// lights all; 0 or less lights none.
@@ -128,7 +128,7 @@ public class DragonSoulSubPanel_DragonProperty : SubPanelBase
 				star.spriteName = "star_s_02";
 			}
 		}
-		beans = soul.hp_bean_num;
+		beans = (int)soul.hp_bean_num;
 		GameObject existProgress = CoreUtility.findGameObject(progressGroup, "Exist_progress");
 		for (int j = 1; j <= 10; j++)
 		{
@@ -142,7 +142,7 @@ public class DragonSoulSubPanel_DragonProperty : SubPanelBase
 				star.spriteName = "star_s_02";
 			}
 		}
-		beans = soul.speed_bean_num;
+		beans = (int)soul.speed_bean_num;
 		GameObject speedProgress = CoreUtility.findGameObject(progressGroup, "Speed_progress");
 		for (int k = 1; k <= 10; k++)
 		{

@@ -120,7 +120,7 @@ public class EquipDragonsoulPanel : PanelBase
         cmd.id = currentDragonsoulId;
 
         Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, (byte)dragon_soul_command.EQUIP_DRAGON_SOUL_CLIENTCMD_S, cmd);
-        SoundClipEntry soundCmdEntry = RCD.SoundClipEntry((uint)Soundclip.L_EquipmentEquip);
+        SoundClipEntry soundCmdEntry = RCD.SoundClipEntry((int)Soundclip.L_EquipmentEquip);
         string soundName = null != soundCmdEntry ? soundCmdEntry.Name : "";
         SoundUtil.PlaySound(soundName);
         ClosePanel();

@@ -315,7 +315,7 @@ using System.Collections.Generic;
             }
 
             InstanceUtil.RequestIntoInstance(SelectInstanceId);
-            SoundClipEntry soundCmdEntry = RCD.SoundClipEntry((uint)Soundclip.L_BtnClick1);
+            SoundClipEntry soundCmdEntry = RCD.SoundClipEntry((int)Soundclip.L_BtnClick1);
             string soundName = null != soundCmdEntry ? soundCmdEntry.Name : "";
             SoundUtil.PlaySound(soundName);
 

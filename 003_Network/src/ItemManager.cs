@@ -194,6 +194,19 @@ public class ItemManager : TSingleton<ItemManager>
         return count;
     }
 
+    public uint GetItemCount(PackageSubType packageType)
+    {
+        uint count = 0;
+        foreach (ClientItemData item in m_Items.Values)
+        {
+            if (item.GetPackageSubType() == packageType)
+            {
+                count += item.GetItemNum();
+            }
+        }
+        return count;
+    }
+
     public Dictionary<uint, ClientItemData> GetClientItemDataByPackageType(PackageSubType packageType)
     {
         Dictionary<uint, ClientItemData> result = new Dictionary<uint, ClientItemData>();

@@ -911,14 +911,14 @@ public class NewPlayerGuidePanel : PanelBase
 		TweenScale com_ts                       = m_IconBirthController.GetComponent<TweenScale>();
 		if (com_ts)
 		{
-			DestroyImmediate(com_ts);
+			GameObject.DestroyImmediate(com_ts);
 			com_ts                              = null;
 		}
 		
 		TweenAlpha com_ta                       = m_IconBirthController.GetComponent<TweenAlpha>();
 		if (com_ta)
 		{
-			DestroyImmediate(com_ta);
+			GameObject.DestroyImmediate(com_ta);
 			com_ta                              = null;
 		}
 
@@ -945,7 +945,7 @@ public class NewPlayerGuidePanel : PanelBase
 				TweenScale InCom_ts             = m_IconBirthController.GetComponent<TweenScale>();
 				if (InCom_ts)
 				{
-					DestroyImmediate(InCom_ts);
+					GameObject.DestroyImmediate(InCom_ts);
 					InCom_ts                    = null;
 				}
 				m_IconBirthController.SetActive(false);

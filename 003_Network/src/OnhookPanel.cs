@@ -168,7 +168,7 @@ public class OnhookPanel : PanelBase
 
         // The card grid always shows the live bag count of item 1000, the same item used as the
         // speed-up card.
-        uint curCnt = TSingleton<ItemManager>.Me.GetItemCount(1000);
+        uint curCnt = TSingleton<ItemManager>.Me.GetItemCount(1000, PackageSubType.PackageSubType_Common);
         UILabel label = CoreUtility.findGameObjectComponent<UILabel>(m_CardGridObj, "Count");
         if (null != label)
         {
@@ -279,7 +279,7 @@ public class OnhookPanel : PanelBase
 
     void UseOnhookCard()
     {
-        uint curCnt = TSingleton<ItemManager>.Me.GetItemCount(1000);
+        uint curCnt = TSingleton<ItemManager>.Me.GetItemCount(1000, PackageSubType.PackageSubType_Common);
         // The count is unsigned, so this only catches zero. The player is pointed to where the
         // card item can be obtained.
         if (curCnt <= 0)

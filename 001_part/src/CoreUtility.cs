@@ -57,7 +57,7 @@ public static class CoreUtility
 		return root.Find(path.Replace('.', '/'));
 	}
 
-	public static GameObject findGameObject(GameObject root, string name)
+	public static GameObject findGameObject(this GameObject root, string name)
 	{
 		if (null == root)
 		{
@@ -77,7 +77,7 @@ public static class CoreUtility
 		return (null == t) ? null : t.gameObject;
 	}
 
-	public static T findGameObjectComponent<T>(GameObject root, string name) where T : Component
+	public static T findGameObjectComponent<T>(this GameObject root, string name) where T : Component
 	{
 		GameObject go = findGameObject(root, name);
 		return (null == go) ? null : go.GetComponent<T>();

@@ -6,8 +6,8 @@ using Network;
 public class Arena3v3PlayerInfo
 {
     public byte[] name = new byte[type_define.MAX_NAMESIZE];
-    public byte icon;
-    public ushort level;
+    public uint icon;
+    public uint level;
     public uint power;
 
     public string name_str

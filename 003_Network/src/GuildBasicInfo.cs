@@ -7,6 +7,7 @@ public class GuildBasicInfo
     public byte[] name = new byte[type_define.MAX_NAMESIZE];
     public byte[] leaderName = new byte[type_define.MAX_NAMESIZE];
     public byte icon;
+    public byte open_flag;
     public uint level;
     public uint exp;
     public uint money;

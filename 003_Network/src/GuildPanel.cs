@@ -20,7 +20,7 @@ class GuildPanel : PanelBase
         ShowPanelType_NoGuild,
     }
 
-    public RetGuildInstanceCountCmd guildInsCount = null;
+    public RetGuildInstanceCountCmd guildInsCount;
     public GuildInfoClientCmd myGuildInfo = null;
     public RetGuildRequestListCmd guildRequistInfo = null;
     public RetGuildLogCmd guildLogInfo = null;

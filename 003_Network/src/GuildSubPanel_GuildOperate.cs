@@ -153,7 +153,7 @@ public class GuildSubPanel_GuildOperate : SubPanelBase
         GameObject applyTipObj = CoreUtility.findGameObject(base.gameObject, "ApplyNumBg");
         // The badge appears only when the player passes the SubLeader power check and at least one
         // request is pending.
-        if (GuildPanel.Me.GuildPowerCheck(GuildMemberJob.GuildMemberJob_SubLeader) && GuildPanel.Me.HaveApply)
+        if (GuildPanel.Me.GuildPowerCheck(GuildMemberJob.GuildMemberJob_SubLeader, null) && GuildPanel.Me.HaveApply)
         {
             applyTipObj.SetActive(true);
         }

@@ -191,7 +191,7 @@ public class GuildSubPanel_HaveGuild : SubPanelBase
         // pid.
         CoreUtility.AttachUniqueComponent<NGUIX_UIUserData>(memberObj).ObjectValue = info;
         GuildPanel.SetIconAndLevel(memberObj, info.role, info.level);
-        byte index = info.job;
+        byte index = (byte)info.job;
         // An out-of-range job (0 or above 4) is shown as 4. This keeps the m_GuildJobLocal index
         // in bounds.
         if ((index > 4) || (index <= 0))

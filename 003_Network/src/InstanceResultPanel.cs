@@ -463,7 +463,7 @@ public class InstanceResultPanel : PanelBase
 			0.15f,
 			() =>
 			{
-				SoundClipEntry list = RCD.SoundClipEntry((int)ESoundList.UIInsResultStar1);
+				SoundClipEntry list = RCD.SoundClipEntry((int)Soundclip.UIInsResultStar1);
 				string name = null != list ? list.Name : "";
 				SoundUtil.PlaySound(name);
 			},
@@ -601,7 +601,7 @@ public class InstanceResultPanel : PanelBase
             0.15f,
             () =>
             {
-                SoundClipEntry list = RCD.SoundClipEntry((int)ESoundList.UIInsResultStar1);
+                SoundClipEntry list = RCD.SoundClipEntry((int)Soundclip.UIInsResultStar1);
                 string name = null != list ? list.Name : "";
                 SoundUtil.PlaySound(name);
             },

@@ -48,7 +48,7 @@ public class MulInsSubPanel_InstanceBuff : SubPanelBase
         for (int i = 0, count = m_InsBuffIdList.Count; i < count; i++)
         {
             GameObject _gridObj = NGUITools.AddChild(m_BuffParentObj, m_BuffGridObj);
-            SkillStatusEntry _statusEntry = RCD.SkillStatusEntry(m_InsBuffIdList[i].id);
+            SkillStatusEntry _statusEntry = RCD.SkillStatusEntry(m_InsBuffIdList[i].id, m_InsBuffIdList[i].level);
             if (_statusEntry != null && null != _gridObj)
             {
                 _gridObj.SetActive(true);
@@ -71,10 +71,10 @@ public class MulInsSubPanel_InstanceBuff : SubPanelBase
         uint _playerBuff1 = SkillStatusUtil.GatherElementValueInStatusList(m_PlayerBuffList, SkillStatusElementEnum.SkillStatusElement_0029);
         // Indices 0 and 1 are read without a count check, so the instance's SelectBuff list needs
         // at least two entries with status entries.
-        SkillStatusEntry _entry = RCD.SkillStatusEntry(m_InsBuffIdList[0].id);
+        SkillStatusEntry _entry = RCD.SkillStatusEntry(m_InsBuffIdList[0].id, m_InsBuffIdList[0].level);
         string _percent = _entry.StatusElements[0].space == 0 ? "%" : string.Empty;
         UIControlUtil.SetLabelText(gameObject, "CurBuff_0", _entry.BuffDesName + _playerBuff0.ToString() + _percent);
-        _entry = RCD.SkillStatusEntry(m_InsBuffIdList[1].id);
+        _entry = RCD.SkillStatusEntry(m_InsBuffIdList[1].id, m_InsBuffIdList[1].level);
         _percent = _entry.StatusElements[0].space == 0 ? "%" : string.Empty;
         UIControlUtil.SetLabelText(gameObject, "CurBuff_1", _entry.BuffDesName + _playerBuff1.ToString() + _percent);
 

@@ -119,7 +119,7 @@ public class OperaSubtitlePanel : PanelBase
 
         bool mIsOpenFunction = false;
 
-        NpcTalkContent npcTalkContent = RCD.NpcTalkContent(npcStorySayingComponent.m_TalkContentId);
+        NpcTalkContent npcTalkContent = RCD.NpcTalkContent((uint)npcStorySayingComponent.m_TalkContentId);
         if (null != npcTalkContent)
         {
             if (!string.IsNullOrEmpty(npcTalkContent.FunctionMessage) && !isSkipTimeLine && MainPlayerLevel >= npcTalkContent.FunctionLevel) 

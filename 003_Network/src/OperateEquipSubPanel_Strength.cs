@@ -68,7 +68,7 @@ public class OperateEquipSubPanel_Strength : SubPanelBase
     {
         // No row for the next level means the item is at its cap. The button is hidden and the
         // preview keeps the current values.
-        uint nextStrengLevel = item.ServerData.StrengLevel + 1;
+        uint nextStrengLevel = (uint)item.ServerData.StrengLevel + 1;
         EquipStrengthen strengthen = RCD.EquipStrengthen(nextStrengLevel);
         if (strengthen == null)
         {

@@ -717,7 +717,7 @@ public class RankListPanel : PanelBase
 				{
 					// The position is 1-based; for example, the third entry gives rank 3. It is
 					// narrowed to SByte, which holds values up to 127.
-					myRankData.rank = (SByte)(i + 1);
+					myRankData.rank = (uint)(SByte)(i + 1);
 					myRankData.myData = m_GuildAllmemberData[i];
 				}
 			}

@@ -6,6 +6,9 @@ using Network;
 public class ShadowRankInfo
 {
     public uint m_rank;
+    // A real player's char id, or 0 for a robot of the shadow table, whose row is m_table_id.
+    public uint m_char_id;
+    public uint m_table_id;
     public byte[] m_name = new byte[type_define.MAX_NAMESIZE];
     public uint m_icon;
     public uint m_level;

@@ -8,4 +8,5 @@ public enum SkillReleaseType
 	SkillReleaseType_Grid,
 	SkillReleaseType_Passive,
 	SkillReleaseType_Front,
+	Skill_PreTouch,
 }

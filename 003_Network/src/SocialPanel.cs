@@ -340,7 +340,7 @@ public class SocialPanel : PanelBase {
         TSingleton<MailDataManager>.Me.AddNewMail(notice_cmd.data);
 
         if (null != HUDPanel.Me) HUDPanel.Me.EnableFunctionIconFlag("SocialPanel", true);
-        SoundClipEntry record = RCD.SoundClipEntry((int)EN_SoundEvent.SND_EVNT_NEW_MAIL);
+        SoundClipEntry record = RCD.SoundClipEntry((int)Soundclip.SND_EVNT_NEW_MAIL);
         string name = null != record ? record.Name : "";
         SoundUtil.PlaySound(name);
 

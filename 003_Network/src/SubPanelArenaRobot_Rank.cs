@@ -199,7 +199,7 @@ public class SubPanelArenaRobot_Rank : SubPanelBase
         // locally from the cached rank info.
         if (userData.BoolValue)
         {
-            PlayerInfoPanel.Me.CheckPlayerInfo((uint)(userData.IntValue), CheckInfoFrom.CkeckInfo_FromNormal);
+            PlayerInfoPanel.Me.CheckPlayerInfo((uint)(userData.IntValue), CheckInfoFrom.CkeckInfo_FromNormal, null);
         }
         else
         {

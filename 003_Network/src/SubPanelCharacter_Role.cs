@@ -778,7 +778,7 @@ public class SubPanelCharacter_Role : SubPanelBase
                     return;
                 }
                 RequestBuySomePackagesClientCmd cmd = new RequestBuySomePackagesClientCmd();
-                Network.Message.SendCommand(ClientCmdFirstNumber.SHOP_CLIENTCMD, (byte)RequestBuySomePackagesCmd.Command, cmd);
+                Network.Message.SendCommand(ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.REQUEST_BUY_SOME_PACKAGES_CLIENTCMD_C, cmd);
             }, null);
         }
         else

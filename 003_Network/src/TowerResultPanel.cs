@@ -518,7 +518,7 @@ public class TowerResultPanel : PanelBase
         }
         TSingletonX<UtilGlobalTimer>.Me.AddOnceTimer(0.15f, () =>
         {
-            SoundClipEntry soundEntry = RCD.SoundClipEntry((int)ESoundCollect.ResultStar);
+            SoundClipEntry soundEntry = RCD.SoundClipEntry((int)Soundclip.UIInsResultStar1);
             // If the sound entry is missing, an empty name is passed.
             string soundName = soundEntry != null ? soundEntry.Name : "";
             SoundUtil.PlaySound(soundName);

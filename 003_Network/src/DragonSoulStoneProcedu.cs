@@ -4,6 +4,6 @@
 public class DragonSoulStoneProcedu
 {
     public int id;
-    public string Cost;
+    public string Cost = "";
     public uint CostMoney;
 }

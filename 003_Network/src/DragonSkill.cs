@@ -8,18 +8,29 @@ public class DragonSkill
     public ushort Type;
     public string Image = "";
     public uint CostSkillPoint;
-    public string Skills = "";
+    /// <summary>
+    /// The skill id this dragon skill casts for a soul of group 1 to 4.
+    /// </summary>
+    public ushort SkillId1;
+    public ushort SkillId2;
+    public ushort SkillId3;
+    public ushort SkillId4;
 
     /// <summary>
-    /// The skill id this dragon skill casts for a soul group: Skills holds ';'-separated ids, group 1
-    /// first. 0 when the group has none.
+    /// The skill id for the soul's group; 0 for any other group.
     /// </summary>
     public ushort this[ushort group]
     {
         get
         {
-            uint[] ids = CoreStringTools.StringToUInts(Skills, ';');
-            return group >= 1 && group <= ids.Length ? (ushort)ids[group - 1] : (ushort)0;
+            switch (group)
+            {
+                case 1: return SkillId1;
+                case 2: return SkillId2;
+                case 3: return SkillId3;
+                case 4: return SkillId4;
+            }
+            return 0;
         }
     }
 }

@@ -8,23 +8,27 @@ public class DragonSkill
     public ushort Type;
     public string Image = "";
     public uint CostSkillPoint;
-    public ushort Skill1;
-    public ushort Skill2;
-    public ushort Skill3;
+    /// <summary>
+    /// The skill id this dragon skill casts for a soul of group 1 to 4.
+    /// </summary>
+    public ushort SkillId1;
+    public ushort SkillId2;
+    public ushort SkillId3;
+    public ushort SkillId4;
 
     /// <summary>
-    /// The skill id this row gives for index 1 to 3 (a dragon soul's group or a skill slot); 0 for
-    /// any other index.
+    /// The skill id for the soul's group; 0 for any other group.
     /// </summary>
-    public ushort this[ushort index]
+    public ushort this[ushort group]
     {
         get
         {
-            switch (index)
+            switch (group)
             {
-                case 1: return Skill1;
-                case 2: return Skill2;
-                case 3: return Skill3;
+                case 1: return SkillId1;
+                case 2: return SkillId2;
+                case 3: return SkillId3;
+                case 4: return SkillId4;
             }
             return 0;
         }

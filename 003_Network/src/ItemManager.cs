@@ -181,7 +181,7 @@ public class ItemManager : TSingleton<ItemManager>
         return first;
     }
 
-    public uint GetItemCount(uint baseId, PackageSubType packageType = PackageSubType.PackageSubType_Common)
+    public uint GetItemCount(uint baseId, PackageSubType packageType)
     {
         uint count = 0;
         foreach (ClientItemData item in m_Items.Values)
@@ -194,9 +194,6 @@ public class ItemManager : TSingleton<ItemManager>
         return count;
     }
 
-    /// <summary>
-    /// How many grids of the package hold an item.
-    /// </summary>
     public uint GetItemCount(PackageSubType packageType)
     {
         uint count = 0;
@@ -204,7 +201,7 @@ public class ItemManager : TSingleton<ItemManager>
         {
             if (item.GetPackageSubType() == packageType)
             {
-                ++count;
+                count += item.GetItemNum();
             }
         }
         return count;

@@ -8,19 +8,14 @@ using Network;
 /// </summary>
 public class ItemServer : IDisposable
 {
-	static bool s_Registered;
 	NetworkPeer m_Peer = new NetworkPeer();
 
 	public ItemServer()
 	{
+		// MainObject makes the event hub before the network registers its handlers.
+		TSingletonX<UtilGlobalEvent>.CreateSingleton();
 		if (NetworkManager.Me == null)
 			NetworkManager.Create();
-		if (!s_Registered)
-		{
-			s_Registered = true;
-			Network.MsgDataHolder.ItemMsg.Me.RegParseFun();
-			TSingleton<Network.MsgDataHolder.BagMsg>.Me.RegParseFun();
-		}
 		NetworkManager.Me.ConnectPlatform("127.0.0.1", m_Peer.Port);
 		m_Peer.Accept();
 		m_Peer.ReadFrame();

@@ -272,9 +272,9 @@ public class JsonObject
         return null;
     }
 
-    public T GetField<T>(string field) where T : struct
+    public object GetField<T>(string field) where T : struct
     {
-        return (T)GetField(field, typeof(T));
+        return GetField(field, typeof(T));
     }
 
     /// <summary>

@@ -73,7 +73,7 @@ public class NpcConfigManager : TSingleton<NpcConfigManager>
         SceneConfig config = new SceneConfig();
 
         JsonObject _jsObj = new JsonObject(parse);
-        config.id = _jsObj.GetField<int>("id");
+        config.id = (int)_jsObj.GetField<int>("id");
         _jsObj.GetListField<RegionDef>("PosZone", config.PosZone);
         _jsObj.GetListField<PatrolPathDef>("GlobalPatrol", config.GlobalPatrol);
         _jsObj.GetListField<NpcDef>("NpcSet", config.NpcSet);

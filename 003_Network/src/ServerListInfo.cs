@@ -4,8 +4,8 @@
 /// </summary>
 public class ServerListInfo
 {
-    public int game_id;
-    public int zone_id;
+    public ushort game_id;
+    public ushort zone_id;
     public string ServerName = string.Empty;
     public int sign;
 }

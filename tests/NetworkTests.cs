@@ -9,7 +9,15 @@ using Xunit;
 /// </summary>
 public class NetworkTests
 {
-	const string Loopback = "127.0.0.1";
+	// The server host of the channel settings (login_server=host:port, this machine); the peer
+	// listens there on a port of its own.
+	static readonly string Loopback = SettingsHost();
+
+	static string SettingsHost()
+	{
+		ChannelConfig1.ReadChannelConfig();
+		return ChannelConfig1.GetValue("login_server").Split(':')[0];
+	}
 
 	public NetworkTests()
 	{

@@ -332,7 +332,7 @@ namespace NpcLogic
             }
             // If the server-controlled step is still marked but the entity's move flag has lost
             // ServerCtrl, that move is closed first so the speed below is the normal one.
-            if (m_ServerCtrl != ServerCtrlStep.ServerCtrlStep_None && EntityUtil.HasMoveFlag(m_Npc, NpcMoveSyncMsg.MoveFlag_ServerCtrl) == false)
+            if (m_ServerCtrl != ServerCtrlStep.ServerCtrlStep_None && EntityUtil.HasMoveFlag(m_Npc, (uint)EMOVE_STATUS.EMS_SERVERCTRL) == false)
             {
                 OnServerCtrlMoveArrived(null);
             }
@@ -387,7 +387,7 @@ namespace NpcLogic
                 }
             }
 
-            bool findpath = navmeshGo(src_pos, real_des_pos, NpcMoveSyncMsg.MoveFlag_MovePath);
+            bool findpath = navmeshGo(src_pos, real_des_pos, (uint)MoveFlag.MF_MovePath);
             if (!findpath)
             {
                 mayNeedGoHome();
@@ -424,7 +424,7 @@ namespace NpcLogic
 		{
 			NpcMoveSyncMsg msg = new NpcMoveSyncMsg();
 			// A stop is sent as a keyboard-type move whose only point is the current position.
-			msg.type = NpcMoveSyncMsg.MoveFlag_KEYBOARD;
+			msg.type = (uint)MoveFlag.MF_Keyboard;
 			msg.src_pos = m_Npc.transform.position;
 			msg.des_pos.Add(msg.src_pos);
 			m_Npc.TriggerEvent((int)EntityEvent.NpcMoveSyncMsg, msg);
@@ -664,7 +664,7 @@ namespace NpcLogic
 			m_ServerCtrlSpeed = speed;
 			// The ServerCtrl bit is always added so goToFindPath can tell the move is still
 			// running.
-			m_ServerCtrlFlag = flag | NpcMoveSyncMsg.MoveFlag_ServerCtrl;
+			m_ServerCtrlFlag = flag | (uint)EMOVE_STATUS.EMS_SERVERCTRL;
 			uint move_flag = m_ServerCtrlFlag;
 			// Set before setupMoveSpeed so m_ServerCtrlSpeed takes effect.
 			m_ServerCtrl = ServerCtrlStep.ServerCtrlStep_Move;
@@ -725,7 +725,7 @@ namespace NpcLogic
 			{
 				return;
 			}
-			navmeshGo1(src_pos, pos, NpcMoveSyncMsg.MoveFlag_MovePath);
+			navmeshGo1(src_pos, pos, (uint)MoveFlag.MF_MovePath);
 			// Set even when the path search fails.
 			m_MovementType = MoveMentType.MoveMent_Random;
 		}

@@ -14,8 +14,10 @@ public class InstanceListClientCmd
         data = new InstanceInfo[num];
         for (int i = 0; i < num; ++i)
         {
+            // Each instance as InstanceOpenNewClientCmd carries it: the id, then the score.
             data[i] = new InstanceInfo();
-            msg.ReadStruct(ref data[i]);
+            data[i].id = msg.Reader.ReadUInt16();
+            data[i].score = (Score)msg.Reader.ReadByte();
         }
     }
 }

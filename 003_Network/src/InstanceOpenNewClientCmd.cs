@@ -1,7 +1,13 @@
 /// <summary>
-/// One instance opened or scored anew.
+/// One instance opened or scored anew: its id and score (a Score value).
 /// </summary>
 public struct InstanceOpenNewClientCmd
 {
-    public InstanceInfo data;
+    public struct Data
+    {
+        public ushort id;
+        public byte score;
+    }
+
+    public Data data;
 }

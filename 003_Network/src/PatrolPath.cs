@@ -50,7 +50,7 @@ public class PatrolPath
                 int.TryParse(_PosArray[0], out _x);
                 int.TryParse(_PosArray[1], out _y);
                 int.TryParse(_PosArray[2], out _z);                
-                PartolList.Add(ConfigUtil.ConfigToUnity3DVector((float)_x, _y, (float)_z));
+                PartolList.Add(ConfigUtil.ConfigToUnity3DVector(_x, _y, _z));
             }
         }
     }

@@ -1,10 +1,13 @@
 namespace GameLib.Maths.Shapes2D
 {
     /// <summary>
-    /// Placement of a 2D shape for a ray cast. The default value places the shape where its own
-    /// Position says (no offset, no rotation), which is how the callers use it.
+    /// Placement of a 2D shape for a ray cast. Only the identity is used (the shape stays where its
+    /// own Position says), which is also the default value.
     /// </summary>
     public struct Transform
     {
+        public void SetIdentity()
+        {
+        }
     }
 }

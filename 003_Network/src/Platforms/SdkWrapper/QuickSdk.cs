@@ -24,7 +24,7 @@ public class QuickSdkCallbackComponent : MonoBehaviour, ISDKListener
         }
         else
         {
-            QuickSdkWrapper.Me.login(Platforms.SdkWrapper.LoginMethod.LoginMethod_0);
+            QuickSdkWrapper.Me.login(Platforms.LoginMethod.LoginMethod_0);
         }
     }
 
@@ -42,7 +42,7 @@ public class QuickSdkCallbackComponent : MonoBehaviour, ISDKListener
         }
         else if (code == Consts.EXIT_DIALOG_BUTTON_CANCEL)
         {
-            DebugUtility.LogWarning("user don't quit");
+            Debug.LogWarning("user don't quit");
         }
     }
 
@@ -59,7 +59,7 @@ public class QuickSdkCallbackComponent : MonoBehaviour, ISDKListener
         else
         {
             Debug.Log("login failed after logout: " + message);
-            QuickSdkWrapper.Me.login(Platforms.SdkWrapper.LoginMethod.LoginMethod_0);
+            QuickSdkWrapper.Me.login(Platforms.LoginMethod.LoginMethod_0);
         }
 
     }
@@ -73,11 +73,14 @@ namespace Platforms.SdkWrapper
 {
 public class QuickSdkWrapper : IPlatformSdkWrapper
 {
+    public static QuickSdkWrapper Me;
+
     public override int PlatformID
-    { get { return (int)PlatformID2Define.PID2D_QuickSdk; } }
+    { get { return (int)PlatformsID.QuickSdk; } }
 
     public override void initSdk()
     {
+        Me = this;
         QuickSdkCallbackComponent callback = CoreUtility.AttachUniqueComponent<QuickSdkCallbackComponent>(MainObject.Me.gameObject);
         QuickSDK.getInstance().setListener(callback);
         QuickSDK.getInstance().init();

@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using Network;
+using UnityEngine;
+using Xunit;
+
+// Screens of items, equipment, dragon souls and shops: the panel manager of the running game makes
+// the panels, a panel takes its layout from Assets/StreamingAssets/ui, a click sends the request
+// the panel filled in to the game server's side (a loopback peer, ItemServer), and the server's
+// replies go back through the client's dispatch.
+[Collection("UnityPlayer")]
+public class ScreenTests : IDisposable
+{
+	readonly GameObject m_UICamera;
+
+	public ScreenTests()
+	{
+		UnityPlayer.Reset();
+		TSingletonX<UtilGlobalEvent>.CreateSingleton();
+		if (NetworkManager.Me == null)
+			NetworkManager.Create();
+		TSingleton<ItemManager>.Me.ClearAllItem();
+		// The tables as RCD reads them in the editor: ../editordata/csv/ from the streaming assets.
+		string cwd = Directory.GetCurrentDirectory();
+		Directory.SetCurrentDirectory(Application.streamingAssetsPath);
+		try { RCD.LoadAllTextFile(); }
+		finally { Directory.SetCurrentDirectory(cwd); }
+		GameObject root = new GameObject("UIRootPanel");
+		root.AddComponent<BackgroundWorker>();
+		m_UICamera = new GameObject("UICameraRoot");
+		m_UICamera.transform.parent = root.transform;
+		root.AddComponent<PanelManager>().AddRunningPanels();
+
+		EntityManager.Me.RemoveEntity(1);
+		GameObject player = new GameObject("MainPlayer");
+		player.AddComponent<EntityPropertyContainer>();
+		EntityBaseComponent entity = player.AddComponent<EntityBaseComponent>();
+		EntityUtil.PreInitEntity(player);
+		entity.set_entityid(1);
+		entity.SetValueT("Level", 30u);
+		EntityManager.Me.SetMainPlayer(1);
+	}
+
+	public void Dispose()
+	{
+		EntityManager.Me.RemoveEntity(1);
+		UnityPlayer.Reset();
+	}
+
+	// The layout the panel manager would load, put under the UI camera and handed to the panel.
+	GameObject Open(string panel)
+	{
+		AssetBundle bundle = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "ui/layout_" + panel + ".unity3d"));
+		GameObject go = (GameObject)UnityEngine.Object.Instantiate(bundle.mainAsset);
+		go.transform.parent = m_UICamera.transform;
+		PanelBase p = PanelManager.GetPanel(panel);
+		p.gameObject = go;
+		p.ShowPanel();
+		UnityPlayer.Step(0.05f);
+		return go;
+	}
+
+	static void Money(ItemServer server, MoneyKind kind, ulong num)
+	{
+		server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_MONEY_ITEM_CLIENTCMD_S, new RefreshMoneyItemClientCmd { num = num, money_kind = (byte)kind });
+		Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetMoney(kind) == num));
+	}
+
+	static T Read<T>(Message msg) where T : new()
+	{
+		T cmd = new T();
+		msg.ReadStruct(ref cmd);
+		return cmd;
+	}
+
+	[Fact]
+	public void Shop_BuyingAGood_SendsTheShopAndGoodsIds()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			Money(server, MoneyKind.MoneyKind_Normal, 1000);
+			GameObject shop = Open("ShopPanel");
+			Transform good = shop.transform.Find("ScrollView/SelectContent/ItemButton_7");
+			Assert.Equal("300", good.Find("ItemPrice").GetComponent<UILabel>().text);
+			UICamera.Notify(good.Find("BuyButton").gameObject, "OnClick", null);
+			BuyClientCmd cmd = Read<BuyClientCmd>(server.Read());
+			Assert.Equal((ushort)1, cmd.shop_id);
+			Assert.Equal(7u, cmd.goods_id);
+			Assert.Equal(1u, cmd.item_num);
+		}
+	}
+
+	[Fact]
+	public void Shop_TooLittleMoney_SendsNothing()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			Money(server, MoneyKind.MoneyKind_Normal, 299);
+			GameObject shop = Open("ShopPanel");
+			UICamera.Notify(shop.transform.Find("ScrollView/SelectContent/ItemButton_7/BuyButton").gameObject, "OnClick", null);
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+		}
+	}
+}

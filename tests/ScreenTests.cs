@@ -37,7 +37,7 @@ public class ScreenTests : IDisposable
 		EntityBaseComponent entity = player.AddComponent<EntityBaseComponent>();
 		EntityUtil.PreInitEntity(player);
 		entity.set_entityid(1);
-		entity.SetValueT("Level", 30u);
+		entity.SetAddProperty("Level", 30u);
 		EntityManager.Me.SetMainPlayer(1);
 	}
 
@@ -98,6 +98,45 @@ public class ScreenTests : IDisposable
 			Money(server, MoneyKind.MoneyKind_Normal, 299);
 			GameObject shop = Open("ShopPanel");
 			UICamera.Notify(shop.transform.Find("ScrollView/SelectContent/ItemButton_7/BuyButton").gameObject, "OnClick", null);
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+		}
+	}
+	// The client is given equipment 51 (a knife at strength level 0) and opens it on the strengthen tab.
+	static OperateEquipPanel Equip(ItemServer server)
+	{
+		server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S,
+			ItemServer.Item(51, 2101, 1, PackageSubType.PackageSubType_Equip, 0));
+		Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(51) != null));
+		OperateEquipPanel.Me.OperateThisEquip(51);
+		return OperateEquipPanel.Me;
+	}
+
+	[Fact]
+	public void Strengthen_SendsTheItemsThisId()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			Money(server, MoneyKind.MoneyKind_Normal, 1000);
+			GameObject panel = Open("OperateEquipPanel");
+			Equip(server);
+			Assert.Equal("500", panel.transform.Find("SubPanelStrength/GoldText").GetComponent<UILabel>().text);
+			Assert.Equal("Lv1", panel.transform.Find("SubPanelStrength/EquipItemTips_strength/Intensify").GetComponent<UILabel>().text);
+			UICamera.Notify(panel.transform.Find("SubPanelStrength/StrengthenButton").gameObject, "OnClick", null);
+			Message sent = server.Read();
+			Assert.Equal((byte)37, sent.m_second);
+			Assert.Equal(51u, Read<RequestStrengthenClientCmd>(sent).item_thisid);
+		}
+	}
+
+	[Fact]
+	public void Strengthen_TooLittleGold_SendsNothing()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			Money(server, MoneyKind.MoneyKind_Normal, 499);
+			GameObject panel = Open("OperateEquipPanel");
+			Equip(server);
+			UICamera.Notify(panel.transform.Find("SubPanelStrength/StrengthenButton").gameObject, "OnClick", null);
 			Assert.ThrowsAny<SystemException>(() => server.Read());
 		}
 	}

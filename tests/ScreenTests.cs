@@ -140,4 +140,19 @@ public class ScreenTests : IDisposable
 			Assert.ThrowsAny<SystemException>(() => server.Read());
 		}
 	}
+	[Fact]
+	public void DragonSoulInfoReply_TellsTheScreensWhichSoulsChanged()
+	{
+		RetDragonSoulInfoClientCmd cmd = new RetDragonSoulInfoClientCmd { flag = (uint)DragonSoulInfoType.GetDragonSoulInfoType_All, num = 1 };
+		cmd.info = new[] { new DragonSoulInfo { this_id = 9, base_id = 301, level = 5, quality = 2, attack = 70, hp = 600 } };
+		EventArgument<DragonSoulInfoType, System.Collections.Generic.List<ushort>> changed = null;
+		UtilGlobalEvent._RegisterEvent(GlobalEvent.DragonSoulInfoChanged, arg => changed = arg as EventArgument<DragonSoulInfoType, System.Collections.Generic.List<ushort>>);
+		using (ItemServer server = new ItemServer())
+		{
+			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 4, cmd);
+			Assert.True(server.Pump(() => changed != null));
+		}
+		Assert.Equal(DragonSoulInfoType.GetDragonSoulInfoType_All, changed.arg1);
+		Assert.Equal(new ushort[] { 9 }, changed.arg2.ToArray());
+	}
 }

@@ -155,4 +155,48 @@ public class ScreenTests : IDisposable
 		Assert.Equal(DragonSoulInfoType.GetDragonSoulInfoType_All, changed.arg1);
 		Assert.Equal(new ushort[] { 9 }, changed.arg2.ToArray());
 	}
+	// The channel setting platform_sdk picks the billing SDK for this run.
+	static void Platform(string sdk)
+	{
+		string path = ResManager.ResPath + ChannelConfig1.FileName;
+		string shipped = File.ReadAllText(path);
+		try
+		{
+			File.WriteAllText(path, shipped + "\nplatform_sdk=" + sdk + "\n");
+			ChannelConfig1.ReadChannelConfig();
+		}
+		finally
+		{
+			File.WriteAllText(path, shipped);
+		}
+		typeof(PlatformSdkMain).GetField("ms_Sdk", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+	}
+
+	[Fact]
+	public void Charge_OrderGoesToTheBillingSdk_WhichAnswersUnpaid()
+	{
+		EntityManager.Me.GetPlayer().AddComponent<MainPlayerBaseComponent>();
+		GameObject main = new GameObject("MainObject");
+		main.SetActive(false);
+		MainObject.Me = main.AddComponent<MainObject>();
+		Platform("QuickSdkWrapper");
+		PlatformSdkMain.Sdk.initSdk();
+		SdkCalls.Log.Clear();
+		try
+		{
+			using (ItemServer server = new ItemServer())
+			{
+				Money(server, MoneyKind.MoneyKind_Real, 10);
+				server.Send(ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.RET_CHARGE_ORDER_NUMBER_S, new RetChargeOrderNumber { product_id = 5, order_number = 77 });
+				Assert.True(server.Pump(() => SdkCalls.Log.Exists(c => c.StartsWith("QuickSDK.pay(77, 5, 6"))));
+				Assert.False(Platforms.SdkWrapper.QuickSdkWrapper.Me.logined);
+				Assert.Equal(10ul, TSingleton<ItemManager>.Me.GetMoney(MoneyKind.MoneyKind_Real));
+			}
+		}
+		finally
+		{
+			Platform("");
+			MainObject.Me = null;
+		}
+	}
 }

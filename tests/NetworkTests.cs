@@ -21,6 +21,9 @@ public class NetworkTests
 
 	public NetworkTests()
 	{
+		// As MainObject.Awake: the global event and timer singletons come before the network.
+		TSingletonX<UtilGlobalEvent>.CreateSingleton();
+		TSingletonX<UtilGlobalTimer>.CreateSingleton();
 		if (NetworkManager.Me == null)
 			NetworkManager.Create();
 	}

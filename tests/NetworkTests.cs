@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using Network;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -164,5 +165,30 @@ public class NetworkTests
 			Assert.True(NetworkManager.Me.IsConnecting(Loopback, peer.Port));
 			NetworkManager.Me.Disconnect();
 		}
+	}
+
+	[Fact]
+	public void PanelCommand_GoesOutWithItsFieldsInWireOrder()
+	{
+		// The guild search box: a number typed in searches by guild id.
+		GameObject root = new GameObject("GuildFind");
+		new GameObject("ResultTrue").transform.parent = root.transform;
+		GameObject input = new GameObject("TextInput");
+		input.transform.parent = root.transform;
+		input.AddComponent<UIInput>().value = "1024";
+		GuildSubPanel_Find panel = root.AddComponent<GuildSubPanel_Find>();
+
+		using (NetworkPeer peer = Connect())
+		{
+			panel.OnFindSendBtnClick(null);
+			byte[] frame = peer.ReadFrame();
+
+			// Header 23/20, then flag (Find = 1), gid, and the 32-byte name, all little-endian.
+			Assert.Equal(4 + 6 + 4 + 4 + 32, frame.Length);
+			Assert.Equal(new byte[] { 23, 20 }, new[] { frame[4], frame[5] });
+			Assert.Equal(new byte[] { 1, 0, 0, 0, 0, 4, 0, 0 }, new ArraySegment<byte>(frame, 10, 8));
+			Assert.Equal(new byte[32], new ArraySegment<byte>(frame, 18, 32));
+		}
+		UnityEngine.Object.DestroyImmediate(root);
 	}
 }

@@ -35,6 +35,7 @@ public class ScreenTests : IDisposable
 		GameObject player = new GameObject("MainPlayer");
 		player.AddComponent<EntityPropertyContainer>();
 		EntityBaseComponent entity = player.AddComponent<EntityBaseComponent>();
+		player.AddComponent<MainPlayerBaseComponent>();
 		EntityUtil.PreInitEntity(player);
 		entity.set_entityid(1);
 		entity.SetAddProperty("Level", 30u);
@@ -155,6 +156,25 @@ public class ScreenTests : IDisposable
 		Assert.Equal(DragonSoulInfoType.GetDragonSoulInfoType_All, changed.arg1);
 		Assert.Equal(new ushort[] { 9 }, changed.arg2.ToArray());
 	}
+	[Fact]
+	public void Damo_OnItsTab_SendsTheItemsThisId()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S,
+				ItemServer.Item(61, 3001, 2, PackageSubType.PackageSubType_Common, 0));
+			GameObject panel = Open("OperateEquipPanel");
+			Equip(server);
+			UICamera.Notify(panel.transform.Find("Buttons/Button_2").gameObject, "OnClick", null);
+			Assert.True(panel.transform.Find("SubPanelDaMo").gameObject.activeSelf);
+			Assert.Equal("[FFFFFF]2/2", panel.transform.Find("SubPanelDaMo/ItemNum").GetComponent<UILabel>().text);
+			UICamera.Notify(panel.transform.Find("SubPanelDaMo/DaMoButton").gameObject, "OnClick", null);
+			Message sent = server.Read();
+			Assert.Equal(item_command.REQUST_DAMO_CLIENTCMD_C, sent.m_second);
+			Assert.Equal(51u, Read<RequestDamoClientCmd>(sent).item_thisid);
+		}
+	}
+
 	// The channel setting platform_sdk picks the billing SDK for this run.
 	static void Platform(string sdk)
 	{
@@ -175,7 +195,6 @@ public class ScreenTests : IDisposable
 	[Fact]
 	public void Charge_OrderGoesToTheBillingSdk_WhichAnswersUnpaid()
 	{
-		EntityManager.Me.GetPlayer().AddComponent<MainPlayerBaseComponent>();
 		GameObject main = new GameObject("MainObject");
 		main.SetActive(false);
 		MainObject.Me = main.AddComponent<MainObject>();

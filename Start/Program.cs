@@ -21,7 +21,7 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		ServeFolder(Path.GetDirectoryName(Application.dataPath) + "/Start/ResourceServer/", ResourceServerPrefix);
-		File.Copy(AppDomain.CurrentDomain.BaseDirectory + "GameMain.dll", ResManager.RawPath + "GameMain.dii", true);
+		File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameMain.dll"), ResManager.RawPath + "GameMain.dii", true);
 		FirstScene.Create();
 
 		Queue<string> lines = new Queue<string>();

@@ -17,7 +17,7 @@ public class StartTests : IDisposable
 			Environment.SetEnvironmentVariable("UNITY_DATA", Path.Combine(Path.GetTempPath(), "start-test-data"));
 		UnityPlayer.Reset();
 		PlayerPrefs.DeleteAll();
-		File.Copy(AppDomain.CurrentDomain.BaseDirectory + "GameMain.dll", ResManager.RawPath + "GameMain.dii", true);
+		File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameMain.dll"), ResManager.RawPath + "GameMain.dii", true);
 		FirstScene.Create();
 		ResourcePrepare.ResourceServerListURL = "file:///nonexistent";
 	}

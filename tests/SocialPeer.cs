@@ -9,10 +9,12 @@ using Xunit;
 /// </summary>
 public static class SocialPeer
 {
-	static ServiceClient Client
+	public static ServiceClient Client
 	{
 		get
 		{
+			// MainObject makes the event hub before the network registers its handlers.
+			TSingletonX<UtilGlobalEvent>.CreateSingleton();
 			if (NetworkManager.Me == null)
 				NetworkManager.Create();
 			return NetworkManager.Me.m_ServiceClient;

@@ -8,6 +8,7 @@ using Xunit;
 /// client's dispatch (GuildMsg, SocialPanel's mail handlers) into GuildManager and
 /// MailDataManager, requests leave with the fields the client filled; plus the rules they rest on.
 /// </summary>
+[Collection("Network")]
 public class SocialTests
 {
 	static GuildPlayerInfo Member(uint pid, string name)
@@ -25,10 +26,8 @@ public class SocialTests
 	[Fact]
 	public void GuildCreated_ThenDestroyed_ReplyUpdatesMyGuild()
 	{
-		if (NetworkManager.Me == null)
-			NetworkManager.Create();
+		Assert.NotNull(SocialPeer.Client);
 		TSingleton<GuildManager>.Me.ClearAllData();
-		GuildMsg.Me.RegParseFun();
 		GuildInfoClientCmd created = new GuildInfoClientCmd { flag = (uint)GuildInfoFlag.GuildInfoFlag_CreateRet };
 		created.info.gid = 7;
 		Utf8Util.CopyStringToByteArray("Dragons", ref created.info.name);
@@ -39,7 +38,7 @@ public class SocialTests
 		SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, 19, members);
 		Assert.True(TSingleton<GuildManager>.Me.IsMyGuildMember(2));
 
-		GuildMemberUpdateClientCmd removed = new GuildMemberUpdateClientCmd { gid = 7, pid = 2, type = (byte)GuildMemberUpdateType.GuildMemberUpdate_Remove };
+		GuildMemberUpdateClientCmd removed = new GuildMemberUpdateClientCmd { gid = 7, pid = 2, type = 2 }; // GuildMemberUpdate_Remove
 		SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, 13, removed);
 		Assert.False(TSingleton<GuildManager>.Me.IsMyGuildMember(2));
 

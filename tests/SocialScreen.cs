@@ -1,0 +1,86 @@
+using System;
+using Network;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The game's screen for the social tests, as the running program has it: the UI root with
+/// PanelManager and the game's panels (layouts load from Assets/StreamingAssets/ui), a main player
+/// made as LoginHandler makes it, and a loopback game server the client is connected to.
+/// </summary>
+public class SocialScreen : IDisposable
+{
+	public NetworkPeer Server = new NetworkPeer();
+	ulong m_PlayerId;
+
+	public SocialScreen(string panel, uint level)
+	{
+		UnityPlayer.Reset();
+		Assert.NotNull(SocialPeer.Client);
+		RCD.m_UILayoutLoadConfig[panel] = new UILayoutLoadConfig { id = panel };
+		RCD.m_UILayoutLoadConfig["BroadcastPanel"] = new UILayoutLoadConfig { id = "BroadcastPanel" };
+		RCD.m_GuildParam[1] = new GuildParam { Id = 1, MinLevel = 20 };
+
+		// The first scene's objects the panels use (Start/FirstScene.cs): the worker and the UI root.
+		GameObject main = new GameObject("Main");
+		main.AddComponent<BackgroundWorker>();
+		GameObject uiRoot = new GameObject("UIRootPanel");
+		uiRoot.transform.parent = main.transform;
+		new GameObject("UICameraRoot").transform.parent = uiRoot.transform;
+		uiRoot.AddComponent<PanelManager>();
+		PanelManager.Me.AddLoginPanels();
+		PanelManager.Me.AddRunningPanels();
+
+		SelectPlayerData data = new SelectPlayerData { charid = 5, level = level };
+		Utf8Util.CopyStringToByteArray("Hero", ref data.name);
+		GameObject player = new GameObject("MainPlayer");
+		m_PlayerId = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_Player, data.charid);
+		EntityCreator.CreateMainPlayer(player, m_PlayerId);
+		EntityUtil.PreInitEntity(player);
+		MapScreenPlayerData_Util.Entity_Add_SelectPlayerData(player.GetComponent<EntityBaseComponent>(), data);
+		EntityUtil.InitEntity(player);
+
+		Assert.True(NetworkManager.Me.ConnectPlatform("127.0.0.1", Server.Port));
+		Server.Accept();
+		Server.ReadFrame();
+	}
+
+	public void Dispose()
+	{
+		NetworkManager.Me.Disconnect();
+		Server.Dispose();
+		EntityManager.Me.DestroyEntityNoCache(m_PlayerId);
+		UnityPlayer.Reset();
+	}
+
+	/// <summary>Steps frames until done() or about 20 seconds of game time.</summary>
+	public static bool Until(Func<bool> done)
+	{
+		return UnityPlayer.RunUntil(done, 20f, 0.05f);
+	}
+
+	public static GameObject UI(PanelBase panel, string path)
+	{
+		Transform t = panel.gameObject ? panel.gameObject.transform.Find(path) : null;
+		return t ? t.gameObject : null;
+	}
+
+	public static void Click(PanelBase panel, string path)
+	{
+		GameObject go = UI(panel, path);
+		Assert.True(go && go.activeInHierarchy, path);
+		UICamera.Notify(go, "OnClick", null);
+	}
+
+	/// <summary>The next command the client sent to the server.</summary>
+	public Message Sent()
+	{
+		return new ServiceClient().UnpackMessage(Server.ReadFrame());
+	}
+
+	public static string Broadcast()
+	{
+		GameObject content = BroadcastPanel.Me != null ? UI(BroadcastPanel.Me, "Content") : null;
+		return content ? content.GetComponent<UILabel>().text : null;
+	}
+}

@@ -72,4 +72,43 @@ public class SocialScreenTests
 			AssertNextSentIsFastJoin(screen, guild);
 		}
 	}
+
+	[Fact]
+	public void ChatSend_LeavesOnTheChosenChannel_AndTheGuildChannelWaitsBetweenLines()
+	{
+		using (SocialScreen screen = new SocialScreen("ChatPanel", 30))
+		{
+			ChatPanel chat = ChatPanel.Me;
+			chat.ShowPanel();
+			Assert.True(SocialScreen.Until(() => chat.visible));
+			UIInput input = SocialScreen.UI(chat, "Input").GetComponent<UIInput>();
+
+			SocialScreen.Click(chat, "WorldButton");
+			input.value = "hello world";
+			SocialScreen.Click(chat, "SendButton");
+			CommonChatClientCmd said = new CommonChatClientCmd();
+			Message sent = screen.Sent();
+			said.ReadFromMessage(sent);
+			Assert.Equal(Message.MakeMessageID((byte)ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.COMMON_CHAT_CLIENTCMD_CS), sent.GetMessageID());
+			Assert.Equal((ushort)CHAT_CHANNEL.CC_WORLD, said.type);
+			Assert.Equal("hello world", said.Message);
+
+			// The guild channel takes one line every two seconds.
+			SocialScreen.Click(chat, "GuildButton");
+			input.value = "first";
+			SocialScreen.Click(chat, "SendButton");
+			input.value = "second";
+			SocialScreen.Click(chat, "SendButton");
+			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(Localization.Get("ChatMessageSendLimit").Split('{')[0], SocialScreen.Broadcast());
+			said.ReadFromMessage(sent = screen.Sent());
+			Assert.Equal((ushort)CHAT_CHANNEL.CC_GUILD, said.type);
+			Assert.Equal("first", said.Message);
+			SocialScreen.Click(chat, "WorldButton");
+			input.value = "third";
+			SocialScreen.Click(chat, "SendButton");
+			said.ReadFromMessage(screen.Sent());
+			Assert.Equal("third", said.Message);
+		}
+	}
 }

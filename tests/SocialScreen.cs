@@ -78,6 +78,14 @@ public class SocialScreen : IDisposable
 		return new ServiceClient().UnpackMessage(Server.ReadFrame());
 	}
 
+	/// <summary>The next command of this id the client sent, passing over others before it.</summary>
+	public Message Sent(ushort id)
+	{
+		Message msg;
+		while ((msg = Sent()).GetMessageID() != id) { }
+		return msg;
+	}
+
 	public static string Broadcast()
 	{
 		GameObject content = BroadcastPanel.Me != null ? UI(BroadcastPanel.Me, "Content") : null;

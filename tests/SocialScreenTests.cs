@@ -111,4 +111,58 @@ public class SocialScreenTests
 			Assert.Equal("third", said.Message);
 		}
 	}
+
+	[Fact]
+	public void Mail_TheNewestAsksForItsText_ASentMailNeedsARecipient()
+	{
+		using (SocialScreen screen = new SocialScreen("SocialPanel", 30))
+		{
+			foreach (EUIControlID id in new[] { EUIControlID.SOCIAL_MAIL_PANEL, EUIControlID.SOCIAL_FRIEND_PANEL, EUIControlID.TITLE_PANEL })
+				RCD.m_UIControlEnable[(int)id] = new UIControlEnable { Id = (int)id, Level = 10 };
+			MailDataManager mails = TSingleton<MailDataManager>.Me;
+			mails.Clear();
+			MailHeadInfo old = new MailHeadInfo { mailid = 3, type = 2, state = 2, sendtime = 100 };
+			MailHeadInfo fresh = new MailHeadInfo { mailid = 4, type = 2, state = 0, sendtime = 200 };
+			Utf8Util.CopyStringToByteArray("Ann", ref fresh.from);
+			Utf8Util.CopyStringToByteArray("Castle", ref fresh.title);
+			mails.AddNewMail(old);
+			mails.AddNewMail(fresh);
+
+			PanelBase social = PanelManager.GetPanel("SocialPanel");
+			social.ShowPanel();
+			Assert.True(SocialScreen.Until(() => social.visible && SocialScreen.UI(social, "MailSubPanel").activeInHierarchy));
+			Assert.Equal(2, SocialScreen.UI(social, "MailSubPanel/MailListClipPanel/MailList").transform.childCount);
+
+			// The unread mail comes first and is opened: its text is asked for, and the reply shows it.
+			Message sent = screen.Sent();
+			RequestMailInfoClientCmd ask = new RequestMailInfoClientCmd();
+			sent.ReadStruct(ref ask);
+			Assert.Equal(Message.MakeMessageID((byte)ClientCmdFirstNumber.MAIL_CLIENTCMD, mail_command.REQUEST_MAILINFO_CLIENTCMD_C), sent.GetMessageID());
+			Assert.Equal(4u, ask.mail_id);
+			RepondMailInfoClientCmd text = new RepondMailInfoClientCmd { mail_id = 4 };
+			Utf8Util.CopyStringToByteArray("Meet at the gate", ref text.mail_info.text);
+			SocialPeer.Reply(ClientCmdFirstNumber.MAIL_CLIENTCMD, mail_command.REPOND_MAILINFO_CLIENTCMD_S, text);
+			Assert.Equal("Castle", SocialScreen.UI(social, "MailSubPanel/MailReadContent/Title").GetComponent<UILabel>().text);
+			Assert.Equal("Meet at the gate", SocialScreen.UI(social, "MailSubPanel/MailReadContent/Content").GetComponent<UILabel>().text);
+			Assert.Equal(0, mails.MailUnReadNum());
+
+			// Writing: without a recipient nothing leaves; answering the mail fills in its sender.
+			SocialScreen.Click(social, "MailSubPanel/Button_2");
+			SocialScreen.UI(social, "MailSubPanel/MailWriteContent/MailContent").GetComponent<UIInput>().value = "See you there";
+			SocialScreen.Click(social, "MailSubPanel/MailWriteContent/SendButton");
+			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(Localization.Get("EmptyToName"), SocialScreen.Broadcast());
+
+			SocialScreen.Click(social, "MailSubPanel/Button_1");
+			SocialScreen.Click(social, "MailSubPanel/MailReadContent/FromPerson/ReplyButton");
+			Assert.Equal("Ann", SocialScreen.UI(social, "MailSubPanel/MailWriteContent/NameInput").GetComponent<UIInput>().value);
+			SocialScreen.UI(social, "MailSubPanel/MailWriteContent/MailContent").GetComponent<UIInput>().value = "See you there";
+			SocialScreen.Click(social, "MailSubPanel/MailWriteContent/SendButton");
+			RequestSendMailClientCmd mail = new RequestSendMailClientCmd();
+			(sent = screen.Sent(Message.MakeMessageID((byte)ClientCmdFirstNumber.MAIL_CLIENTCMD, mail_command.REQUEST_SENDMAIL_CLIENTCMD_C))).ReadClass(mail);
+			Assert.Equal("Ann", Utf8Util.String(mail.to_name));
+			Assert.Equal("See you", Utf8Util.String(mail.subject));
+			Assert.Equal("See you there", Utf8Util.String(mail.message));
+		}
+	}
 }

@@ -27,6 +27,10 @@ public class SocialScreen : IDisposable
 		GameObject uiRoot = new GameObject("UIRootPanel");
 		uiRoot.transform.parent = main.transform;
 		new GameObject("UICameraRoot").transform.parent = uiRoot.transform;
+		// The scene's open and close curves of the panels (scale and alpha over 0.2 seconds).
+		NGUIX_PanelAnimationCurve curves = uiRoot.AddComponent<NGUIX_PanelAnimationCurve>();
+		curves.OpenCurve = curves.OpenAlpha = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.2f, 1f));
+		curves.CloseCurve = curves.CloseAlpha = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(0.2f, 0f));
 		uiRoot.AddComponent<PanelManager>();
 		PanelManager.Me.AddLoginPanels();
 		PanelManager.Me.AddRunningPanels();

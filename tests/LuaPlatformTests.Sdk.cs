@@ -1,5 +1,6 @@
 using System.IO;
 using System.Reflection;
+using Network;
 using Platforms;
 using UnityEngine;
 using Xunit;
@@ -69,5 +70,45 @@ public partial class LuaPlatformTests
 			Assert.False(loginBtn.activeSelf);
 		}
 		Assert.IsType<Platforms.SdkWrapper.NullSdkWrapper>(RunWithChannelConfig(""));
+	}
+
+	// The server's order number reaches the wrapper through the client's dispatch: QuickSDK is asked
+	// to pay for the star stone row as the main player; a product with no row never reaches it. (The
+	// stand-in answers unpaid; the game's callback leaves crediting to the server.)
+	[Fact]
+	public void OrderNumberFromServer_AsksQuickSdkToPayForTheStone()
+	{
+		var main = new GameObject("MainObject");
+		main.SetActive(false);
+		MainObject.Me = main.AddComponent<MainObject>();
+		TSingletonX<UtilGlobalEvent>.CreateSingleton();
+		NetworkManager.Create();
+		RunWithChannelConfig("QuickSdkWrapper").initSdk();
+		RCD.m_GamePlatformInfo[PlatformsID.QuickSdk] = new GamePlatformInfo { id = PlatformsID.QuickSdk, PayNotifyUri = "http://localhost/pay" };
+		RCD.m_BuyStarStone[3] = new BuyStarStone { Id = 3, Name = "60 stones", Price = 6 };
+		GameObject player = new GameObject("MainPlayer");
+		EntityCreator.CreateMainPlayer(player, EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_Player, 42));
+		EntityUtil.PreInitEntity(player);
+		EntityUtil.InitEntity(player);
+		try
+		{
+			ServerOrderNumber(3, 900001);
+			ServerOrderNumber(99, 900002);
+
+			Assert.Equal(new[] { "QuickSDK.init()", "QuickSDK.pay(900001, 3, 6, 42)" }, SdkCalls.Log.ToArray());
+		}
+		finally
+		{
+			EntityManager.Me.DestroyAllEntity(true);
+		}
+	}
+
+	static void ServerOrderNumber(uint productId, long orderNumber)
+	{
+		Message msg = new Message(ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.RET_CHARGE_ORDER_NUMBER_S);
+		msg.WriteStruct(new RetChargeOrderNumber { product_id = productId, order_number = orderNumber });
+		byte[] frame = ServiceClient.PackMessage(msg);
+		NetworkManager.Me.m_ServiceClient.Receive(frame, frame.Length);
+		NetworkManager.Me.Process();
 	}
 }

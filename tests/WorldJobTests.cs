@@ -1,0 +1,176 @@
+using System.Collections.Generic;
+using Network;
+using UnityEngine;
+using Xunit;
+
+// The world's jobs through the client's own dispatch: map-screen messages make entities, skill
+// results lower HP and show damage digits, death, and a client-run single-player instance.
+[Collection("UnityPlayer")]
+public class WorldJobTests
+{
+	public WorldJobTests()
+	{
+		UnityPlayer.Reset();
+		// What MainObject.Awake sets going before the map: the global events, timers and the
+		// client's message dispatch, then the entity roots.
+		TSingletonX<UtilGlobalEvent>.CreateSingleton();
+		TSingletonX<UtilGlobalTimer>.CreateSingleton();
+		NetworkManager.Create();
+		Scene();
+		BuildMainObject.BuildEntity();
+		Table(RCD.m_NpcProperty, "NpcProperty", "id");
+		Table(RCD.m_NewFontEffect, "NewFontEffect", "Id");
+	}
+
+	// Frames as MainObject.Update runs them: the message dispatch, the player loop and the global
+	// timers.
+	static void Run(float seconds)
+	{
+		for (float t = 0f; t < seconds; t += 0.05f)
+		{
+			NetworkManager.Me.m_ServiceClient.Process();
+			UnityPlayer.Step(0.05f);
+			TSingletonX<UtilGlobalTimer>.Me.Update();
+		}
+	}
+
+	// Rows of the shipped tables (Assets/editordata/csv, which tools/pack-data.sh packs into
+	// data/csv_data.package) read with the record loader RCD uses; other tables keep their rows.
+	static void Table(System.Collections.IDictionary table, string file, string key)
+	{
+		System.Type type = table.GetType().GetGenericArguments()[1];
+		var rows = new System.Collections.Hashtable();
+		Assert.Equal("", RecordCSV.ReadFromCsvFileDic(Application.dataPath + "/editordata/csv/" + file + ".csv", rows, type, key, true, true));
+		foreach (System.Collections.DictionaryEntry row in rows)
+			table[row.Key] = row.Value;
+	}
+
+	// The parts of the main object the map needs, as BuildMainObject.Build attaches them (without
+	// the state handlers, which would start the login).
+	static void Scene()
+	{
+		GameObject main = new GameObject("Main");
+		main.AddComponent<BackgroundWorker>();
+		main.AddComponent<ResourceLoader>();
+		main.AddComponent<SceneLoader>();
+		GameObject uiRoot = Child(main, "UIRootPanel");
+		uiRoot.AddComponent<UIRoot>();
+		Child(uiRoot, "UICameraRoot").AddComponent<UICamera>();
+		uiRoot.AddComponent<PanelManager>();
+		GameObject cameraRoot = Child(main, "CameraRoot");
+		SDCameraSystem cameras = cameraRoot.AddComponent<SDCameraSystem>();
+		cameras.m_CameraRoot = cameraRoot.transform;
+		cameras.m_RealCamera = Child(cameraRoot, "MainCamera").AddComponent<Camera>();
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	// A message of the server's form into the client's dispatch, as if it came off the socket.
+	static void Deliver(ClientCmdFirstNumber first, byte second, System.Action<Message> write)
+	{
+		Message msg = new Message(first, second);
+		write(msg);
+		byte[] frame = ServiceClient.PackMessage(msg);
+		NetworkManager.Me.m_ServiceClient.Receive(frame, frame.Length);
+		NetworkManager.Me.m_ServiceClient.Process();
+	}
+
+	static void Deliver(ClientCmdFirstNumber first, byte second, object cmd)
+	{
+		Deliver(first, second, msg => { if (cmd.GetType().IsClass) msg.WriteClass(cmd); else msg.WriteStruct(cmd); });
+	}
+
+	// The main player as LoginHandler builds it when the select server places it on a map.
+	static EntityBaseComponent MainPlayer(uint charId, Vector3 pos)
+	{
+		GameObject root = new GameObject("MainPlayer");
+		root.transform.parent = Util.PlayerRoot.transform;
+		EntityCreator.CreateMainPlayer(root, EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_Player, charId));
+		EntityUtil.PreInitEntity(root);
+		EntityBaseComponent player = root.GetComponent<EntityBaseComponent>();
+		MapScreenPlayerData_Util.Entity_Add_SelectPlayerData(player, new SelectPlayerData { charid = charId, level = 10, sceneid = 101 });
+		player.SetAddProperty("MapID", 101u);
+		player.SetAddProperty("RolePos", pos);
+		player.SetAddProperty("Direction", 0f);
+		EntityUtil.InitEntity(root);
+		return player;
+	}
+
+	static SkillTarget Target(ulong entityId)
+	{
+		SkillTarget t = new SkillTarget();
+		t.FromEntityID(entityId);
+		return t;
+	}
+
+	static MapNpc Npc(uint id, ushort tableId, float x, float z, uint hp)
+	{
+		MapNpc npc = new MapNpc { table_id = tableId, hp = hp, hp_max = hp, level = 3, speed = 50 };
+		npc.map_entry_base.id = id;
+		npc.map_entry_base.pos.XYZ = new Vector3(x, 0f, z);
+		return npc;
+	}
+
+	[Fact]
+	public void MapScreenMessages_AddAndRemoveNpcEntities()
+	{
+		var batch = new BatchAddNpcMapScreenClientCmd();
+		batch.Data.Add(Npc(501, 2001, 13f, 9f, 80));
+		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 9, batch.WriteToMessage);
+		UnityPlayer.Step();
+
+		ulong id = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_NPC, 501);
+		GameObject npc = EntityManager.Me.GetEntity(id);
+		Assert.NotNull(npc);
+		Assert.Equal("Npc_501_2001", npc.name);
+		Assert.Same(Util.NpcRoot.transform, npc.transform.parent);
+		EntityBaseComponent entity = npc.GetComponent<EntityBaseComponent>();
+		Assert.Equal(80u, entity.GetValueT<uint>("HP", 0u));
+		Assert.Equal(NpcType.NpcType_Monster, entity.GetValueT<NpcType>("NpcType", NpcType.NpcType_MAX));
+		Assert.Equal(new Vector3(13f, 0f, 9f), npc.transform.position);
+
+		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 8, msg => { msg.Writer.Write((ushort)1); msg.Writer.Write(501u); });
+		UnityPlayer.Step();
+		Assert.Null(EntityManager.Me.GetEntity(id));
+		Assert.False(npc.activeSelf);
+	}
+
+	[Fact]
+	public void SkillResultOnNpc_LowersItsHp_ShowsTheDigits_AndItDies()
+	{
+		EntityBaseComponent player = MainPlayer(7, new Vector3(10f, 0f, 8f));
+		var add = new AddNpcMapScreenClientCmd();
+		add.data = Npc(502, 2001, 12f, 8f, 100);
+		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 6, add.data.WriteToMessage);
+		ulong npcId = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_NPC, 502);
+		EntityBaseComponent npc = EntityManager.Me.GetEntityComponent<EntityBaseComponent>(npcId);
+		var digits = new List<object>();
+		UtilGlobalEvent._RegisterEvent(GlobalEvent.ShowDamageDisplayInfo, digits.Add);
+		UnityPlayer.Step();
+
+		Deliver(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.EFFECT_STATE_SKILL_CLIENTCMD_S, new EffectStateSkillClientCmd
+		{
+			caster = Target(player.EntityID), target = Target(npcId), skill_id = 101, skill_level = 1,
+			value = 35, flag = HurtTypeProperty.miss | HurtTypeProperty.hurt,
+		});
+		Deliver(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.UPDATE_NINEHP_SKILL_CLIENTCMD_S,
+			new UpdateHpSkillClientCmd { target = Target(npcId), hp = 65, hp_max = 100 });
+
+		Assert.Equal(65u, npc.GetValueT<uint>("HP", 0u));
+		// DamageDisplayInfo is internal to the game: read the shown number and its anchor by name.
+		object shown = Assert.Single(digits);
+		Assert.Equal(35u, shown.GetType().GetField("val").GetValue(shown));
+		Assert.Same(npc.transform, shown.GetType().GetField("entityTrans").GetValue(shown));
+
+		Deliver(ClientCmdFirstNumber.DEATH_RELIVE_CLIENTCMD, death_relive_command.DIE_NPC_DEATHRELIVE_CLIENTCMD_S,
+			new DieNpcDeathReliveClientCmd { tempid = 502, skill_id = 101, killer = Target(player.EntityID) });
+		Assert.True(npc.HasEntityState(EntityStateIndex.ES_DEAD));
+		Run(6f);
+		Assert.Null(EntityManager.Me.GetEntity(npcId));
+	}
+}

@@ -6,7 +6,7 @@ using Xunit;
 // The world's jobs through the client's own dispatch: map-screen messages make entities, skill
 // results lower HP and show damage digits, death, and a client-run single-player instance.
 [Collection("UnityPlayer")]
-public class WorldJobTests
+public class WorldJobTests : System.IDisposable
 {
 	public WorldJobTests()
 	{
@@ -20,6 +20,8 @@ public class WorldJobTests
 		BuildMainObject.BuildEntity();
 		Table(RCD.m_NpcProperty, "NpcProperty", "id");
 		Table(RCD.m_NewFontEffect, "NewFontEffect", "Id");
+		Table(RCD.m_SkillEntry, "SkillEntry", "id", "Level");
+		Table(RCD.m_SkillStatusEntry, "SkillStatusEntry", "id", "Level");
 	}
 
 	// Frames as MainObject.Update runs them: the message dispatch, the player loop and the global
@@ -34,15 +36,26 @@ public class WorldJobTests
 		}
 	}
 
+	// As the game leaves a map: every entity, the main player too, is shut down and dropped.
+	public void Dispose()
+	{
+		EntityManager.Me.DestroyAllEntity(true);
+		UnityPlayer.Reset();
+	}
+
 	// Rows of the shipped tables (Assets/editordata/csv, which tools/pack-data.sh packs into
 	// data/csv_data.package) read with the record loader RCD uses; other tables keep their rows.
-	static void Table(System.Collections.IDictionary table, string file, string key)
+	// Tables keyed by id and level merge the two as RCD does (UnionTools.merge).
+	static void Table(System.Collections.IDictionary table, string file, string key, string level = null)
 	{
 		System.Type type = table.GetType().GetGenericArguments()[1];
-		var rows = new System.Collections.Hashtable();
-		Assert.Equal("", RecordCSV.ReadFromCsvFileDic(Application.dataPath + "/editordata/csv/" + file + ".csv", rows, type, key, true, true));
-		foreach (System.Collections.DictionaryEntry row in rows)
-			table[row.Key] = row.Value;
+		var rows = new List<object>();
+		Assert.Equal("", RecordCSV.ReadFromCsvFileList(Application.dataPath + "/editordata/csv/" + file + ".csv", rows, type, true, true));
+		foreach (object row in rows)
+		{
+			object id = type.GetField(key).GetValue(row);
+			table[level == null ? id : UnionTools.merge((ushort)id, (ushort)type.GetField(level).GetValue(row))] = row;
+		}
 	}
 
 	// The parts of the main object the map needs, as BuildMainObject.Build attaches them (without
@@ -110,7 +123,7 @@ public class WorldJobTests
 
 	static MapNpc Npc(uint id, ushort tableId, float x, float z, uint hp)
 	{
-		MapNpc npc = new MapNpc { table_id = tableId, hp = hp, hp_max = hp, level = 3, speed = 50 };
+		MapNpc npc = new MapNpc { table_id = tableId, hp = hp, hp_max = hp, level = 3, speed = 50, camp = (byte)Country.Country_DefaultMonster };
 		npc.map_entry_base.id = id;
 		npc.map_entry_base.pos.XYZ = new Vector3(x, 0f, z);
 		return npc;
@@ -172,5 +185,45 @@ public class WorldJobTests
 		Assert.True(npc.HasEntityState(EntityStateIndex.ES_DEAD));
 		Run(6f);
 		Assert.Null(EntityManager.Me.GetEntity(npcId));
+	}
+
+	[Fact]
+	public void SkillCast_IsRefusedOutOfItsDistance()
+	{
+		EntityBaseComponent player = MainPlayer(7, new Vector3(10f, 0f, 8f));
+		var add = new BatchAddNpcMapScreenClientCmd();
+		add.Data.Add(Npc(511, 2001, 12f, 8f, 100));
+		add.Data.Add(Npc(512, 2001, 16f, 8f, 100));
+		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 9, add.WriteToMessage);
+		UnityPlayer.Step();
+		var caster = player.GetComponent<EntityClientSkillController>();
+		var slash = new EntitySkillData(new SkillKey { id = 101, level = 1 }, caster);
+		ulong near = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_NPC, 511), far = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_NPC, 512);
+
+		// Slash reaches 300 (3 m, edge to edge): the NPC 2 m away is in reach, the one 6 m away not.
+		Assert.Equal(300, slash.m_Entry.DistanceFar);
+		Assert.True(caster.checkCastSkill(near, new Vector3(12f, 0f, 8f), slash));
+		Assert.False(caster.checkCastSkill(far, new Vector3(16f, 0f, 8f), slash));
+	}
+
+	[Fact]
+	public void Buff_StacksToItsMaximum_AndExpires()
+	{
+		EntityBaseComponent player = MainPlayer(7, new Vector3(10f, 0f, 8f));
+		var buffs = player.GetComponent<EntityClientBuffStatusContainer>();
+		UnityPlayer.Step();
+
+		// Battle fury: stacks by number (at most 3) and each stack renews its 2 s.
+		for (int i = 0; i < 4; i++)
+			Assert.NotNull(buffs.addStatus(501, 1));
+		Assert.Single(buffs.m_StatusList);
+		Assert.Equal(3, buffs.m_StatusList[0].m_StatusRun.num);
+		Assert.True(buffs.hasStatus(501, 3));
+
+		Run(1f);
+		Assert.True(buffs.hasStatus(501));
+		Run(1.5f);
+		Assert.False(buffs.hasStatus(501));
+		Assert.Empty(buffs.m_StatusList);
 	}
 }

@@ -702,11 +702,11 @@ public class EntityClientBuffStatusContainer : EntityComponent
       oldStatus.m_StatusRun.time = (int)oldStatus.getPropValue(StatusProp.StatusProp_MaxContinusTime);
     }
 
-    // Example: MaxNum 5 with 3 stacks adds 2, bringing the count to 5. Unload runs before the
-    // count changes and Reload after it, so the effects are reapplied with the new count.
+    // Example: MaxNum 5 with 3 stacks adds 2 at most, so the count never passes 5. Unload runs
+    // before the count changes and Reload after it, so the effects are reapplied with the new count.
     if (0 != ((int)StatusOverlayType.StatusOverlayType_Number & type))
     {
-      if (oldStatus.getPropValue(StatusProp.StatusProp_MaxNum) > oldStatus.m_StatusRun.num)
+      if (oldStatus.getPropValue(StatusProp.StatusProp_MaxNum) < oldStatus.m_StatusRun.num + newStatus.m_StatusRun.num)
       {
         newStatus.m_StatusRun.num = (ushort)(oldStatus.getPropValue(StatusProp.StatusProp_MaxNum) - oldStatus.m_StatusRun.num);
       }

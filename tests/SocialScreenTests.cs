@@ -1,0 +1,168 @@
+using Network;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Guild and chat jobs as a player does them on the game's screens: clicks and typed text on the
+/// panels' layouts, requests read back at the server's end, replies through the client's dispatch.
+/// </summary>
+[Collection("Network")]
+public class SocialScreenTests
+{
+	static PanelBase OpenGuild(SocialScreen screen)
+	{
+		TSingleton<GuildManager>.Me.ClearAllData();
+		PanelBase guild = PanelManager.GetPanel("GuildPanel");
+		guild.ShowPanel();
+		Assert.True(SocialScreen.Until(() => guild.visible && SocialScreen.UI(guild, "GuildSubPanel_HaveNot").activeInHierarchy));
+		// Without a guild the panel asks for the first page of guilds.
+		Assert.Equal(Message.MakeMessageID((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_INFO_LIST_CLIENTCMD_C), screen.Sent().GetMessageID());
+		return guild;
+	}
+
+	static void AssertNextSentIsFastJoin(SocialScreen screen, PanelBase guild)
+	{
+		SocialScreen.Click(guild, "GuildSubPanel_HaveNot/FastJoinButton");
+		Assert.Equal(Message.MakeMessageID((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.FAST_REQUEST_GUILD_CLIENT_C), screen.Sent().GetMessageID());
+	}
+
+	[Fact]
+	public void CreatingAGuildWithAnEmptyName_IsRefusedWithoutARequest()
+	{
+		using (SocialScreen screen = new SocialScreen("GuildPanel", 30))
+		{
+			PanelBase guild = OpenGuild(screen);
+			SocialScreen.Click(guild, "GuildSubPanel_HaveNot/CreateButton");
+			SocialScreen.Click(guild, "GuildSubPanel_Create/Background/CoinCreateButton");
+
+			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(Localization.Get("Guild_Error_Empty"), SocialScreen.Broadcast());
+			AssertNextSentIsFastJoin(screen, guild);
+		}
+	}
+
+	[Fact]
+	public void FindAGuild_ByName_ThenJoiningAFullOneIsRefused()
+	{
+		using (SocialScreen screen = new SocialScreen("GuildPanel", 30))
+		{
+			PanelBase guild = OpenGuild(screen);
+			SocialScreen.Click(guild, "GuildSubPanel_HaveNot/FindButton");
+			SocialScreen.UI(guild, "GuildSubPanel_Find/TextInput").GetComponent<UIInput>().value = "Dragons";
+			SocialScreen.Click(guild, "GuildSubPanel_Find/SendButton");
+
+			Message sent = screen.Sent();
+			RequestGuildInfoClientCmd find = new RequestGuildInfoClientCmd();
+			sent.ReadClass(find);
+			Assert.Equal(Message.MakeMessageID((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_INFO_CLIENTCMD_C), sent.GetMessageID());
+			Assert.Equal((uint)GuildInfoFlag.GuildInfoFlag_Find, find.flag);
+			Assert.Equal("Dragons", Utf8Util.String(find.guild_name));
+
+			GuildInfoClientCmd found = new GuildInfoClientCmd { flag = (uint)GuildInfoFlag.GuildInfoFlag_Find };
+			found.info.gid = 7;
+			found.info.size = 30;
+			found.info.max_size = 30;
+			Utf8Util.CopyStringToByteArray("Dragons", ref found.info.name);
+			SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, 21, found);
+			Assert.Equal("Dragons", SocialScreen.UI(guild, "GuildSubPanel_Find/ResultTrue/Name").GetComponent<UILabel>().text);
+
+			SocialScreen.Click(guild, "GuildSubPanel_Find/ResultTrue/JoinButton");
+			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(Localization.Get("Guild_Error_NumFull"), SocialScreen.Broadcast());
+			AssertNextSentIsFastJoin(screen, guild);
+		}
+	}
+
+	[Fact]
+	public void ChatSend_LeavesOnTheChosenChannel_AndTheGuildChannelWaitsBetweenLines()
+	{
+		using (SocialScreen screen = new SocialScreen("ChatPanel", 30))
+		{
+			ChatPanel chat = ChatPanel.Me;
+			chat.ShowPanel();
+			Assert.True(SocialScreen.Until(() => chat.visible));
+			UIInput input = SocialScreen.UI(chat, "Input").GetComponent<UIInput>();
+
+			SocialScreen.Click(chat, "WorldButton");
+			input.value = "hello world";
+			SocialScreen.Click(chat, "SendButton");
+			CommonChatClientCmd said = new CommonChatClientCmd();
+			Message sent = screen.Sent();
+			said.ReadFromMessage(sent);
+			Assert.Equal(Message.MakeMessageID((byte)ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.COMMON_CHAT_CLIENTCMD_CS), sent.GetMessageID());
+			Assert.Equal((ushort)CHAT_CHANNEL.CC_WORLD, said.type);
+			Assert.Equal("hello world", said.Message);
+
+			// The guild channel takes one line every two seconds.
+			SocialScreen.Click(chat, "GuildButton");
+			input.value = "first";
+			SocialScreen.Click(chat, "SendButton");
+			input.value = "second";
+			SocialScreen.Click(chat, "SendButton");
+			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(Localization.Get("ChatMessageSendLimit").Split('{')[0], SocialScreen.Broadcast());
+			said.ReadFromMessage(sent = screen.Sent());
+			Assert.Equal((ushort)CHAT_CHANNEL.CC_GUILD, said.type);
+			Assert.Equal("first", said.Message);
+			SocialScreen.Click(chat, "WorldButton");
+			input.value = "third";
+			SocialScreen.Click(chat, "SendButton");
+			said.ReadFromMessage(screen.Sent());
+			Assert.Equal("third", said.Message);
+		}
+	}
+
+	[Fact]
+	public void Mail_TheNewestAsksForItsText_ASentMailNeedsARecipient()
+	{
+		using (SocialScreen screen = new SocialScreen("SocialPanel", 30))
+		{
+			foreach (EUIControlID id in new[] { EUIControlID.SOCIAL_MAIL_PANEL, EUIControlID.SOCIAL_FRIEND_PANEL, EUIControlID.TITLE_PANEL })
+				RCD.m_UIControlEnable[(int)id] = new UIControlEnable { Id = (int)id, Level = 10 };
+			MailDataManager mails = TSingleton<MailDataManager>.Me;
+			mails.Clear();
+			MailHeadInfo old = new MailHeadInfo { mailid = 3, type = 2, state = 2, sendtime = 100 };
+			MailHeadInfo fresh = new MailHeadInfo { mailid = 4, type = 2, state = 0, sendtime = 200 };
+			Utf8Util.CopyStringToByteArray("Ann", ref fresh.from);
+			Utf8Util.CopyStringToByteArray("Castle", ref fresh.title);
+			mails.AddNewMail(old);
+			mails.AddNewMail(fresh);
+
+			PanelBase social = PanelManager.GetPanel("SocialPanel");
+			social.ShowPanel();
+			Assert.True(SocialScreen.Until(() => social.visible && SocialScreen.UI(social, "MailSubPanel").activeInHierarchy));
+			Assert.Equal(2, SocialScreen.UI(social, "MailSubPanel/MailListClipPanel/MailList").transform.childCount);
+
+			// The unread mail comes first and is opened: its text is asked for, and the reply shows it.
+			Message sent = screen.Sent();
+			RequestMailInfoClientCmd ask = new RequestMailInfoClientCmd();
+			sent.ReadStruct(ref ask);
+			Assert.Equal(Message.MakeMessageID((byte)ClientCmdFirstNumber.MAIL_CLIENTCMD, mail_command.REQUEST_MAILINFO_CLIENTCMD_C), sent.GetMessageID());
+			Assert.Equal(4u, ask.mail_id);
+			RepondMailInfoClientCmd text = new RepondMailInfoClientCmd { mail_id = 4 };
+			Utf8Util.CopyStringToByteArray("Meet at the gate", ref text.mail_info.text);
+			SocialPeer.Reply(ClientCmdFirstNumber.MAIL_CLIENTCMD, mail_command.REPOND_MAILINFO_CLIENTCMD_S, text);
+			Assert.Equal("Castle", SocialScreen.UI(social, "MailSubPanel/MailReadContent/Title").GetComponent<UILabel>().text);
+			Assert.Equal("Meet at the gate", SocialScreen.UI(social, "MailSubPanel/MailReadContent/Content").GetComponent<UILabel>().text);
+			Assert.Equal(0, mails.MailUnReadNum());
+
+			// Writing: without a recipient nothing leaves; answering the mail fills in its sender.
+			SocialScreen.Click(social, "MailSubPanel/Button_2");
+			SocialScreen.UI(social, "MailSubPanel/MailWriteContent/MailContent").GetComponent<UIInput>().value = "See you there";
+			SocialScreen.Click(social, "MailSubPanel/MailWriteContent/SendButton");
+			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(Localization.Get("EmptyToName"), SocialScreen.Broadcast());
+
+			SocialScreen.Click(social, "MailSubPanel/Button_1");
+			SocialScreen.Click(social, "MailSubPanel/MailReadContent/FromPerson/ReplyButton");
+			Assert.Equal("Ann", SocialScreen.UI(social, "MailSubPanel/MailWriteContent/NameInput").GetComponent<UIInput>().value);
+			SocialScreen.UI(social, "MailSubPanel/MailWriteContent/MailContent").GetComponent<UIInput>().value = "See you there";
+			SocialScreen.Click(social, "MailSubPanel/MailWriteContent/SendButton");
+			RequestSendMailClientCmd mail = new RequestSendMailClientCmd();
+			(sent = screen.Sent(Message.MakeMessageID((byte)ClientCmdFirstNumber.MAIL_CLIENTCMD, mail_command.REQUEST_SENDMAIL_CLIENTCMD_C))).ReadClass(mail);
+			Assert.Equal("Ann", Utf8Util.String(mail.to_name));
+			Assert.Equal("See you", Utf8Util.String(mail.subject));
+			Assert.Equal("See you there", Utf8Util.String(mail.message));
+		}
+	}
+}

@@ -29,7 +29,10 @@ public class ScreenTests : IDisposable
 		root.AddComponent<BackgroundWorker>();
 		m_UICamera = new GameObject("UICameraRoot");
 		m_UICamera.transform.parent = root.transform;
-		root.AddComponent<PanelManager>().AddRunningPanels();
+		// The login panels (BroadcastPanel among them) come first, as in the running program.
+		PanelManager panels = root.AddComponent<PanelManager>();
+		panels.AddLoginPanels();
+		panels.AddRunningPanels();
 
 		EntityManager.Me.RemoveEntity(1);
 		GameObject player = new GameObject("MainPlayer");
@@ -172,6 +175,40 @@ public class ScreenTests : IDisposable
 			Message sent = server.Read();
 			Assert.Equal(item_command.REQUST_DAMO_CLIENTCMD_C, sent.m_second);
 			Assert.Equal(51u, Read<RequestDamoClientCmd>(sent).item_thisid);
+		}
+	}
+
+	[Fact]
+	public void Jinjie_SendsTheMaterialsChosen_AndTheReplyRedrawsTheTab()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S,
+				ItemServer.Item(52, 2101, 1, PackageSubType.PackageSubType_Common, 0));
+			GameObject panel = Open("OperateEquipPanel");
+			Equip(server);
+			UICamera.Notify(panel.transform.Find("Buttons/Button_1").gameObject, "OnClick", null);
+			Transform tab = panel.transform.Find("SubPanelUpQuality");
+			Assert.True(tab.gameObject.activeSelf);
+			// No material chosen: nothing leaves.
+			UICamera.Notify(tab.Find("UpQualityButton").gameObject, "OnClick", null);
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			UICamera.Notify(tab.Find("AutoSetButton").gameObject, "OnClick", null);
+			Assert.True(tab.Find("Materials/Material_0/PackageBagGrid").gameObject.activeSelf);
+			UICamera.Notify(tab.Find("UpQualityButton").gameObject, "OnClick", null);
+			Message sent = server.Read();
+			Assert.Equal(item_command.REQUST_JINJIE_CLIENTCMD_C, sent.m_second);
+			Assert.Equal(new uint[] { 51, 1, 52 }, new[] { sent.Reader.ReadUInt32(), sent.Reader.ReadUInt32(), sent.Reader.ReadUInt32() });
+			// The server puts 40 exp on the item, removes the material and reports success.
+			ItemData gained = new ItemData { QualityExp = 40 };
+			gained.item_base = ItemServer.Item(51, 2101, 1, PackageSubType.PackageSubType_Equip, 0).base_data;
+			ItemSerialize data = new ItemSerialize();
+			gained.Serialize(data);
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_DATA_ITEM_CLIENTCMD_S, new RefreshDataItemClientCmd { item_thisid = 51, data = data });
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REMOVE_DATA_ITEM_CLIENTCMD_CS, new RemoveDataItemClientCmd { thisid = 52 });
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REPOND_JINJIE_CLIENTCMD_S, new RepondJinjieClientCmd { item_thisid = 51, result = true });
+			Assert.True(server.Pump(() => "40/100" == tab.Find("Exp_Label").GetComponent<UILabel>().text));
+			Assert.False(tab.Find("Materials/Material_0/PackageBagGrid").gameObject.activeSelf);
 		}
 	}
 

@@ -200,15 +200,57 @@ public class ScreenTests : IDisposable
 			Assert.Equal(item_command.REQUST_JINJIE_CLIENTCMD_C, sent.m_second);
 			Assert.Equal(new uint[] { 51, 1, 52 }, new[] { sent.Reader.ReadUInt32(), sent.Reader.ReadUInt32(), sent.Reader.ReadUInt32() });
 			// The server puts 40 exp on the item, removes the material and reports success.
-			ItemData gained = new ItemData { QualityExp = 40 };
-			gained.item_base = ItemServer.Item(51, 2101, 1, PackageSubType.PackageSubType_Equip, 0).base_data;
-			ItemSerialize data = new ItemSerialize();
-			gained.Serialize(data);
-			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_DATA_ITEM_CLIENTCMD_S, new RefreshDataItemClientCmd { item_thisid = 51, data = data });
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_DATA_ITEM_CLIENTCMD_S,
+				new RefreshDataItemClientCmd { item_thisid = 51, data = Data(51, 2101, new ItemData { QualityExp = 40 }) });
 			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REMOVE_DATA_ITEM_CLIENTCMD_CS, new RemoveDataItemClientCmd { thisid = 52 });
 			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REPOND_JINJIE_CLIENTCMD_S, new RepondJinjieClientCmd { item_thisid = 51, result = true });
 			Assert.True(server.Pump(() => "40/100" == tab.Find("Exp_Label").GetComponent<UILabel>().text));
 			Assert.False(tab.Find("Materials/Material_0/PackageBagGrid").gameObject.activeSelf);
+		}
+	}
+
+	// An item of the server's form holding the given data, worn.
+	static ItemSerialize Data(uint thisId, uint baseId, ItemData data)
+	{
+		data.item_base = ItemServer.Item(thisId, baseId, 1, PackageSubType.PackageSubType_Equip, 0).base_data;
+		ItemSerialize wire = new ItemSerialize();
+		data.Serialize(wire);
+		return wire;
+	}
+
+	[Fact]
+	public void Fumo_SendsTheLockedAttribute_WhenTheStonesSuffice_AndTheReplyRedrawsTheRest()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S,
+				ItemServer.Item(62, 3002, 1, PackageSubType.PackageSubType_Common, 0));
+			// A sword of quality 2 (two attribute slots) with one attribute, attack +5.7%.
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, Data(53, 2102, new ItemData { AttackPer = 57 }));
+			Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(53) != null && TSingleton<ItemManager>.Me.GetItem(62) != null));
+			GameObject panel = Open("OperateEquipPanel");
+			OperateEquipPanel.Me.OperateThisEquip(53);
+			UICamera.Notify(panel.transform.Find("Buttons/Button_3").gameObject, "OnClick", null);
+			Transform tab = panel.transform.Find("SubPanelFuMo");
+			Assert.EndsWith("+5.7%", tab.Find("FuMoEquipProperty/PropertyValue_0").GetComponent<UILabel>().text);
+			Assert.Equal("[FFFFFF]1/1", tab.Find("ItemNum").GetComponent<UILabel>().text);
+			// Locking the attack costs two stones more: one stone does not do.
+			UICamera.Notify(tab.Find("FuMoEquipProperty/RandomProperty_0/PropertyState_0").gameObject, "OnClick", null);
+			Assert.Equal("[C32900]3/1", tab.Find("ItemNum").GetComponent<UILabel>().text);
+			UICamera.Notify(tab.Find("FuMoButton").gameObject, "OnClick", null);
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_COUNT_ITEM_CLIENTCMD_S, new RefreshCountItemClientCmd { thisid = 62, num = 3 });
+			Assert.True(server.Pump(() => 3 == TSingleton<ItemManager>.Me.GetItemCount(3002, PackageSubType.PackageSubType_Common)));
+			UICamera.Notify(tab.Find("FuMoButton").gameObject, "OnClick", null);
+			Message sent = server.Read();
+			Assert.Equal(item_command.REQUST_FUMO_CLIENTCMD_C, sent.m_second);
+			Assert.Equal(new uint[] { 53, 1, (uint)item_attribute.GetAttributeIdx("AttackPer") }, new[] { sent.Reader.ReadUInt32(), sent.Reader.ReadUInt32(), sent.Reader.ReadUInt32() });
+			// The server keeps the locked attack and rolls hp +3.0% into the other slot.
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_DATA_ITEM_CLIENTCMD_S,
+				new RefreshDataItemClientCmd { item_thisid = 53, data = Data(53, 2102, new ItemData { AttackPer = 57, HpMaxPer = 30 }) });
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REPOND_FUMO_CLIENTCMD_S, new RepondFumoClientCmd { item_thisid = 53, result = true });
+			Assert.True(server.Pump(() => tab.Find("FuMoEquipProperty/PropertyValue_1").GetComponent<UILabel>().text.EndsWith("+3.0%")));
+			Assert.Equal("button_04", tab.Find("FuMoEquipProperty/RandomProperty_0/PropertyState_0").GetComponent<UISprite>().spriteName);
 		}
 	}
 

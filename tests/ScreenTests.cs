@@ -254,6 +254,58 @@ public class ScreenTests : IDisposable
 		}
 	}
 
+	// The bag of ten grids holding three potions (item 71), shown on the character panel's package tab;
+	// the tips panel is loaded. Returns the potion's grid.
+	Transform Bag(ItemServer server)
+	{
+		EntityManager.Me.GetPlayerComponent<EntityBaseComponent>().SetAddProperty("CurrentExp", 0u);
+		server.Send(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, 2, new SetPackageGridPackageClientCmd { pack_type = 3, num = 10, max_num = 40 });
+		server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(71, 1001, 3, PackageSubType.PackageSubType_Common, 0));
+		Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(71) != null));
+		Open("ToolTipPanel");
+		GameObject character = Open("CharacterPanel");
+		CharacterPanel.Me.ShowRolePackage();
+		Assert.Equal("1/10", character.transform.Find("RoleSubPanel/Role_Package/UseNumber").GetComponent<UILabel>().text);
+		return character.transform.Find("RoleSubPanel/ItemPackageContainer/PackageBag/PackageBagContent").GetChild(0);
+	}
+
+	[Fact]
+	public void Bag_UsingAPotionFromItsTips_SendsOne_AndTheCountReplyRedrawsTheGrid()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			Transform potion = Bag(server);
+			UICamera.Notify(potion.gameObject, "OnClick", null);
+			Transform tips = ToolTipPanel.Me.gameObject.transform.Find("ShowTipsRoot/ShowTipsType_CommonItem");
+			Assert.True(tips.gameObject.activeInHierarchy);
+			Assert.EndsWith("Potion", tips.Find("ItemName").GetComponent<UILabel>().text);
+			UICamera.Notify(tips.Find("OpUseOneButton").gameObject, "OnClick", null);
+			Message sent = server.Read();
+			Assert.Equal(item_command.USE_ITEM_CLIENTCMD_C, sent.m_second);
+			UseItemClientCmd use = Read<UseItemClientCmd>(sent);
+			Assert.Equal(new uint[] { 71, 1 }, new[] { use.thisid, use.num });
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_COUNT_ITEM_CLIENTCMD_S, new RefreshCountItemClientCmd { thisid = 71, num = 2 });
+			Assert.True(server.Pump(() => "2" == potion.Find("Count").GetComponent<UILabel>().text));
+		}
+	}
+
+	[Fact]
+	public void Bag_SellingFromTheTips_SendsTheWholeStack_AndTheRemoveReplyEmptiesTheGrid()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			Transform potion = Bag(server);
+			UICamera.Notify(potion.gameObject, "OnClick", null);
+			UICamera.Notify(ToolTipPanel.Me.gameObject.transform.Find("ShowTipsRoot/ShowTipsType_CommonItem/SaleButton").gameObject, "OnClick", null);
+			Message sent = server.Read();
+			Assert.Equal(ClientCmdFirstNumber.SHOP_CLIENTCMD, (ClientCmdFirstNumber)sent.m_first);
+			SellClientCmd sell = Read<SellClientCmd>(sent);
+			Assert.Equal(new uint[] { 71, 3 }, new[] { sell.thisid, sell.num });
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REMOVE_DATA_ITEM_CLIENTCMD_CS, new RemoveDataItemClientCmd { thisid = 71 });
+			Assert.True(server.Pump(() => "0/10" == CharacterPanel.Me.gameObject.transform.Find("RoleSubPanel/Role_Package/UseNumber").GetComponent<UILabel>().text));
+		}
+	}
+
 	// The channel setting platform_sdk picks the billing SDK for this run.
 	static void Platform(string sdk)
 	{

@@ -22,6 +22,8 @@ public class WorldJobTests : System.IDisposable
 		Table(RCD.m_NewFontEffect, "NewFontEffect", "Id");
 		Table(RCD.m_SkillEntry, "SkillEntry", "id", "Level");
 		Table(RCD.m_SkillStatusEntry, "SkillStatusEntry", "id", "Level");
+		Table(RCD.m_InstanceEntry, "InstanceEntry", "Id");
+		AIStateTable.LoadFromXml(System.IO.File.ReadAllText(Application.dataPath + "/editordata/scene_npc_config/aitable.xml"));
 	}
 
 	// Frames as MainObject.Update runs them: the message dispatch, the player loop and the global
@@ -225,5 +227,32 @@ public class WorldJobTests : System.IDisposable
 		Run(1.5f);
 		Assert.False(buffs.hasStatus(501));
 		Assert.Empty(buffs.m_StatusList);
+	}
+
+	[Fact]
+	public void ClientInstance_NpcAiChasesAndBites_AndThePlayersDeathEndsIt()
+	{
+		EntityBaseComponent player = MainPlayer(7, new Vector3(10f, 0f, 8f));
+		player.SetAddProperty("MaxHP", 30u);
+		player.SetAddProperty("HP", 30u);
+		Deliver(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.INTO_CLIENT_INSTANCE_S, new IntoClientInstance { instance_id = 1, instance_level = 0, enter_time = 1000 });
+		ServerSingleInstance.GameInstance instance = ServerSingleInstance.GameInstance.Me;
+		Assert.NotNull(instance);
+		Assert.Equal(FBStatusStep.WAIT_BATTLE_STEP, instance.Step);
+
+		// A wave monster of the instance, as GameInstance spawns it, 3 m from the player.
+		EntityComponent goblin = TSingleton<ServerSingleInstance.GameNpcManager>.Me.CreateNpc1(instance, new NpcDef { id = 3001, x = 1300, y = 800 }, 0, 0);
+		var ai = goblin.GetComponent<EntityNpcServerLogicComponent>().GetNpcLogic<NpcLogic.ServerNpcLogic_AIStateMachine>();
+		Assert.Equal(AIStateEnum.AS_WAIT_FIGHT, ai.CurrentState.GetStateType());
+		Run(3f);
+		Assert.NotEqual(AIStateEnum.AS_WAIT_FIGHT, ai.CurrentState.GetStateType());
+		Assert.True(player.GetValueT<uint>("HP", 0u) < 30u);
+
+		// The player's death (the event the damage component raises at 0 HP) ends the client-run
+		// instance once: the result goes to the server and the step closes.
+		player.TriggerEvent((int)EntityEvent.ServerPkEntry_Die, (ushort)201);
+		Assert.Equal(FBStatusStep.DELAY_CLOSE_FB_STEP, instance.Step);
+		Assert.Same(instance, ServerSingleInstance.GameInstance.Me);
+		Assert.True(ai.CurrentState.GetStateType() != AIStateEnum.AS_WAIT_FIGHT);
 	}
 }

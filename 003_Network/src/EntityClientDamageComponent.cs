@@ -561,7 +561,7 @@ public class EntityClientDamageComponent : EntityComponent
 
         // The stored level overrides the table level; level and SubType together key the level
         // row.
-        ushort level = (ushort)this.GetValueT("Level", tab.Level);
+        ushort level = (ushort)this.GetValueT("Level", (uint)tab.Level);
         NpcLevelProperty levelTab = RCD.SelectDic<uint, NpcLevelProperty>(UnionTools.merge(level, tab.SubType));
         if (null == levelTab)
         {

@@ -165,4 +165,42 @@ public class SocialScreenTests
 			Assert.Equal("See you there", Utf8Util.String(mail.message));
 		}
 	}
+
+	[Fact]
+	public void TeamInstance_ARoomIsAskedFor_ThenShowsItsMembers_AndAnEmptyPlaceInvites()
+	{
+		using (SocialScreen screen = new SocialScreen("MulPlayerPreparePanel", 30))
+		{
+			RCD.m_UILayoutLoadConfig["InvitePlayerPanel"] = new UILayoutLoadConfig { id = "InvitePlayerPanel" };
+			RCD.m_InstanceEntry[2001] = new InstanceEntry { Id = 2001, Name = "Dragon Lair", FightNum = 5000, AwardExp = 300 };
+			RCD.m_TeamInstance.Clear();
+			RCD.m_TeamInstance[2001] = new TeamInstance { id = 2001, BitIndex = 0 };
+			PanelBase lobby = PanelManager.GetPanel("MulPlayerPreparePanel");
+			lobby.ShowPanel();
+			Assert.True(SocialScreen.Until(() => lobby.visible && SocialScreen.UI(lobby, "SubPanel_InstanceList").activeInHierarchy));
+			Assert.Equal("Dragon Lair", SocialScreen.UI(lobby, "SubPanel_InstanceList/InstanceListPanel/InstanceListTable/MulInstance_0/InstanceName").GetComponent<UILabel>().text);
+
+			SocialScreen.Click(lobby, "SubPanel_InstanceList/InstanceListPanel/InstanceListTable/MulInstance_0/CreateTeamButton");
+			RequestCreateInstHouseClientCmd create = new RequestCreateInstHouseClientCmd();
+			screen.Sent(Message.MakeMessageID((byte)ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_CREATE_INST_HOUSE_CLIENT_C)).ReadStruct(ref create);
+			Assert.Equal((ushort)2001, create.instance_id);
+
+			RepondInstHouseInfoClientCmd room = new RepondInstHouseInfoClientCmd();
+			room.info.id = 9;
+			room.info.fb_id = 2001;
+			room.info.LeaderId = room.info.player_id[0] = EntityUtil.GetEntityId(EntityManager.Me.GetPlayerId());
+			room.info.level[0] = 30;
+			Utf8Util.CopyStringToByteArray("Hero", ref room.info.leader_name);
+			SocialPeer.Reply(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REPOND_INST_HOUSE_INFO_CLIENT_S, room);
+			Assert.True(SocialScreen.UI(lobby, "SubPanel_InstanceTeam").activeInHierarchy);
+			Assert.Equal("Hero", SocialScreen.UI(lobby, "SubPanel_InstanceTeam/TeamMember/Member_0/CharName").GetComponent<UILabel>().text);
+			Assert.True(SocialScreen.UI(lobby, "SubPanel_InstanceTeam/TeamMember/Member_1/AddFlag").activeSelf);
+			// The leader may start.
+			Assert.False(SocialScreen.UI(lobby, "SubPanel_InstanceTeam/TeamBeginButton/DisableSprite").activeSelf);
+
+			SocialScreen.Click(lobby, "SubPanel_InstanceTeam/TeamMember/Member_1");
+			PanelBase invite = PanelManager.GetPanel("InvitePlayerPanel");
+			Assert.True(SocialScreen.Until(() => invite.visible));
+		}
+	}
 }

@@ -29,6 +29,11 @@ public static class SocialPeer
 			if (cmd.GetType().IsClass) msg.WriteClass(cmd);
 			else msg.WriteStruct(cmd);
 		}
+		Reply(msg);
+	}
+
+	public static void Reply(Message msg)
+	{
 		byte[] frame = ServiceClient.PackMessage(msg);
 		Client.Receive(frame, frame.Length);
 		Client.Process();

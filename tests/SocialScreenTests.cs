@@ -203,4 +203,50 @@ public class SocialScreenTests
 			Assert.True(SocialScreen.Until(() => invite.visible));
 		}
 	}
+
+	static void RankReply(RANKINGTYPE type, uint myRank, params string[] names)
+	{
+		Message msg = new Message(ClientCmdFirstNumber.RANKING_CLIENTCMD, ranking_command.RET_RANKING_CLIENTCMD_S);
+		msg.Writer.Write((uint)type);
+		msg.Writer.Write(myRank);
+		msg.WriteClass(new RankingCache { id = 5, value = 30 });
+		msg.Writer.Write((uint)names.Length);
+		for (int i = 0; i < names.Length; i++)
+		{
+			RankingCache row = new RankingCache { id = (uint)(100 + i), value = (uint)(60 - i) };
+			Utf8Util.CopyStringToByteArray(names[i], ref row.name);
+			msg.WriteClass(row);
+		}
+		SocialPeer.Reply(msg);
+	}
+
+	[Fact]
+	public void Ranks_EveryListIsAskedFor_ThenTheLevelListShowsItsRows()
+	{
+		using (SocialScreen screen = new SocialScreen("RankListPanel", 30))
+		{
+			RankListPanel.Me.WantToShowPanel(RANKINGTYPE.RankingType_Level);
+			System.Collections.Generic.List<uint> asked = new System.Collections.Generic.List<uint>();
+			for (int i = 0; i < 8; i++)
+			{
+				GetRankingClientCmd get = new GetRankingClientCmd();
+				screen.Sent(Message.MakeMessageID((byte)ClientCmdFirstNumber.RANKING_CLIENTCMD, 1)).ReadStruct(ref get);
+				Assert.Equal(100u, get.max);
+				asked.Add(get.type);
+			}
+			asked.Sort();
+			Assert.Equal(new uint[] { 1, 2, 3, 4, 5, 6, 7, 8 }, asked.ToArray());
+
+			RankReply(RANKINGTYPE.RankingType_Power, 0, "Ann");
+			RankReply(RANKINGTYPE.RankingType_GuildLevel, 0);
+			RankReply(RANKINGTYPE.RankingType_Level, 3, "Ann", "Bo");
+			PanelBase ranks = RankListPanel.Me;
+			Assert.True(SocialScreen.Until(() => ranks.visible && SocialScreen.UI(ranks, "RankListSubPanel_PlayerLevel").activeInHierarchy));
+			Transform rows = SocialScreen.UI(ranks, "RankListSubPanel_PlayerLevel/Panel/Table").transform;
+			Assert.Equal(2, rows.childCount);
+			Assert.Equal("Ann", rows.GetChild(0).Find("Name").GetComponent<UILabel>().text);
+			Assert.Equal("Lv60", rows.GetChild(0).Find("Level").GetComponent<UILabel>().text);
+			Assert.Equal("Lv30", SocialScreen.UI(ranks, "Common/PlayerData/Level").GetComponent<UILabel>().text);
+		}
+	}
 }

@@ -231,6 +231,8 @@ namespace UnityEngine
 
 		internal static void Activate(GameObject go)
 		{
+			// Children switched on by an OnEnable below are activated by that SetActive, not again here.
+			List<Transform> children = go.transform.m_Children.FindAll(t => t.gameObject.m_ActiveSelf);
 			foreach (Component c in go.m_Components.ToArray())
 			{
 				if (!go.activeInHierarchy)
@@ -240,7 +242,7 @@ namespace UnityEngine
 				else if (c is MonoBehaviour && ((MonoBehaviour)c).isActiveAndEnabled)
 					Call((MonoBehaviour)c, Lifecycle.Get((MonoBehaviour)c).OnEnable);
 			}
-			foreach (Transform child in go.transform.m_Children.ToArray())
+			foreach (Transform child in children)
 			{
 				if (child.gameObject.activeInHierarchy)
 					Activate(child.gameObject);

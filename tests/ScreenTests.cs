@@ -306,6 +306,50 @@ public class ScreenTests : IDisposable
 		}
 	}
 
+	// The client holds dragon soul 9 (Azure, level 5), none worn, and shows the soul list.
+	GameObject Souls(ItemServer server)
+	{
+		RetDragonSoulInfoClientCmd all = new RetDragonSoulInfoClientCmd { flag = (uint)DragonSoulInfoType.GetDragonSoulInfoType_All, num = 1 };
+		all.info = new[] { new DragonSoulInfo { this_id = 9, base_id = 301, level = 5, quality = 2, attack = 70, hp = 600 } };
+		bool told = false;
+		UtilGlobalEvent._RegisterEvent(GlobalEvent.DragonSoulInfoChanged, arg => told = true);
+		server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 4, all);
+		Assert.True(server.Pump(() => told));
+		Open("ItemCursorPanel");
+		return Open("DragonSoulListPanel");
+	}
+
+	// A drag of one object onto another, as NGUI's camera reports it.
+	static void Drag(GameObject what, GameObject onto)
+	{
+		UICamera.onDragStart(what);
+		UICamera.onDrop(onto, what);
+		UICamera.onDragEnd(what);
+	}
+
+	[Fact]
+	public void DragonSouls_DroppingASoulOnAnOpenSlot_SendsEquip_AndTheSlotReplyShowsIt()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			GameObject list = Souls(server);
+			GameObject soul = list.transform.Find("ListPanelRoot/DragonSoulListClipPanel/TableParent/DragonSoulGrid_0").gameObject;
+			Assert.Equal("Lv5", soul.transform.Find("Level").GetComponent<UILabel>().text);
+			Transform slots = list.transform.Find("ListPanelRoot/DragonEquipPackage");
+			// The third slot opens at level 40: the level 30 player's drop there sends nothing.
+			Drag(soul, slots.Find("Position_2").gameObject);
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			Drag(soul, slots.Find("Position_0").gameObject);
+			Message sent = server.Read();
+			Assert.Equal((byte)5, sent.m_second);
+			EquipDragonSoulInfoClientCmd equip = Read<EquipDragonSoulInfoClientCmd>(sent);
+			Assert.Equal(0, equip.index);
+			Assert.Equal((ushort)9, equip.id);
+			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 4, new RetDragonSoulInfoClientCmd { flag = (uint)DragonSoulInfoType.GetDragonSoulInfoType_UpdateSlot, cur_dragon_sourl_1 = 9 });
+			Assert.True(server.Pump(() => "Azure" == slots.Find("Position_0/StarNum/Name").GetComponent<UILabel>().text));
+		}
+	}
+
 	// The channel setting platform_sdk picks the billing SDK for this run.
 	static void Platform(string sdk)
 	{

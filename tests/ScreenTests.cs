@@ -350,6 +350,33 @@ public class ScreenTests : IDisposable
 		}
 	}
 
+	[Fact]
+	public void DragonSoulQuality_FeedingACrystal_SendsIt_WhenOneIsHeld_AndTheReplyRedrawsTheExp()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			GameObject list = Souls(server);
+			UICamera.Notify(list.transform.Find("ListPanelRoot/DragonSoulListClipPanel/TableParent/DragonSoulGrid_0").gameObject, "OnClick", null);
+			Transform quality = list.transform.Find("CurrDragonSoulRoot/DragonBaseInfoRoot/DragonSoulQuality");
+			Assert.True(quality.gameObject.activeInHierarchy);
+			Assert.Equal("0/20", quality.Find("DragonSoulQualityExp").GetComponent<UILabel>().text);
+			// No crystal held: nothing leaves.
+			UICamera.Notify(quality.Find("FeedButton").gameObject, "OnClick", null);
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(63, 3003, 1, PackageSubType.PackageSubType_Common, 0));
+			Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(63) != null));
+			UICamera.Notify(quality.Find("FeedButton").gameObject, "OnClick", null);
+			Message sent = server.Read();
+			Assert.Equal((byte)26, sent.m_second);
+			AddQualityDragonSoulClientCmd feed = Read<AddQualityDragonSoulClientCmd>(sent);
+			Assert.Equal(new uint[] { 9, 1 }, new[] { (uint)feed.this_id, feed.num });
+			RetDragonSoulInfoClientCmd fed = new RetDragonSoulInfoClientCmd { flag = (uint)DragonSoulInfoType.GetDragonSoulInfoType_AddQualityExp, num = 1 };
+			fed.info = new[] { new DragonSoulInfo { this_id = 9, base_id = 301, level = 5, quality = 2, cur_quality_exp = 1, attack = 70, hp = 600 } };
+			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 4, fed);
+			Assert.True(server.Pump(() => "1/20" == quality.Find("DragonSoulQualityExp").GetComponent<UILabel>().text));
+		}
+	}
+
 	// The channel setting platform_sdk picks the billing SDK for this run.
 	static void Platform(string sdk)
 	{

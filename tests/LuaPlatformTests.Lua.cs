@@ -137,6 +137,28 @@ public partial class LuaPlatformTests
 		Assert.False(new UniLuaCSharpCoroutine().Start1("util.Sleep("));
 	}
 
+	// A timeline's Lua action runs its script from the package with the action's variables as
+	// globals and lasts until the script ends; an action whose script is missing ends at once.
+	[Fact]
+	public void TimelineLuaAction_RunsItsScriptWithItsVariables()
+	{
+		StartLuaWithDownloaded("timeline/gate.lua", "total = count * 2 util.Sleep(0) done = name == 'gate' and 1 or 0");
+		var action = new SD_Action_LuaCoroutine { LuaUrl = "timeline/gate.lua", m_FreezeTimeline = false };
+		action.IntVariable.Add(new SDIntegerProperty { PropertyName = "count", PropertyValue = 21 });
+		action.StringVariable.Add(new SDStringProperty { PropertyName = "name", PropertyValue = "gate" });
+
+		action.start();
+		Assert.Equal(-1f, action.Duration);
+		Assert.Equal(42, Global("total"));
+		Assert.False(action.tick());
+		Assert.Equal(1, Global("done"));
+
+		var missing = new SD_Action_LuaCoroutine { LuaUrl = "timeline/absent.lua", m_FreezeTimeline = false };
+		missing.start();
+		Assert.Equal(0f, missing.Duration);
+		Assert.False(missing.tick());
+	}
+
 	static int Global(string name)
 	{
 		UniLua.ILuaState l = UniLuaUtil.GlobalLuaState;

@@ -35,8 +35,14 @@ public partial class LuaPlatformTests
 		{
 			File.WriteAllText(path, shipped);
 		}
-		typeof(PlatformSdkMain).GetField("ms_Sdk", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		ForgetSdk();
 		return PlatformSdkMain.Sdk;
+	}
+
+	// The game keeps the wrapper it chose for the run: a new run chooses again.
+	static void ForgetSdk()
+	{
+		typeof(PlatformSdkMain).GetField("ms_Sdk", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
 	[Fact]
@@ -100,6 +106,8 @@ public partial class LuaPlatformTests
 		finally
 		{
 			EntityManager.Me.DestroyAllEntity(true);
+			RCD.m_BuyStarStone.Remove(3);
+			RCD.m_GamePlatformInfo.Remove(PlatformsID.QuickSdk);
 		}
 	}
 

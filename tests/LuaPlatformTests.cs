@@ -16,6 +16,8 @@ public partial class LuaPlatformTests : IDisposable
 	public void Dispose()
 	{
 		Application.platform = RuntimePlatform.LinuxPlayer;
+		ChannelConfig1.ReadChannelConfig();
+		ForgetSdk();
 		UnityPlayer.Reset();
 	}
 

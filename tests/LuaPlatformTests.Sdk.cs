@@ -6,8 +6,9 @@ using UnityEngine;
 using Xunit;
 
 // The platform SDK wrappers as the login joins them: the channel config names the wrapper, the
-// wrapper puts its callback component on MainObject, and the login panel's login button asks the
-// SDK to sign in. The SDK stand-ins never sign anyone in by themselves.
+// wrapper puts its callback component on MainObject, and showing the login panel asks the SDK to
+// sign in (NullSdkWrapper: the game's own account login). The SDK stand-ins never sign anyone in
+// by themselves.
 public partial class LuaPlatformTests
 {
 	// wrapper named in the channel config, its callback component, the SDK's login call
@@ -45,37 +46,59 @@ public partial class LuaPlatformTests
 		typeof(PlatformSdkMain).GetField("ms_Sdk", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
+	// The login screen of the running program (Start/FirstScene.cs, LoginHandler): MainObject, the
+	// UI root with PanelManager and the login panels, the SDK the channel config names, started.
+	static IPlatformSdkWrapper LoginScreen(string wrapper)
+	{
+		UnityPlayer.Reset();
+		SdkCalls.Log.Clear();
+		var main = new GameObject("MainObject");
+		main.SetActive(false);
+		MainObject.Me = main.AddComponent<MainObject>();
+		TSingletonX<UtilGlobalEvent>.CreateSingleton();
+		TSingletonX<UtilGlobalTimer>.CreateSingleton();
+		NetworkManager.Create();
+		RCD.m_UILayoutLoadConfig["LoginPanel"] = new UILayoutLoadConfig { id = "LoginPanel" };
+		GameObject uiRoot = new GameObject("UIRootPanel");
+		uiRoot.AddComponent<BackgroundWorker>();
+		new GameObject("UICameraRoot").transform.parent = uiRoot.transform;
+		uiRoot.AddComponent<PanelManager>();
+		PanelManager.Me.AddLoginPanels();
+		IPlatformSdkWrapper sdk = RunWithChannelConfig(wrapper);
+		sdk.initSdk();
+		return sdk;
+	}
+
+	static bool ShowLoginPanel()
+	{
+		PanelManager.GetPanel("LoginPanel").ShowPanel();
+		return UnityPlayer.RunUntil(() => PanelManager.GetPanel("LoginPanel").visible, 5f);
+	}
+
+	static bool LoginUIShown(string path)
+	{
+		return PanelManager.GetPanel("LoginPanel").gameObject.transform.Find(path).gameObject.activeInHierarchy;
+	}
+
 	[Fact]
-	public void ChannelConfigNamesTheWrapper_TheLoginPanelOffersItsLogin()
+	public void ChannelConfigNamesTheWrapper_TheLoginPanelAsksItToSignIn()
 	{
 		foreach (string[] w in Wrappers)
 		{
-			UnityPlayer.Reset();
-			SdkCalls.Log.Clear();
-			var main = new GameObject("MainObject");
-			main.SetActive(false);
-			MainObject.Me = main.AddComponent<MainObject>();
-			var panel = new GameObject("PlatformSdkLoginUI");
-			new GameObject("EnterGameBtn").transform.parent = panel.transform;
-			GameObject loginBtn = new GameObject("LoginGameBtn");
-			loginBtn.transform.parent = panel.transform;
-			LoginSubPanel_PlatformSdkLoginUI ui = panel.AddComponent<LoginSubPanel_PlatformSdkLoginUI>();
-
-			IPlatformSdkWrapper sdk = RunWithChannelConfig(w[0]);
-			sdk.initSdk();
-			ui.EnableLoginGameButton();
+			IPlatformSdkWrapper sdk = LoginScreen(w[0]);
 
 			Assert.Equal(w[0], sdk.GetType().Name);
-			Assert.NotNull(main.GetComponent(w[1]));
-			Assert.True(loginBtn.activeSelf);
-
-			panel.SendMessage("OnLoginGameSdk");
-
+			Assert.NotNull(MainObject.Me.GetComponent(w[1]));
+			Assert.True(ShowLoginPanel());
 			Assert.Contains(w[2], SdkCalls.Log);
 			Assert.False(sdk.logined);
-			Assert.False(loginBtn.activeSelf);
+			Assert.False(LoginUIShown("NonSdkLoginRegisterUI"));
 		}
-		Assert.IsType<Platforms.SdkWrapper.NullSdkWrapper>(RunWithChannelConfig(""));
+
+		Assert.IsType<Platforms.SdkWrapper.NullSdkWrapper>(LoginScreen(""));
+		Assert.True(ShowLoginPanel());
+		Assert.True(LoginUIShown("NonSdkLoginRegisterUI/StartLoginUI"));
+		Assert.False(LoginUIShown("PlatformSdkLoginUI"));
 	}
 
 	// The server's order number reaches the wrapper through the client's dispatch: QuickSDK is asked

@@ -107,12 +107,7 @@ public partial class LuaPlatformTests
 	[Fact]
 	public void OrderNumberFromServer_AsksQuickSdkToPayForTheStone()
 	{
-		var main = new GameObject("MainObject");
-		main.SetActive(false);
-		MainObject.Me = main.AddComponent<MainObject>();
-		TSingletonX<UtilGlobalEvent>.CreateSingleton();
-		NetworkManager.Create();
-		RunWithChannelConfig("QuickSdkWrapper").initSdk();
+		LoginScreen("QuickSdkWrapper");
 		RCD.m_GamePlatformInfo[PlatformsID.QuickSdk] = new GamePlatformInfo { id = PlatformsID.QuickSdk, PayNotifyUri = "http://localhost/pay" };
 		RCD.m_BuyStarStone[3] = new BuyStarStone { Id = 3, Name = "60 stones", Price = 6 };
 		GameObject player = new GameObject("MainPlayer");

@@ -46,8 +46,9 @@ public partial class LuaPlatformTests
 		typeof(PlatformSdkMain).GetField("ms_Sdk", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
-	// The login screen of the running program (Start/FirstScene.cs, LoginHandler): MainObject, the
-	// UI root with PanelManager and the login panels, the SDK the channel config names, started.
+	// The login screen of the running program (Start/FirstScene.cs, LoginHandler): MainObject (left
+	// inactive, so its Awake does not start the whole game), what its Awake sets going first, the
+	// UI root with PanelManager and the login panels, and the SDK the channel config names, started.
 	static IPlatformSdkWrapper LoginScreen(string wrapper)
 	{
 		UnityPlayer.Reset();

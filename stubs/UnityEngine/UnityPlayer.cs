@@ -357,7 +357,7 @@ namespace UnityEngine
 					continue;
 				}
 				object y = top is CustomYieldInstruction ? null : top.Current;
-				if (y is IEnumerator)
+				if (y is IEnumerator && !(y is CustomYieldInstruction))
 				{
 					c.m_Stack.Push((IEnumerator)y);
 					continue;
@@ -385,6 +385,8 @@ namespace UnityEngine
 				return Time.time >= c.m_WaitUntil;
 			if (w is AsyncOperation)
 				return ((AsyncOperation)w).isDone;
+			if (w is CustomYieldInstruction)
+				return !((CustomYieldInstruction)w).keepWaiting;
 			if (w is Coroutine)
 				return ((Coroutine)w).m_Done;
 			return true;

@@ -377,6 +377,51 @@ public class ScreenTests : IDisposable
 		}
 	}
 
+	// Every frame the client sends until it falls silent; none may be the given command.
+	static void SentNone(ItemServer server, ClientCmdFirstNumber first, byte second)
+	{
+		try
+		{
+			for (Message m = server.Read(); ; m = server.Read())
+				Assert.False((byte)first == m.m_first && second == m.m_second);
+		}
+		catch (SystemException) { }
+	}
+
+	// The next frame of the given command, passing over the others.
+	static Message Next(ItemServer server, ClientCmdFirstNumber first, byte second)
+	{
+		Message m = server.Read();
+		while ((byte)first != m.m_first || second != m.m_second)
+			m = server.Read();
+		return m;
+	}
+
+	[Fact]
+	public void Mall_BuyingAGood_NeedsItsStars_AndStopsAtTheDaysLimit()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			Money(server, MoneyKind.MoneyKind_Real, 40);
+			GameObject mall = Open("MallNewPanel");
+			Transform good = mall.transform.Find("BuyItemRoot/LayoutTable").GetChild(0);
+			Assert.Equal("Potion pack", good.Find("Name").GetComponent<UILabel>().text);
+			Assert.Equal("50", good.Find("Stone").GetComponent<UILabel>().text);
+			// 40 stars for a good of 50: nothing leaves.
+			UICamera.Notify(good.Find("BuyButton").gameObject, "OnClick", null);
+			SentNone(server, ClientCmdFirstNumber.MALL_CLIENTCMD, 18);
+			Money(server, MoneyKind.MoneyKind_Real, 100);
+			UICamera.Notify(good.Find("BuyButton").gameObject, "OnClick", null);
+			Assert.Equal(1u, Read<BuyMallItemClientCmd>(Next(server, ClientCmdFirstNumber.MALL_CLIENTCMD, 18)).id);
+			// The server tells the client it bought 3 of the 3 a day allowed.
+			RetMallItemInfoClientCmd bought = new RetMallItemInfoClientCmd { num = 1, record = new[] { new RetMallItemInfoClientCmd.Record { id = 1, times = 3 } } };
+			server.Send(ClientCmdFirstNumber.MALL_CLIENTCMD, 20, bought);
+			Money(server, MoneyKind.MoneyKind_Real, 99);
+			UICamera.Notify(good.Find("BuyButton").gameObject, "OnClick", null);
+			SentNone(server, ClientCmdFirstNumber.MALL_CLIENTCMD, 18);
+		}
+	}
+
 	// The channel setting platform_sdk picks the billing SDK for this run.
 	static void Platform(string sdk)
 	{

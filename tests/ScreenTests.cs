@@ -422,6 +422,42 @@ public class ScreenTests : IDisposable
 		}
 	}
 
+	[Fact]
+	public void TokenShop_ExchangeNeedsTheTokensAndABagGrid_AndTheReplyMarksItBought()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			Money(server, MoneyKind.MoneyKind_1v1, 100);
+			server.Send(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, 2, new SetPackageGridPackageClientCmd { pack_type = 3, num = 0, max_num = 40 });
+			Assert.True(server.Pump(() => 0 == TSingleton<ItemManager>.Me.PackageLastEmptyNum));
+			GameObject shop = Open("TokenMoneyPanel");
+			TokenMoneyPanel.Me.ShowTokenMoneyPanel_1vs1();
+			Assert.Equal((uint)ShopType.ShopType_1v1, Read<GetShopInfoByTypeClientCmd>(server.Read()).type);
+			RetShopInfoByTypeClientCmd goods = new RetShopInfoByTypeClientCmd { type = (uint)ShopType.ShopType_1v1, time = 3600 };
+			goods.item_id = new uint[] { 1001, 1002, 1001, 1001, 1001, 1001 };
+			goods.item_num = new uint[] { 2, 1, 1, 1, 1, 1 };
+			goods.price = new uint[] { 80, 150, 10, 10, 10, 10 };
+			server.Send(ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.RET_SHOP_INFO_BY_TYPE_CLIENTCMD_S, goods);
+			Transform table = shop.transform.Find("ExchangeItemTable");
+			Assert.True(server.Pump(() => "80" == table.Find("ExchangeItemGrid_0/TokenMoneyExchangeValue").GetComponent<UILabel>().text));
+			Assert.Equal("100", shop.transform.Find("RefreshBar/TokenMoneyValueBg/TokenMoneyValue").GetComponent<UILabel>().text);
+			// 150 tokens are more than the 100 held; and with no bag grid open the potions do not fit.
+			UICamera.Notify(table.Find("ExchangeItemGrid_1/ExchangeButton").gameObject, "OnClick", null);
+			UICamera.Notify(table.Find("ExchangeItemGrid_0/ExchangeButton").gameObject, "OnClick", null);
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			server.Send(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, 2, new SetPackageGridPackageClientCmd { pack_type = 3, num = 10, max_num = 40 });
+			Assert.True(server.Pump(() => 10 == TSingleton<ItemManager>.Me.PackageLastEmptyNum));
+			UICamera.Notify(table.Find("ExchangeItemGrid_0/ExchangeButton").gameObject, "OnClick", null);
+			BuyItemByTypeClientCmd buy = Read<BuyItemByTypeClientCmd>(server.Read());
+			Assert.Equal((byte)ShopType.ShopType_1v1, buy.type);
+			Assert.Equal(1u, buy.index);
+			goods.got_flag = 1;
+			server.Send(ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.RET_SHOP_INFO_BY_TYPE_CLIENTCMD_S, goods);
+			Assert.True(server.Pump(() => table.Find("ExchangeItemGrid_0/CanNotExchangeButton").gameObject.activeSelf));
+			Assert.False(table.Find("ExchangeItemGrid_0/ExchangeButton").gameObject.activeSelf);
+		}
+	}
+
 	// The channel setting platform_sdk picks the billing SDK for this run.
 	static void Platform(string sdk)
 	{

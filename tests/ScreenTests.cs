@@ -458,6 +458,24 @@ public class ScreenTests : IDisposable
 		}
 	}
 
+	[Fact]
+	public void Vip_BuyingAStarStonePack_AsksForAnOrder_AndTheFirstChargeReplyMarksItDoubled()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			GameObject vip = Open("VipPanel");
+			Assert.Equal("0/100", vip.transform.Find("BackGround/RmbBg/ProgressValue").GetComponent<UILabel>().text);
+			Next(server, ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.GET_FIRST_CHARGE_INFO_C);
+			Transform pack = vip.transform.Find("BuyStarStone/Panel/Parent").GetChild(0);
+			Assert.Equal("60+6", pack.Find("StarStoneNum").GetComponent<UILabel>().text);
+			UICamera.Notify(pack.Find("BuyButton").gameObject, "OnClick", null);
+			Message sent = Next(server, ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.GET_CHARGE_ORDER_NUMBER_C);
+			Assert.Equal(5u, Read<GetChargeOrderNumber>(sent).product_id);
+			server.Send(ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.FIRST_CHARGE_FLAG_CHARGECMD_S, new FirstChargeFlagCommand { first_charge_double_bits = 1 << 4 });
+			Assert.True(server.Pump(() => pack.Find("DoubleSprite").gameObject.activeSelf));
+		}
+	}
+
 	// The channel setting platform_sdk picks the billing SDK for this run.
 	static void Platform(string sdk)
 	{

@@ -54,13 +54,19 @@ public class ScreenTests : IDisposable
 	// The layout the panel manager would load, put under the UI camera and handed to the panel.
 	GameObject Open(string panel)
 	{
+		GameObject go = Load(panel);
+		PanelManager.GetPanel(panel).ShowPanel();
+		UnityPlayer.Step(0.05f);
+		return go;
+	}
+
+	// The layout loaded and handed to the panel, which is not shown yet.
+	GameObject Load(string panel)
+	{
 		AssetBundle bundle = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "ui/layout_" + panel + ".unity3d"));
 		GameObject go = (GameObject)UnityEngine.Object.Instantiate(bundle.mainAsset);
 		go.transform.parent = m_UICamera.transform;
-		PanelBase p = PanelManager.GetPanel(panel);
-		p.gameObject = go;
-		p.ShowPanel();
-		UnityPlayer.Step(0.05f);
+		PanelManager.GetPanel(panel).gameObject = go;
 		return go;
 	}
 
@@ -473,6 +479,23 @@ public class ScreenTests : IDisposable
 			Assert.Equal(5u, Read<GetChargeOrderNumber>(sent).product_id);
 			server.Send(ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.FIRST_CHARGE_FLAG_CHARGECMD_S, new FirstChargeFlagCommand { first_charge_double_bits = 1 << 4 });
 			Assert.True(server.Pump(() => pack.Find("DoubleSprite").gameObject.activeSelf));
+		}
+	}
+
+	[Fact]
+	public void FirstCharge_ShowsItsGifts_LeadsToTheChargePage_AndTakesTheServersFlag()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			GameObject vip = Load("VipPanel");
+			GameObject first = Open("FirstChargePanel");
+			Assert.Equal("5", first.transform.Find("Item/Item_0/Grid/Count").GetComponent<UILabel>().text);
+			UICamera.Notify(first.transform.Find("ToChargeButton").gameObject, "OnClick", null);
+			Assert.True(vip.transform.Find("BuyStarStone").gameObject.activeInHierarchy);
+			Next(server, ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.GET_FIRST_CHARGE_INFO_C);
+			Assert.False(FirstChargePanel.Me.isFirstCharge);
+			server.Send(ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.FIRST_CHARGE_FLAG_CHARGECMD_S, new FirstChargeFlagCommand { had_first_charge = 1 });
+			Assert.True(server.Pump(() => FirstChargePanel.Me.isFirstCharge));
 		}
 	}
 

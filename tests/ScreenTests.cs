@@ -499,6 +499,20 @@ public class ScreenTests : IDisposable
 		}
 	}
 
+	[Fact]
+	public void FirstChargeOffer_ShowsTheSoulGiven_AndTheCommonBuyAsksForItsOrder()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			GameObject offer = Open("FirstCharge1Panel");
+			Assert.EndsWith("Azure", offer.transform.Find("Background/GiveDragonSoul/Name").GetComponent<UILabel>().text);
+			Assert.EndsWith("30", offer.transform.Find("Background/GiveDragonSoul/StarCount").GetComponent<UILabel>().text);
+			Assert.StartsWith("RMB 6", offer.transform.Find("CommonBuy/Cost").GetComponent<UILabel>().text);
+			UICamera.Notify(offer.transform.Find("CommonBuy/BuyButton").gameObject, "OnClick", null);
+			Assert.Equal(5u, Read<GetChargeOrderNumber>(Next(server, ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.GET_CHARGE_ORDER_NUMBER_C)).product_id);
+		}
+	}
+
 	// The channel setting platform_sdk picks the billing SDK for this run.
 	static void Platform(string sdk)
 	{

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -28,6 +29,13 @@ public class MainObject : MonoBehaviour
 		}
 
 		BuildMainObject.BuildSafe(gameObject);
+	}
+
+	// The tables load once the login state has been entered (HandlerManager.Start): LoginHandler
+	// answers StaticRecord_DataLoaded with the login panels it adds on entering.
+	IEnumerator Start()
+	{
+		yield return null;
 		StartCoroutine(TSingleton<NpcConfigManager>.Me.LoadSceneConfig());
 		StartCoroutine(RCD.LoadAllBinaryFile_www());
 	}

@@ -81,7 +81,7 @@ public class SD_Action : ICloneable
 
     virtual public void start() { }
 
-    virtual public bool tick() { return (time - StartTime) < Duration; }
+    virtual public bool tick() { return time < Duration; }
 
     virtual public void shutdown() { }
 

@@ -115,8 +115,8 @@ public class SD_Action_SubTitle : SD_Action_ControllerBase
         }
 
         float t = Time.time;
-        // A click sets m_LastClickTime to 0, which makes this difference reach the interval, so
-        // the next line shows on this tick.
+        // A click sets m_LastClickTime one interval back, which makes this difference reach the
+        // interval, so the next line shows on this tick.
         if (t - m_LastClickTime < m_Interval)
         {
             return true;
@@ -190,7 +190,7 @@ public class SD_Action_SubTitle : SD_Action_ControllerBase
     private void OnOperaSubtitleClickToNext(object arg)
     {
         //人家点击了下一个按钮，那么减轻下一个的等待时间。
-        m_LastClickTime = 0;
+        m_LastClickTime = Time.time - m_Interval;
     }
 
     public override void OnGUI() { }

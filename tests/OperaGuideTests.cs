@@ -1,0 +1,171 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Network;
+using UnityEngine;
+using Xunit;
+
+// Cutscenes and guides as the running game has them: a timeline played from its Lua file
+// (script package) by the opera table, its subtitles in OperaSubtitlePanel, the new-player guide's
+// Lua steps in NewPlayerGuidePanel, and the first battle with its guide panel. Layouts load from
+// Assets/StreamingAssets/ui through the panel manager.
+[Collection("UnityPlayer")]
+public class OperaGuideTests : IDisposable
+{
+	ulong m_PlayerId;
+
+	public OperaGuideTests()
+	{
+		UnityPlayer.Reset();
+		// What MainObject.Awake sets going: the global events and timers, the client's dispatch.
+		TSingletonX<UtilGlobalEvent>.CreateSingleton();
+		TSingletonX<UtilGlobalTimer>.CreateSingleton();
+		if (NetworkManager.Me == null)
+			NetworkManager.Create();
+		Table(RCD.m_OperaEntry, Application.dataPath + "/editordata/csv/OperaEntry.csv", "Id");
+		Table(RCD.m_OperaSubtitleContent, Application.dataPath + "/editordata/csv/OperaSubtitleContent.csv", "Id");
+		Table(RCD.m_NewPlayerGuide, Application.dataPath + "/editordata/csv/NewPlayerGuide.csv", "Id");
+		Table(RCD.m_UILayoutLoadConfig, Application.streamingAssetsPath + "/data/csv_data/UILayoutLoadConfig.csv", "id");
+		SD_Action_SubTitle.TickingSubTitleCount = 0;
+
+		// The scripts (timelines and guides) and the global Lua state with the game's libraries.
+		UniLuaUtil.DestroyGlobalLua();
+		IEnumerator load = UniLuaUtil.LoadAllScript();
+		while (load.MoveNext())
+		{
+			WWW www = load.Current as WWW;
+			if (www != null)
+				UnityPlayer.RunUntil(() => www.isDone, 5f);
+		}
+		UniLuaUtil.CreateLuaStateAndOpenAllLib();
+
+		// The first scene's objects: the worker, the UI root with the panels, the camera system.
+		GameObject main = new GameObject("Main");
+		main.AddComponent<BackgroundWorker>();
+		GameObject uiRoot = Child(main, "UIRootPanel");
+		Child(uiRoot, "UICameraRoot");
+		uiRoot.AddComponent<PanelManager>();
+		GameObject cameraRoot = Child(main, "CameraRoot");
+		SDCameraSystem cameras = cameraRoot.AddComponent<SDCameraSystem>();
+		cameras.m_CameraRoot = cameraRoot.transform;
+		cameras.m_RealCamera = Child(cameraRoot, "MainCamera").AddComponent<Camera>();
+
+		// The main player as LoginHandler makes it.
+		SelectPlayerData data = new SelectPlayerData { charid = 5, level = 3 };
+		Utf8Util.CopyStringToByteArray("Hero", ref data.name);
+		GameObject player = new GameObject("MainPlayer");
+		m_PlayerId = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_Player, data.charid);
+		EntityCreator.CreateMainPlayer(player, m_PlayerId);
+		EntityUtil.PreInitEntity(player);
+		MapScreenPlayerData_Util.Entity_Add_SelectPlayerData(player.GetComponent<EntityBaseComponent>(), data);
+		EntityUtil.InitEntity(player);
+
+		PanelManager.Me.AddLoginPanels();
+		PanelManager.Me.AddRunningPanels();
+		Run(0.5f);
+	}
+
+	public void Dispose()
+	{
+		EntityManager.Me.DestroyEntityNoCache(m_PlayerId);
+		UnityPlayer.Reset();
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	// Rows of a shipped table read with the record loader RCD uses.
+	static void Table(IDictionary table, string path, string key)
+	{
+		Type type = table.GetType().GetGenericArguments()[1];
+		var rows = new List<object>();
+		Assert.Equal("", RecordCSV.ReadFromCsvFileList(path, rows, type, true, true));
+		foreach (object row in rows)
+			table[type.GetField(key).GetValue(row)] = row;
+	}
+
+	// Frames as MainObject.Update runs them: the player loop and the global timers.
+	static void Run(float seconds)
+	{
+		for (float t = 0f; t < seconds; t += 0.05f)
+		{
+			UnityPlayer.Step(0.05f);
+			TSingletonX<UtilGlobalTimer>.Me.Update();
+		}
+	}
+
+	static void Click(GameObject panel, string path)
+	{
+		UICamera.Notify(panel.transform.Find(path).gameObject, "OnClick", null);
+		Run(0.1f);
+	}
+
+	static string Label(GameObject panel, string path)
+	{
+		return panel.transform.Find(path).GetComponent<UILabel>().text;
+	}
+
+	// Plays the opera's timeline up to its subtitles and reads them with two clicks.
+	static void ReadSubtitles()
+	{
+		Run(0.6f);
+		GameObject subtitle = OperaSubtitlePanel.Me.gameObject;
+		Click(subtitle, "ClickMask");
+		Click(subtitle, "ClickMask");
+	}
+
+	[Fact]
+	public void Opera_PlaysItsTimeline_SubtitlesAdvanceOnClick_AndItEndsWithItsEvent()
+	{
+		var ended = new List<object>();
+		UtilGlobalEvent._RegisterEvent(GlobalEvent.OnOperaTimelineDestroy, ended.Add);
+		SDOperaSystem operas = TSingleton<SDOperaSystem>.Me;
+
+		operas.startOpera(1001);
+		SD_Timeline timeline = operas.findTimeline("opera_intro");
+		Assert.NotNull(timeline);
+		Assert.Equal(1001, timeline.OperaId);
+		Run(0.1f);
+		Assert.NotEqual(SDCameraMode.CM_ResPreloader, SDCameraSystem.Me.TopCameraMode);
+		// The opera takes input only while it stands still.
+		Assert.False(operas.CanInput);
+
+		// 0.2 s: the camera actor sets the opera camera up.
+		Run(0.2f);
+		Assert.Equal(SDCameraMode.CM_ResPreloader, SDCameraSystem.Me.TopCameraMode);
+		Assert.Equal(new Vector3(5f, 0f, 7f), SDCameraSystem.Me.CameraVehiclePosition);
+
+		// 0.5 s: the first subtitle line; the timeline stands still until it is read.
+		Run(0.3f);
+		Assert.True(timeline.IsFreezing);
+		Assert.True(operas.CanInput);
+		GameObject subtitle = OperaSubtitlePanel.Me.gameObject;
+		Assert.True(OperaSubtitlePanel.Me.visible);
+		Assert.Equal("Elder", Label(subtitle, "TalkContentBg/SubtitleName"));
+		Assert.Equal("Hero! The dragons are waking.", Label(subtitle, "TalkContentBg/SubtitleContent"));
+		float frozenAt = timeline.time;
+		Run(1f);
+		Assert.Equal(frozenAt, timeline.time);
+
+		Click(subtitle, "ClickMask");
+		Assert.Equal("", Label(subtitle, "TalkContentBg/SubtitleName"));
+		Assert.Equal("Go to the ruins.\nTake the road east.", Label(subtitle, "TalkContentBg/SubtitleContent"));
+
+		// The last click closes the subtitles and lets the timeline run on; at 1 s its actor leaves
+		// and the empty timeline is destroyed with its event.
+		Click(subtitle, "ClickMask");
+		Run(0.3f);
+		Assert.False(OperaSubtitlePanel.Me.visible);
+		Assert.False(timeline.IsFreezing);
+		Assert.Empty(ended);
+		Run(0.6f);
+		Assert.True(timeline == null);
+		Assert.Equal(new object[] { 1001 }, ended.ToArray());
+		Assert.False(operas.isOperaPlaying(1001));
+		Assert.Equal(0, operas.playingTimelineCount);
+	}
+}

@@ -17,7 +17,9 @@ public class OperaGuideTests : IDisposable
 	public OperaGuideTests()
 	{
 		UnityPlayer.Reset();
-		// What MainObject.Awake sets going: the global events and timers, the client's dispatch.
+		// What MainObject.Awake sets going: the global events and timers, the client's dispatch. The
+		// events start empty: panels of earlier tests, gone with their scene, must not answer.
+		TSingletonX<UtilGlobalEvent>.DestroySingleton();
 		TSingletonX<UtilGlobalEvent>.CreateSingleton();
 		TSingletonX<UtilGlobalTimer>.CreateSingleton();
 		if (NetworkManager.Me == null)
@@ -27,6 +29,7 @@ public class OperaGuideTests : IDisposable
 		Table(RCD.m_NewPlayerGuide, Application.dataPath + "/editordata/csv/NewPlayerGuide.csv", "Id");
 		Table(RCD.m_UILayoutLoadConfig, Application.streamingAssetsPath + "/data/csv_data/UILayoutLoadConfig.csv", "id");
 		SD_Action_SubTitle.TickingSubTitleCount = 0;
+		TSingleton<NewPlayerGuideManager>.Me.SetGuideDoneList(new List<int>());
 
 		// The scripts (timelines and guides) and the global Lua state with the game's libraries.
 		UniLuaUtil.DestroyGlobalLua();
@@ -44,6 +47,10 @@ public class OperaGuideTests : IDisposable
 		main.AddComponent<BackgroundWorker>();
 		GameObject uiRoot = Child(main, "UIRootPanel");
 		Child(uiRoot, "UICameraRoot");
+		// The scene's open and close curves of the panels (scale and alpha over 0.2 seconds).
+		NGUIX_PanelAnimationCurve curves = uiRoot.AddComponent<NGUIX_PanelAnimationCurve>();
+		curves.OpenCurve = curves.OpenAlpha = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.2f, 1f));
+		curves.CloseCurve = curves.CloseAlpha = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(0.2f, 0f));
 		uiRoot.AddComponent<PanelManager>();
 		GameObject cameraRoot = Child(main, "CameraRoot");
 		SDCameraSystem cameras = cameraRoot.AddComponent<SDCameraSystem>();
@@ -167,5 +174,69 @@ public class OperaGuideTests : IDisposable
 		Assert.Equal(new object[] { 1001 }, ended.ToArray());
 		Assert.False(operas.isOperaPlaying(1001));
 		Assert.Equal(0, operas.playingTimelineCount);
+	}
+
+	[Fact]
+	public void GuideAfterAnOpera_PointsAtItsControl_AndGoesOnWithTheClick()
+	{
+		NewPlayerGuidePanel guide = NewPlayerGuidePanel.Me;
+		GameObject overlay = guide.gameObject;
+		GameObject trigger = overlay.transform.Find("LockClickableTrigger").gameObject;
+		GameObject cover = overlay.transform.Find("SpriteCollider").gameObject;
+
+		// Opera 1002 hands on to guide 1 when its timeline ends.
+		TSingleton<SDOperaSystem>.Me.startOpera(1002);
+		ReadSubtitles();
+		Run(1f);
+		Assert.Equal(1u, guide.m_CurrGuideId);
+		Assert.True(TSingleton<NewPlayerGuideManager>.Me.IsGuideDone(1));
+
+		// The guide waits for the auto-fight settings, then points at their close button.
+		Assert.False(trigger.activeSelf);
+		AutoFightSetPanel.Me.ShowPanel();
+		Run(0.5f);
+		GameObject close = AutoFightSetPanel.Me.gameObject.transform.Find("CloseButton").gameObject;
+		Assert.True(trigger.activeSelf);
+		Assert.Equal(close.transform.position, trigger.transform.position);
+		Assert.True(cover.activeSelf);
+		Assert.False(guide.CanMove);
+
+		// The click on the pointer goes on to the button, and the guide's script ends.
+		UICamera.Notify(trigger, "OnClick", null);
+		Run(0.5f);
+		Assert.False(AutoFightSetPanel.Me.visible);
+		Assert.Equal(0u, guide.m_CurrGuideId);
+		Assert.False(trigger.activeSelf);
+		Assert.False(cover.activeSelf);
+		Assert.True(guide.CanMove);
+	}
+
+	[Fact]
+	public void WeakGuide_MarksItsControl_HidesWhileAGuideLeads_AndGoesWithTheGuidePanel()
+	{
+		AutoFightSetPanel.Me.ShowPanel();
+		Run(0.5f);
+		GameObject hpFree = AutoFightSetPanel.Me.gameObject.transform.Find("HpFree").gameObject;
+
+		NewPlayerGuidePanel.Me.StartGuide(2);
+		WeakGuideAgent marker = hpFree.GetComponentInChildren<WeakGuideAgent>();
+		Assert.NotNull(marker);
+		Assert.True(marker.gameObject.activeSelf);
+		Assert.Equal(Vector3.zero, marker.transform.localPosition);
+		// A weak guide never leads: nothing waits for it, and it counts as done.
+		Assert.Equal(0u, NewPlayerGuidePanel.Me.m_CurrGuideId);
+		Assert.True(TSingleton<NewPlayerGuideManager>.Me.IsGuideDone(2));
+
+		NewPlayerGuidePanel.Me.StartGuide(1);
+		Run(0.2f);
+		Assert.Equal(1u, NewPlayerGuidePanel.Me.m_CurrGuideId);
+		Assert.False(marker.gameObject.activeSelf);
+		UICamera.Notify(NewPlayerGuidePanel.Me.gameObject.transform.Find("LockClickableTrigger").gameObject, "OnClick", null);
+		Run(0.5f);
+		Assert.True(marker.gameObject.activeSelf);
+
+		NewPlayerGuidePanel.Me.ClosePanel();
+		Run(0.5f);
+		Assert.True(marker == null);
 	}
 }

@@ -218,14 +218,14 @@ public class OperaGuideTests : IDisposable
 		Run(0.5f);
 		GameObject hpFree = AutoFightSetPanel.Me.gameObject.transform.Find("HpFree").gameObject;
 
-		NewPlayerGuidePanel.Me.StartGuide(2);
+		NewPlayerGuidePanel.Me.StartGuide(9);
 		WeakGuideAgent marker = hpFree.GetComponentInChildren<WeakGuideAgent>();
 		Assert.NotNull(marker);
 		Assert.True(marker.gameObject.activeSelf);
 		Assert.Equal(Vector3.zero, marker.transform.localPosition);
 		// A weak guide never leads: nothing waits for it, and it counts as done.
 		Assert.Equal(0u, NewPlayerGuidePanel.Me.m_CurrGuideId);
-		Assert.True(TSingleton<NewPlayerGuideManager>.Me.IsGuideDone(2));
+		Assert.True(TSingleton<NewPlayerGuideManager>.Me.IsGuideDone(9));
 
 		NewPlayerGuidePanel.Me.StartGuide(1);
 		Run(0.2f);
@@ -238,5 +238,55 @@ public class OperaGuideTests : IDisposable
 		NewPlayerGuidePanel.Me.ClosePanel();
 		Run(0.5f);
 		Assert.True(marker == null);
+	}
+
+	[Fact]
+	public void FirstBattle_WalkToItsArea_ThenItsOpera_ThenItsAttackGuide()
+	{
+		Table(RCD.m_MapData, Application.streamingAssetsPath + "/data/csv_data/MapData.csv", "id");
+		NpcConfigManager configs = TSingleton<NpcConfigManager>.Me;
+		if (configs.GetSceneConfig(FirstBattleSystem.FirstBattleMapId) == null)
+		{
+			IEnumerator load = configs.LoadSceneConfig();
+			while (load.MoveNext())
+			{
+				WWW www = load.Current as WWW;
+				if (www != null)
+					UnityPlayer.RunUntil(() => www.isDone, 5f);
+			}
+		}
+		FirstBattleSystem battle = TSingleton<FirstBattleSystem>.Me;
+
+		// What the guide panel does when the run handler enters a FirstBattle map.
+		FirstBattleGuidePanel.Me.ShowPanel();
+		battle.StartInstance();
+		Run(0.5f);
+		Assert.True(FirstBattleGuidePanel.Me.visible);
+		Assert.True(battle.Valid);
+
+		// The move step ends when the player reaches area 1; the next step holds the player still
+		// and after 1 s plays the opera before the fight.
+		GameObject player = EntityManager.Me.GetEntity(m_PlayerId);
+		player.transform.position = ConfigUtil.ConfigToUnity3DVector(1450, 800, 0);
+		Run(0.2f);
+		Assert.False(battle.CanMove);
+		Assert.False(battle.CanAttack);
+		Run(1.2f);
+		Assert.True(TSingleton<SDOperaSystem>.Me.isOperaPlaying(910));
+		Assert.False(FirstBattleGuidePanel.Me.gameObject.transform.Find("ShowHideParent").gameObject.activeSelf);
+
+		ReadSubtitles();
+		Run(1f);
+		Assert.False(TSingleton<SDOperaSystem>.Me.isOperaPlaying(910));
+		Assert.True(FirstBattleGuidePanel.Me.gameObject.transform.Find("ShowHideParent").gameObject.activeSelf);
+		Run(2.2f);
+		Assert.Equal(2u, NewPlayerGuidePanel.Me.m_CurrGuideId);
+		GameObject trigger = NewPlayerGuidePanel.Me.gameObject.transform.Find("LockClickableTrigger").gameObject;
+		Assert.True(trigger.activeSelf);
+		Assert.Equal(FirstBattleGuidePanel.Me.gameObject.transform.Find("Char_OKBtn_0").position, trigger.transform.position);
+		UICamera.Notify(trigger, "OnClick", null);
+		Run(0.3f);
+		Assert.Equal(0u, NewPlayerGuidePanel.Me.m_CurrGuideId);
+		battle.StopInstance();
 	}
 }

@@ -46,6 +46,8 @@ public class OperaGuideTests : IDisposable
 		GameObject main = new GameObject("Main");
 		main.AddComponent<BackgroundWorker>();
 		GameObject uiRoot = Child(main, "UIRootPanel");
+		uiRoot.AddComponent<UIRoot>();
+		uiRoot.AddComponent<UIPanel>();
 		Child(uiRoot, "UICameraRoot");
 		// The scene's open and close curves of the panels (scale and alpha over 0.2 seconds).
 		NGUIX_PanelAnimationCurve curves = uiRoot.AddComponent<NGUIX_PanelAnimationCurve>();
@@ -288,5 +290,38 @@ public class OperaGuideTests : IDisposable
 		Run(0.3f);
 		Assert.Equal(0u, NewPlayerGuidePanel.Me.m_CurrGuideId);
 		battle.StopInstance();
+	}
+
+	[Fact]
+	public void Movie_TypesItsText_AClickGoesToTheNextPicture_AndTheEndCallsBack()
+	{
+		RCD.m_MovieInfo.Clear();
+		Assert.Equal("", RecordCSV.ReadFromCsvFileList(Application.dataPath + "/editordata/csv/MovieInfo.csv", RCD.m_MovieInfo, typeof(MovieInfo), true, true));
+		// The movie panel comes from Resources, made once as the panel manager's special panel.
+		MoviePanel.Me = null;
+		PanelManager.Me.LoadSpecialPanels();
+		MoviePanel movie = MoviePanel.Me;
+		GameObject go = movie.gameObject;
+		bool ended = false;
+
+		movie.StartMovie(1, () => ended = true);
+		Assert.Equal("movie_1", go.transform.Find("Parent/Texture1").GetComponent<NGUIX_UITextureHolder>().TextureName);
+		Assert.Equal("movie_2", go.transform.Find("Parent/Texture2").GetComponent<NGUIX_UITextureHolder>().TextureName);
+		// After 1 s the text is typed out a letter every 0.1 s.
+		Run(1.45f);
+		string typed = Label(go, "Parent/Content");
+		Assert.InRange(typed.Length, 2, 5);
+		Assert.StartsWith(typed, "Long ago");
+		Run(1f);
+		Assert.Equal("Long ago", Label(go, "Parent/Content"));
+
+		Click(go, "Parent/Mask");
+		Run(3f);
+		Assert.Equal("The dragons slept", Label(go, "Parent/Content"));
+		Assert.False(ended);
+		Click(go, "Parent/Mask");
+		Run(0.3f);
+		Assert.True(ended);
+		Assert.False(movie.visible);
 	}
 }

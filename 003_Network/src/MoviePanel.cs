@@ -267,10 +267,11 @@ public class MoviePanel : PanelBase
     /// </summary>
     private void OnMovieEnd()
     {
+        OnMovieEndCallback callback = m_MovieEndCallback; // OnDisable clears it
         ClosePanel();
-        if (null != m_MovieEndCallback)
+        if (null != callback)
         {
-            m_MovieEndCallback();
+            callback();
         }
         UtilGlobalTimer._RemoveTimer(UpdateContent);
     }

@@ -324,4 +324,43 @@ public class OperaGuideTests : IDisposable
 		Assert.True(ended);
 		Assert.False(movie.visible);
 	}
+
+	// An action lasts its Duration from its own start; freezes nest; splitting a timeline moves the
+	// actions from the split time on into a new part that starts at 0.
+	[Fact]
+	public void Timeline_ActionsLastTheirDuration_FreezesNest_AndSplitMovesLaterActions()
+	{
+		SD_Timeline timeline = new GameObject("intro").AddComponent<SD_Timeline>();
+		var actor = new SD_Actor { ActorId = 3 };
+		actor.ActionList.Add(new SD_Action_DestroyActor { StartTime = 1f, Duration = 0.5f });
+		timeline.ActorList.Add(actor);
+		var copy = new SD_Actor { ActorId = 4 };
+		copy.ActionList.Add(new SD_Action_FreezeTimeline { StartTime = 1f });
+		copy.ActionList.Add(new SD_Action_DestroyTimeline { StartTime = 1.5f });
+		copy.ActionList.Add(new SD_Action_DestroyTimeline { StartTime = 2f });
+		timeline.ActorList.Add(copy);
+
+		SDTimelineProto rest = timeline.SplitAfterTime(1.5f);
+		Assert.Equal("intro1500", rest.Name);
+		Assert.Single(copy.ActionList);
+		SD_Actor moved = Assert.Single(rest.ActorList);
+		Assert.Equal(4, moved.ActorId);
+		Assert.Equal(new[] { 0f, 0.5f }, moved.ActionList.ConvertAll(a => a.StartTime).ToArray());
+		timeline.ActorList.Remove(copy);
+
+		timeline.Freeze();
+		timeline.Freeze();
+		timeline.UnFreeze();
+		Run(0.5f);
+		Assert.True(timeline.IsFreezing);
+		Assert.Equal(0f, timeline.time);
+		timeline.UnFreeze();
+		timeline.UnFreeze();
+		Assert.Equal(0, timeline.FreezeCount);
+
+		Run(1.4f);
+		Assert.Same(actor, timeline.getActorById(3));
+		Run(0.2f);
+		Assert.True(timeline == null);
+	}
 }

@@ -9,7 +9,7 @@ using Xunit;
 // (script package) by the opera table, its subtitles in OperaSubtitlePanel, the new-player guide's
 // Lua steps in NewPlayerGuidePanel, and the first battle with its guide panel. Layouts load from
 // Assets/StreamingAssets/ui through the panel manager.
-[Collection("UnityPlayer")]
+[Collection("Network")]
 public class OperaGuideTests : IDisposable
 {
 	ulong m_PlayerId;

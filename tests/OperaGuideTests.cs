@@ -143,10 +143,14 @@ public class OperaGuideTests : IDisposable
 		// The opera takes input only while it stands still.
 		Assert.False(operas.CanInput);
 
-		// 0.2 s: the camera actor sets the opera camera up.
+		// 0.2 s: the camera actor sets the opera camera up, and the elder appears.
 		Run(0.2f);
 		Assert.Equal(SDCameraMode.CM_ResPreloader, SDCameraSystem.Me.TopCameraMode);
 		Assert.Equal(new Vector3(5f, 0f, 7f), SDCameraSystem.Me.CameraVehiclePosition);
+		EntityBaseComponent elder = ((SD_Actor_Entity)timeline.getActorById(2)).getEntity();
+		Assert.Equal(SceneEntryType.SceneOperaActorEntity, EntityUtil.GetEntityType(elder.EntityID));
+		Assert.Equal(2002u, elder.GetValueT<uint>("LogicID", 0u));
+		Assert.Equal(new Vector3(6f, 0f, 9f), elder.GetValueT<Vector3>("RolePos", Vector3.zero));
 
 		// 0.5 s: the first subtitle line; the timeline stands still until it is read.
 		Run(0.3f);
@@ -173,6 +177,7 @@ public class OperaGuideTests : IDisposable
 		Assert.Empty(ended);
 		Run(0.6f);
 		Assert.True(timeline == null);
+		Assert.Null(EntityManager.Me.GetEntity(elder.EntityID));
 		Assert.Equal(new object[] { 1001 }, ended.ToArray());
 		Assert.False(operas.isOperaPlaying(1001));
 		Assert.Equal(0, operas.playingTimelineCount);

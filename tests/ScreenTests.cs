@@ -29,7 +29,10 @@ public class ScreenTests : IDisposable
 		root.AddComponent<BackgroundWorker>();
 		m_UICamera = new GameObject("UICameraRoot");
 		m_UICamera.transform.parent = root.transform;
-		root.AddComponent<PanelManager>().AddRunningPanels();
+		// The login panels (BroadcastPanel among them) come first, as in the running program.
+		PanelManager panels = root.AddComponent<PanelManager>();
+		panels.AddLoginPanels();
+		panels.AddRunningPanels();
 
 		EntityManager.Me.RemoveEntity(1);
 		GameObject player = new GameObject("MainPlayer");
@@ -172,6 +175,304 @@ public class ScreenTests : IDisposable
 			Message sent = server.Read();
 			Assert.Equal(item_command.REQUST_DAMO_CLIENTCMD_C, sent.m_second);
 			Assert.Equal(51u, Read<RequestDamoClientCmd>(sent).item_thisid);
+		}
+	}
+
+	[Fact]
+	public void Jinjie_SendsTheMaterialsChosen_AndTheReplyRedrawsTheTab()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S,
+				ItemServer.Item(52, 2101, 1, PackageSubType.PackageSubType_Common, 0));
+			GameObject panel = Open("OperateEquipPanel");
+			Equip(server);
+			UICamera.Notify(panel.transform.Find("Buttons/Button_1").gameObject, "OnClick", null);
+			Transform tab = panel.transform.Find("SubPanelUpQuality");
+			Assert.True(tab.gameObject.activeSelf);
+			// No material chosen: nothing leaves.
+			UICamera.Notify(tab.Find("UpQualityButton").gameObject, "OnClick", null);
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			UICamera.Notify(tab.Find("AutoSetButton").gameObject, "OnClick", null);
+			Assert.True(tab.Find("Materials/Material_0/PackageBagGrid").gameObject.activeSelf);
+			UICamera.Notify(tab.Find("UpQualityButton").gameObject, "OnClick", null);
+			Message sent = server.Read();
+			Assert.Equal(item_command.REQUST_JINJIE_CLIENTCMD_C, sent.m_second);
+			Assert.Equal(new uint[] { 51, 1, 52 }, new[] { sent.Reader.ReadUInt32(), sent.Reader.ReadUInt32(), sent.Reader.ReadUInt32() });
+			// The server puts 40 exp on the item, removes the material and reports success.
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_DATA_ITEM_CLIENTCMD_S,
+				new RefreshDataItemClientCmd { item_thisid = 51, data = Data(51, 2101, new ItemData { QualityExp = 40 }) });
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REMOVE_DATA_ITEM_CLIENTCMD_CS, new RemoveDataItemClientCmd { thisid = 52 });
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REPOND_JINJIE_CLIENTCMD_S, new RepondJinjieClientCmd { item_thisid = 51, result = true });
+			Assert.True(server.Pump(() => "40/100" == tab.Find("Exp_Label").GetComponent<UILabel>().text));
+			Assert.False(tab.Find("Materials/Material_0/PackageBagGrid").gameObject.activeSelf);
+		}
+	}
+
+	// An item of the server's form holding the given data, worn.
+	static ItemSerialize Data(uint thisId, uint baseId, ItemData data)
+	{
+		data.item_base = ItemServer.Item(thisId, baseId, 1, PackageSubType.PackageSubType_Equip, 0).base_data;
+		ItemSerialize wire = new ItemSerialize();
+		data.Serialize(wire);
+		return wire;
+	}
+
+	[Fact]
+	public void Fumo_SendsTheLockedAttribute_WhenTheStonesSuffice_AndTheReplyRedrawsTheRest()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S,
+				ItemServer.Item(62, 3002, 1, PackageSubType.PackageSubType_Common, 0));
+			// A sword of quality 2 (two attribute slots) with one attribute, attack +5.7%.
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, Data(53, 2102, new ItemData { AttackPer = 57 }));
+			Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(53) != null && TSingleton<ItemManager>.Me.GetItem(62) != null));
+			GameObject panel = Open("OperateEquipPanel");
+			OperateEquipPanel.Me.OperateThisEquip(53);
+			UICamera.Notify(panel.transform.Find("Buttons/Button_3").gameObject, "OnClick", null);
+			Transform tab = panel.transform.Find("SubPanelFuMo");
+			Assert.EndsWith("+5.7%", tab.Find("FuMoEquipProperty/PropertyValue_0").GetComponent<UILabel>().text);
+			Assert.Equal("[FFFFFF]1/1", tab.Find("ItemNum").GetComponent<UILabel>().text);
+			// Locking the attack costs two stones more: one stone does not do.
+			UICamera.Notify(tab.Find("FuMoEquipProperty/RandomProperty_0/PropertyState_0").gameObject, "OnClick", null);
+			Assert.Equal("[C32900]3/1", tab.Find("ItemNum").GetComponent<UILabel>().text);
+			UICamera.Notify(tab.Find("FuMoButton").gameObject, "OnClick", null);
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_COUNT_ITEM_CLIENTCMD_S, new RefreshCountItemClientCmd { thisid = 62, num = 3 });
+			Assert.True(server.Pump(() => 3 == TSingleton<ItemManager>.Me.GetItemCount(3002, PackageSubType.PackageSubType_Common)));
+			UICamera.Notify(tab.Find("FuMoButton").gameObject, "OnClick", null);
+			Message sent = server.Read();
+			Assert.Equal(item_command.REQUST_FUMO_CLIENTCMD_C, sent.m_second);
+			Assert.Equal(new uint[] { 53, 1, (uint)item_attribute.GetAttributeIdx("AttackPer") }, new[] { sent.Reader.ReadUInt32(), sent.Reader.ReadUInt32(), sent.Reader.ReadUInt32() });
+			// The server keeps the locked attack and rolls hp +3.0% into the other slot.
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_DATA_ITEM_CLIENTCMD_S,
+				new RefreshDataItemClientCmd { item_thisid = 53, data = Data(53, 2102, new ItemData { AttackPer = 57, HpMaxPer = 30 }) });
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REPOND_FUMO_CLIENTCMD_S, new RepondFumoClientCmd { item_thisid = 53, result = true });
+			Assert.True(server.Pump(() => tab.Find("FuMoEquipProperty/PropertyValue_1").GetComponent<UILabel>().text.EndsWith("+3.0%")));
+			Assert.Equal("button_04", tab.Find("FuMoEquipProperty/RandomProperty_0/PropertyState_0").GetComponent<UISprite>().spriteName);
+		}
+	}
+
+	// The bag of ten grids holding three potions (item 71), shown on the character panel's package tab;
+	// the tips panel is loaded. Returns the potion's grid.
+	Transform Bag(ItemServer server)
+	{
+		EntityManager.Me.GetPlayerComponent<EntityBaseComponent>().SetAddProperty("CurrentExp", 0u);
+		server.Send(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, 2, new SetPackageGridPackageClientCmd { pack_type = 3, num = 10, max_num = 40 });
+		server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(71, 1001, 3, PackageSubType.PackageSubType_Common, 0));
+		Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(71) != null));
+		Open("ToolTipPanel");
+		GameObject character = Open("CharacterPanel");
+		CharacterPanel.Me.ShowRolePackage();
+		Assert.Equal("1/10", character.transform.Find("RoleSubPanel/Role_Package/UseNumber").GetComponent<UILabel>().text);
+		return character.transform.Find("RoleSubPanel/ItemPackageContainer/PackageBag/PackageBagContent").GetChild(0);
+	}
+
+	[Fact]
+	public void Bag_UsingAPotionFromItsTips_SendsOne_AndTheCountReplyRedrawsTheGrid()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			Transform potion = Bag(server);
+			UICamera.Notify(potion.gameObject, "OnClick", null);
+			Transform tips = ToolTipPanel.Me.gameObject.transform.Find("ShowTipsRoot/ShowTipsType_CommonItem");
+			Assert.True(tips.gameObject.activeInHierarchy);
+			Assert.EndsWith("Potion", tips.Find("ItemName").GetComponent<UILabel>().text);
+			UICamera.Notify(tips.Find("OpUseOneButton").gameObject, "OnClick", null);
+			Message sent = server.Read();
+			Assert.Equal(item_command.USE_ITEM_CLIENTCMD_C, sent.m_second);
+			UseItemClientCmd use = Read<UseItemClientCmd>(sent);
+			Assert.Equal(new uint[] { 71, 1 }, new[] { use.thisid, use.num });
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_COUNT_ITEM_CLIENTCMD_S, new RefreshCountItemClientCmd { thisid = 71, num = 2 });
+			Assert.True(server.Pump(() => "2" == potion.Find("Count").GetComponent<UILabel>().text));
+		}
+	}
+
+	[Fact]
+	public void Bag_SellingFromTheTips_SendsTheWholeStack_AndTheRemoveReplyEmptiesTheGrid()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			Transform potion = Bag(server);
+			UICamera.Notify(potion.gameObject, "OnClick", null);
+			UICamera.Notify(ToolTipPanel.Me.gameObject.transform.Find("ShowTipsRoot/ShowTipsType_CommonItem/SaleButton").gameObject, "OnClick", null);
+			Message sent = server.Read();
+			Assert.Equal(ClientCmdFirstNumber.SHOP_CLIENTCMD, (ClientCmdFirstNumber)sent.m_first);
+			SellClientCmd sell = Read<SellClientCmd>(sent);
+			Assert.Equal(new uint[] { 71, 3 }, new[] { sell.thisid, sell.num });
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REMOVE_DATA_ITEM_CLIENTCMD_CS, new RemoveDataItemClientCmd { thisid = 71 });
+			Assert.True(server.Pump(() => "0/10" == CharacterPanel.Me.gameObject.transform.Find("RoleSubPanel/Role_Package/UseNumber").GetComponent<UILabel>().text));
+		}
+	}
+
+	// The client holds dragon soul 9 (Azure, level 5), none worn, and shows the soul list.
+	GameObject Souls(ItemServer server)
+	{
+		RetDragonSoulInfoClientCmd all = new RetDragonSoulInfoClientCmd { flag = (uint)DragonSoulInfoType.GetDragonSoulInfoType_All, num = 1 };
+		all.info = new[] { new DragonSoulInfo { this_id = 9, base_id = 301, level = 5, quality = 2, attack = 70, hp = 600 } };
+		bool told = false;
+		UtilGlobalEvent._RegisterEvent(GlobalEvent.DragonSoulInfoChanged, arg => told = true);
+		server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 4, all);
+		Assert.True(server.Pump(() => told));
+		Open("ItemCursorPanel");
+		return Open("DragonSoulListPanel");
+	}
+
+	// A drag of one object onto another, as NGUI's camera reports it.
+	static void Drag(GameObject what, GameObject onto)
+	{
+		UICamera.onDragStart(what);
+		UICamera.onDrop(onto, what);
+		UICamera.onDragEnd(what);
+	}
+
+	[Fact]
+	public void DragonSouls_DroppingASoulOnAnOpenSlot_SendsEquip_AndTheSlotReplyShowsIt()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			GameObject list = Souls(server);
+			GameObject soul = list.transform.Find("ListPanelRoot/DragonSoulListClipPanel/TableParent/DragonSoulGrid_0").gameObject;
+			Assert.Equal("Lv5", soul.transform.Find("Level").GetComponent<UILabel>().text);
+			Transform slots = list.transform.Find("ListPanelRoot/DragonEquipPackage");
+			// The third slot opens at level 40: the level 30 player's drop there sends nothing.
+			Drag(soul, slots.Find("Position_2").gameObject);
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			Drag(soul, slots.Find("Position_0").gameObject);
+			Message sent = server.Read();
+			Assert.Equal((byte)5, sent.m_second);
+			EquipDragonSoulInfoClientCmd equip = Read<EquipDragonSoulInfoClientCmd>(sent);
+			Assert.Equal(0, equip.index);
+			Assert.Equal((ushort)9, equip.id);
+			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 4, new RetDragonSoulInfoClientCmd { flag = (uint)DragonSoulInfoType.GetDragonSoulInfoType_UpdateSlot, cur_dragon_sourl_1 = 9 });
+			Assert.True(server.Pump(() => "Azure" == slots.Find("Position_0/StarNum/Name").GetComponent<UILabel>().text));
+		}
+	}
+
+	[Fact]
+	public void DragonSoulQuality_FeedingACrystal_SendsIt_WhenOneIsHeld_AndTheReplyRedrawsTheExp()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			GameObject list = Souls(server);
+			UICamera.Notify(list.transform.Find("ListPanelRoot/DragonSoulListClipPanel/TableParent/DragonSoulGrid_0").gameObject, "OnClick", null);
+			Transform quality = list.transform.Find("CurrDragonSoulRoot/DragonBaseInfoRoot/DragonSoulQuality");
+			Assert.True(quality.gameObject.activeInHierarchy);
+			Assert.Equal("0/20", quality.Find("DragonSoulQualityExp").GetComponent<UILabel>().text);
+			// No crystal held: nothing leaves.
+			UICamera.Notify(quality.Find("FeedButton").gameObject, "OnClick", null);
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(63, 3003, 1, PackageSubType.PackageSubType_Common, 0));
+			Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(63) != null));
+			UICamera.Notify(quality.Find("FeedButton").gameObject, "OnClick", null);
+			Message sent = server.Read();
+			Assert.Equal((byte)26, sent.m_second);
+			AddQualityDragonSoulClientCmd feed = Read<AddQualityDragonSoulClientCmd>(sent);
+			Assert.Equal(new uint[] { 9, 1 }, new[] { (uint)feed.this_id, feed.num });
+			RetDragonSoulInfoClientCmd fed = new RetDragonSoulInfoClientCmd { flag = (uint)DragonSoulInfoType.GetDragonSoulInfoType_AddQualityExp, num = 1 };
+			fed.info = new[] { new DragonSoulInfo { this_id = 9, base_id = 301, level = 5, quality = 2, cur_quality_exp = 1, attack = 70, hp = 600 } };
+			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 4, fed);
+			Assert.True(server.Pump(() => "1/20" == quality.Find("DragonSoulQualityExp").GetComponent<UILabel>().text));
+		}
+	}
+
+	// Every frame the client sends until it falls silent; none may be the given command.
+	static void SentNone(ItemServer server, ClientCmdFirstNumber first, byte second)
+	{
+		try
+		{
+			for (Message m = server.Read(); ; m = server.Read())
+				Assert.False((byte)first == m.m_first && second == m.m_second);
+		}
+		catch (SystemException) { }
+	}
+
+	// The next frame of the given command, passing over the others.
+	static Message Next(ItemServer server, ClientCmdFirstNumber first, byte second)
+	{
+		Message m = server.Read();
+		while ((byte)first != m.m_first || second != m.m_second)
+			m = server.Read();
+		return m;
+	}
+
+	[Fact]
+	public void Mall_BuyingAGood_NeedsItsStars_AndStopsAtTheDaysLimit()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			Money(server, MoneyKind.MoneyKind_Real, 40);
+			GameObject mall = Open("MallNewPanel");
+			Transform good = mall.transform.Find("BuyItemRoot/LayoutTable").GetChild(0);
+			Assert.Equal("Potion pack", good.Find("Name").GetComponent<UILabel>().text);
+			Assert.Equal("50", good.Find("Stone").GetComponent<UILabel>().text);
+			// 40 stars for a good of 50: nothing leaves.
+			UICamera.Notify(good.Find("BuyButton").gameObject, "OnClick", null);
+			SentNone(server, ClientCmdFirstNumber.MALL_CLIENTCMD, 18);
+			Money(server, MoneyKind.MoneyKind_Real, 100);
+			UICamera.Notify(good.Find("BuyButton").gameObject, "OnClick", null);
+			Assert.Equal(1u, Read<BuyMallItemClientCmd>(Next(server, ClientCmdFirstNumber.MALL_CLIENTCMD, 18)).id);
+			// The server tells the client it bought 3 of the 3 a day allowed.
+			RetMallItemInfoClientCmd bought = new RetMallItemInfoClientCmd { num = 1, record = new[] { new RetMallItemInfoClientCmd.Record { id = 1, times = 3 } } };
+			server.Send(ClientCmdFirstNumber.MALL_CLIENTCMD, 20, bought);
+			Money(server, MoneyKind.MoneyKind_Real, 99);
+			UICamera.Notify(good.Find("BuyButton").gameObject, "OnClick", null);
+			SentNone(server, ClientCmdFirstNumber.MALL_CLIENTCMD, 18);
+		}
+	}
+
+	[Fact]
+	public void TokenShop_ExchangeNeedsTheTokensAndABagGrid_AndTheReplyMarksItBought()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			Money(server, MoneyKind.MoneyKind_1v1, 100);
+			server.Send(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, 2, new SetPackageGridPackageClientCmd { pack_type = 3, num = 0, max_num = 40 });
+			Assert.True(server.Pump(() => 0 == TSingleton<ItemManager>.Me.PackageLastEmptyNum));
+			GameObject shop = Open("TokenMoneyPanel");
+			TokenMoneyPanel.Me.ShowTokenMoneyPanel_1vs1();
+			Assert.Equal((uint)ShopType.ShopType_1v1, Read<GetShopInfoByTypeClientCmd>(server.Read()).type);
+			RetShopInfoByTypeClientCmd goods = new RetShopInfoByTypeClientCmd { type = (uint)ShopType.ShopType_1v1, time = 3600 };
+			goods.item_id = new uint[] { 1001, 1002, 1001, 1001, 1001, 1001 };
+			goods.item_num = new uint[] { 2, 1, 1, 1, 1, 1 };
+			goods.price = new uint[] { 80, 150, 10, 10, 10, 10 };
+			server.Send(ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.RET_SHOP_INFO_BY_TYPE_CLIENTCMD_S, goods);
+			Transform table = shop.transform.Find("ExchangeItemTable");
+			Assert.True(server.Pump(() => "80" == table.Find("ExchangeItemGrid_0/TokenMoneyExchangeValue").GetComponent<UILabel>().text));
+			Assert.Equal("100", shop.transform.Find("RefreshBar/TokenMoneyValueBg/TokenMoneyValue").GetComponent<UILabel>().text);
+			// 150 tokens are more than the 100 held; and with no bag grid open the potions do not fit.
+			UICamera.Notify(table.Find("ExchangeItemGrid_1/ExchangeButton").gameObject, "OnClick", null);
+			UICamera.Notify(table.Find("ExchangeItemGrid_0/ExchangeButton").gameObject, "OnClick", null);
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			server.Send(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, 2, new SetPackageGridPackageClientCmd { pack_type = 3, num = 10, max_num = 40 });
+			Assert.True(server.Pump(() => 10 == TSingleton<ItemManager>.Me.PackageLastEmptyNum));
+			UICamera.Notify(table.Find("ExchangeItemGrid_0/ExchangeButton").gameObject, "OnClick", null);
+			BuyItemByTypeClientCmd buy = Read<BuyItemByTypeClientCmd>(server.Read());
+			Assert.Equal((byte)ShopType.ShopType_1v1, buy.type);
+			Assert.Equal(1u, buy.index);
+			goods.got_flag = 1;
+			server.Send(ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.RET_SHOP_INFO_BY_TYPE_CLIENTCMD_S, goods);
+			Assert.True(server.Pump(() => table.Find("ExchangeItemGrid_0/CanNotExchangeButton").gameObject.activeSelf));
+			Assert.False(table.Find("ExchangeItemGrid_0/ExchangeButton").gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void Vip_BuyingAStarStonePack_AsksForAnOrder_AndTheFirstChargeReplyMarksItDoubled()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			GameObject vip = Open("VipPanel");
+			Assert.Equal("0/100", vip.transform.Find("BackGround/RmbBg/ProgressValue").GetComponent<UILabel>().text);
+			Next(server, ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.GET_FIRST_CHARGE_INFO_C);
+			Transform pack = vip.transform.Find("BuyStarStone/Panel/Parent").GetChild(0);
+			Assert.Equal("60+6", pack.Find("StarStoneNum").GetComponent<UILabel>().text);
+			UICamera.Notify(pack.Find("BuyButton").gameObject, "OnClick", null);
+			Message sent = Next(server, ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.GET_CHARGE_ORDER_NUMBER_C);
+			Assert.Equal(5u, Read<GetChargeOrderNumber>(sent).product_id);
+			server.Send(ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.FIRST_CHARGE_FLAG_CHARGECMD_S, new FirstChargeFlagCommand { first_charge_double_bits = 1 << 4 });
+			Assert.True(server.Pump(() => pack.Find("DoubleSprite").gameObject.activeSelf));
 		}
 	}
 

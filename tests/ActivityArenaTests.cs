@@ -83,4 +83,58 @@ public class ActivityArenaTests
 			Assert.Equal(1u, claim.charge_sum_index);
 		}
 	}
+
+	// Steps frames, running the game's timers as MainObject does, until done() or 20 seconds.
+	static bool Until(Func<bool> done)
+	{
+		return SocialScreen.Until(() => { TSingletonX<UtilGlobalTimer>.Me.Update(); return done(); });
+	}
+
+	[Fact]
+	public void Wish_TenThatDoNotFitAreRefused_OneLeaves_AndItsPrizeShows()
+	{
+		using (SocialScreen screen = new SocialScreen("WishPanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			Rows(RCD.m_Well, "Well");
+			Items();
+			DateTime now = new DateTime(2026, 6, 1, 12, 0, 0);
+			ServerTime(now);
+			ItemManager items = TSingleton<ItemManager>.Me;
+			items.ClearAllItem();
+			SocialPeer.Reply(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, 2, new SetPackageGridPackageClientCmd { pack_type = 3, num = 5, max_num = 40 });
+			SocialPeer.Reply(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_MONEY_ITEM_CLIENTCMD_S, new RefreshMoneyItemClientCmd { num = 100000, money_kind = (byte)MoneyKind.MoneyKind_Normal });
+
+			// The HUD's button asks for the wells' history; the reply opens the panel. Today's
+			// free wishes are used up.
+			NGUIX_UIPanelMessage.Send1("WishPanel", "WantToShowPanel", null);
+			screen.Sent(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_Well_HIS_CLIENTCMD_C));
+			uint seconds = (uint)(now - new DateTime(1970, 1, 1)).TotalSeconds;
+			SocialPeer.Reply(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.RET_Well_HIS_CLIENTCMD_S, new RetWellHisClientCmd { money_time = seconds, money_times = 5, stone_time = seconds });
+			PanelBase wish = WishPanel.Me;
+			Assert.True(Until(() => wish.visible && SocialScreen.UI(wish, "WishChoosePanel").activeInHierarchy));
+			Assert.Equal("90000", SocialScreen.UI(wish, "WishChoosePanel/Money10Grid/CostNum").GetComponent<UILabel>().text);
+			Assert.Equal("10000", SocialScreen.UI(wish, "WishChoosePanel/Money1Grid/CostNum").GetComponent<UILabel>().text);
+
+			// Ten prizes do not fit in five free places: nothing leaves. One wish leaves with its well.
+			SocialScreen.Click(wish, "WishChoosePanel/Money10Grid");
+			SocialScreen.Click(wish, "WishChoosePanel/Money1Grid");
+			WellClientCmd sent = new WellClientCmd();
+			Message msg = screen.Sent();
+			msg.ReadStruct(ref sent);
+			Assert.Equal(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.Well_CLIENTCMD_C), msg.GetMessageID());
+			Assert.Equal(1u, sent.id);
+
+			// The server puts the prize in the bag, then names it.
+			SocialPeer.Reply(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(51, 1002, 1, PackageSubType.PackageSubType_Common, 0));
+			Message won = new Message(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.RET_Well_CLIENTCMD_S);
+			won.Writer.Write(1u);
+			won.Writer.Write(1u);
+			won.Writer.Write(51u);
+			SocialPeer.Reply(won);
+			Assert.True(Until(() => SocialScreen.UI(wish, "WishChoosePanel/WishOneResult").activeInHierarchy));
+			ItemDataEntry prize = RCD.m_ItemDataEntry[1002];
+			Assert.Equal(ColorStringUtil.GetColorByPropQualityType((ItemQualityType)prize.Quality) + prize.ShortName, SocialScreen.UI(wish, "WishChoosePanel/WishOneResult/Name").GetComponent<UILabel>().text);
+		}
+	}
 }

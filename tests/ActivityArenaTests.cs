@@ -137,4 +137,47 @@ public class ActivityArenaTests
 			Assert.Equal(ColorStringUtil.GetColorByPropQualityType((ItemQualityType)prize.Quality) + prize.ShortName, SocialScreen.UI(wish, "WishChoosePanel/WishOneResult/Name").GetComponent<UILabel>().text);
 		}
 	}
+
+	[Fact]
+	public void Welfare_TheStateOpensThePanel_OnlyAReachedActivenessGiftIsAskedFor()
+	{
+		using (SocialScreen screen = new SocialScreen("WelfarePanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			Rows(RCD.m_Welfare, "Welfare");
+			Rows(RCD.m_Activeness, "Activeness");
+			Items();
+			DateTime now = new DateTime(2026, 6, 1, 12, 0, 0);
+			ServerTime(now);
+
+			// The HUD's button asks for today's tasks and the gifts' state; the state opens the panel.
+			WelfarePanel welfare = WelfarePanel.Me;
+			welfare.WantToShowPanel();
+			Assert.Equal(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_VALUE_INFO_CLIENTCMD_C), screen.Sent().GetMessageID());
+			Assert.Equal(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_INFO_CLIENTCMD_C), screen.Sent().GetMessageID());
+			SocialPeer.Reply(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.RET_ACTIVENESS_INFO_CLIENTCMD_C, new RetActivenessInfoClientCmd { m_activeness_value = 30 });
+			Assert.True(Until(() => welfare.visible && SocialScreen.UI(welfare, "Background/ActiveWelfare").activeInHierarchy));
+
+			Message done = new Message(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.RET_ACTIVENESS_VALUE_INFO_CLIENTCMD_S);
+			done.Writer.Write(1u);
+			done.WriteStruct(new ActivenessRecord { id = 2, day = (uint)now.DayOfYear - 1, added_times = 1 });
+			SocialPeer.Reply(done);
+			Transform tasks = SocialScreen.UI(welfare, "Background/ActiveWelfare/ActiveGetBg/Panel/Parent").transform;
+			Assert.Equal("1/3", tasks.Find("active_02/Completeness").GetComponent<UILabel>().text);
+			Assert.True(tasks.Find("active_02/ToComplete").gameObject.activeSelf);
+
+			// 30 points reach the gift at 20, not the one at 60.
+			Transform gifts = SocialScreen.UI(welfare, "Background/ActiveWelfare/ActiveResultBg/Panel/Parent").transform;
+			Assert.True(gifts.Find("ActiveResultGrid_0/CanGet").gameObject.activeSelf);
+			Assert.False(gifts.Find("ActiveResultGrid_1/CanGet").gameObject.activeSelf);
+			Assert.Equal("30/60", SocialScreen.UI(welfare, "Background/ActiveWelfare/Exp_Label").GetComponent<UILabel>().text);
+			UICamera.Notify(gifts.Find("ActiveResultGrid_1/GetButton").gameObject, "OnClick", null);
+			UICamera.Notify(gifts.Find("ActiveResultGrid_0/GetButton").gameObject, "OnClick", null);
+			GetActivenessGiftClientCmd claim = new GetActivenessGiftClientCmd();
+			Message sent = screen.Sent();
+			sent.ReadStruct(ref claim);
+			Assert.Equal(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_GIFT_CLIENTCMD_C), sent.GetMessageID());
+			Assert.Equal(1u, claim.id);
+		}
+	}
 }

@@ -180,4 +180,61 @@ public class ActivityArenaTests
 			Assert.Equal(1u, claim.id);
 		}
 	}
+
+	static QuestAwardRecord Bounty(uint id, QuestStep step, byte rank)
+	{
+		return new QuestAwardRecord { id = id, step = (byte)step, level = rank };
+	}
+
+	[Fact]
+	public void Bounties_ListShowsRanksAndSteps_AFinishedOneIsClaimed_APaidRefreshNeedsDiamonds()
+	{
+		using (SocialScreen screen = new SocialScreen("AwardTaskPanel", 30))
+		{
+			Rows(RCD.m_Some, "Some");
+			List<QuestAward> quests = new List<QuestAward>();
+			Rows(quests, "QuestAward");
+			foreach (QuestAward q in quests)
+				RCD.m_QuestAward[q.id] = q;
+			List<QuestParam> param = new List<QuestParam>();
+			Rows(param, "QuestParam");
+			RCD.m_QuestParam[1] = param[0];
+			SocialPeer.Reply(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_MONEY_ITEM_CLIENTCMD_S, new RefreshMoneyItemClientCmd { num = 10, money_kind = (byte)MoneyKind.MoneyKind_Real });
+
+			PanelBase bounty = AwardTaskPanel.Me;
+			bounty.ShowPanel();
+			Assert.True(SocialScreen.Until(() => bounty.visible));
+			screen.Sent(Id(ClientCmdFirstNumber.QUEST_CLIENTCMD, 38));
+
+			// The free refresh is used up: the next one costs 50 diamonds.
+			Message list = new Message(ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.RET_REQUEST_REWARD_QUEST_CLIENTCMD_S);
+			foreach (uint v in new uint[] { 18, 2, 50, 1, 1, 2 })
+				list.Writer.Write(v);
+			list.WriteStruct(Bounty(11, QuestStep.QuestStep_Finish, 3));
+			list.WriteStruct(Bounty(12, QuestStep.QuestStep_NotGet, 1));
+			SocialPeer.Reply(list);
+			Transform rows = SocialScreen.UI(bounty, "AwardTaskPanel/AwardTaskContent").transform;
+			Transform done = rows.Find("AwardTask_0"), open = rows.Find("AwardTask_1");
+			Assert.Equal("Wolf Den", done.Find("TaskName").GetComponent<UILabel>().text);
+			Assert.Equal("star_m_01", done.Find("Star_2").GetComponent<UISprite>().spriteName);
+			Assert.Equal("star_m_02", done.Find("Star_3").GetComponent<UISprite>().spriteName);
+			Assert.True(done.Find("GetButton").gameObject.activeSelf);
+			// Gold grows with the rank: 1000 at rank 3 (150%).
+			Assert.Equal("1500", done.Find("TaskReward/Gold").GetComponent<UILabel>().text);
+			Assert.False(open.Find("GetButton").gameObject.activeSelf);
+			Assert.True(open.Find("GoButton").gameObject.activeSelf);
+			Assert.Equal("50", SocialScreen.UI(bounty, "RefreshButton/RefreshCost").GetComponent<UILabel>().text);
+
+			// 10 diamonds do not pay for the refresh: nothing leaves. The finished bounty is claimed.
+			SocialScreen.Click(bounty, "RefreshButton");
+			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(Localization.Get("NotEnoughRealMoney"), SocialScreen.Broadcast());
+			UICamera.Notify(done.Find("GetButton").gameObject, "OnClick", null);
+			RequestRewardQuestPriseClientCmd claim = new RequestRewardQuestPriseClientCmd();
+			Message sent = screen.Sent();
+			sent.ReadStruct(ref claim);
+			Assert.Equal(Id(ClientCmdFirstNumber.QUEST_CLIENTCMD, 39), sent.GetMessageID());
+			Assert.Equal(11u, claim.index);
+		}
+	}
 }

@@ -237,4 +237,29 @@ public class ActivityArenaTests
 			Assert.Equal(11u, claim.index);
 		}
 	}
+
+	[Fact]
+	public void BountyWon_TheResultNamesItAfterTheSlowDown_AndGoesBackToTownAfterTenSeconds()
+	{
+		using (SocialScreen screen = new SocialScreen("AwardTaskResultPanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			List<QuestAward> quests = new List<QuestAward>();
+			Rows(quests, "QuestAward");
+			foreach (QuestAward q in quests)
+				RCD.m_QuestAward[q.id] = q;
+			// The player is in the bandit camp's instance.
+			EntityManager.Me.GetPlayerComponent<MainPlayerBaseComponent>().SetValueT<uint>("InstanceId", 1002);
+
+			SocialPeer.Reply(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.AWARD_TASK_INSTANCE_RESULT_CLIENT_S, new AwardTaskInstanceResultClientCmd { result = 1, success = 1 });
+			PanelBase result = AwardTaskResultPanel.Me;
+			Assert.False(result.visible);
+			Assert.True(Until(() => result.visible));
+			Assert.Contains("Bandit Camp", SocialScreen.UI(result, "TaskName").GetComponent<UILabel>().text);
+			Assert.Equal(string.Format(Localization.Get("Result_LastSecond"), 10), SocialScreen.UI(result, "lastTime").GetComponent<UILabel>().text);
+
+			Assert.True(Until(() => !result.visible));
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.EXIT_INSTANCE_CLIENTCMD_C));
+		}
+	}
 }

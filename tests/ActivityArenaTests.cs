@@ -262,4 +262,41 @@ public class ActivityArenaTests
 			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.EXIT_INSTANCE_CLIENTCMD_C));
 		}
 	}
+
+	[Fact]
+	public void Arena_TheSingleArenaAsksForItsInfo_ShowsIt_AndAMatchStartsTheClock()
+	{
+		using (SocialScreen screen = new SocialScreen("ArenaPanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			Rows(RCD.m_Some, "Some");
+			ArenaPanel arena = ArenaPanel.Me;
+			arena.ShowPanel();
+			Assert.True(SocialScreen.Until(() => arena.visible && SocialScreen.UI(arena, "ArenaList").activeInHierarchy));
+			// Level 30 opens the single arena (20) and the battlefield (25), not the three-player one (35).
+			Assert.False(SocialScreen.UI(arena, "ArenaList/Arena_1/OpenMark_1").activeSelf);
+			Assert.True(SocialScreen.UI(arena, "ArenaList/Arena_3/OpenMark_3").activeSelf);
+			Assert.Equal(string.Format(Localization.Get("Some_OpenLevel"), 35), SocialScreen.UI(arena, "ArenaList/Arena_3/OpenMark_3/Label").GetComponent<UILabel>().text);
+
+			SocialScreen.Click(arena, "ArenaList/Arena_1");
+			Assert.True(SocialScreen.UI(arena, "Arena").activeInHierarchy);
+			Assert.Equal(Id(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.REQUEST_ARENA_INFO_CLIENTCMD_C), screen.Sent().GetMessageID());
+			Assert.Equal("Hero", SocialScreen.UI(arena, "Arena/PlayerInfo/PlayerName").GetComponent<UILabel>().text);
+
+			RepondArenaInfoClientCmd info = new RepondArenaInfoClientCmd();
+			info.info = new ArenaInfo { score = 1200, level = 7, power = 5000, used_times = 2, can_got_prise_times = 5 };
+			SocialPeer.Reply(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 12, info);
+			Assert.Equal("7", SocialScreen.UI(arena, "Arena/PlayerInfo/PlayerRank").GetComponent<UILabel>().text);
+			Assert.Equal("1200", SocialScreen.UI(arena, "Arena/PlayerInfo/PlayerScore").GetComponent<UILabel>().text);
+			Assert.Equal(Localization.Get("ArenaPanel_HonorMode") + "2/5", SocialScreen.UI(arena, "Arena/StartFight/LeftCount").GetComponent<UILabel>().text);
+
+			SocialScreen.Click(arena, "Arena/StartFight");
+			RequestMatchArenaClientCmd match = new RequestMatchArenaClientCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.REQUEST_MATCH_ARENA_CLIENTCMD_C)).ReadStruct(ref match);
+			Assert.Equal(1, match.type);
+			SocialPeer.Reply(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 14, new ResultMatchArenaClientCmd { err_code = (byte)ArenaErrorCode.ARENA_ERROR_SUCCESS });
+			Assert.True(SocialScreen.UI(arena, "Arena/MatchInfo").activeSelf);
+			Assert.Equal("00:00", SocialScreen.UI(arena, "Arena/MatchInfo/Time").GetComponent<UILabel>().text);
+		}
+	}
 }

@@ -1,0 +1,302 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Network;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Activity and arena jobs on the game's screens: the panel opens from its layout, the request
+/// leaves with the fields the panel filled, a reply of the server's form through the client's
+/// dispatch updates the panel. Tables are the shipped rows (Assets/editordata/csv).
+/// </summary>
+[Collection("Network")]
+public class ActivityArenaTests
+{
+	// Rows of a shipped table read with the record loader RCD uses, in place of what the table held.
+	static void Rows(IList table, string file)
+	{
+		Type type = table.GetType().GetGenericArguments()[0];
+		List<object> rows = new List<object>();
+		Assert.Equal("", RecordCSV.ReadFromCsvFileList(Application.dataPath + "/editordata/csv/" + file + ".csv", rows, type, true, true));
+		table.Clear();
+		foreach (object row in rows)
+			table.Add(row);
+	}
+
+	static void Items()
+	{
+		List<ItemDataEntry> rows = new List<ItemDataEntry>();
+		Rows(rows, "ItemDataEntry");
+		foreach (ItemDataEntry row in rows)
+			RCD.m_ItemDataEntry[row.id] = row;
+	}
+
+	// The server's clock, as its time message sets it (seconds since 1970).
+	static void ServerTime(DateTime utc)
+	{
+		GameTimeTimerClientCmd time = new GameTimeTimerClientCmd { game_time = (ulong)(utc - new DateTime(1970, 1, 1)).TotalSeconds };
+		SocialPeer.Reply(ClientCmdFirstNumber.TIME_CLIENTCMD, time_command.GAMETIME_TIMER_CLIENTCMD_PARA, time);
+	}
+
+	static ushort Id(ClientCmdFirstNumber first, byte second)
+	{
+		return Message.MakeMessageID((byte)first, second);
+	}
+
+	[Fact]
+	public void Activities_AskForTheirState_AReachedChargeTierIsClaimedByItsPlace()
+	{
+		using (SocialScreen screen = new SocialScreen("ActivityPanel", 30))
+		{
+			Rows(RCD.m_ActivityConfig, "ActivityConfig");
+			Rows(RCD.m_GiftDataEntry, "GiftDataEntry");
+			Rows(RCD.m_GiftItem, "GiftItem");
+			Items();
+			ServerTime(new DateTime(2026, 6, 1));
+			ActivityPanel activity = ActivityPanel.Me;
+			activity.ShowPanel();
+			Assert.Equal(Id(ClientCmdFirstNumber.CHARGE_CLIENTCMD, (byte)charge_command.GET_FIRST_CHARGE_INFO_C), screen.Sent().GetMessageID());
+			Assert.Equal(Id(ClientCmdFirstNumber.CHARGE_CLIENTCMD, (byte)charge_command.GET_CHARGE_SUM_ACTIVITY_INFO_C), screen.Sent().GetMessageID());
+			Assert.Equal(Id(ClientCmdFirstNumber.CHARGE_CLIENTCMD, (byte)charge_command.GET_CHARGE_SUM_ACTIVITY_INFO_C), screen.Sent().GetMessageID());
+			Assert.Equal(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, (byte)activity_command.GET_WELL_ACTIVITY_INFO_C), screen.Sent().GetMessageID());
+			Assert.True(SocialScreen.Until(() => activity.visible && SocialScreen.UI(activity, "ActivitySubPanel_SumCharge").activeInHierarchy));
+			// Only the displayed activity has a button; it is the one chosen.
+			Transform buttons = SocialScreen.UI(activity, "Background/Buttons/Panel/Table").transform;
+			Assert.Equal(1, buttons.childCount);
+			Assert.Equal("Charge Gifts", buttons.Find("ActivityButton_3/Title").GetComponent<UILabel>().text);
+			Assert.Equal("Charge to earn gifts", SocialScreen.UI(activity, "ActivityTips").GetComponent<UILabel>().text);
+
+			// The first tier (100) is reached and not yet claimed, the second (300) is not reached.
+			RetChargeSumActivityInfo info = new RetChargeSumActivityInfo { charge_sum_flag = 1, charge_sum_cur = 150 };
+			SocialPeer.Reply(ClientCmdFirstNumber.CHARGE_CLIENTCMD, (byte)charge_command.RET_CHARGE_SUM_ACTIVITY_INFO_S, info);
+			Transform tiers = SocialScreen.UI(activity, "ActivitySubPanel_SumCharge/Panel/Table").transform;
+			Transform reached = tiers.Find("Grid_0_1"), notYet = tiers.Find("Grid_1_2");
+			Assert.True(reached.Find("GetButton").GetComponent<BoxCollider>().enabled);
+			Assert.False(notYet.Find("GetButton").GetComponent<BoxCollider>().enabled);
+			Assert.Equal("3", reached.Find("Item_0/Count").GetComponent<UILabel>().text);
+			Assert.False(reached.Find("Item_1").gameObject.activeSelf);
+
+			UICamera.Notify(reached.Find("GetButton").gameObject, "OnClick", null);
+			GetChargeSumActivityItem claim = new GetChargeSumActivityItem();
+			screen.Sent(Id(ClientCmdFirstNumber.CHARGE_CLIENTCMD, (byte)charge_command.GET_CHARGE_SUM_ACTIVITY_ITEM_C)).ReadStruct(ref claim);
+			Assert.Equal(1u, claim.charge_sum_index);
+		}
+	}
+
+	// Steps frames, running the game's timers as MainObject does, until done() or 20 seconds.
+	static bool Until(Func<bool> done)
+	{
+		return SocialScreen.Until(() => { TSingletonX<UtilGlobalTimer>.Me.Update(); return done(); });
+	}
+
+	[Fact]
+	public void Wish_TenThatDoNotFitAreRefused_OneLeaves_AndItsPrizeShows()
+	{
+		using (SocialScreen screen = new SocialScreen("WishPanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			Rows(RCD.m_Well, "Well");
+			Items();
+			DateTime now = new DateTime(2026, 6, 1, 12, 0, 0);
+			ServerTime(now);
+			ItemManager items = TSingleton<ItemManager>.Me;
+			items.ClearAllItem();
+			SocialPeer.Reply(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, 2, new SetPackageGridPackageClientCmd { pack_type = 3, num = 5, max_num = 40 });
+			SocialPeer.Reply(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_MONEY_ITEM_CLIENTCMD_S, new RefreshMoneyItemClientCmd { num = 100000, money_kind = (byte)MoneyKind.MoneyKind_Normal });
+
+			// The HUD's button asks for the wells' history; the reply opens the panel. Today's
+			// free wishes are used up.
+			NGUIX_UIPanelMessage.Send1("WishPanel", "WantToShowPanel", null);
+			screen.Sent(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_Well_HIS_CLIENTCMD_C));
+			uint seconds = (uint)(now - new DateTime(1970, 1, 1)).TotalSeconds;
+			SocialPeer.Reply(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.RET_Well_HIS_CLIENTCMD_S, new RetWellHisClientCmd { money_time = seconds, money_times = 5, stone_time = seconds });
+			PanelBase wish = WishPanel.Me;
+			Assert.True(Until(() => wish.visible && SocialScreen.UI(wish, "WishChoosePanel").activeInHierarchy));
+			Assert.Equal("90000", SocialScreen.UI(wish, "WishChoosePanel/Money10Grid/CostNum").GetComponent<UILabel>().text);
+			Assert.Equal("10000", SocialScreen.UI(wish, "WishChoosePanel/Money1Grid/CostNum").GetComponent<UILabel>().text);
+
+			// Ten prizes do not fit in five free places: nothing leaves. One wish leaves with its well.
+			SocialScreen.Click(wish, "WishChoosePanel/Money10Grid");
+			SocialScreen.Click(wish, "WishChoosePanel/Money1Grid");
+			WellClientCmd sent = new WellClientCmd();
+			Message msg = screen.Sent();
+			msg.ReadStruct(ref sent);
+			Assert.Equal(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.Well_CLIENTCMD_C), msg.GetMessageID());
+			Assert.Equal(1u, sent.id);
+
+			// The server puts the prize in the bag, then names it.
+			SocialPeer.Reply(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(51, 1002, 1, PackageSubType.PackageSubType_Common, 0));
+			Message won = new Message(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.RET_Well_CLIENTCMD_S);
+			won.Writer.Write(1u);
+			won.Writer.Write(1u);
+			won.Writer.Write(51u);
+			SocialPeer.Reply(won);
+			Assert.True(Until(() => SocialScreen.UI(wish, "WishChoosePanel/WishOneResult").activeInHierarchy));
+			ItemDataEntry prize = RCD.m_ItemDataEntry[1002];
+			Assert.Equal(ColorStringUtil.GetColorByPropQualityType((ItemQualityType)prize.Quality) + prize.ShortName, SocialScreen.UI(wish, "WishChoosePanel/WishOneResult/Name").GetComponent<UILabel>().text);
+		}
+	}
+
+	[Fact]
+	public void Welfare_TheStateOpensThePanel_OnlyAReachedActivenessGiftIsAskedFor()
+	{
+		using (SocialScreen screen = new SocialScreen("WelfarePanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			Rows(RCD.m_Welfare, "Welfare");
+			Rows(RCD.m_Activeness, "Activeness");
+			Items();
+			DateTime now = new DateTime(2026, 6, 1, 12, 0, 0);
+			ServerTime(now);
+
+			// The HUD's button asks for today's tasks and the gifts' state; the state opens the panel.
+			WelfarePanel welfare = WelfarePanel.Me;
+			welfare.WantToShowPanel();
+			Assert.Equal(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_VALUE_INFO_CLIENTCMD_C), screen.Sent().GetMessageID());
+			Assert.Equal(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_INFO_CLIENTCMD_C), screen.Sent().GetMessageID());
+			SocialPeer.Reply(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.RET_ACTIVENESS_INFO_CLIENTCMD_C, new RetActivenessInfoClientCmd { m_activeness_value = 30 });
+			Assert.True(Until(() => welfare.visible && SocialScreen.UI(welfare, "Background/ActiveWelfare").activeInHierarchy));
+
+			Message done = new Message(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.RET_ACTIVENESS_VALUE_INFO_CLIENTCMD_S);
+			done.Writer.Write(1u);
+			done.WriteStruct(new ActivenessRecord { id = 2, day = (uint)now.DayOfYear - 1, added_times = 1 });
+			SocialPeer.Reply(done);
+			Transform tasks = SocialScreen.UI(welfare, "Background/ActiveWelfare/ActiveGetBg/Panel/Parent").transform;
+			Assert.Equal("1/3", tasks.Find("active_02/Completeness").GetComponent<UILabel>().text);
+			Assert.True(tasks.Find("active_02/ToComplete").gameObject.activeSelf);
+
+			// 30 points reach the gift at 20, not the one at 60.
+			Transform gifts = SocialScreen.UI(welfare, "Background/ActiveWelfare/ActiveResultBg/Panel/Parent").transform;
+			Assert.True(gifts.Find("ActiveResultGrid_0/CanGet").gameObject.activeSelf);
+			Assert.False(gifts.Find("ActiveResultGrid_1/CanGet").gameObject.activeSelf);
+			Assert.Equal("30/60", SocialScreen.UI(welfare, "Background/ActiveWelfare/Exp_Label").GetComponent<UILabel>().text);
+			UICamera.Notify(gifts.Find("ActiveResultGrid_1/GetButton").gameObject, "OnClick", null);
+			UICamera.Notify(gifts.Find("ActiveResultGrid_0/GetButton").gameObject, "OnClick", null);
+			GetActivenessGiftClientCmd claim = new GetActivenessGiftClientCmd();
+			Message sent = screen.Sent();
+			sent.ReadStruct(ref claim);
+			Assert.Equal(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_GIFT_CLIENTCMD_C), sent.GetMessageID());
+			Assert.Equal(1u, claim.id);
+		}
+	}
+
+	static QuestAwardRecord Bounty(uint id, QuestStep step, byte rank)
+	{
+		return new QuestAwardRecord { id = id, step = (byte)step, level = rank };
+	}
+
+	[Fact]
+	public void Bounties_ListShowsRanksAndSteps_AFinishedOneIsClaimed_APaidRefreshNeedsDiamonds()
+	{
+		using (SocialScreen screen = new SocialScreen("AwardTaskPanel", 30))
+		{
+			Rows(RCD.m_Some, "Some");
+			List<QuestAward> quests = new List<QuestAward>();
+			Rows(quests, "QuestAward");
+			foreach (QuestAward q in quests)
+				RCD.m_QuestAward[q.id] = q;
+			List<QuestParam> param = new List<QuestParam>();
+			Rows(param, "QuestParam");
+			RCD.m_QuestParam[1] = param[0];
+			SocialPeer.Reply(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_MONEY_ITEM_CLIENTCMD_S, new RefreshMoneyItemClientCmd { num = 10, money_kind = (byte)MoneyKind.MoneyKind_Real });
+
+			PanelBase bounty = AwardTaskPanel.Me;
+			bounty.ShowPanel();
+			Assert.True(SocialScreen.Until(() => bounty.visible));
+			screen.Sent(Id(ClientCmdFirstNumber.QUEST_CLIENTCMD, 38));
+
+			// The free refresh is used up: the next one costs 50 diamonds.
+			Message list = new Message(ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.RET_REQUEST_REWARD_QUEST_CLIENTCMD_S);
+			foreach (uint v in new uint[] { 18, 2, 50, 1, 1, 2 })
+				list.Writer.Write(v);
+			list.WriteStruct(Bounty(11, QuestStep.QuestStep_Finish, 3));
+			list.WriteStruct(Bounty(12, QuestStep.QuestStep_NotGet, 1));
+			SocialPeer.Reply(list);
+			Transform rows = SocialScreen.UI(bounty, "AwardTaskPanel/AwardTaskContent").transform;
+			Transform done = rows.Find("AwardTask_0"), open = rows.Find("AwardTask_1");
+			Assert.Equal("Wolf Den", done.Find("TaskName").GetComponent<UILabel>().text);
+			Assert.Equal("star_m_01", done.Find("Star_2").GetComponent<UISprite>().spriteName);
+			Assert.Equal("star_m_02", done.Find("Star_3").GetComponent<UISprite>().spriteName);
+			Assert.True(done.Find("GetButton").gameObject.activeSelf);
+			// Gold grows with the rank: 1000 at rank 3 (150%).
+			Assert.Equal("1500", done.Find("TaskReward/Gold").GetComponent<UILabel>().text);
+			Assert.False(open.Find("GetButton").gameObject.activeSelf);
+			Assert.True(open.Find("GoButton").gameObject.activeSelf);
+			Assert.Equal("50", SocialScreen.UI(bounty, "RefreshButton/RefreshCost").GetComponent<UILabel>().text);
+
+			// 10 diamonds do not pay for the refresh: nothing leaves. The finished bounty is claimed.
+			SocialScreen.Click(bounty, "RefreshButton");
+			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(Localization.Get("NotEnoughRealMoney"), SocialScreen.Broadcast());
+			UICamera.Notify(done.Find("GetButton").gameObject, "OnClick", null);
+			RequestRewardQuestPriseClientCmd claim = new RequestRewardQuestPriseClientCmd();
+			Message sent = screen.Sent();
+			sent.ReadStruct(ref claim);
+			Assert.Equal(Id(ClientCmdFirstNumber.QUEST_CLIENTCMD, 39), sent.GetMessageID());
+			Assert.Equal(11u, claim.index);
+		}
+	}
+
+	[Fact]
+	public void BountyWon_TheResultNamesItAfterTheSlowDown_AndGoesBackToTownAfterTenSeconds()
+	{
+		using (SocialScreen screen = new SocialScreen("AwardTaskResultPanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			List<QuestAward> quests = new List<QuestAward>();
+			Rows(quests, "QuestAward");
+			foreach (QuestAward q in quests)
+				RCD.m_QuestAward[q.id] = q;
+			// The player is in the bandit camp's instance.
+			EntityManager.Me.GetPlayerComponent<MainPlayerBaseComponent>().SetValueT<uint>("InstanceId", 1002);
+
+			SocialPeer.Reply(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.AWARD_TASK_INSTANCE_RESULT_CLIENT_S, new AwardTaskInstanceResultClientCmd { result = 1, success = 1 });
+			PanelBase result = AwardTaskResultPanel.Me;
+			Assert.False(result.visible);
+			Assert.True(Until(() => result.visible));
+			Assert.Contains("Bandit Camp", SocialScreen.UI(result, "TaskName").GetComponent<UILabel>().text);
+			Assert.Equal(string.Format(Localization.Get("Result_LastSecond"), 10), SocialScreen.UI(result, "lastTime").GetComponent<UILabel>().text);
+
+			Assert.True(Until(() => !result.visible));
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.EXIT_INSTANCE_CLIENTCMD_C));
+		}
+	}
+
+	[Fact]
+	public void Arena_TheSingleArenaAsksForItsInfo_ShowsIt_AndAMatchStartsTheClock()
+	{
+		using (SocialScreen screen = new SocialScreen("ArenaPanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			Rows(RCD.m_Some, "Some");
+			ArenaPanel arena = ArenaPanel.Me;
+			arena.ShowPanel();
+			Assert.True(SocialScreen.Until(() => arena.visible && SocialScreen.UI(arena, "ArenaList").activeInHierarchy));
+			// Level 30 opens the single arena (20) and the battlefield (25), not the three-player one (35).
+			Assert.False(SocialScreen.UI(arena, "ArenaList/Arena_1/OpenMark_1").activeSelf);
+			Assert.True(SocialScreen.UI(arena, "ArenaList/Arena_3/OpenMark_3").activeSelf);
+			Assert.Equal(string.Format(Localization.Get("Some_OpenLevel"), 35), SocialScreen.UI(arena, "ArenaList/Arena_3/OpenMark_3/Label").GetComponent<UILabel>().text);
+
+			SocialScreen.Click(arena, "ArenaList/Arena_1");
+			Assert.True(SocialScreen.UI(arena, "Arena").activeInHierarchy);
+			Assert.Equal(Id(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.REQUEST_ARENA_INFO_CLIENTCMD_C), screen.Sent().GetMessageID());
+			Assert.Equal("Hero", SocialScreen.UI(arena, "Arena/PlayerInfo/PlayerName").GetComponent<UILabel>().text);
+
+			RepondArenaInfoClientCmd info = new RepondArenaInfoClientCmd();
+			info.info = new ArenaInfo { score = 1200, level = 7, power = 5000, used_times = 2, can_got_prise_times = 5 };
+			SocialPeer.Reply(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 12, info);
+			Assert.Equal("7", SocialScreen.UI(arena, "Arena/PlayerInfo/PlayerRank").GetComponent<UILabel>().text);
+			Assert.Equal("1200", SocialScreen.UI(arena, "Arena/PlayerInfo/PlayerScore").GetComponent<UILabel>().text);
+			Assert.Equal(Localization.Get("ArenaPanel_HonorMode") + "2/5", SocialScreen.UI(arena, "Arena/StartFight/LeftCount").GetComponent<UILabel>().text);
+
+			SocialScreen.Click(arena, "Arena/StartFight");
+			RequestMatchArenaClientCmd match = new RequestMatchArenaClientCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.REQUEST_MATCH_ARENA_CLIENTCMD_C)).ReadStruct(ref match);
+			Assert.Equal(1, match.type);
+			SocialPeer.Reply(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 14, new ResultMatchArenaClientCmd { err_code = (byte)ArenaErrorCode.ARENA_ERROR_SUCCESS });
+			Assert.True(SocialScreen.UI(arena, "Arena/MatchInfo").activeSelf);
+			Assert.Equal("00:00", SocialScreen.UI(arena, "Arena/MatchInfo/Time").GetComponent<UILabel>().text);
+		}
+	}
+}

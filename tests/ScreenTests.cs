@@ -260,13 +260,13 @@ public class ScreenTests : IDisposable
 		}
 	}
 
-	// The bag of ten grids holding three potions (item 71), shown on the character panel's package tab;
-	// the tips panel is loaded. Returns the potion's grid.
-	Transform Bag(ItemServer server)
+	// The bag of ten grids holding item 71 (by default three potions), shown on the character panel's
+	// package tab; the tips panel is loaded. Returns the item's grid.
+	Transform Bag(ItemServer server, uint baseId = 1001, uint num = 3)
 	{
 		EntityManager.Me.GetPlayerComponent<EntityBaseComponent>().SetAddProperty("CurrentExp", 0u);
 		server.Send(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, 2, new SetPackageGridPackageClientCmd { pack_type = 3, num = 10, max_num = 40 });
-		server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(71, 1001, 3, PackageSubType.PackageSubType_Common, 0));
+		server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(71, baseId, num, PackageSubType.PackageSubType_Common, 0));
 		Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(71) != null));
 		Open("ToolTipPanel");
 		GameObject character = Open("CharacterPanel");
@@ -292,6 +292,36 @@ public class ScreenTests : IDisposable
 			Assert.Equal(new uint[] { 71, 1 }, new[] { use.thisid, use.num });
 			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_COUNT_ITEM_CLIENTCMD_S, new RefreshCountItemClientCmd { thisid = 71, num = 2 });
 			Assert.True(server.Pump(() => "2" == potion.Find("Count").GetComponent<UILabel>().text));
+		}
+	}
+
+	[Fact]
+	public void Bag_EquippingFromTheTips_NeedsTheItemsLevel_SwapsWithTheWornOne_AndTheReplyMovesBoth()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(51, 2101, 1, PackageSubType.PackageSubType_Equip, 0));
+			Transform sword = Bag(server, 2102, 1);
+			UICamera.Notify(sword.gameObject, "OnClick", null);
+			Transform tips = ToolTipPanel.Me.gameObject.transform.Find("ShowTipsRoot/ShowTipsType_Equip");
+			Assert.EndsWith("Sword", tips.Find("LayoutTable/EquipItemTips_select/ItemName").GetComponent<UILabel>().text);
+			Assert.EndsWith("Knife", tips.Find("LayoutTable/EquipItemTips_equiped/ItemName").GetComponent<UILabel>().text);
+			EntityBaseComponent player = EntityManager.Me.GetPlayerComponent<EntityBaseComponent>();
+			player.SetAddProperty("Level", 0u);
+			UICamera.Notify(tips.Find("OperateButtonLayoutTable/OperateBtn").gameObject, "OnClick", null);
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			player.SetAddProperty("Level", 30u);
+			UICamera.Notify(tips.Find("OperateButtonLayoutTable/OperateBtn").gameObject, "OnClick", null);
+			Message sent = server.Read();
+			Assert.Equal(item_command.SWAP_ITEM_CLIENTCMD_CS, sent.m_second);
+			SwapItemClientCmd swap = Read<SwapItemClientCmd>(sent);
+			Assert.Equal(new uint[] { 71, 51 }, new[] { swap.src_thisid, swap.dest_thisid });
+			Assert.Equal((byte)PackageSubType.PackageSubType_Equip, swap.dest_pos.z);
+			// The server puts the sword on and the knife in the bag.
+			SwapItemClientCmd done = new SwapItemClientCmd { src_thisid = 71, dest_thisid = 51, src_pos = swap.dest_pos, dest_pos = swap.src_pos };
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.SWAP_ITEM_CLIENTCMD_CS, done);
+			Assert.True(server.Pump(() => PackageSubType.PackageSubType_Equip == TSingleton<ItemManager>.Me.GetItem(71).GetPackageSubType()));
+			Assert.Equal(PackageSubType.PackageSubType_Common, TSingleton<ItemManager>.Me.GetItem(51).GetPackageSubType());
 		}
 	}
 

@@ -543,6 +543,35 @@ public class ScreenTests : IDisposable
 		}
 	}
 
+	[Fact]
+	public void DragonStones_MakingOne_NeedsMoreGoldThanItCosts_AndTheReplyLightsTheNextKind()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			Money(server, MoneyKind.MoneyKind_Normal, 100);
+			GameObject list = Souls(server);
+			UICamera.Notify(list.transform.Find("ListPanelRoot/DragonSoulListClipPanel/TableParent/DragonSoulGrid_0").gameObject, "OnClick", null);
+			// An open stone slot leads to the lianhun page.
+			UICamera.Notify(list.transform.Find("CurrDragonSoulRoot/DragonStoneGroup/Slot_0").gameObject, "OnClick", null);
+			Transform make = list.transform.Find("CurrDragonSoulRoot/DragonLianHunRoot/StoneProducet");
+			Assert.True(make.gameObject.activeInHierarchy);
+			Assert.Equal(0.5f, make.Find("MergeButtonGreen/EventRect/Icon").GetComponent<UISprite>().alpha);
+			// A white stone costs 100 gold: holding just 100 is not enough.
+			UICamera.Notify(make.Find("MergeButtonWhite/EventRect").gameObject, "OnClick", null);
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			Money(server, MoneyKind.MoneyKind_Normal, 101);
+			UICamera.Notify(make.Find("MergeButtonWhite/EventRect").gameObject, "OnClick", null);
+			Message sent = server.Read();
+			Assert.Equal((byte)15, sent.m_second);
+			Assert.Equal((uint)DragonSoulProceduStoneType.DragonSoulProceduStoneType_White, Read<ProceduDragonSoulStoneClientCmd>(sent).type);
+			RetDragonSoulInfoClientCmd next = new RetDragonSoulInfoClientCmd { flag = (uint)DragonSoulInfoType.GetDragonSoulInfoType_DragonSoulStoneProcedutype, num = 1 };
+			next.dragon_soul_stone_procedu_type = (uint)DragonSoulProceduStoneType.DragonSoulProceduStoneType_Green;
+			next.info = new[] { new DragonSoulInfo { this_id = 9, base_id = 301, level = 5, quality = 2, attack = 70, hp = 600 } };
+			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 4, next);
+			Assert.True(server.Pump(() => 1f == make.Find("MergeButtonGreen/EventRect/Icon").GetComponent<UISprite>().alpha));
+		}
+	}
+
 	// The channel setting platform_sdk picks the billing SDK for this run.
 	static void Platform(string sdk)
 	{

@@ -572,6 +572,33 @@ public class ScreenTests : IDisposable
 		}
 	}
 
+	[Fact]
+	public void DragonSoulLevel_FeedingAPill_NeedsOne_AndTheLevelReplyRedrawsTheExp()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			GameObject list = Souls(server);
+			UICamera.Notify(list.transform.Find("ListPanelRoot/DragonSoulListClipPanel/TableParent/DragonSoulGrid_0").gameObject, "OnClick", null);
+			Transform levels = list.transform.Find("CurrDragonSoulRoot/DragonBaseInfoRoot/PropertyBG/LevelValGroup");
+			UICamera.Notify(levels.Find("UpLevelButton").gameObject, "OnClick", null);
+			Transform page = levels.Find("DragonSoulUpgradePage");
+			Assert.True(page.gameObject.activeInHierarchy);
+			Assert.Equal("0/98", page.Find("DragonSoulExp").GetComponent<UILabel>().text);
+			// No small pill held: nothing leaves.
+			UICamera.Notify(page.Find("expPill_0").gameObject, "OnClick", null);
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(64, 20301, 2, PackageSubType.PackageSubType_Common, 0));
+			Assert.True(server.Pump(() => "2" == page.Find("expPill_0/expPill_Val").GetComponent<UILabel>().text));
+			UICamera.Notify(page.Find("expPill_0").gameObject, "OnClick", null);
+			AddGradeDragonSoulClientCmd feed = Read<AddGradeDragonSoulClientCmd>(server.Read());
+			Assert.Equal(new uint[] { 9, 20301 }, new[] { (uint)feed.this_id, feed.item_id });
+			RetDragonSoulInfoClientCmd grown = new RetDragonSoulInfoClientCmd { flag = (uint)DragonSoulInfoType.GetDragonSoulInfoType_AddLevel, num = 1 };
+			grown.info = new[] { new DragonSoulInfo { this_id = 9, base_id = 301, level = 6, quality = 2, cur_exp = 10, attack = 70, hp = 600 } };
+			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 4, grown);
+			Assert.True(server.Pump(() => "10/151" == page.Find("DragonSoulExp").GetComponent<UILabel>().text));
+		}
+	}
+
 	// The channel setting platform_sdk picks the billing SDK for this run.
 	static void Platform(string sdk)
 	{

@@ -513,6 +513,30 @@ public class ScreenTests : IDisposable
 	}
 
 	[Fact]
+	public void VipRights_TheGiftOfTheLevelReached_IsAskedForOnce()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			GameObject vip = Open("VipPanel");
+			UICamera.Notify(vip.transform.Find("RightsButton").gameObject, "OnClick", null);
+			Next(server, ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.GET_VIP_INFO_CLIENTCMD_C);
+			server.Send(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.UPDATE_VIP_CLIENTCMD_S, new UpdateVipClientCmd { vip_level = 1, vip_exp = 12 });
+			Transform rights = vip.transform.Find("VipRights/VipDesPanel");
+			Assert.True(server.Pump(() => rights.gameObject.activeInHierarchy));
+			Assert.Equal("[4C4C4C]Gift of VIP 1", rights.Find("VipDes").GetComponent<UILabel>().text);
+			Transform get = rights.Find("VipRightButtons/BuyButton");
+			Assert.Equal("button_01", get.GetComponent<UISprite>().spriteName);
+			UICamera.Notify(get.gameObject, "OnClick", null);
+			Assert.Equal(1u, Read<GetVipGiftClientCmd>(Next(server, ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.GET_VIP_GIFT_CLIENTCMD_C)).vip_level);
+			// The server marks the gift of level 1 as got: the button greys and asks no more.
+			server.Send(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.UPDATE_VIP_CLIENTCMD_S, new UpdateVipClientCmd { vip_level = 1, vip_exp = 12, gift_flag = 1 });
+			Assert.True(server.Pump(() => "button_04" == get.GetComponent<UISprite>().spriteName));
+			UICamera.Notify(get.gameObject, "OnClick", null);
+			SentNone(server, ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.GET_VIP_GIFT_CLIENTCMD_C);
+		}
+	}
+
+	[Fact]
 	public void FirstCharge_ShowsItsGifts_LeadsToTheChargePage_AndTakesTheServersFlag()
 	{
 		using (ItemServer server = new ItemServer())

@@ -368,4 +368,29 @@ public class OperaGuideTests : IDisposable
 		Run(0.2f);
 		Assert.True(timeline == null);
 	}
+
+	// Lua starts an opera after a delay; while the player's opera runs its subtitles offer a skip
+	// button, which ends the opera at once.
+	[Fact]
+	public void OperaStartedFromLua_TheSkipButtonEndsIt()
+	{
+		EntityManager.Me.GetPlayerComponent<MainPlayerBaseComponent>().SetAddProperty("OperaId", 1001u);
+		SDOperaSystem operas = TSingleton<SDOperaSystem>.Me;
+
+		new UniLuaCSharpCoroutine().Start1("opera.StartOperaDelay(1001, 0.5)");
+		Run(0.3f);
+		Assert.False(operas.isOperaPlaying(1001));
+		Run(0.3f);
+		Assert.True(operas.isOperaPlaying(1001));
+
+		Run(0.6f);
+		GameObject subtitle = OperaSubtitlePanel.Me.gameObject;
+		Assert.True(OperaSubtitlePanel.Me.visible);
+		Assert.True(subtitle.transform.Find("SkipTimelineBtn").gameObject.activeSelf);
+		Click(subtitle, "SkipTimelineBtn");
+		Run(0.3f);
+		Assert.False(operas.isOperaPlaying(1001));
+		Assert.False(OperaSubtitlePanel.Me.visible);
+		Assert.Equal(0u, SD_Action_SubTitle.TickingSubTitleCount);
+	}
 }

@@ -393,4 +393,29 @@ public class OperaGuideTests : IDisposable
 		Assert.False(OperaSubtitlePanel.Me.visible);
 		Assert.Equal(0u, SD_Action_SubTitle.TickingSubTitleCount);
 	}
+
+	// A guide counts as done once it begins: the server keeps the done flags as 32-bit words,
+	// guide N being bit N % 32 of counter 1000 + N / 32, and the whole word is sent again.
+	[Fact]
+	public void GuideBegin_SendsTheWordOfDoneFlagsItBelongsTo()
+	{
+		using (NetworkPeer server = new NetworkPeer())
+		{
+			Assert.True(NetworkManager.Me.ConnectPlatform("127.0.0.1", server.Port));
+			server.Accept();
+			server.ReadFrame();
+			NewPlayerGuideManager guides = TSingleton<NewPlayerGuideManager>.Me;
+			guides.SetGuideDoneList(new List<int> { 3, 64, 95 });
+
+			guides.SendGuideBeginToServer(70);
+			Message msg = new ServiceClient().UnpackMessage(server.ReadFrame());
+			var cmd = new UpdatePlayerCounterDataClientCmd();
+			msg.ReadClass(cmd);
+			PlayerCounterData word = Assert.Single(cmd.data);
+			Assert.Equal(1002, word.key);
+			Assert.Equal(unchecked((int)0x80000041), word.value);
+			Assert.True(guides.IsGuideDone(70));
+			NetworkManager.Me.Disconnect();
+		}
+	}
 }

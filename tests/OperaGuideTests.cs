@@ -27,7 +27,7 @@ public class OperaGuideTests : IDisposable
 		Table(RCD.m_OperaEntry, Application.dataPath + "/editordata/csv/OperaEntry.csv", "Id");
 		Table(RCD.m_OperaSubtitleContent, Application.dataPath + "/editordata/csv/OperaSubtitleContent.csv", "Id");
 		Table(RCD.m_NewPlayerGuide, Application.dataPath + "/editordata/csv/NewPlayerGuide.csv", "Id");
-		Table(RCD.m_UILayoutLoadConfig, Application.streamingAssetsPath + "/data/csv_data/UILayoutLoadConfig.csv", "id");
+		Table(RCD.m_UILayoutLoadConfig, Application.dataPath + "/editordata/csv/UILayoutLoadConfig.csv", "id");
 		SD_Action_SubTitle.TickingSubTitleCount = 0;
 		TSingleton<NewPlayerGuideManager>.Me.SetGuideDoneList(new List<int>());
 
@@ -250,7 +250,7 @@ public class OperaGuideTests : IDisposable
 	[Fact]
 	public void FirstBattle_WalkToItsArea_ThenItsOpera_ThenItsAttackGuide()
 	{
-		Table(RCD.m_MapData, Application.streamingAssetsPath + "/data/csv_data/MapData.csv", "id");
+		Table(RCD.m_MapData, Application.dataPath + "/editordata/csv/MapData.csv", "id");
 		NpcConfigManager configs = TSingleton<NpcConfigManager>.Me;
 		if (configs.GetSceneConfig(FirstBattleSystem.FirstBattleMapId) == null)
 		{

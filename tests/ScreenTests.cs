@@ -54,13 +54,19 @@ public class ScreenTests : IDisposable
 	// The layout the panel manager would load, put under the UI camera and handed to the panel.
 	GameObject Open(string panel)
 	{
+		GameObject go = Load(panel);
+		PanelManager.GetPanel(panel).ShowPanel();
+		UnityPlayer.Step(0.05f);
+		return go;
+	}
+
+	// The layout loaded and handed to the panel, which is not shown yet.
+	GameObject Load(string panel)
+	{
 		AssetBundle bundle = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "ui/layout_" + panel + ".unity3d"));
 		GameObject go = (GameObject)UnityEngine.Object.Instantiate(bundle.mainAsset);
 		go.transform.parent = m_UICamera.transform;
-		PanelBase p = PanelManager.GetPanel(panel);
-		p.gameObject = go;
-		p.ShowPanel();
-		UnityPlayer.Step(0.05f);
+		PanelManager.GetPanel(panel).gameObject = go;
 		return go;
 	}
 
@@ -254,13 +260,13 @@ public class ScreenTests : IDisposable
 		}
 	}
 
-	// The bag of ten grids holding three potions (item 71), shown on the character panel's package tab;
-	// the tips panel is loaded. Returns the potion's grid.
-	Transform Bag(ItemServer server)
+	// The bag of ten grids holding item 71 (by default three potions), shown on the character panel's
+	// package tab; the tips panel is loaded. Returns the item's grid.
+	Transform Bag(ItemServer server, uint baseId = 1001, uint num = 3)
 	{
 		EntityManager.Me.GetPlayerComponent<EntityBaseComponent>().SetAddProperty("CurrentExp", 0u);
 		server.Send(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, 2, new SetPackageGridPackageClientCmd { pack_type = 3, num = 10, max_num = 40 });
-		server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(71, 1001, 3, PackageSubType.PackageSubType_Common, 0));
+		server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(71, baseId, num, PackageSubType.PackageSubType_Common, 0));
 		Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(71) != null));
 		Open("ToolTipPanel");
 		GameObject character = Open("CharacterPanel");
@@ -286,6 +292,36 @@ public class ScreenTests : IDisposable
 			Assert.Equal(new uint[] { 71, 1 }, new[] { use.thisid, use.num });
 			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_COUNT_ITEM_CLIENTCMD_S, new RefreshCountItemClientCmd { thisid = 71, num = 2 });
 			Assert.True(server.Pump(() => "2" == potion.Find("Count").GetComponent<UILabel>().text));
+		}
+	}
+
+	[Fact]
+	public void Bag_EquippingFromTheTips_NeedsTheItemsLevel_SwapsWithTheWornOne_AndTheReplyMovesBoth()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(51, 2101, 1, PackageSubType.PackageSubType_Equip, 0));
+			Transform sword = Bag(server, 2102, 1);
+			UICamera.Notify(sword.gameObject, "OnClick", null);
+			Transform tips = ToolTipPanel.Me.gameObject.transform.Find("ShowTipsRoot/ShowTipsType_Equip");
+			Assert.EndsWith("Sword", tips.Find("LayoutTable/EquipItemTips_select/ItemName").GetComponent<UILabel>().text);
+			Assert.EndsWith("Knife", tips.Find("LayoutTable/EquipItemTips_equiped/ItemName").GetComponent<UILabel>().text);
+			EntityBaseComponent player = EntityManager.Me.GetPlayerComponent<EntityBaseComponent>();
+			player.SetAddProperty("Level", 0u);
+			UICamera.Notify(tips.Find("OperateButtonLayoutTable/OperateBtn").gameObject, "OnClick", null);
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			player.SetAddProperty("Level", 30u);
+			UICamera.Notify(tips.Find("OperateButtonLayoutTable/OperateBtn").gameObject, "OnClick", null);
+			Message sent = server.Read();
+			Assert.Equal(item_command.SWAP_ITEM_CLIENTCMD_CS, sent.m_second);
+			SwapItemClientCmd swap = Read<SwapItemClientCmd>(sent);
+			Assert.Equal(new uint[] { 71, 51 }, new[] { swap.src_thisid, swap.dest_thisid });
+			Assert.Equal((byte)PackageSubType.PackageSubType_Equip, swap.dest_pos.z);
+			// The server puts the sword on and the knife in the bag.
+			SwapItemClientCmd done = new SwapItemClientCmd { src_thisid = 71, dest_thisid = 51, src_pos = swap.dest_pos, dest_pos = swap.src_pos };
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.SWAP_ITEM_CLIENTCMD_CS, done);
+			Assert.True(server.Pump(() => PackageSubType.PackageSubType_Equip == TSingleton<ItemManager>.Me.GetItem(71).GetPackageSubType()));
+			Assert.Equal(PackageSubType.PackageSubType_Common, TSingleton<ItemManager>.Me.GetItem(51).GetPackageSubType());
 		}
 	}
 
@@ -473,6 +509,93 @@ public class ScreenTests : IDisposable
 			Assert.Equal(5u, Read<GetChargeOrderNumber>(sent).product_id);
 			server.Send(ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.FIRST_CHARGE_FLAG_CHARGECMD_S, new FirstChargeFlagCommand { first_charge_double_bits = 1 << 4 });
 			Assert.True(server.Pump(() => pack.Find("DoubleSprite").gameObject.activeSelf));
+		}
+	}
+
+	[Fact]
+	public void FirstCharge_ShowsItsGifts_LeadsToTheChargePage_AndTakesTheServersFlag()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			GameObject vip = Load("VipPanel");
+			GameObject first = Open("FirstChargePanel");
+			Assert.Equal("5", first.transform.Find("Item/Item_0/Grid/Count").GetComponent<UILabel>().text);
+			UICamera.Notify(first.transform.Find("ToChargeButton").gameObject, "OnClick", null);
+			Assert.True(vip.transform.Find("BuyStarStone").gameObject.activeInHierarchy);
+			Next(server, ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.GET_FIRST_CHARGE_INFO_C);
+			Assert.False(FirstChargePanel.Me.isFirstCharge);
+			server.Send(ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.FIRST_CHARGE_FLAG_CHARGECMD_S, new FirstChargeFlagCommand { had_first_charge = 1 });
+			Assert.True(server.Pump(() => FirstChargePanel.Me.isFirstCharge));
+		}
+	}
+
+	[Fact]
+	public void FirstChargeOffer_ShowsTheSoulGiven_AndTheCommonBuyAsksForItsOrder()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			GameObject offer = Open("FirstCharge1Panel");
+			Assert.EndsWith("Azure", offer.transform.Find("Background/GiveDragonSoul/Name").GetComponent<UILabel>().text);
+			Assert.EndsWith("30", offer.transform.Find("Background/GiveDragonSoul/StarCount").GetComponent<UILabel>().text);
+			Assert.StartsWith("RMB 6", offer.transform.Find("CommonBuy/Cost").GetComponent<UILabel>().text);
+			UICamera.Notify(offer.transform.Find("CommonBuy/BuyButton").gameObject, "OnClick", null);
+			Assert.Equal(5u, Read<GetChargeOrderNumber>(Next(server, ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.GET_CHARGE_ORDER_NUMBER_C)).product_id);
+		}
+	}
+
+	[Fact]
+	public void DragonStones_MakingOne_NeedsMoreGoldThanItCosts_AndTheReplyLightsTheNextKind()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			Money(server, MoneyKind.MoneyKind_Normal, 100);
+			GameObject list = Souls(server);
+			UICamera.Notify(list.transform.Find("ListPanelRoot/DragonSoulListClipPanel/TableParent/DragonSoulGrid_0").gameObject, "OnClick", null);
+			// An open stone slot leads to the lianhun page.
+			UICamera.Notify(list.transform.Find("CurrDragonSoulRoot/DragonStoneGroup/Slot_0").gameObject, "OnClick", null);
+			Transform make = list.transform.Find("CurrDragonSoulRoot/DragonLianHunRoot/StoneProducet");
+			Assert.True(make.gameObject.activeInHierarchy);
+			Assert.Equal(0.5f, make.Find("MergeButtonGreen/EventRect/Icon").GetComponent<UISprite>().alpha);
+			// A white stone costs 100 gold: holding just 100 is not enough.
+			UICamera.Notify(make.Find("MergeButtonWhite/EventRect").gameObject, "OnClick", null);
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			Money(server, MoneyKind.MoneyKind_Normal, 101);
+			UICamera.Notify(make.Find("MergeButtonWhite/EventRect").gameObject, "OnClick", null);
+			Message sent = server.Read();
+			Assert.Equal((byte)15, sent.m_second);
+			Assert.Equal((uint)DragonSoulProceduStoneType.DragonSoulProceduStoneType_White, Read<ProceduDragonSoulStoneClientCmd>(sent).type);
+			RetDragonSoulInfoClientCmd next = new RetDragonSoulInfoClientCmd { flag = (uint)DragonSoulInfoType.GetDragonSoulInfoType_DragonSoulStoneProcedutype, num = 1 };
+			next.dragon_soul_stone_procedu_type = (uint)DragonSoulProceduStoneType.DragonSoulProceduStoneType_Green;
+			next.info = new[] { new DragonSoulInfo { this_id = 9, base_id = 301, level = 5, quality = 2, attack = 70, hp = 600 } };
+			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 4, next);
+			Assert.True(server.Pump(() => 1f == make.Find("MergeButtonGreen/EventRect/Icon").GetComponent<UISprite>().alpha));
+		}
+	}
+
+	[Fact]
+	public void DragonSoulLevel_FeedingAPill_NeedsOne_AndTheLevelReplyRedrawsTheExp()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			GameObject list = Souls(server);
+			UICamera.Notify(list.transform.Find("ListPanelRoot/DragonSoulListClipPanel/TableParent/DragonSoulGrid_0").gameObject, "OnClick", null);
+			Transform levels = list.transform.Find("CurrDragonSoulRoot/DragonBaseInfoRoot/PropertyBG/LevelValGroup");
+			UICamera.Notify(levels.Find("UpLevelButton").gameObject, "OnClick", null);
+			Transform page = levels.Find("DragonSoulUpgradePage");
+			Assert.True(page.gameObject.activeInHierarchy);
+			Assert.Equal("0/98", page.Find("DragonSoulExp").GetComponent<UILabel>().text);
+			// No small pill held: nothing leaves.
+			UICamera.Notify(page.Find("expPill_0").gameObject, "OnClick", null);
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(64, 20301, 2, PackageSubType.PackageSubType_Common, 0));
+			Assert.True(server.Pump(() => "2" == page.Find("expPill_0/expPill_Val").GetComponent<UILabel>().text));
+			UICamera.Notify(page.Find("expPill_0").gameObject, "OnClick", null);
+			AddGradeDragonSoulClientCmd feed = Read<AddGradeDragonSoulClientCmd>(server.Read());
+			Assert.Equal(new uint[] { 9, 20301 }, new[] { (uint)feed.this_id, feed.item_id });
+			RetDragonSoulInfoClientCmd grown = new RetDragonSoulInfoClientCmd { flag = (uint)DragonSoulInfoType.GetDragonSoulInfoType_AddLevel, num = 1 };
+			grown.info = new[] { new DragonSoulInfo { this_id = 9, base_id = 301, level = 6, quality = 2, cur_exp = 10, attack = 70, hp = 600 } };
+			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 4, grown);
+			Assert.True(server.Pump(() => "10/151" == page.Find("DragonSoulExp").GetComponent<UILabel>().text));
 		}
 	}
 

@@ -24,12 +24,19 @@ public class ActivityArenaTests
 			table.Add(row);
 	}
 
+	// The same for a table keyed by one of its fields.
+	static void Rows(IDictionary table, string file, string key)
+	{
+		Type type = table.GetType().GetGenericArguments()[1];
+		IList rows = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(type));
+		Rows(rows, file);
+		foreach (object row in rows)
+			table[type.GetField(key).GetValue(row)] = row;
+	}
+
 	static void Items()
 	{
-		List<ItemDataEntry> rows = new List<ItemDataEntry>();
-		Rows(rows, "ItemDataEntry");
-		foreach (ItemDataEntry row in rows)
-			RCD.m_ItemDataEntry[row.id] = row;
+		Rows(RCD.m_ItemDataEntry, "ItemDataEntry", "id");
 	}
 
 	// The server's clock, as its time message sets it (seconds since 1970).
@@ -297,6 +304,68 @@ public class ActivityArenaTests
 			SocialPeer.Reply(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 14, new ResultMatchArenaClientCmd { err_code = (byte)ArenaErrorCode.ARENA_ERROR_SUCCESS });
 			Assert.True(SocialScreen.UI(arena, "Arena/MatchInfo").activeSelf);
 			Assert.Equal("00:00", SocialScreen.UI(arena, "Arena/MatchInfo/Time").GetComponent<UILabel>().text);
+		}
+	}
+
+	static ShadowRankInfo Shadow(uint rank, uint charId, uint tableId, string name)
+	{
+		ShadowRankInfo info = new ShadowRankInfo { m_rank = rank, m_char_id = charId, m_table_id = tableId, m_level = 28, m_power = 4000 };
+		Utf8Util.CopyStringToByteArray(name, ref info.m_name);
+		return info;
+	}
+
+	static void Shadows(byte second, uint? myRank, params ShadowRankInfo[] shadows)
+	{
+		Message msg = new Message(ClientCmdFirstNumber.SHADOW_CLIENTCMD, second);
+		if (myRank.HasValue)
+			msg.Writer.Write(myRank.Value);
+		msg.Writer.Write((uint)shadows.Length);
+		foreach (ShadowRankInfo shadow in shadows)
+			msg.WriteClass(shadow);
+		SocialPeer.Reply(msg);
+	}
+
+	[Fact]
+	public void ShadowArena_OpponentsShow_WithoutTriesNoneIsFought_ARobotIsFoughtByItsRow()
+	{
+		using (SocialScreen screen = new SocialScreen("ArenaRobotPanel", 30))
+		{
+			Rows(RCD.m_UIControlEnable, "UIControlEnable", "Id");
+			Rows(RCD.m_ShadowPrise, "ShadowPrise");
+			ArenaRobotPanel shadow = ArenaRobotPanel.Me;
+			shadow.ShowPanel();
+			Assert.True(SocialScreen.Until(() => shadow.visible && SocialScreen.UI(shadow, "OpponentChoosePanel").activeInHierarchy));
+			GetRankShadowCmd ranks = new GetRankShadowCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.SHADOW_CLIENTCMD, 3)).ReadStruct(ref ranks);
+			Assert.Equal(1u, ranks.first);
+			foreach (byte second in new byte[] { 5, 9, 12 })
+				Assert.Equal(Id(ClientCmdFirstNumber.SHADOW_CLIENTCMD, second), screen.Sent().GetMessageID());
+
+			// My rank 8 earns the prize of ranks 1-10.
+			Shadows(shadow_command.RET_RANK_SHADOWCMD_S, 8, Shadow(1, 0, 3, "Iron Guard"));
+			Assert.Equal("8", SocialScreen.UI(shadow, "OpponentChoosePanel/MyRank").GetComponent<UILabel>().text);
+			Assert.Equal("20000", SocialScreen.UI(shadow, "OpponentChoosePanel/MyRankMoney").GetComponent<UILabel>().text);
+			SocialPeer.Reply(ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.RET_TIMES_LIMIT_SHADOWCMD_S, new RetTimesLimitShadowCmd { left_times = 3, total_times = 5, cost_stone = 20 });
+			Assert.Equal("3/5", SocialScreen.UI(shadow, "OpponentChoosePanel/LastTimes").GetComponent<UILabel>().text);
+			Shadows(shadow_command.RET_RANDOM_RANK_SHADOWCMD_S, null, Shadow(5, 0, 3, "Iron Guard"), Shadow(8, (uint)EntityUtil.GetEntityId(EntityManager.Me.GetPlayerId()), 0, "Hero"), Shadow(9, 77, 0, "Ann"));
+			Transform rows = SocialScreen.UI(shadow, "OpponentChoosePanel/ClipPanel/Table").transform;
+			Assert.Equal("Iron Guard", rows.Find("OpponentGrid_0/Name").GetComponent<UILabel>().text);
+			// No fighting one's own shadow.
+			Assert.False(rows.Find("OpponentGrid_1/FightButton").gameObject.activeSelf);
+
+			// With no tries left, nothing leaves; with one, a robot is fought by its table row.
+			SocialPeer.Reply(ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.RET_TIMES_LIMIT_SHADOWCMD_S, new RetTimesLimitShadowCmd { left_times = 0, total_times = 5, cost_stone = 20 });
+			UICamera.Notify(rows.Find("OpponentGrid_2/FightButton").gameObject, "OnClick", null);
+			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(Localization.Get("Robot_TimesNoTimes"), SocialScreen.Broadcast());
+			SocialPeer.Reply(ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.RET_TIMES_LIMIT_SHADOWCMD_S, new RetTimesLimitShadowCmd { left_times = 1, total_times = 5, cost_stone = 20 });
+			UICamera.Notify(rows.Find("OpponentGrid_0/FightButton").gameObject, "OnClick", null);
+			RequestFightShadowCmd fight = new RequestFightShadowCmd();
+			Message sent = screen.Sent();
+			sent.ReadStruct(ref fight);
+			Assert.Equal(Id(ClientCmdFirstNumber.SHADOW_CLIENTCMD, 1), sent.GetMessageID());
+			Assert.Equal(3u, fight.m_shadow_id);
+			Assert.Equal(0u, fight.m_char_id);
 		}
 	}
 }

@@ -46,6 +46,20 @@ public class ActivityArenaTests
 		SocialPeer.Reply(ClientCmdFirstNumber.TIME_CLIENTCMD, time_command.GAMETIME_TIMER_CLIENTCMD_PARA, time);
 	}
 
+	// Panels of earlier tests' screens still listen on the game-wide events; the program builds its
+	// panels once, so only the current screen's panels are kept listening to ev.
+	static void OnlyCurrentPanelsListen(GlobalEvent ev)
+	{
+		IDictionary events = (IDictionary)typeof(UtilGlobalEvent).GetField("m_Events", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(UtilGlobalEvent.Me);
+		Delegate listeners = (Delegate)events[(int)ev];
+		foreach (Delegate d in listeners.GetInvocationList())
+		{
+			PanelBase panel = d.Target as PanelBase;
+			if (panel != null && PanelManager.GetPanel(panel.GetType().Name) != panel)
+				UtilGlobalEvent.Me.UnregisterEvent(ev, (UtilEventHandler)d);
+		}
+	}
+
 	static ushort Id(ClientCmdFirstNumber first, byte second)
 	{
 		return Message.MakeMessageID((byte)first, second);
@@ -366,6 +380,65 @@ public class ActivityArenaTests
 			Assert.Equal(Id(ClientCmdFirstNumber.SHADOW_CLIENTCMD, 1), sent.GetMessageID());
 			Assert.Equal(3u, fight.m_shadow_id);
 			Assert.Equal(0u, fight.m_char_id);
+		}
+	}
+
+	static void Fighter(Message msg, uint id, string name, bool result)
+	{
+		if (result)
+		{
+			Sync3V3ResultClientCmd.Player p = new Sync3V3ResultClientCmd.Player { level = 30, power = 5000, honor = 12 };
+			Utf8Util.CopyStringToByteArray(name, ref p.name);
+			msg.WriteClass(p);
+		}
+		else
+		{
+			Sync3V3PlayerClientCmd.Player p = new Sync3V3PlayerClientCmd.Player { id = id, level = 30, role = 1 };
+			Utf8Util.CopyStringToByteArray(name, ref p.name);
+			msg.WriteClass(p);
+		}
+	}
+
+	static void Teams(byte second, bool result)
+	{
+		Message msg = new Message(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, second);
+		if (result)
+			msg.Writer.Write(1u); // the first team wins
+		string[] names = { "Hero", "Ann", "", "Bo", "Cy", "" };
+		uint[] ids = { 5, 6, 0, 7, 8, 0 };
+		for (int i = 0; i < names.Length; i++)
+			Fighter(msg, ids[i], names[i], result);
+		SocialPeer.Reply(msg);
+	}
+
+	[Fact]
+	public void ThreePlayerArena_TheStatusOpensIt_TeamsShow_TheWinGoesBackToTown()
+	{
+		using (SocialScreen screen = new SocialScreen("ArenaThreeInstancePanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			ServerTime(new DateTime(2026, 6, 1, 12, 0, 0));
+			OnlyCurrentPanelsListen(GlobalEvent.OnSyncInstanceStatus);
+			SyncInstanceStatusClientCmd status = new SyncInstanceStatusClientCmd { fb_id = 9001, leave_time = 42000, fb_type = 11 }; // SceneType_PVP_3V3
+			SocialPeer.Reply(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_INSTANCE_STATUS_CLIENT_S, status);
+			PanelBase arena = ArenaThreeInstancePanel.Me;
+			// Less than a minute is left: the countdown shows.
+			Assert.True(Until(() => arena.visible && SocialScreen.UI(arena, "InstanceIn/TimeCountDown").activeInHierarchy));
+			Assert.EndsWith("00:42", SocialScreen.UI(arena, "InstanceIn/TimeCountDown").GetComponent<UILabel>().text);
+
+			Teams(instance_command.SYNC_3V3_PLAYER_CLIENT_S, false);
+			Assert.Equal("Ann", SocialScreen.UI(arena, "InstanceIn/TeamMate/TeamMate_1/PlayerName").GetComponent<UILabel>().text);
+			Assert.False(SocialScreen.UI(arena, "InstanceIn/Enemy/Enemy_2").activeSelf);
+			// My team's bars are the friendly colour.
+			Assert.Equal("bar_hp_01", SocialScreen.UI(arena, "InstanceIn/TeamMate/TeamMate_0/HP_progress/Foreground").GetComponent<UISprite>().spriteName);
+			Assert.Equal("bar_hp_02", SocialScreen.UI(arena, "InstanceIn/Enemy/Enemy_0/HP_progress/Foreground").GetComponent<UISprite>().spriteName);
+
+			Teams(instance_command.SYNC_3V3_RESULT_CLIENT_S, true);
+			Assert.True(SocialScreen.UI(arena, "InstanceResult/battleVitory").activeSelf);
+			Assert.Equal("text_win_01", SocialScreen.UI(arena, "InstanceResult/SucceedPlayerInfo/Winflag").GetComponent<UISprite>().spriteName);
+			Assert.True(SocialScreen.UI(arena, "InstanceResult/SucceedPlayerInfo/Player_0/IsMe").activeSelf);
+			Assert.True(Until(() => !arena.visible));
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.EXIT_INSTANCE_CLIENTCMD_C));
 		}
 	}
 }

@@ -441,4 +441,35 @@ public class ActivityArenaTests
 			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.EXIT_INSTANCE_CLIENTCMD_C));
 		}
 	}
+
+	[Fact]
+	public void AncientBattlefield_TheStatusOpensIt_HonourGainsShow_DeathWaitsForTheReborn()
+	{
+		using (SocialScreen screen = new SocialScreen("AncientBattlePanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			Rows(RCD.m_Some, "Some");
+			MainPlayerBaseComponent me = EntityManager.Me.GetPlayerComponent<MainPlayerBaseComponent>();
+			me.SetValueT<uint>("DaityHonor", 120);
+			me.SetValueT<uint>("MaxDaityHonor", 300);
+			OnlyCurrentPanelsListen(GlobalEvent.OnSyncInstanceStatus);
+			SocialPeer.Reply(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_INSTANCE_STATUS_CLIENT_S, new SyncInstanceStatusClientCmd { fb_id = 9999, leave_time = 600000, fb_type = 8 }); // SceneType_Ancient
+			PanelBase battle = AncientBattlePanel.Me;
+			Assert.True(Until(() => battle.visible && SocialScreen.UI(battle, "CountDown").GetComponent<UILabel>().text.StartsWith("09:")));
+			Assert.Equal("120/300", SocialScreen.UI(battle, "DailyHonor").GetComponent<UILabel>().text);
+
+			// The first change is the entry's sync; later ones show the gain: 125 -> 140 shows +15.
+			me.SetValueT<uint>("DaityHonor", 125);
+			me.SetValueT<uint>("DaityHonor", 140);
+			Assert.Equal("140/300", SocialScreen.UI(battle, "DailyHonor").GetComponent<UILabel>().text);
+			Transform gain = SocialScreen.UI(battle, "HornorParent").transform.GetChild(0);
+			Assert.Equal(new[] { "text_rongyu_01", "number_honor_add", "number_honor_01", "number_honor_05" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(gain.GetComponentsInChildren<UISprite>(true), x => x.spriteName)));
+
+			// Killed: the reborn countdown runs for the table's five seconds.
+			SocialPeer.Reply(ClientCmdFirstNumber.DEATH_RELIVE_CLIENTCMD, death_relive_command.DIE_PLAYER_DEATHRELIVE_CLIENTCMD_S, new DiePlayerDeathReliveClientCmd { tempid = 5 });
+			Assert.True(SocialScreen.UI(battle, "DeadPanel").activeSelf);
+			Assert.Equal(string.Format(Localization.Get("AncientBattle_RebornTips"), 5), SocialScreen.UI(battle, "RebornTips").GetComponent<UILabel>().text);
+			Assert.True(Until(() => !SocialScreen.UI(battle, "DeadPanel").activeSelf));
+		}
+	}
 }

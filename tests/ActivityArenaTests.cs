@@ -472,4 +472,42 @@ public class ActivityArenaTests
 			Assert.True(Until(() => !SocialScreen.UI(battle, "DeadPanel").activeSelf));
 		}
 	}
+
+	[Fact]
+	public void Sweep_ThreeRunsLeaveWithTheInstance_RunsAndAwardsShow_AFullBagEndsIt()
+	{
+		using (SocialScreen screen = new SocialScreen("OnhookPanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			Rows(RCD.m_InstanceEntry, "InstanceEntry", "Id");
+			OnhookPanel sweep = OnhookPanel.Me;
+			sweep.OnhookThisInstance(1);
+			Assert.True(SocialScreen.Until(() => sweep.visible));
+			// A run of the goblin den takes 600 seconds; three take half an hour.
+			SocialScreen.Click(sweep, "Background/NumSelect/Num_3");
+			Assert.Equal("button_middle_01", SocialScreen.UI(sweep, "Background/NumSelect/Num_3").GetComponent<UISprite>().spriteName);
+			Assert.Equal(Localization.Get("Onhook_AllTimeNeed") + string.Format(Localization.Get("Onhook_TimeFormat"), 0, 30, 0), SocialScreen.UI(sweep, "StartButton/NeedTime").GetComponent<UILabel>().text);
+
+			SocialScreen.Click(sweep, "StartButton");
+			RequestHookonInstanceClientCmd start = new RequestHookonInstanceClientCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 15)).ReadStruct(ref start);
+			Assert.Equal(1u, start.id);
+			Assert.Equal(3, start.times);
+			Assert.True(start.sign);
+
+			SocialPeer.Reply(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RESPOND_HOOKON_INSTANCE_CLIENTCMD_S, new RespondHookonInstanceClientCmd { instance_id = 1, ret = true, num = 3, times = 1 });
+			Assert.True(SocialScreen.UI(sweep, "StopButton").activeSelf);
+			Assert.Equal("X3", SocialScreen.UI(sweep, "Slider/LastNum").GetComponent<UILabel>().text);
+			// A run's income: the instance's money and exp.
+			SocialPeer.Reply(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.HOOKON_INSTANCE_INCOME_CLIENTCMD_S, new HookonInstanceIncomeClientCmd());
+			Assert.Equal("X2", SocialScreen.UI(sweep, "Slider/LastNum").GetComponent<UILabel>().text);
+			Assert.Equal(2, SocialScreen.UI(sweep, "AwardPanel/Parent").transform.childCount);
+
+			SocialPeer.Reply(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.HOOKON_INSTANCE_END_CLIENTCMD_S, new HookonInstanceEndClientCmd { is_packages_full = true });
+			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(Localization.Get("Onhook_PackageFullTips"), SocialScreen.Broadcast());
+			Assert.True(SocialScreen.UI(sweep, "StartButton").activeSelf);
+			Assert.Equal("X0", SocialScreen.UI(sweep, "Slider/LastNum").GetComponent<UILabel>().text);
+		}
+	}
 }

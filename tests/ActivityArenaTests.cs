@@ -510,4 +510,39 @@ public class ActivityArenaTests
 			Assert.Equal("X0", SocialScreen.UI(sweep, "Slider/LastNum").GetComponent<UILabel>().text);
 		}
 	}
+
+	[Fact]
+	public void TowerFloorCleared_StarsScoreAndMergedAwardsShow_ThenBackToTown()
+	{
+		using (SocialScreen screen = new SocialScreen("TowerResultPanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			Rows(RCD.m_InstanceEntry, "InstanceEntry", "Id");
+			Items();
+			EntityManager.Me.GetPlayerComponent<MainPlayerBaseComponent>().SetValueT<uint>("InstanceId", 1);
+
+			// Score level 1 earns two stars; the two potion stacks are one award, the elixir is the first pass's.
+			Message score = new Message(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.DRAGON_TOWER_INSTANCE_SCORE_CLIENT_S);
+			foreach (uint v in new uint[] { 0, 880, 1, 125, 80, 1002, 1, 2 })
+				score.Writer.Write(v);
+			score.WriteClass(new AwardItem { item_id = 1001, item_num = 2 });
+			score.WriteClass(new AwardItem { item_id = 1001, item_num = 3 });
+			SocialPeer.Reply(score);
+			PanelBase result = TowerResultPanel.Me;
+			Assert.True(Until(() => result.visible && SocialScreen.UI(result, "SucceedPanel/ReturnBotton").activeInHierarchy));
+			Assert.True(SocialScreen.UI(result, "SucceedPanel/SingleResult/Stars/Star_1").activeSelf);
+			Assert.False(SocialScreen.UI(result, "SucceedPanel/SingleResult/Stars/Star_2").activeSelf);
+			Assert.Equal(string.Format(Localization.Get("Result_Score1"), 880), SocialScreen.UI(result, "SucceedPanel/Limits/Score").GetComponent<UILabel>().text);
+			Assert.Equal(string.Format(Localization.Get("Result_Time1"), 2, 5), SocialScreen.UI(result, "SucceedPanel/Limits/Time").GetComponent<UILabel>().text);
+			Assert.Equal("80%", SocialScreen.UI(result, "SucceedPanel/Limits/Life").GetComponent<UILabel>().text);
+			Assert.True(SocialScreen.UI(result, "SucceedPanel/SpriteFirstPassFlag").activeSelf);
+			ItemDataEntry elixir = RCD.m_ItemDataEntry[1002];
+			Assert.Equal(ColorStringUtil.GetColorByPropQualityType((ItemQualityType)elixir.Quality) + elixir.ShortName, SocialScreen.UI(result, "SucceedPanel/ItemAward/ItemGrid_0/Name").GetComponent<UILabel>().text);
+			Assert.Equal("5", SocialScreen.UI(result, "SucceedPanel/ItemAward/ItemGrid_1/Count").GetComponent<UILabel>().text);
+			Assert.False(SocialScreen.UI(result, "SucceedPanel/ItemAward/ItemGrid_2").activeSelf);
+
+			Assert.True(Until(() => !result.visible));
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.EXIT_INSTANCE_CLIENTCMD_C));
+		}
+	}
 }

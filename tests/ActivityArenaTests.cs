@@ -545,4 +545,46 @@ public class ActivityArenaTests
 			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.EXIT_INSTANCE_CLIENTCMD_C));
 		}
 	}
+
+	[Fact]
+	public void DragonTower_MyFloorAndItsHolderShow_ChallengeEntersItsInstance()
+	{
+		using (SocialScreen screen = new SocialScreen("MagicDragonTowerPanel", 30))
+		{
+			Rows(RCD.m_DragonTower, "DragonTower", "id");
+			Rows(RCD.m_InstanceEntry, "InstanceEntry", "Id");
+			Items();
+			// The player's record of the floor's instance (no score yet).
+			TSingleton<InstanceAreaInfo>.Me.InstanceAreaItem[1] = new InstanceInfo { id = 1 };
+			MagicDragonTowerPanel tower = MagicDragonTowerPanel.Me;
+			tower.WantToShowPanel();
+			Assert.Equal(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 71), screen.Sent().GetMessageID());
+			Assert.Equal(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 79), screen.Sent().GetMessageID());
+
+			SocialPeer.Reply(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RETURN_MY_DRAGON_TOWER_DATA_CLIENT_C, new ReturnMyDragonTowerDataClientCmd { cur_level = 1 });
+			Message fame = new Message(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RET_DRAGON_TOWER_HALL_OF_FAME_C);
+			fame.Writer.Write(1u);
+			RankingCache holder = new RankingCache { id = 77, value = 990 };
+			Utf8Util.CopyStringToByteArray("Ann", ref holder.name);
+			fame.WriteClass(holder);
+			SocialPeer.Reply(fame);
+			Assert.True(SocialScreen.Until(() => tower.visible));
+
+			Transform row = SocialScreen.UI(tower, "BackGround/Tower/Panel/Table").transform.GetChild(0);
+			Assert.Equal("1", row.Find("Floor").GetComponent<UILabel>().text);
+			Assert.Equal("Ann", row.Find("TopName").GetComponent<UILabel>().text);
+			Assert.True(row.Find("MyFloorMask").gameObject.activeSelf);
+			Assert.Equal("990", SocialScreen.UI(tower, "BackGround/FloorInfo/TopScore").GetComponent<UILabel>().text);
+			Assert.Equal(string.Format(Localization.Get("DragonTower_Challenge"), 1), SocialScreen.UI(tower, "ChangllengeTower").GetComponent<UILabel>().text);
+			// The first-pass award is flagged, the auto-clear one is not, the rest are hidden.
+			Assert.True(SocialScreen.UI(tower, "BackGround/FloorInfo/CanGetAward/Item_0/SpriteFirstPassFlag").activeSelf);
+			Assert.False(SocialScreen.UI(tower, "BackGround/FloorInfo/CanGetAward/Item_1/SpriteFirstPassFlag").activeSelf);
+			Assert.False(SocialScreen.UI(tower, "BackGround/FloorInfo/CanGetAward/Item_2").activeSelf);
+
+			SocialScreen.Click(tower, "EnterButton");
+			RequestIntoClientInstance into = new RequestIntoClientInstance();
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, (byte)instance_command.REQUEST_INTO_CLIENT_INSTANCE_C)).ReadStruct(ref into);
+			Assert.Equal(1u, into.instance_id);
+		}
+	}
 }

@@ -27,7 +27,7 @@ public class OperaGuideTests : IDisposable
 		Table(RCD.m_OperaEntry, Application.dataPath + "/editordata/csv/OperaEntry.csv", "Id");
 		Table(RCD.m_OperaSubtitleContent, Application.dataPath + "/editordata/csv/OperaSubtitleContent.csv", "Id");
 		Table(RCD.m_NewPlayerGuide, Application.dataPath + "/editordata/csv/NewPlayerGuide.csv", "Id");
-		Table(RCD.m_UILayoutLoadConfig, Application.streamingAssetsPath + "/data/csv_data/UILayoutLoadConfig.csv", "id");
+		Table(RCD.m_UILayoutLoadConfig, Application.dataPath + "/editordata/csv/UILayoutLoadConfig.csv", "id");
 		SD_Action_SubTitle.TickingSubTitleCount = 0;
 		TSingleton<NewPlayerGuideManager>.Me.SetGuideDoneList(new List<int>());
 
@@ -250,7 +250,7 @@ public class OperaGuideTests : IDisposable
 	[Fact]
 	public void FirstBattle_WalkToItsArea_ThenItsOpera_ThenItsAttackGuide()
 	{
-		Table(RCD.m_MapData, Application.streamingAssetsPath + "/data/csv_data/MapData.csv", "id");
+		Table(RCD.m_MapData, Application.dataPath + "/editordata/csv/MapData.csv", "id");
 		NpcConfigManager configs = TSingleton<NpcConfigManager>.Me;
 		if (configs.GetSceneConfig(FirstBattleSystem.FirstBattleMapId) == null)
 		{
@@ -367,5 +367,55 @@ public class OperaGuideTests : IDisposable
 		Assert.Same(actor, timeline.getActorById(3));
 		Run(0.2f);
 		Assert.True(timeline == null);
+	}
+
+	// Lua starts an opera after a delay; while the player's opera runs its subtitles offer a skip
+	// button, which ends the opera at once.
+	[Fact]
+	public void OperaStartedFromLua_TheSkipButtonEndsIt()
+	{
+		EntityManager.Me.GetPlayerComponent<MainPlayerBaseComponent>().SetAddProperty("OperaId", 1001u);
+		SDOperaSystem operas = TSingleton<SDOperaSystem>.Me;
+
+		new UniLuaCSharpCoroutine().Start1("opera.StartOperaDelay(1001, 0.5)");
+		Run(0.3f);
+		Assert.False(operas.isOperaPlaying(1001));
+		Run(0.3f);
+		Assert.True(operas.isOperaPlaying(1001));
+
+		Run(0.6f);
+		GameObject subtitle = OperaSubtitlePanel.Me.gameObject;
+		Assert.True(OperaSubtitlePanel.Me.visible);
+		Assert.True(subtitle.transform.Find("SkipTimelineBtn").gameObject.activeSelf);
+		Click(subtitle, "SkipTimelineBtn");
+		Run(0.3f);
+		Assert.False(operas.isOperaPlaying(1001));
+		Assert.False(OperaSubtitlePanel.Me.visible);
+		Assert.Equal(0u, SD_Action_SubTitle.TickingSubTitleCount);
+	}
+
+	// A guide counts as done once it begins: the server keeps the done flags as 32-bit words,
+	// guide N being bit N % 32 of counter 1000 + N / 32, and the whole word is sent again.
+	[Fact]
+	public void GuideBegin_SendsTheWordOfDoneFlagsItBelongsTo()
+	{
+		using (NetworkPeer server = new NetworkPeer())
+		{
+			Assert.True(NetworkManager.Me.ConnectPlatform("127.0.0.1", server.Port));
+			server.Accept();
+			server.ReadFrame();
+			NewPlayerGuideManager guides = TSingleton<NewPlayerGuideManager>.Me;
+			guides.SetGuideDoneList(new List<int> { 3, 64, 95 });
+
+			guides.SendGuideBeginToServer(70);
+			Message msg = new ServiceClient().UnpackMessage(server.ReadFrame());
+			var cmd = new UpdatePlayerCounterDataClientCmd();
+			msg.ReadClass(cmd);
+			PlayerCounterData word = Assert.Single(cmd.data);
+			Assert.Equal(1002, word.key);
+			Assert.Equal(unchecked((int)0x80000041), word.value);
+			Assert.True(guides.IsGuideDone(70));
+			NetworkManager.Me.Disconnect();
+		}
 	}
 }

@@ -587,4 +587,31 @@ public class ActivityArenaTests
 			Assert.Equal(1u, into.instance_id);
 		}
 	}
+
+	[Fact]
+	public void WorldMap_MyGroupShowsItsOpenInstance_CentersOnIt_AndAsksForItsBoxes()
+	{
+		using (SocialScreen screen = new SocialScreen("WorldMapPanel", 30))
+		{
+			Rows(RCD.m_InstanceGroup, "InstanceGroup", "GroupID");
+			Rows(RCD.m_InstanceEntry, "InstanceEntry", "Id");
+			// The goblin den has no score yet: it is the next instance to play.
+			TSingleton<InstanceAreaInfo>.Me.InstanceAreaItem[1] = new InstanceInfo { id = 1 };
+			PanelBase map = PanelManager.GetPanel("WorldMapPanel");
+			map.ShowPanel();
+			Assert.True(SocialScreen.Until(() => map.visible && SocialScreen.UI(map, "WatchArea/WorldMapContent/DiTu_1/Instance_1/LockAnimation") != null));
+			Assert.Equal("Goblin Hills", SocialScreen.UI(map, "WatchArea/WorldMapContent/DiTu_1/MapRegionTitle").GetComponent<UILabel>().text);
+			GameObject den = SocialScreen.UI(map, "WatchArea/WorldMapContent/DiTu_1/Instance_1");
+			Assert.True(den.transform.Find("Background_Ok").gameObject.activeSelf);
+			Assert.False(den.transform.Find("Background_Dis").gameObject.activeSelf);
+			Assert.False(den.transform.Find("star_1").gameObject.activeSelf);
+			// The only group: no arrows either way.
+			Assert.False(SocialScreen.UI(map, "MoveArrowPanel/Sprite_LeftArrow").activeSelf);
+			Assert.False(SocialScreen.UI(map, "MoveArrowPanel/Sprite_RightArrow").activeSelf);
+
+			RequestInstanceBoxGetStatusClientCmd boxes = new RequestInstanceBoxGetStatusClientCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_INSTANCE_BOX_GETSTATUS_C)).ReadStruct(ref boxes);
+			Assert.Equal(1u, boxes.group_id);
+		}
+	}
 }

@@ -250,6 +250,9 @@ public class OperaGuideTests : IDisposable
 	[Fact]
 	public void FirstBattle_WalkToItsArea_ThenItsOpera_ThenItsAttackGuide()
 	{
+		// The entity roots and NPC rows the battle's NPC groups need.
+		BuildMainObject.BuildEntity();
+		Table(RCD.m_NpcProperty, Application.dataPath + "/editordata/csv/NpcProperty.csv", "id");
 		Table(RCD.m_MapData, Application.dataPath + "/editordata/csv/MapData.csv", "id");
 		NpcConfigManager configs = TSingleton<NpcConfigManager>.Me;
 		if (configs.GetSceneConfig(FirstBattleSystem.FirstBattleMapId) == null)
@@ -270,6 +273,11 @@ public class OperaGuideTests : IDisposable
 		Run(0.5f);
 		Assert.True(FirstBattleGuidePanel.Me.visible);
 		Assert.True(battle.Valid);
+		// Group 1 of the battle's scene config: the signpost to walk to.
+		bool signpost = false;
+		foreach (Transform npc in Util.NpcRoot.transform)
+			signpost |= npc.gameObject.activeSelf && npc.name.EndsWith("_2002");
+		Assert.True(signpost);
 
 		// The move step ends when the player reaches area 1; the next step holds the player still
 		// and after 1 s plays the opera before the fight.

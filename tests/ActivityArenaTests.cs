@@ -24,12 +24,19 @@ public class ActivityArenaTests
 			table.Add(row);
 	}
 
+	// The same for a table keyed by one of its fields.
+	static void Rows(IDictionary table, string file, string key)
+	{
+		Type type = table.GetType().GetGenericArguments()[1];
+		IList rows = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(type));
+		Rows(rows, file);
+		foreach (object row in rows)
+			table[type.GetField(key).GetValue(row)] = row;
+	}
+
 	static void Items()
 	{
-		List<ItemDataEntry> rows = new List<ItemDataEntry>();
-		Rows(rows, "ItemDataEntry");
-		foreach (ItemDataEntry row in rows)
-			RCD.m_ItemDataEntry[row.id] = row;
+		Rows(RCD.m_ItemDataEntry, "ItemDataEntry", "id");
 	}
 
 	// The server's clock, as its time message sets it (seconds since 1970).
@@ -37,6 +44,20 @@ public class ActivityArenaTests
 	{
 		GameTimeTimerClientCmd time = new GameTimeTimerClientCmd { game_time = (ulong)(utc - new DateTime(1970, 1, 1)).TotalSeconds };
 		SocialPeer.Reply(ClientCmdFirstNumber.TIME_CLIENTCMD, time_command.GAMETIME_TIMER_CLIENTCMD_PARA, time);
+	}
+
+	// Panels of earlier tests' screens still listen on the game-wide events; the program builds its
+	// panels once, so only the current screen's panels are kept listening to ev.
+	static void OnlyCurrentPanelsListen(GlobalEvent ev)
+	{
+		IDictionary events = (IDictionary)typeof(UtilGlobalEvent).GetField("m_Events", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(UtilGlobalEvent.Me);
+		Delegate listeners = (Delegate)events[(int)ev];
+		foreach (Delegate d in listeners.GetInvocationList())
+		{
+			PanelBase panel = d.Target as PanelBase;
+			if (panel != null && PanelManager.GetPanel(panel.GetType().Name) != panel)
+				UtilGlobalEvent.Me.UnregisterEvent(ev, (UtilEventHandler)d);
+		}
 	}
 
 	static ushort Id(ClientCmdFirstNumber first, byte second)
@@ -297,6 +318,231 @@ public class ActivityArenaTests
 			SocialPeer.Reply(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 14, new ResultMatchArenaClientCmd { err_code = (byte)ArenaErrorCode.ARENA_ERROR_SUCCESS });
 			Assert.True(SocialScreen.UI(arena, "Arena/MatchInfo").activeSelf);
 			Assert.Equal("00:00", SocialScreen.UI(arena, "Arena/MatchInfo/Time").GetComponent<UILabel>().text);
+		}
+	}
+
+	static ShadowRankInfo Shadow(uint rank, uint charId, uint tableId, string name)
+	{
+		ShadowRankInfo info = new ShadowRankInfo { m_rank = rank, m_char_id = charId, m_table_id = tableId, m_level = 28, m_power = 4000 };
+		Utf8Util.CopyStringToByteArray(name, ref info.m_name);
+		return info;
+	}
+
+	static void Shadows(byte second, uint? myRank, params ShadowRankInfo[] shadows)
+	{
+		Message msg = new Message(ClientCmdFirstNumber.SHADOW_CLIENTCMD, second);
+		if (myRank.HasValue)
+			msg.Writer.Write(myRank.Value);
+		msg.Writer.Write((uint)shadows.Length);
+		foreach (ShadowRankInfo shadow in shadows)
+			msg.WriteClass(shadow);
+		SocialPeer.Reply(msg);
+	}
+
+	[Fact]
+	public void ShadowArena_OpponentsShow_WithoutTriesNoneIsFought_ARobotIsFoughtByItsRow()
+	{
+		using (SocialScreen screen = new SocialScreen("ArenaRobotPanel", 30))
+		{
+			Rows(RCD.m_UIControlEnable, "UIControlEnable", "Id");
+			Rows(RCD.m_ShadowPrise, "ShadowPrise");
+			ArenaRobotPanel shadow = ArenaRobotPanel.Me;
+			shadow.ShowPanel();
+			Assert.True(SocialScreen.Until(() => shadow.visible && SocialScreen.UI(shadow, "OpponentChoosePanel").activeInHierarchy));
+			GetRankShadowCmd ranks = new GetRankShadowCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.SHADOW_CLIENTCMD, 3)).ReadStruct(ref ranks);
+			Assert.Equal(1u, ranks.first);
+			foreach (byte second in new byte[] { 5, 9, 12 })
+				Assert.Equal(Id(ClientCmdFirstNumber.SHADOW_CLIENTCMD, second), screen.Sent().GetMessageID());
+
+			// My rank 8 earns the prize of ranks 1-10.
+			Shadows(shadow_command.RET_RANK_SHADOWCMD_S, 8, Shadow(1, 0, 3, "Iron Guard"));
+			Assert.Equal("8", SocialScreen.UI(shadow, "OpponentChoosePanel/MyRank").GetComponent<UILabel>().text);
+			Assert.Equal("20000", SocialScreen.UI(shadow, "OpponentChoosePanel/MyRankMoney").GetComponent<UILabel>().text);
+			SocialPeer.Reply(ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.RET_TIMES_LIMIT_SHADOWCMD_S, new RetTimesLimitShadowCmd { left_times = 3, total_times = 5, cost_stone = 20 });
+			Assert.Equal("3/5", SocialScreen.UI(shadow, "OpponentChoosePanel/LastTimes").GetComponent<UILabel>().text);
+			Shadows(shadow_command.RET_RANDOM_RANK_SHADOWCMD_S, null, Shadow(5, 0, 3, "Iron Guard"), Shadow(8, (uint)EntityUtil.GetEntityId(EntityManager.Me.GetPlayerId()), 0, "Hero"), Shadow(9, 77, 0, "Ann"));
+			Transform rows = SocialScreen.UI(shadow, "OpponentChoosePanel/ClipPanel/Table").transform;
+			Assert.Equal("Iron Guard", rows.Find("OpponentGrid_0/Name").GetComponent<UILabel>().text);
+			// No fighting one's own shadow.
+			Assert.False(rows.Find("OpponentGrid_1/FightButton").gameObject.activeSelf);
+
+			// With no tries left, nothing leaves; with one, a robot is fought by its table row.
+			SocialPeer.Reply(ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.RET_TIMES_LIMIT_SHADOWCMD_S, new RetTimesLimitShadowCmd { left_times = 0, total_times = 5, cost_stone = 20 });
+			UICamera.Notify(rows.Find("OpponentGrid_2/FightButton").gameObject, "OnClick", null);
+			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(Localization.Get("Robot_TimesNoTimes"), SocialScreen.Broadcast());
+			SocialPeer.Reply(ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.RET_TIMES_LIMIT_SHADOWCMD_S, new RetTimesLimitShadowCmd { left_times = 1, total_times = 5, cost_stone = 20 });
+			UICamera.Notify(rows.Find("OpponentGrid_0/FightButton").gameObject, "OnClick", null);
+			RequestFightShadowCmd fight = new RequestFightShadowCmd();
+			Message sent = screen.Sent();
+			sent.ReadStruct(ref fight);
+			Assert.Equal(Id(ClientCmdFirstNumber.SHADOW_CLIENTCMD, 1), sent.GetMessageID());
+			Assert.Equal(3u, fight.m_shadow_id);
+			Assert.Equal(0u, fight.m_char_id);
+		}
+	}
+
+	static void Fighter(Message msg, uint id, string name, bool result)
+	{
+		if (result)
+		{
+			Sync3V3ResultClientCmd.Player p = new Sync3V3ResultClientCmd.Player { level = 30, power = 5000, honor = 12 };
+			Utf8Util.CopyStringToByteArray(name, ref p.name);
+			msg.WriteClass(p);
+		}
+		else
+		{
+			Sync3V3PlayerClientCmd.Player p = new Sync3V3PlayerClientCmd.Player { id = id, level = 30, role = 1 };
+			Utf8Util.CopyStringToByteArray(name, ref p.name);
+			msg.WriteClass(p);
+		}
+	}
+
+	static void Teams(byte second, bool result)
+	{
+		Message msg = new Message(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, second);
+		if (result)
+			msg.Writer.Write(1u); // the first team wins
+		string[] names = { "Hero", "Ann", "", "Bo", "Cy", "" };
+		uint[] ids = { 5, 6, 0, 7, 8, 0 };
+		for (int i = 0; i < names.Length; i++)
+			Fighter(msg, ids[i], names[i], result);
+		SocialPeer.Reply(msg);
+	}
+
+	[Fact]
+	public void ThreePlayerArena_TheStatusOpensIt_TeamsShow_TheWinGoesBackToTown()
+	{
+		using (SocialScreen screen = new SocialScreen("ArenaThreeInstancePanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			ServerTime(new DateTime(2026, 6, 1, 12, 0, 0));
+			OnlyCurrentPanelsListen(GlobalEvent.OnSyncInstanceStatus);
+			SyncInstanceStatusClientCmd status = new SyncInstanceStatusClientCmd { fb_id = 9001, leave_time = 42000, fb_type = 11 }; // SceneType_PVP_3V3
+			SocialPeer.Reply(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_INSTANCE_STATUS_CLIENT_S, status);
+			PanelBase arena = ArenaThreeInstancePanel.Me;
+			// Less than a minute is left: the countdown shows.
+			Assert.True(Until(() => arena.visible && SocialScreen.UI(arena, "InstanceIn/TimeCountDown").activeInHierarchy));
+			Assert.EndsWith("00:42", SocialScreen.UI(arena, "InstanceIn/TimeCountDown").GetComponent<UILabel>().text);
+
+			Teams(instance_command.SYNC_3V3_PLAYER_CLIENT_S, false);
+			Assert.Equal("Ann", SocialScreen.UI(arena, "InstanceIn/TeamMate/TeamMate_1/PlayerName").GetComponent<UILabel>().text);
+			Assert.False(SocialScreen.UI(arena, "InstanceIn/Enemy/Enemy_2").activeSelf);
+			// My team's bars are the friendly colour.
+			Assert.Equal("bar_hp_01", SocialScreen.UI(arena, "InstanceIn/TeamMate/TeamMate_0/HP_progress/Foreground").GetComponent<UISprite>().spriteName);
+			Assert.Equal("bar_hp_02", SocialScreen.UI(arena, "InstanceIn/Enemy/Enemy_0/HP_progress/Foreground").GetComponent<UISprite>().spriteName);
+
+			Teams(instance_command.SYNC_3V3_RESULT_CLIENT_S, true);
+			Assert.True(SocialScreen.UI(arena, "InstanceResult/battleVitory").activeSelf);
+			Assert.Equal("text_win_01", SocialScreen.UI(arena, "InstanceResult/SucceedPlayerInfo/Winflag").GetComponent<UISprite>().spriteName);
+			Assert.True(SocialScreen.UI(arena, "InstanceResult/SucceedPlayerInfo/Player_0/IsMe").activeSelf);
+			Assert.True(Until(() => !arena.visible));
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.EXIT_INSTANCE_CLIENTCMD_C));
+		}
+	}
+
+	[Fact]
+	public void AncientBattlefield_TheStatusOpensIt_HonourGainsShow_DeathWaitsForTheReborn()
+	{
+		using (SocialScreen screen = new SocialScreen("AncientBattlePanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			Rows(RCD.m_Some, "Some");
+			MainPlayerBaseComponent me = EntityManager.Me.GetPlayerComponent<MainPlayerBaseComponent>();
+			me.SetValueT<uint>("DaityHonor", 120);
+			me.SetValueT<uint>("MaxDaityHonor", 300);
+			OnlyCurrentPanelsListen(GlobalEvent.OnSyncInstanceStatus);
+			SocialPeer.Reply(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_INSTANCE_STATUS_CLIENT_S, new SyncInstanceStatusClientCmd { fb_id = 9999, leave_time = 600000, fb_type = 8 }); // SceneType_Ancient
+			PanelBase battle = AncientBattlePanel.Me;
+			Assert.True(Until(() => battle.visible && SocialScreen.UI(battle, "CountDown").GetComponent<UILabel>().text.StartsWith("09:")));
+			Assert.Equal("120/300", SocialScreen.UI(battle, "DailyHonor").GetComponent<UILabel>().text);
+
+			// The first change is the entry's sync; later ones show the gain: 125 -> 140 shows +15.
+			me.SetValueT<uint>("DaityHonor", 125);
+			me.SetValueT<uint>("DaityHonor", 140);
+			Assert.Equal("140/300", SocialScreen.UI(battle, "DailyHonor").GetComponent<UILabel>().text);
+			Transform gain = SocialScreen.UI(battle, "HornorParent").transform.GetChild(0);
+			Assert.Equal(new[] { "text_rongyu_01", "number_honor_add", "number_honor_01", "number_honor_05" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(gain.GetComponentsInChildren<UISprite>(true), x => x.spriteName)));
+
+			// Killed: the reborn countdown runs for the table's five seconds.
+			SocialPeer.Reply(ClientCmdFirstNumber.DEATH_RELIVE_CLIENTCMD, death_relive_command.DIE_PLAYER_DEATHRELIVE_CLIENTCMD_S, new DiePlayerDeathReliveClientCmd { tempid = 5 });
+			Assert.True(SocialScreen.UI(battle, "DeadPanel").activeSelf);
+			Assert.Equal(string.Format(Localization.Get("AncientBattle_RebornTips"), 5), SocialScreen.UI(battle, "RebornTips").GetComponent<UILabel>().text);
+			Assert.True(Until(() => !SocialScreen.UI(battle, "DeadPanel").activeSelf));
+		}
+	}
+
+	[Fact]
+	public void Sweep_ThreeRunsLeaveWithTheInstance_RunsAndAwardsShow_AFullBagEndsIt()
+	{
+		using (SocialScreen screen = new SocialScreen("OnhookPanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			Rows(RCD.m_InstanceEntry, "InstanceEntry", "Id");
+			OnhookPanel sweep = OnhookPanel.Me;
+			sweep.OnhookThisInstance(1);
+			Assert.True(SocialScreen.Until(() => sweep.visible));
+			// A run of the goblin den takes 600 seconds; three take half an hour.
+			SocialScreen.Click(sweep, "Background/NumSelect/Num_3");
+			Assert.Equal("button_middle_01", SocialScreen.UI(sweep, "Background/NumSelect/Num_3").GetComponent<UISprite>().spriteName);
+			Assert.Equal(Localization.Get("Onhook_AllTimeNeed") + string.Format(Localization.Get("Onhook_TimeFormat"), 0, 30, 0), SocialScreen.UI(sweep, "StartButton/NeedTime").GetComponent<UILabel>().text);
+
+			SocialScreen.Click(sweep, "StartButton");
+			RequestHookonInstanceClientCmd start = new RequestHookonInstanceClientCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 15)).ReadStruct(ref start);
+			Assert.Equal(1u, start.id);
+			Assert.Equal(3, start.times);
+			Assert.True(start.sign);
+
+			SocialPeer.Reply(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RESPOND_HOOKON_INSTANCE_CLIENTCMD_S, new RespondHookonInstanceClientCmd { instance_id = 1, ret = true, num = 3, times = 1 });
+			Assert.True(SocialScreen.UI(sweep, "StopButton").activeSelf);
+			Assert.Equal("X3", SocialScreen.UI(sweep, "Slider/LastNum").GetComponent<UILabel>().text);
+			// A run's income: the instance's money and exp.
+			SocialPeer.Reply(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.HOOKON_INSTANCE_INCOME_CLIENTCMD_S, new HookonInstanceIncomeClientCmd());
+			Assert.Equal("X2", SocialScreen.UI(sweep, "Slider/LastNum").GetComponent<UILabel>().text);
+			Assert.Equal(2, SocialScreen.UI(sweep, "AwardPanel/Parent").transform.childCount);
+
+			SocialPeer.Reply(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.HOOKON_INSTANCE_END_CLIENTCMD_S, new HookonInstanceEndClientCmd { is_packages_full = true });
+			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(Localization.Get("Onhook_PackageFullTips"), SocialScreen.Broadcast());
+			Assert.True(SocialScreen.UI(sweep, "StartButton").activeSelf);
+			Assert.Equal("X0", SocialScreen.UI(sweep, "Slider/LastNum").GetComponent<UILabel>().text);
+		}
+	}
+
+	[Fact]
+	public void TowerFloorCleared_StarsScoreAndMergedAwardsShow_ThenBackToTown()
+	{
+		using (SocialScreen screen = new SocialScreen("TowerResultPanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			Rows(RCD.m_InstanceEntry, "InstanceEntry", "Id");
+			Items();
+			EntityManager.Me.GetPlayerComponent<MainPlayerBaseComponent>().SetValueT<uint>("InstanceId", 1);
+
+			// Score level 1 earns two stars; the two potion stacks are one award, the elixir is the first pass's.
+			Message score = new Message(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.DRAGON_TOWER_INSTANCE_SCORE_CLIENT_S);
+			foreach (uint v in new uint[] { 0, 880, 1, 125, 80, 1002, 1, 2 })
+				score.Writer.Write(v);
+			score.WriteClass(new AwardItem { item_id = 1001, item_num = 2 });
+			score.WriteClass(new AwardItem { item_id = 1001, item_num = 3 });
+			SocialPeer.Reply(score);
+			PanelBase result = TowerResultPanel.Me;
+			Assert.True(Until(() => result.visible && SocialScreen.UI(result, "SucceedPanel/ReturnBotton").activeInHierarchy));
+			Assert.True(SocialScreen.UI(result, "SucceedPanel/SingleResult/Stars/Star_1").activeSelf);
+			Assert.False(SocialScreen.UI(result, "SucceedPanel/SingleResult/Stars/Star_2").activeSelf);
+			Assert.Equal(string.Format(Localization.Get("Result_Score1"), 880), SocialScreen.UI(result, "SucceedPanel/Limits/Score").GetComponent<UILabel>().text);
+			Assert.Equal(string.Format(Localization.Get("Result_Time1"), 2, 5), SocialScreen.UI(result, "SucceedPanel/Limits/Time").GetComponent<UILabel>().text);
+			Assert.Equal("80%", SocialScreen.UI(result, "SucceedPanel/Limits/Life").GetComponent<UILabel>().text);
+			Assert.True(SocialScreen.UI(result, "SucceedPanel/SpriteFirstPassFlag").activeSelf);
+			ItemDataEntry elixir = RCD.m_ItemDataEntry[1002];
+			Assert.Equal(ColorStringUtil.GetColorByPropQualityType((ItemQualityType)elixir.Quality) + elixir.ShortName, SocialScreen.UI(result, "SucceedPanel/ItemAward/ItemGrid_0/Name").GetComponent<UILabel>().text);
+			Assert.Equal("5", SocialScreen.UI(result, "SucceedPanel/ItemAward/ItemGrid_1/Count").GetComponent<UILabel>().text);
+			Assert.False(SocialScreen.UI(result, "SucceedPanel/ItemAward/ItemGrid_2").activeSelf);
+
+			Assert.True(Until(() => !result.visible));
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.EXIT_INSTANCE_CLIENTCMD_C));
 		}
 	}
 }

@@ -6,96 +6,142 @@ using Xunit;
 
 // The start as a player goes through it: the first scene of the host example, the boot hands over
 // to GameMain's MainObject, and the channel setting single_simulate serves the game from the
-// program's own simulation of the game server on localhost (Assets/StreamingAssets).
+// program's own simulation of the game server on localhost (Assets/StreamingAssets). Each test
+// plays in an application domain of its own whose folder holds no GameMain.dll, as the program
+// runs: there the GameMain the boot loads from bytes is the only one, so the components of the
+// layouts are the game's own.
+[Collection("Network")]
 public class StartTests : IDisposable
 {
-	const string UIRoot = "Main/UIRootPanel/UICameraRoot/";
+	static readonly string Bin = Path.Combine(Path.GetTempPath(), "start-tests-bin");
+	readonly AppDomain m_Domain;
+	readonly Game m_Game;
 
 	public StartTests()
 	{
-		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_DATA")))
-			Environment.SetEnvironmentVariable("UNITY_DATA", Path.Combine(Path.GetTempPath(), "start-test-data"));
-		UnityPlayer.Reset();
-		PlayerPrefs.DeleteAll();
-		File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameMain.dll"), ResManager.RawPath + "GameMain.dii", true);
-		FirstScene.Create();
-		ResourcePrepare.ResourceServerListURL = "file:///nonexistent";
+		Environment.SetEnvironmentVariable("UNITY_ASSETS", Application.dataPath);
+		Directory.CreateDirectory(Bin);
+		foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
+			if (!Path.GetFileName(file).StartsWith("GameMain."))
+				File.Copy(file, Path.Combine(Bin, Path.GetFileName(file)), true);
+		m_Domain = AppDomain.CreateDomain("StartTests", null, new AppDomainSetup { ApplicationBase = Bin });
+		m_Domain.SetData("GameMain", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameMain.dll"));
+		m_Game = (Game)m_Domain.CreateInstanceAndUnwrap(typeof(Game).Assembly.FullName, typeof(Game).FullName);
 	}
 
 	public void Dispose()
 	{
-		UnityPlayer.Reset();
+		m_Game.Quit();
+		AppDomain.Unload(m_Domain);
 	}
 
-	static bool Until(Func<bool> done)
+	public class Game : MarshalByRefObject
 	{
-		for (int i = 0; i < 2000 && !done(); i++)
+		const string UIRoot = "Main/UIRootPanel/UICameraRoot/";
+
+		public Game()
 		{
-			UnityPlayer.Step(0.05f);
-			Thread.Sleep(1);
+			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_DATA")))
+				Environment.SetEnvironmentVariable("UNITY_DATA", Path.Combine(Path.GetTempPath(), "start-test-data"));
+			PlayerPrefs.DeleteAll();
+			File.Copy((string)AppDomain.CurrentDomain.GetData("GameMain"), ResManager.RawPath + "GameMain.dii", true);
+			FirstScene.Create();
+			// No resource server: the boot starts the game with the resources it has.
+			ResourcePrepare.ResourceServerListURL = "";
 		}
-		return done();
+
+		public void Quit() { UnityPlayer.Reset(); }
+
+		static bool Until(Func<bool> done)
+		{
+			for (int i = 0; i < 2000 && !done(); i++)
+			{
+				UnityPlayer.Step(0.05f);
+				Thread.Sleep(1);
+			}
+			return done();
+		}
+
+		static GameObject Panel(string name)
+		{
+			GameObject go = GameObject.Find(UIRoot + name + "(Clone)") ?? GameObject.Find(UIRoot + name);
+			return go && go.activeInHierarchy ? go : null;
+		}
+
+		static GameObject UI(string panel, string path)
+		{
+			GameObject go = Panel(panel);
+			return go && path != "" ? go.transform.Find(path)?.gameObject : go;
+		}
+
+		/// <summary>Steps frames until the object (a panel's, or a path from a root) is active.</summary>
+		public bool Shows(string panel, string path) { return Until(() => panel != null ? UI(panel, path) != null && UI(panel, path).activeInHierarchy : GameObject.Find(path) != null); }
+
+		public bool HasChildren(string path, int count) { return Until(() => GameObject.Find(path) != null && GameObject.Find(path).transform.childCount == count); }
+
+		public bool HasComponent(string path, string type) { return Until(() => GameObject.Find(path).GetComponent(type) != null); }
+
+		public void Click(string panel, string path) { UICamera.Notify(UI(panel, path), "OnClick", null); }
+
+		public void Input(string panel, string path, string text) { UI(panel, path).GetComponent<UIInput>().value = text; }
+
+		public string Text(string panel, string path) { return UI(panel, path).GetComponent<UILabel>().text; }
+
+		public bool ActiveSelf(string panel, string path) { return UI(panel, path).activeSelf; }
+
+		public float[] Position(string path) { Vector3 p = GameObject.Find(path).transform.position; return new float[] { p.x, p.y, p.z }; }
+
+		public string Localized(string key) { return Localization.Get(key); }
 	}
 
-	static GameObject Panel(string name)
+	void Login()
 	{
-		GameObject go = GameObject.Find(UIRoot + name + "(Clone)") ?? GameObject.Find(UIRoot + name);
-		return go && go.activeInHierarchy ? go : null;
-	}
-
-	static GameObject UI(string panel, string path) { return Panel(panel) ? Panel(panel).transform.Find(path)?.gameObject : null; }
-
-	static void Click(string panel, string path) { UICamera.Notify(UI(panel, path), "OnClick", null); }
-
-	static void Login()
-	{
-		Assert.True(Until(() => UI("LoginPanel", "NonSdkLoginRegisterUI/StartLoginUI")));
-		UI("LoginPanel", "NonSdkLoginRegisterUI/StartLoginUI/Login_AccountInput").GetComponent<UIInput>().value = "player";
-		UI("LoginPanel", "NonSdkLoginRegisterUI/StartLoginUI/Login_PasswordInput").GetComponent<UIInput>().value = "secret";
-		Click("LoginPanel", "NonSdkLoginRegisterUI/StartLoginUI/LoginButton");
-		Click("LoginPanel", "SelectServerSubPanel/ServerButton");
-		Assert.True(Until(() => UI("LoginPanel", "SelectServerSubPanel/SelectServerUI/ServerTable/ServerGrid_0")));
-		Click("LoginPanel", "SelectServerSubPanel/SelectServerUI/ServerTable/ServerGrid_0");
-		Assert.True(Until(() => Panel("CreateSelectPanel")));
+		Assert.True(m_Game.Shows("LoginPanel", "NonSdkLoginRegisterUI/StartLoginUI"));
+		m_Game.Input("LoginPanel", "NonSdkLoginRegisterUI/StartLoginUI/Login_AccountInput", "player");
+		m_Game.Input("LoginPanel", "NonSdkLoginRegisterUI/StartLoginUI/Login_PasswordInput", "secret");
+		m_Game.Click("LoginPanel", "NonSdkLoginRegisterUI/StartLoginUI/LoginButton");
+		m_Game.Click("LoginPanel", "SelectServerSubPanel/ServerButton");
+		Assert.True(m_Game.Shows("LoginPanel", "SelectServerSubPanel/SelectServerUI/ServerTable/ServerGrid_0"));
+		m_Game.Click("LoginPanel", "SelectServerSubPanel/SelectServerUI/ServerTable/ServerGrid_0");
+		Assert.True(m_Game.Shows("CreateSelectPanel", ""));
 	}
 
 	[Fact]
 	public void BootShowsTheLoginPanel()
 	{
-		Assert.True(Until(() => GameObject.Find("Main").GetComponent(nameof(MainObject)) != null));
-		Assert.True(Until(() => UI("LoginPanel", "NonSdkLoginRegisterUI/StartLoginUI")));
-		Assert.Equal("Local", UI("LoginPanel", "SelectServerSubPanel/SelectServerUI/LastServerGrid/ServerName").GetComponent<UILabel>().text);
+		Assert.True(m_Game.HasComponent("Main", "MainObject"));
+		Assert.True(m_Game.Shows("LoginPanel", "NonSdkLoginRegisterUI/StartLoginUI"));
+		Assert.Equal("Local", m_Game.Text("LoginPanel", "SelectServerSubPanel/SelectServerUI/LastServerGrid/ServerName"));
 	}
 
 	[Fact]
 	public void OfflineLoginListsBothCharacters()
 	{
 		Login();
-		Assert.Equal("Lv12", UI("CreateSelectPanel", "SelectCharactorUI/SelChar_Char_1/Level").GetComponent<UILabel>().text);
-		Assert.Equal("Lv8", UI("CreateSelectPanel", "SelectCharactorUI/SelChar_Char_2/Level").GetComponent<UILabel>().text);
-		Assert.True(UI("CreateSelectPanel", "SelectCharactorUI/SelChar_Char_3/LabelCreatePlayer").activeSelf);
+		Assert.Equal("Lv12", m_Game.Text("CreateSelectPanel", "SelectCharactorUI/SelChar_Char_1/Level"));
+		Assert.Equal("Lv8", m_Game.Text("CreateSelectPanel", "SelectCharactorUI/SelChar_Char_2/Level"));
+		Assert.True(m_Game.ActiveSelf("CreateSelectPanel", "SelectCharactorUI/SelChar_Char_3/LabelCreatePlayer"));
 	}
 
 	[Fact]
 	public void SelectingACharacterEntersItsMap()
 	{
 		Login();
-		Click("CreateSelectPanel", "SelectCharactorUI/EnterButton");
-		GameObject player = null;
-		Assert.True(Until(() => (player = GameObject.Find("Entity/Player/MainPlayer")) != null));
-		Assert.True(Until(() => GameObject.Find("Entity/Npc").transform.childCount == 2));
-		Assert.Equal(new Vector3(12f, 0f, 8f), player.transform.position);
+		m_Game.Click("CreateSelectPanel", "SelectCharactorUI/EnterButton");
+		Assert.True(m_Game.Shows(null, "Entity/Player/MainPlayer"));
+		Assert.True(m_Game.HasChildren("Entity/Npc", 2));
+		Assert.Equal(new float[] { 12f, 0f, 8f }, m_Game.Position("Entity/Player/MainPlayer"));
 	}
 
 	[Fact]
 	public void CreatingACharacterWithAnEmptyNameIsRefused()
 	{
 		Login();
-		Click("CreateSelectPanel", "SelectCharactorUI/SelChar_Char_3");
-		Assert.True(Until(() => UI("CreateSelectPanel", "CreateCharactorUI")));
-		Click("CreateSelectPanel", "CreateCharactorUI/CreateButton");
-		Assert.True(Until(() => Panel("BroadcastPanel")));
-		Assert.Contains(Localization.Get("CreatePlayerNameEmpty"), UI("BroadcastPanel", "Content").GetComponent<UILabel>().text);
-		Assert.True(UI("CreateSelectPanel", "CreateCharactorUI").activeInHierarchy);
+		m_Game.Click("CreateSelectPanel", "SelectCharactorUI/SelChar_Char_3");
+		Assert.True(m_Game.Shows("CreateSelectPanel", "CreateCharactorUI"));
+		m_Game.Click("CreateSelectPanel", "CreateCharactorUI/CreateButton");
+		Assert.True(m_Game.Shows("BroadcastPanel", ""));
+		Assert.Contains(m_Game.Localized("CreatePlayerNameEmpty"), m_Game.Text("BroadcastPanel", "Content"));
+		Assert.True(m_Game.Shows("CreateSelectPanel", "CreateCharactorUI"));
 	}
 }

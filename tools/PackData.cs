@@ -1,7 +1,8 @@
 // Packs the table sources under Assets/editordata into the packages the game reads under
 // Assets/StreamingAssets/data, with the project's own code: RCD's CSV loader and package writer
 // (data/csv_data.package, with Assets/UI/Others/Resources/Localization.csv as UI_Localization) and
-// DataPackage (data/scene_npc_config.package: one block a scene config, named after its file).
+// DataPackage (data/scene_npc_config.package: one block a file - scene configs, aitable, transmit_table -
+// named after the file without its extension).
 // Built and run by tools/pack-data.sh.
 using System;
 using System.IO;
@@ -17,7 +18,7 @@ public static class PackData
 		RCD.SaveAllBinaryFileToPackage();
 
 		DataPackage scenes = new DataPackage(DataPackage.CompressMode.CompressMode_Decompression);
-		string[] files = Directory.GetFiles(Application.dataPath + "/editordata/scene_npc_config", "*.json");
+		string[] files = Directory.GetFiles(Application.dataPath + "/editordata/scene_npc_config");
 		Array.Sort(files, StringComparer.Ordinal);
 		foreach (string file in files)
 			scenes.WriteDataBlock(File.ReadAllBytes(file), Path.GetFileNameWithoutExtension(file));

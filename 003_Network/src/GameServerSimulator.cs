@@ -88,25 +88,47 @@ public class GameServerSimulator : TSingleton<GameServerSimulator>
     {
         TcpListener listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
+        m_Listener = listener;
         Thread accept = new Thread(() =>
         {
-            while (true)
+            try
             {
-                TcpClient client = listener.AcceptTcpClient();
-                m_Client = client;
-                Thread receive = new Thread(() =>
+                while (true)
                 {
-                    byte[] buffer = new byte[ServiceTcp.m_BufferSize];
-                    int len;
-                    while ((len = client.GetStream().Read(buffer, 0, buffer.Length)) > 0)
-                        m_Received.Receive(buffer, len);
-                });
-                receive.IsBackground = true;
-                receive.Start();
+                    TcpClient client = listener.AcceptTcpClient();
+                    m_Client = client;
+                    Thread receive = new Thread(() =>
+                    {
+                        try
+                        {
+                            byte[] buffer = new byte[ServiceTcp.m_BufferSize];
+                            int len;
+                            while ((len = client.GetStream().Read(buffer, 0, buffer.Length)) > 0)
+                                m_Received.Receive(buffer, len);
+                        }
+                        catch (Exception) { }   // the connection was closed
+                    });
+                    receive.IsBackground = true;
+                    receive.Start();
+                }
             }
+            catch (Exception) { }   // Close stopped the listener
         });
         accept.IsBackground = true;
         accept.Start();
+    }
+
+    /// <summary>
+    /// Stops serving: the listener and the client's connection close.
+    /// </summary>
+    public void Close()
+    {
+        if (m_Listener != null)
+            m_Listener.Stop();
+        if (m_Client != null)
+            m_Client.Close();
+        m_Listener = null;
+        m_Client = null;
     }
 
     public void Process()
@@ -114,6 +136,7 @@ public class GameServerSimulator : TSingleton<GameServerSimulator>
         m_Received.Process();
     }
 
+    TcpListener m_Listener;
     TcpClient m_Client;
     ServiceClient m_Received = new ServiceClient();
 

@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -29,13 +28,6 @@ public class MainObject : MonoBehaviour
 		}
 
 		BuildMainObject.BuildSafe(gameObject);
-	}
-
-	// The tables load once the login state has been entered (HandlerManager.Start): LoginHandler
-	// answers StaticRecord_DataLoaded with the login panels it adds on entering.
-	IEnumerator Start()
-	{
-		yield return null;
 		StartCoroutine(TSingleton<NpcConfigManager>.Me.LoadSceneConfig());
 		StartCoroutine(RCD.LoadAllBinaryFile_www());
 	}
@@ -48,5 +40,14 @@ public class MainObject : MonoBehaviour
 			TSingleton<GameServerSimulator>.Me.Process();
 		}
 		TSingletonX<UtilGlobalTimer>.Me.Update();
+	}
+
+	void OnDestroy()
+	{
+		NetworkManager.Me.Disconnect();
+		if (m_SingleSimulate)
+		{
+			TSingleton<GameServerSimulator>.Me.Close();
+		}
 	}
 }

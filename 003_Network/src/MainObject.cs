@@ -27,7 +27,18 @@ public class MainObject : MonoBehaviour
 			StartCoroutine(TSingleton<SingleSimulateLogin>.Me.LoadConfig());
 		}
 
+		// The panels' open and close curves, which the first scene's UIRootPanel held.
+		NGUIX_PanelAnimationCurve curves = CoreUtility.AttachUniqueComponent<NGUIX_PanelAnimationCurve>(CoreUtility.findGameObject(gameObject, "UIRootPanel"));
+		curves.OpenCurve = AnimationCurve.EaseInOut(0f, 0f, 0.2f, 1f);
+		curves.OpenAlpha = AnimationCurve.Linear(0f, 0f, 0.2f, 1f);
+		curves.CloseCurve = AnimationCurve.EaseInOut(0f, 1f, 0.2f, 0f);
+		curves.CloseAlpha = AnimationCurve.Linear(0f, 1f, 0.2f, 0f);
+
 		BuildMainObject.BuildSafe(gameObject);
+		// The scripts of guides, operas and NPCs (script/all_scrpt_in_one.package) and the game's
+		// libraries in the global Lua state.
+		StartCoroutine(UniLuaUtil.LoadAllScript());
+		UniLuaUtil.CreateLuaStateAndOpenAllLib();
 		StartCoroutine(TSingleton<NpcConfigManager>.Me.LoadSceneConfig());
 		StartCoroutine(RCD.LoadAllBinaryFile_www());
 	}

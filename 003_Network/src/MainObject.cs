@@ -35,6 +35,10 @@ public class MainObject : MonoBehaviour
 		curves.CloseAlpha = AnimationCurve.Linear(0f, 1f, 0.2f, 0f);
 
 		BuildMainObject.BuildSafe(gameObject);
+		// The scripts of guides, operas and NPCs (script/all_scrpt_in_one.package) and the game's
+		// libraries in the global Lua state.
+		StartCoroutine(UniLuaUtil.LoadAllScript());
+		UniLuaUtil.CreateLuaStateAndOpenAllLib();
 		StartCoroutine(TSingleton<NpcConfigManager>.Me.LoadSceneConfig());
 		StartCoroutine(RCD.LoadAllBinaryFile_www());
 	}

@@ -2,11 +2,17 @@
 // A C# function pushed into Lua runs through one dispatcher (a static delegate, so it stays alive) and a small
 // Lua wrapper: the dispatcher returns a code before the results, and the wrapper turns it into a return, a yield
 // or a Lua error. So neither a yield nor an error ever jumps across C# frames.
+// Native Lua is bound to a copy of liblua54.so of its own (named by its content, in the temp folder): a loaded library
+// must not be rewritten in place, as a rebuild or a test host refreshing an application domain's folder would do to
+// the one beside the output. The main states are closed when their application domain unloads, while the C# functions
+// their __gc metamethods may call are still there; KeraLua's finalizer then finds them closed.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
+using System.Security.Cryptography;
 using System.Text;
 using KeraLua;
 
@@ -33,7 +39,11 @@ namespace UniLua
 		[DllImport("lua54", CallingConvention = CallingConvention.Cdecl)]
 		private static extern int luaopen_coroutine(IntPtr L);
 
+		[DllImport("__Internal")]
+		private static extern void mono_dllmap_insert(IntPtr assembly, string dll, string func, string tdll, string tfunc);
+
 		private static readonly LuaFunction s_Dispatch = Dispatch;
+		private static readonly List<WeakReference> s_MainStates = new List<WeakReference>();
 		private static readonly List<CSharpFunctionDelegate> s_Functions = new List<CSharpFunctionDelegate>();
 		private static readonly Dictionary<CSharpFunctionDelegate, int> s_FunctionIds = new Dictionary<CSharpFunctionDelegate, int>();
 		private static readonly Dictionary<IntPtr, WeakReference> s_States = new Dictionary<IntPtr, WeakReference>();
@@ -55,6 +65,44 @@ namespace UniLua
 			s_States[lua.Handle] = new WeakReference(this);
 		}
 
+		static LuaState()
+		{
+			BindNativeLua();
+			AppDomain.CurrentDomain.DomainUnload += (sender, e) =>
+			{
+				foreach (WeakReference w in s_MainStates)
+				{
+					LuaState state = w.Target as LuaState;
+					if (state != null) state.m_Lua.Close();
+				}
+			};
+		}
+
+		private static void BindNativeLua()
+		{
+			string lib = Path.Combine(Path.GetDirectoryName(typeof(Lua).Assembly.Location), "liblua54.so");
+			if (Type.GetType("Mono.Runtime") == null || !File.Exists(lib))
+			{
+				return;
+			}
+			byte[] bytes = File.ReadAllBytes(lib);
+			string hash;
+			using (SHA1 sha = SHA1.Create())
+			{
+				hash = BitConverter.ToString(sha.ComputeHash(bytes)).Replace("-", "");
+			}
+			string copy = Path.Combine(Path.Combine(Path.GetTempPath(), "lua54-" + hash), "liblua54.so");
+			if (!File.Exists(copy))
+			{
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				string part = copy + "." + Guid.NewGuid().ToString("N");
+				File.WriteAllBytes(part, bytes);
+				try { File.Move(part, copy); }
+				catch (IOException) { File.Delete(part); }
+			}
+			mono_dllmap_insert(IntPtr.Zero, "lua54", null, copy, null);
+		}
+
 		~LuaState()
 		{
 			// A thread made by NewThread is anchored in the registry; it is released on the game thread later.
@@ -71,6 +119,8 @@ namespace UniLua
 			LuaState state = new LuaState(lua, null);
 			state.m_DeadThreadRefs = new ConcurrentQueue<int>();
 			state.BuildWrapperFactory();
+			s_MainStates.RemoveAll(w => !w.IsAlive);
+			s_MainStates.Add(new WeakReference(state));
 			return state;
 		}
 
@@ -109,7 +159,16 @@ namespace UniLua
 
 		private static int Dispatch(IntPtr L)
 		{
-			LuaState state = FromPtr(L);
+			LuaState state;
+			try
+			{
+				state = FromPtr(L);
+			}
+			catch (NullReferenceException)
+			{
+				// A state dropped without a close, closed by KeraLua's finalizer after its owner went: no C# runs.
+				return 0;
+			}
 			Lua lua = state.m_Lua;
 			CSharpFunctionDelegate func = s_Functions[(int)lua.ToInteger(Lua.UpValueIndex(1))];
 			int code = CODE_RETURN;

@@ -15,9 +15,10 @@ public static class PlatformSdkMain
 		{
 			if (null == ms_Sdk)
 			{
-				// The channel setting platform_sdk names the wrapper class, e.g. platform_sdk=QuickSdkWrapper.
+				// The channel setting platform_sdk names the wrapper class, e.g. platform_sdk=QuickSdkWrapper
+				// (NullSdkWrapper, which takes its platform id, is the default one).
 				System.Type type = System.Type.GetType("Platforms.SdkWrapper." + ChannelConfig1.GetValue("platform_sdk"));
-				ms_Sdk = (null != type && type.IsSubclassOf(typeof(IPlatformSdkWrapper)))
+				ms_Sdk = (null != type && type.IsSubclassOf(typeof(IPlatformSdkWrapper)) && null != type.GetConstructor(System.Type.EmptyTypes))
 					? (IPlatformSdkWrapper)System.Activator.CreateInstance(type)
 					: new NullSdkWrapper(PlatformsID.Null_Debug);
 			}

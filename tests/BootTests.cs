@@ -108,10 +108,16 @@ public class BootTests : IDisposable
 	[Fact]
 	public void NoServerListStartsTheGame()
 	{
+		int loads = 0;
+		Application.LogCallback count = (text, stack, type) => { if (text == "load dll from streamming path") loads++; };
+		Application.logMessageReceived += count;
 		Boot("file://" + m_Temp + "missing.txt");
 		Assert.True(Until(LoadingGame));
+		Until(() => loads > 1);
+		Application.logMessageReceived -= count;
 		Assert.Null(UI("ConfirmDownload"));
 		Assert.Null(ResourceDownloader.Me);
+		Assert.Equal(1, loads);
 	}
 
 	[Fact]

@@ -125,7 +125,6 @@ public class ResourcePrepare : MonoBehaviour
         if (ResourceServerURLList.Count <= 0)
         {
             Debug.LogError("Server List is null");
-            ResourceDownloadFinished();
             yield break;
         }
     }

@@ -7,7 +7,10 @@ using Xunit;
 
 // The boot (001_part) as the program runs it: the first scene of the host example, the channel
 // config and local version file under Assets/StreamingAssets (version 1001), and a resource server
-// folder each test makes; the server list URL is set as the host may set it.
+// folder each test makes; the server list URL is set as the host may set it. No GameMain.dii is
+// there (StartTests copy one, so these run in their collection): the boot hands over, but the game
+// does not start in this domain.
+[Collection("Network")]
 public class BootTests : IDisposable
 {
 	const string Screen = "Main/UIRootPanel/UICameraRoot/ResourcePrepareUI/";
@@ -18,6 +21,7 @@ public class BootTests : IDisposable
 		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_DATA")))
 			Environment.SetEnvironmentVariable("UNITY_DATA", Path.Combine(Path.GetTempPath(), "boot-test-data"));
 		UnityPlayer.Reset();
+		File.Delete(ResManager.RawPath + "GameMain.dii");
 		Directory.CreateDirectory(m_Temp);
 		CleanDownloads();
 	}
@@ -113,7 +117,8 @@ public class BootTests : IDisposable
 		Application.logMessageReceived += count;
 		Boot("file://" + m_Temp + "missing.txt");
 		Assert.True(Until(LoadingGame));
-		Until(() => loads > 1);
+		for (int i = 0; i < 20; i++)
+			UnityPlayer.Step(0.05f);
 		Application.logMessageReceived -= count;
 		Assert.Null(UI("ConfirmDownload"));
 		Assert.Null(ResourceDownloader.Me);

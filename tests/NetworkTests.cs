@@ -149,11 +149,18 @@ public class NetworkTests
 	[Fact]
 	public void Disconnect_ThenReconnectToTheSameServer()
 	{
+		uint got = 0;
+		NetworkMessageParseCommand h = m => { PlayerSelectClientCmd c = new PlayerSelectClientCmd(); m.ReadStruct(ref c); got = c.charid; };
+		Message.RegisterCommandHandler(h, ClientCmdFirstNumber.NONE_CLIENTCMD, 81);
+		byte[] frame = Frame(ClientCmdFirstNumber.NONE_CLIENTCMD, 81, new PlayerSelectClientCmd { charid = 9 });
 		using (NetworkPeer peer = Connect())
 		{
 			NetworkManager.Me.Process();
 			Assert.True(NetworkManager.Me.IsConnecting(Loopback, peer.Port));
-
+			// The old link drops halfway through a frame.
+			byte[] half = new byte[5];
+			Array.Copy(frame, half, 5);
+			peer.Send(half, 5);
 			NetworkManager.Me.Disconnect();
 			Assert.False(NetworkManager.Me.Connected);
 			Assert.False(Message.SendCommand(ClientCmdFirstNumber.LOGIN_CLIENTCMD, login_command.PLAYER_VERIFY_VER_PARA_C, new PlayerVerifyVerCmd()));
@@ -163,7 +170,30 @@ public class NetworkTests
 			Assert.Equal(Frame(ClientCmdFirstNumber.NONE_CLIENTCMD, 200, null), peer.ReadFrame());
 			NetworkManager.Me.Process();
 			Assert.True(NetworkManager.Me.IsConnecting(Loopback, peer.Port));
+			// The new link's first frame is read whole, not after the old half.
+			peer.Send(frame, frame.Length);
+			PumpUntil(() => got != 0);
 			NetworkManager.Me.Disconnect();
+		}
+		Message.UnRegisterCommandHandler(h, ClientCmdFirstNumber.NONE_CLIENTCMD, 81);
+		Assert.Equal(9u, got);
+	}
+
+	[Fact]
+	public void InstanceEnd_SendsEachEventTypeAsItsInt()
+	{
+		FinishClientInstance cmd = new FinishClientInstance { instance_id = 3, result = 1 };
+		cmd.setEventList(new System.Collections.Generic.List<ClientInstanceEvent> { new ClientInstanceEvent { EventType = ClientInstanceEventType.ClientInstanceEventType_NpcDie, clock = 5, param_1 = 6 } });
+		using (NetworkPeer peer = Connect())
+		{
+			Assert.True(Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.FINISH_CLIENT_INSTANCE_C, cmd));
+			byte[] frame = peer.ReadFrame();
+
+			// instance_id, result, event_num, then the event: type (4 bytes), clock, two targets
+			// (id and type), param_1 to param_3.
+			Assert.Equal(4 + 6 + 8 + 4 + 4 + 5 + 5 + 12, frame.Length);
+			Assert.Equal(new byte[] { 1, 0, 4, 0, 0, 0, 5, 0, 0, 0 }, new ArraySegment<byte>(frame, 16, 10));
+			Assert.Equal(6, frame[36]);
 		}
 	}
 

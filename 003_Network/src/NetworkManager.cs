@@ -114,6 +114,7 @@ public class NetworkManager
         
         m_ServerType = ServerType.None;
         m_ServiceTcp.Disconnect();
+        m_ServiceClient.ClearReceiveBuffer();
 		// Cleared here so the next Process sees no connected-to-disconnected change and raises no
 		// network error.
 		m_last_connected = false;

@@ -65,6 +65,14 @@ namespace Network
         }
 
         /// <summary>
+        /// Drops every byte held, as when the link they came on is closed.
+        /// </summary>
+        public void Clear()
+        {
+            m_Length = 0;
+        }
+
+        /// <summary>
         /// Drops the first frame and moves the rest to the front.
         /// </summary>
         public void Pop()

@@ -153,6 +153,9 @@ namespace Network
         public static System.Object ReadPrimitive(BinaryReader msg, System.Type fieldType)
         {
             System.Object value;
+            // An enum goes as its underlying integer.
+            if (fieldType.IsEnum)
+                return Enum.ToObject(fieldType, ReadPrimitive(msg, Enum.GetUnderlyingType(fieldType)));
             // A char is read as one byte, so it can only hold values 0 to 255.
             if (typeof(char) == fieldType)
             {
@@ -285,7 +288,7 @@ namespace Network
                 if (field.IsStatic)
                     continue;
 
-                if (field.FieldType.IsPrimitive)
+                if (field.FieldType.IsPrimitive || field.FieldType.IsEnum)
                 {
                     field.SetValue(cls, ReadPrimitive(msg, field.FieldType));
                 }
@@ -369,6 +372,11 @@ namespace Network
         /// </summary>
         public static void WritePrimitive(BinaryWriter msg, System.Type fieldType, System.Object value)
         {
+            if (fieldType.IsEnum)
+            {
+                WritePrimitive(msg, Enum.GetUnderlyingType(fieldType), Convert.ChangeType(value, Enum.GetUnderlyingType(fieldType)));
+                return;
+            }
             if (typeof(char) == fieldType)
             {
                 // Written with the writer's encoding, UTF-8 by default, so only characters below
@@ -504,7 +512,7 @@ namespace Network
                 if (field.IsStatic)
                     continue;
 
-                if (field.FieldType.IsPrimitive)
+                if (field.FieldType.IsPrimitive || field.FieldType.IsEnum)
                 {
                     WritePrimitive(msg, field.FieldType, field.GetValue(cls));
                 }

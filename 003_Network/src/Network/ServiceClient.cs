@@ -168,6 +168,12 @@ namespace Network
             }
         }
 
+		// Bytes of a closed link: a frame left half read there is not completed by the next one.
+		public void ClearReceiveBuffer()
+		{
+			m_ReceiveBuffer.Clear();
+		}
+
 		public void Process()
 		{
 			List<Message> MultiMsg = m_MessageQueue.PopMultiCmd();

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using Network;
 using UnityEngine;
 using Xunit;
@@ -55,6 +57,14 @@ public class SocialScreen : IDisposable
 		Server.Dispose();
 		EntityManager.Me.DestroyEntityNoCache(m_PlayerId);
 		UnityPlayer.Reset();
+		// The game makes its panels once and they never let go of the global events; the next
+		// screen makes new ones, so these panels and the destroyed player's components let go here.
+		Dictionary<int, UtilEventHandler> events = (Dictionary<int, UtilEventHandler>)typeof(UtilGlobalEvent)
+			.GetField("m_Events", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(UtilGlobalEvent.Me);
+		foreach (int id in new List<int>(events.Keys))
+			foreach (Delegate d in events[id] != null ? events[id].GetInvocationList() : new Delegate[0])
+				if (d.Target is PanelBase || (d.Target is UnityEngine.Object && (UnityEngine.Object)d.Target == null))
+					UtilGlobalEvent.Me.UnregisterEvent(id, (UtilEventHandler)d);
 	}
 
 	/// <summary>Steps frames until done() or about 20 seconds of game time.</summary>

@@ -60,7 +60,7 @@ public class OperaGuideTests : IDisposable
 		cameras.m_RealCamera = Child(cameraRoot, "MainCamera").AddComponent<Camera>();
 
 		// The main player as LoginHandler makes it.
-		SelectPlayerData data = new SelectPlayerData { charid = 5, level = 3 };
+		SelectPlayerData data = new SelectPlayerData { charid = 5, level = 3, role = 1 };
 		Utf8Util.CopyStringToByteArray("Hero", ref data.name);
 		GameObject player = new GameObject("MainPlayer");
 		m_PlayerId = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_Player, data.charid);
@@ -247,13 +247,46 @@ public class OperaGuideTests : IDisposable
 		Assert.True(marker == null);
 	}
 
+	// Walks the player to a point of the first battle's scene config (map 999), in its units.
+	void WalkTo(int x, int y)
+	{
+		EntityManager.Me.GetEntity(m_PlayerId).transform.position = ConfigUtil.ConfigToUnity3DVector(x, y, 0);
+		Run(0.2f);
+	}
+
+	// Living NPCs of a kind (the end of their name), as the battle's groups made them.
+	static List<EntityClientDamageComponent> Npcs(string kind)
+	{
+		var found = new List<EntityClientDamageComponent>();
+		foreach (Transform npc in Util.NpcRoot.transform)
+			if (npc.gameObject.activeSelf && npc.name.EndsWith(kind) && !npc.GetComponent<EntityBaseComponent>().HasEntityState(EntityStateIndex.ES_DEAD))
+				found.Add(npc.GetComponent<EntityClientDamageComponent>());
+		return found;
+	}
+
+	static void ClickGuide()
+	{
+		UICamera.Notify(NewPlayerGuidePanel.Me.gameObject.transform.Find("LockClickableTrigger").gameObject, "OnClick", null);
+		Run(0.3f);
+	}
+
+	// The first battle as the run handler starts it on map 999: its steps in turn (walk, opera,
+	// attack guide, fight, walk, skill guide, fight, walk, boss opera, dragon soul, boss fight) to
+	// its end, which asks the server for the soul and the city.
 	[Fact]
-	public void FirstBattle_WalkToItsArea_ThenItsOpera_ThenItsAttackGuide()
+	public void FirstBattle_FromItsFirstWalk_ToItsEnd()
 	{
 		// The entity roots and NPC rows the battle's NPC groups need.
 		BuildMainObject.BuildEntity();
 		Table(RCD.m_NpcProperty, Application.dataPath + "/editordata/csv/NpcProperty.csv", "id");
 		Table(RCD.m_MapData, Application.dataPath + "/editordata/csv/MapData.csv", "id");
+		Table(RCD.m_DragonSoulEntry, Application.dataPath + "/editordata/csv/DragonSoulEntry.csv", "id");
+		var levels = new List<object>();
+		RecordCSV.ReadFromCsvFileList(Application.dataPath + "/editordata/csv/NpcLevelProperty.csv", levels, typeof(NpcLevelProperty), true, true);
+		foreach (NpcLevelProperty row in levels)
+			RCD.m_NpcLevelProperty[UnionTools.merge(row.Level, row.NpcType)] = row;
+		RCD.m_InitAttributeEntry.Clear();
+		RecordCSV.ReadFromCsvFileList(Application.dataPath + "/editordata/csv/InitAttributeEntry.csv", RCD.m_InitAttributeEntry, typeof(InitAttributeEntry), true, true);
 		NpcConfigManager configs = TSingleton<NpcConfigManager>.Me;
 		if (configs.GetSceneConfig(FirstBattleSystem.FirstBattleMapId) == null)
 		{
@@ -265,44 +298,96 @@ public class OperaGuideTests : IDisposable
 					UnityPlayer.RunUntil(() => www.isDone, 5f);
 			}
 		}
+		// The run handler on a map of the FirstBattle field, as it is after entering map 999.
+		Component run = new GameObject("Run").AddComponent(typeof(StateHandler).Assembly.GetType("RunHandler"));
+		run.GetType().GetField("m_MapFieldType", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(run, MapFieldType.FirstBattle);
 		FirstBattleSystem battle = TSingleton<FirstBattleSystem>.Me;
-
-		// What the guide panel does when the run handler enters a FirstBattle map.
-		FirstBattleGuidePanel.Me.ShowPanel();
-		battle.StartInstance();
+		UtilGlobalEvent._TriggerEvent(GlobalEvent.RunHandler_Enter, null);
 		Run(0.5f);
+		GameObject panel = FirstBattleGuidePanel.Me.gameObject;
 		Assert.True(FirstBattleGuidePanel.Me.visible);
 		Assert.True(battle.Valid);
-		// Group 1 of the battle's scene config: the signpost to walk to.
-		bool signpost = false;
-		foreach (Transform npc in Util.NpcRoot.transform)
-			signpost |= npc.gameObject.activeSelf && npc.name.EndsWith("_2002");
-		Assert.True(signpost);
+		Assert.Single(Npcs("_2002"));
+		Assert.False(panel.transform.Find("Char_OKBtn_0").gameObject.activeSelf);
 
-		// The move step ends when the player reaches area 1; the next step holds the player still
-		// and after 1 s plays the opera before the fight.
-		GameObject player = EntityManager.Me.GetEntity(m_PlayerId);
-		player.transform.position = ConfigUtil.ConfigToUnity3DVector(1450, 800, 0);
-		Run(0.2f);
+		// In area 1 the player is held still, and after 1 s the opera before the fight plays.
+		WalkTo(1450, 800);
 		Assert.False(battle.CanMove);
 		Assert.False(battle.CanAttack);
 		Run(1.2f);
 		Assert.True(TSingleton<SDOperaSystem>.Me.isOperaPlaying(910));
-		Assert.False(FirstBattleGuidePanel.Me.gameObject.transform.Find("ShowHideParent").gameObject.activeSelf);
-
+		Assert.False(panel.transform.Find("ShowHideParent").gameObject.activeSelf);
 		ReadSubtitles();
 		Run(1f);
-		Assert.False(TSingleton<SDOperaSystem>.Me.isOperaPlaying(910));
-		Assert.True(FirstBattleGuidePanel.Me.gameObject.transform.Find("ShowHideParent").gameObject.activeSelf);
+		Assert.True(panel.transform.Find("ShowHideParent").gameObject.activeSelf);
+
+		// Guide 2 shows the attack button and points at it; the click goes on to the button.
 		Run(2.2f);
 		Assert.Equal(2u, NewPlayerGuidePanel.Me.m_CurrGuideId);
-		GameObject trigger = NewPlayerGuidePanel.Me.gameObject.transform.Find("LockClickableTrigger").gameObject;
-		Assert.True(trigger.activeSelf);
-		Assert.Equal(FirstBattleGuidePanel.Me.gameObject.transform.Find("Char_OKBtn_0").position, trigger.transform.position);
-		UICamera.Notify(trigger, "OnClick", null);
-		Run(0.3f);
+		GameObject attack = panel.transform.Find("Char_OKBtn_0").gameObject;
+		Assert.True(attack.activeSelf);
+		Assert.Equal(attack.transform.position, NewPlayerGuidePanel.Me.gameObject.transform.Find("LockClickableTrigger").position);
+		ClickGuide();
 		Assert.Equal(0u, NewPlayerGuidePanel.Me.m_CurrGuideId);
-		battle.StopInstance();
+
+		// The goblin dies; 2.5 s later the boy's opera, then the walk to area 2.
+		Npcs("_3001")[0].subHp(100000, 201);
+		Run(2.7f);
+		Assert.True(TSingleton<SDOperaSystem>.Me.isOperaPlaying(911));
+		ReadSubtitles();
+		Run(1.2f);
+		Assert.True(battle.CanMove);
+		WalkTo(2500, 800);
+		Assert.Equal(2, Npcs("_3001").Count);
+		Run(1f);
+		Assert.Equal(3u, NewPlayerGuidePanel.Me.m_CurrGuideId);
+		Assert.True(panel.transform.Find("Char_OKBtn_1").gameObject.activeSelf);
+		ClickGuide();
+		foreach (EntityClientDamageComponent goblin in Npcs("_3001"))
+			goblin.subHp(100000, 201);
+		Run(0.2f);
+
+		// Area 3: the boss and the opera before its fight. The boss's HP is locked: no hit kills it.
+		WalkTo(3500, 800);
+		Assert.True(TSingleton<SDOperaSystem>.Me.isOperaPlaying(914));
+		ReadSubtitles();
+		Run(1f);
+		Assert.True(battle.CanAttack);
+		EntityClientDamageComponent boss = Assert.Single(Npcs("_3002"));
+		boss.subHp(100000, 201);
+		Assert.NotEqual(0u, boss.HpValue);
+
+		// A blow that would kill the player takes 440 HP while it has 450 or more. Below 450 the
+		// fight stops; 2 s later the next opera, then the dragon souls.
+		EntityClientDamageComponent player = EntityManager.Me.GetPlayerComponent<EntityClientDamageComponent>();
+		Assert.Equal(1000u, player.HpValue);
+		player.subHp(5000, 201);
+		Assert.Equal(560u, player.HpValue);
+		Run(0.5f);
+		player.subHp(5000, 201);
+		Assert.Equal(120u, player.HpValue);
+		Run(2.2f);
+		Assert.True(TSingleton<SDOperaSystem>.Me.isOperaPlaying(913));
+		ReadSubtitles();
+		Run(1f);
+		Assert.True(DragonSoulFetchPanel.Me.visible);
+		Click(DragonSoulFetchPanel.Me.gameObject, "DragonSoulTexture_1000");
+		Run(0.5f);
+
+		// Guide 4 points at the soul taken; its click changes the player, and the boss can die.
+		Assert.Equal(4u, NewPlayerGuidePanel.Me.m_CurrGuideId);
+		Assert.True(panel.transform.Find("DragonSoulView/DragonView_1000").gameObject.activeSelf);
+		ClickGuide();
+		Assert.Equal(1000u, player.GetValueT<uint>("DragsoulTransId", 0u));
+		Assert.False(battle.LockBossHp);
+		boss.subHp(100000, 201);
+		Assert.Empty(Npcs("_3002"));
+		Run(2.2f);
+		Assert.True(TSingleton<SDOperaSystem>.Me.isOperaPlaying(912));
+		ReadSubtitles();
+		Run(1.2f);
+		Assert.False(battle.Valid);
+		Assert.Equal(1012, run.GetType().GetField("InstanceEndToCityOpera").GetValue(run));
 	}
 
 	[Fact]

@@ -38,6 +38,8 @@ public class NpcBaseComponent : EntityComponent
     {
         ConnectProperty("LogicID", OnLogicIDChanged);
         RegisterEvent(35, OnNpcDie);
+        // A slot taken from the cache drops the death fade its last life queued when it was shut down alive.
+        TSingletonX<UtilGlobalTimer>.Me.RemoveTimer(DoDeathAnimation);
         // Applies the LogicID already held, so tables are read even if the ID never changes.
         OnLogicIDChanged("LogicID", 0, GetValueT<uint>("LogicID", 0));
     }

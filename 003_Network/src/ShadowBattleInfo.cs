@@ -12,7 +12,7 @@ public class ShadowBattleInfo
     public uint m_title;
     public uint[] m_equip_id = new uint[6];
     public uint[] m_equip_quality = new uint[6];
-    public SkillKey[] m_skills = new SkillKey[] { new SkillKey(), new SkillKey(), new SkillKey(), new SkillKey() };
+    public SkillKey[] m_skills = new SkillKey[] { new SkillKey(), new SkillKey(), new SkillKey(), new SkillKey(), new SkillKey(), new SkillKey(), new SkillKey(), new SkillKey(), new SkillKey(), new SkillKey() };
     public ShadowBattleValue m_battle_value_normal;
     public ShadowBattleValue[] m_battle_value_dragon_soul = new ShadowBattleValue[3];
     public ShadowDragonBattle[] m_dragon_battle = new ShadowDragonBattle[] { new ShadowDragonBattle(), new ShadowDragonBattle(), new ShadowDragonBattle() };

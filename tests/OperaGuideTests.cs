@@ -18,9 +18,10 @@ public class OperaGuideTests : IDisposable
 	{
 		UnityPlayer.Reset();
 		// What MainObject.Awake sets going: the global events and timers, the client's dispatch. The
-		// events start empty: panels of earlier tests, gone with their scene, must not answer.
+		// events and timers start empty: panels of earlier tests, gone with their scene, must not answer.
 		TSingletonX<UtilGlobalEvent>.DestroySingleton();
 		TSingletonX<UtilGlobalEvent>.CreateSingleton();
+		TSingletonX<UtilGlobalTimer>.DestroySingleton();
 		TSingletonX<UtilGlobalTimer>.CreateSingleton();
 		if (NetworkManager.Me == null)
 			NetworkManager.Create();
@@ -239,12 +240,17 @@ public class OperaGuideTests : IDisposable
 		Assert.Equal(1u, NewPlayerGuidePanel.Me.m_CurrGuideId);
 		Assert.False(marker.gameObject.activeSelf);
 		UICamera.Notify(NewPlayerGuidePanel.Me.gameObject.transform.Find("LockClickableTrigger").gameObject, "OnClick", null);
-		Run(0.5f);
+		Run(0.8f);
 		Assert.True(marker.gameObject.activeSelf);
 
 		NewPlayerGuidePanel.Me.ClosePanel();
-		Run(0.5f);
+		Run(0.3f);
 		Assert.True(marker == null);
+		Assert.False(NewPlayerGuidePanel.Me.visible);
+		// A panel closing with no stacked panel left runs the guide check again 0.4 s later, which
+		// brings the guide panel back.
+		Run(0.3f);
+		Assert.True(NewPlayerGuidePanel.Me.visible);
 	}
 
 	// Walks the player to a point of the first battle's scene config (map 999), in its units.

@@ -1,5 +1,5 @@
 /// <summary>
-/// Global event ids. Client events run 0 to 54, and negative values from -499 upward are server
+/// Global event ids. Client events run 0 to 53, and negative values from -499 upward are server
 /// instance events. EffectTrackerDestroy is -102, the same number as in EntityEvent, so both enums
 /// give the same int for it.
 /// </summary>
@@ -112,9 +112,6 @@ public enum GlobalEvent
 
     /// 主角进入 (before the map loads)
     OnMainPlayerEnter = 53,
-
-    /// 进入主界面
-    OnEnterMainScene = 54,
 
     EffectTrackerDestroy = -102,
 

@@ -833,7 +833,7 @@ public class PanelBase
             if (TopDepthPanel.Me != null && HUDPanel.Me != null)
                 TopDepthPanel.Me.SetPlayerCurrencyVisible(HUDPanel.Me.IsNeedShowPlayerCurrency);
 
-            UtilGlobalEvent._TriggerEvent(GlobalEvent.OnEnterMainScene, null);
+            UtilGlobalEvent._TriggerEvent(GlobalEvent.PanelStackCleared, null);
         }
     }
 

@@ -315,6 +315,8 @@ public class OperaGuideTests : IDisposable
 		Assert.True(battle.Valid);
 		Assert.Single(Npcs("_2002"));
 		Assert.False(panel.transform.Find("Char_OKBtn_0").gameObject.activeSelf);
+		// The player's bubble tells where to walk.
+		Assert.Equal("Walk to the glowing circle.", NpcTalkBubblePanel.Me.gameObject.GetComponentsInChildren<UILabel>()[0].text);
 
 		// In area 1 the player is held still, and after 1 s the opera before the fight plays.
 		WalkTo(1450, 800);

@@ -1,0 +1,145 @@
+using System;
+using System.IO;
+using Network;
+using UnityEngine;
+using Xunit;
+
+// Growth screens (skills, level-up, intensify guide, equipment picker, gifts, strength, payment):
+// opened through the running game's panel manager and callers, a click sends what the panel filled
+// in to the game server's side (ItemServer), and the server's replies go back through the client's
+// dispatch.
+[Collection("UnityPlayer")]
+public class GrowthScreenTests : IDisposable
+{
+	readonly GameObject m_UICamera;
+	readonly EntityBaseComponent m_Player;
+
+	public GrowthScreenTests()
+	{
+		UnityPlayer.Reset();
+		TSingletonX<UtilGlobalEvent>.CreateSingleton();
+		TSingletonX<UtilGlobalTimer>.CreateSingleton();
+		if (NetworkManager.Me == null)
+			NetworkManager.Create();
+		TSingleton<ItemManager>.Me.ClearAllItem();
+		string cwd = Directory.GetCurrentDirectory();
+		Directory.SetCurrentDirectory(Application.streamingAssetsPath);
+		try { RCD.LoadAllTextFile(); }
+		finally { Directory.SetCurrentDirectory(cwd); }
+		GameObject root = new GameObject("UIRootPanel");
+		root.AddComponent<BackgroundWorker>();
+		m_UICamera = new GameObject("UICameraRoot");
+		m_UICamera.transform.parent = root.transform;
+		PanelManager panels = root.AddComponent<PanelManager>();
+		panels.AddLoginPanels();
+		panels.AddRunningPanels();
+
+		// The main player as LoginHandler builds it: a warrior of level 30.
+		BuildMainObject.BuildEntity();
+		GameObject player = new GameObject("MainPlayer");
+		player.transform.parent = Util.PlayerRoot.transform;
+		EntityCreator.CreateMainPlayer(player, EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_Player, 1));
+		EntityUtil.PreInitEntity(player);
+		m_Player = player.GetComponent<EntityBaseComponent>();
+		m_Player.SetAddProperty("Level", 30u);
+		m_Player.SetAddProperty("Role", Role.Role_Warrior);
+		EntityUtil.InitEntity(player);
+	}
+
+	public void Dispose()
+	{
+		EntityManager.Me.DestroyAllEntity(true);
+		UnityPlayer.Reset();
+	}
+
+	// The layout the panel manager would load, put under the UI camera and handed to the panel.
+	GameObject Load(string panel)
+	{
+		AssetBundle bundle = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "ui/layout_" + panel + ".unity3d"));
+		GameObject go = (GameObject)UnityEngine.Object.Instantiate(bundle.mainAsset);
+		go.transform.parent = m_UICamera.transform;
+		PanelManager.GetPanel(panel).gameObject = go;
+		return go;
+	}
+
+	GameObject Open(string panel)
+	{
+		GameObject go = Load(panel);
+		PanelManager.GetPanel(panel).ShowPanel();
+		UnityPlayer.Step(0.05f);
+		return go;
+	}
+
+	static T Read<T>(Message msg) where T : new()
+	{
+		T cmd = new T();
+		msg.ReadStruct(ref cmd);
+		return cmd;
+	}
+
+	// The next frame of the given command, passing over the others.
+	static Message Next(ItemServer server, ClientCmdFirstNumber first, byte second)
+	{
+		Message m = server.Read();
+		while ((byte)first != m.m_first || second != m.m_second)
+			m = server.Read();
+		return m;
+	}
+
+	// Every frame the client sends until it falls silent; none may be the given command.
+	static void SentNone(ItemServer server, ClientCmdFirstNumber first, byte second)
+	{
+		try
+		{
+			for (Message m = server.Read(); ; m = server.Read())
+				Assert.False((byte)first == m.m_first && second == m.m_second);
+		}
+		catch (SystemException) { }
+	}
+
+	static void Label(string expected, GameObject root, string path)
+	{
+		Assert.Equal(expected, root.transform.Find(path).GetComponent<UILabel>().text);
+	}
+
+	static void Click(GameObject root, string path)
+	{
+		UICamera.Notify(root.transform.Find(path).gameObject, "OnClick", null);
+	}
+
+	static RefreshSkillSkillClientCmd Skills(byte flag, ushort id, ushort level)
+	{
+		SkillProperty skill = new SkillProperty();
+		skill.skill_key.id = id;
+		skill.skill_key.level = level;
+		return new RefreshSkillSkillClientCmd { num = 1, flag = flag, skill_pro = new[] { skill } };
+	}
+
+	[Fact]
+	public void Skill_LevelUpNeedsItsPoints_SendsTheNextLevel_AndTheReplyRedrawsIt()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			server.Send(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRSH_SKILL_SKILL_CLIENTCMD_S, Skills(2, 111, 1));
+			Assert.True(server.Pump(() => MainPlayerSkillComponent.GetSkillData(111) != null));
+			GameObject fastGot = Load("ItemFastGotPanel");
+			GameObject panel = Open("SkillPanel");
+			Next(server, ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.GET_RESET_SKILL_LEVEL_COST_CLIENTCMD_C);
+			Transform infos = panel.transform.Find("Role_EquipSkill/SkillInfos");
+			Label("1", infos.gameObject, "Current/CurLevel");
+			Label("2", infos.gameObject, "Next/SkillPointbg/CostText");
+			// No skill point: the ways to get them show and nothing leaves.
+			Click(infos.gameObject, "UpButton");
+			Assert.True(fastGot.activeSelf);
+			Assert.StartsWith("Skill points", fastGot.transform.Find("Title").GetComponent<UILabel>().text);
+			server.Send(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.UPDATE_SKILLPOINT_SKILL_CLIENTCMD_S, new UpdateSkillPointSkillClientCmd { skill_point = 3 });
+			Assert.True(server.Pump(() => "3" == panel.transform.Find("SkillInfoPage/SkillInfos/TotalSkillPoint").GetComponent<UILabel>().text));
+			Click(infos.gameObject, "UpButton");
+			StudyNormalSkillClientCmd study = Read<StudyNormalSkillClientCmd>(Next(server, ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.STUDY_NORMAL_SKILL_CLIENTCMD_C));
+			Assert.Equal(new ushort[] { 111, 2 }, new[] { study.skill_id, study.level });
+			server.Send(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRSH_SKILL_SKILL_CLIENTCMD_S, Skills(1, 111, 2));
+			Assert.True(server.Pump(() => "2" == infos.Find("Current/CurLevel").GetComponent<UILabel>().text));
+			Assert.True(infos.Find("LevelFullBg").gameObject.activeSelf);
+		}
+	}
+}

@@ -28,6 +28,9 @@ public class GrowthScreenTests : IDisposable
 		finally { Directory.SetCurrentDirectory(cwd); }
 		GameObject root = new GameObject("UIRootPanel");
 		root.AddComponent<BackgroundWorker>();
+		NGUIX_PanelAnimationCurve curves = root.AddComponent<NGUIX_PanelAnimationCurve>();
+		curves.CloseCurve = curves.CloseAlpha = AnimationCurve.Linear(0f, 1f, 0.2f, 0f);
+		curves.OpenCurve = curves.OpenAlpha = AnimationCurve.Linear(0f, 0f, 0.2f, 1f);
 		m_UICamera = new GameObject("UICameraRoot");
 		m_UICamera.transform.parent = root.transform;
 		PanelManager panels = root.AddComponent<PanelManager>();
@@ -140,6 +143,21 @@ public class GrowthScreenTests : IDisposable
 			server.Send(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRSH_SKILL_SKILL_CLIENTCMD_S, Skills(1, 111, 2));
 			Assert.True(server.Pump(() => "2" == infos.Find("Current/CurLevel").GetComponent<UILabel>().text));
 			Assert.True(infos.Find("LevelFullBg").gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void LevelReply_ShowsTheLevelUpPanelWithItsGains_UntilItsTweenEnds()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			GameObject panel = Load("LeveUpPanel");
+			server.Send(ClientCmdFirstNumber.DATA_CLIENTCMD, 3, new UpdateLevelExpDataClientCmd { level = 31, add_hp = 50, add_attack = 12 });
+			Assert.True(server.Pump(() => panel.activeSelf));
+			Assert.Equal("Soul_FightPoint+50 Text_AttackPer+12 ", panel.transform.Find("PropertyAdd").GetComponent<UILabel>().text);
+			for (int i = 0; i < 30 && panel.activeSelf; i++)
+				UnityPlayer.Step(0.05f);
+			Assert.False(panel.activeSelf);
 		}
 	}
 }

@@ -231,7 +231,7 @@ namespace Network.MsgDataHolder
         {
             UpdateLevelExpDataClientCmd cmd = new UpdateLevelExpDataClientCmd();
             msg.ReadStruct(ref cmd);
-            UtilGlobalEvent._TriggerEvent((int)GlobalEvent.OnMainPlayerExpChange, cmd);
+            UtilGlobalEvent._TriggerEvent((int)GlobalEvent.OnMainPlayerLevelUp, cmd);
         }
 
         //显示被观察者面板详细信息

@@ -100,6 +100,16 @@ public class GrowthScreenTests : IDisposable
 		catch (SystemException) { }
 	}
 
+	// Frames of the player loop with the global timers, as MainObject.Update runs them.
+	static void Frames(float seconds)
+	{
+		for (float t = 0f; t < seconds; t += 0.05f)
+		{
+			UnityPlayer.Step(0.05f);
+			TSingletonX<UtilGlobalTimer>.Me.Update();
+		}
+	}
+
 	static void Label(string expected, GameObject root, string path)
 	{
 		Assert.Equal(expected, root.transform.Find(path).GetComponent<UILabel>().text);
@@ -159,5 +169,30 @@ public class GrowthScreenTests : IDisposable
 				UnityPlayer.Step(0.05f);
 			Assert.False(panel.activeSelf);
 		}
+	}
+
+	[Fact]
+	public void GoldFetch_ShortOfGoldTheShopShowsTheWaysOfMyLevel_AndTheFetchLeadsToTheWorldMap()
+	{
+		GameObject fastGot = Load("ItemFastGotPanel");
+		GameObject fetch = Load("GoldFetchPanel");
+		GameObject map = Load("WorldMapPanel");
+		GameObject shop = Open("ShopPanel");
+		Click(shop, "ScrollView/SelectContent/ItemButton_7/BuyButton");
+		Assert.True(fastGot.activeSelf);
+		Label("Gold Text_FetchWay", fastGot, "Title");
+		Label("Gold buys strengthening\nand goods", fastGot, "Desc");
+		// The third way opens at level 40: a player of level 30 sees two.
+		Transform ways = fastGot.transform.Find("ClipPanel/Table");
+		Assert.Equal(2, ways.childCount);
+		Label("Fetch gold in the field", ways.GetChild(0).gameObject, "GetTextDesc");
+		UICamera.Notify(ways.GetChild(0).Find("GotoButton").gameObject, "OnClick", null);
+		Frames(0.5f);
+		Assert.False(fastGot.activeSelf);
+		Assert.True(fetch.activeSelf);
+		Click(fetch, "GoButton");
+		Frames(0.5f);
+		Assert.True(map.activeSelf);
+		Assert.False(fetch.activeSelf);
 	}
 }

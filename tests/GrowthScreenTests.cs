@@ -195,4 +195,55 @@ public class GrowthScreenTests : IDisposable
 		Assert.True(map.activeSelf);
 		Assert.False(fetch.activeSelf);
 	}
+
+	// An item of the server's form holding the given data, at the given cell of the given package.
+	static ItemSerialize Data(uint thisId, uint baseId, PackageSubType package, ushort cell, ItemData data)
+	{
+		data.item_base = ItemServer.Item(thisId, baseId, 1, package, cell).base_data;
+		ItemSerialize wire = new ItemSerialize();
+		data.Serialize(wire);
+		return wire;
+	}
+
+	static void Money(ItemServer server, MoneyKind kind, ulong num)
+	{
+		server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_MONEY_ITEM_CLIENTCMD_S, new RefreshMoneyItemClientCmd { num = num, money_kind = (byte)kind });
+		Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetMoney(kind) == num));
+	}
+
+	[Fact]
+	public void Intensify_SplitsMyPower_FlagsStrengthWhenTheGoldSuffices_AndItsWayOpensTheStrengthenTab()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			// A knife of power 300 in my hand; my power is 1000.
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, Data(51, 2101, PackageSubType.PackageSubType_Equip, 1, new ItemData { Power = 300 }));
+			Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(51) != null));
+			m_Player.SetAddProperty("Power", 1000u);
+			GameObject equip = Load("OperateEquipPanel");
+			GameObject panel = Load("IntensifyPanel");
+			IntensifyPanel.Me.ShowPanel();
+			Label("300", panel, "EquipPower/FForceValLab");
+			Label("700", panel, "CharactorPower/Char_Power");
+			Assert.False(panel.transform.Find("DragonSoulPower/LvBg").gameObject.activeSelf);
+			// Strengthening level 0 costs 500 gold: with none the way is not flagged.
+			Assert.False(panel.transform.Find("IntensifyWay/Way_1/Sprite").gameObject.activeSelf);
+			IntensifyPanel.Me.ClosePanel();
+			Frames(0.5f);
+			Money(server, MoneyKind.MoneyKind_Normal, 500);
+			IntensifyPanel.Me.ShowPanel();
+			Assert.True(panel.transform.Find("IntensifyWay/Way_1/Sprite").gameObject.activeSelf);
+			// Fumo opens at level 25: at level 20 its way leads nowhere.
+			m_Player.SetAddProperty("Level", 20u);
+			Click(panel, "IntensifyWay/Way_4");
+			Assert.False(equip.activeSelf);
+			Assert.True(panel.activeSelf);
+			m_Player.SetAddProperty("Level", 30u);
+			Click(panel, "IntensifyWay/Way_1");
+			Frames(0.5f);
+			Assert.True(equip.transform.Find("SubPanelStrength").gameObject.activeSelf);
+			Assert.Equal(51u, OperateEquipPanel.Me.CurOperaItemThisId);
+			Assert.False(panel.activeSelf);
+		}
+	}
 }

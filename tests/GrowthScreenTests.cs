@@ -246,4 +246,41 @@ public class GrowthScreenTests : IDisposable
 			Assert.False(panel.activeSelf);
 		}
 	}
+
+	[Fact]
+	public void SelectPackage_OffersOnlyBagEquipmentAsJinjieMaterial_AndHandsTheChoiceBack()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			// Knife 51 worn (the one to raise), sword 55 worn too, a potion in the bag.
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(51, 2101, 1, PackageSubType.PackageSubType_Equip, 1));
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(55, 2102, 1, PackageSubType.PackageSubType_Equip, 2));
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(56, 1001, 3, PackageSubType.PackageSubType_Common, 0));
+			Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(56) != null));
+			GameObject select = Load("SelectPackagePanel");
+			GameObject equip = Load("OperateEquipPanel");
+			OperateEquipPanel.Me.StrengthWeaponDirectly(OperateType.OperateType_UpQuality);
+			Frames(0.3f);
+			Transform slot = equip.transform.Find("SubPanelUpQuality/Materials/Material_0");
+			// Nothing in the bag fits: the picker stays shut.
+			UICamera.Notify(slot.Find("SelectMaterialBtn").gameObject, "OnClick", null);
+			Assert.False(select.activeSelf);
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(52, 2101, 1, PackageSubType.PackageSubType_Common, 1));
+			Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(52) != null));
+			UICamera.Notify(slot.Find("SelectMaterialBtn").gameObject, "OnClick", null);
+			Assert.True(select.activeSelf);
+			Transform list = select.transform.Find("PackageBag/PackageBagContent");
+			Assert.Equal(1, list.childCount);
+			Label("0/100", select, "Experience/ExpValue");
+			UICamera.Notify(list.GetChild(0).gameObject, "OnClick", null);
+			Label("40/100", select, "Experience/ExpValue");
+			Click(select, "OperateButton");
+			Frames(0.3f);
+			Assert.False(select.activeSelf);
+			Assert.True(slot.Find("PackageBagGrid").gameObject.activeSelf);
+			Click(equip, "SubPanelUpQuality/UpQualityButton");
+			Message sent = Next(server, ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REQUST_JINJIE_CLIENTCMD_C);
+			Assert.Equal(new uint[] { 51, 1, 52 }, new[] { sent.Reader.ReadUInt32(), sent.Reader.ReadUInt32(), sent.Reader.ReadUInt32() });
+		}
+	}
 }

@@ -283,4 +283,40 @@ public class GrowthScreenTests : IDisposable
 			Assert.Equal(new uint[] { 51, 1, 52 }, new[] { sent.Reader.ReadUInt32(), sent.Reader.ReadUInt32(), sent.Reader.ReadUInt32() });
 		}
 	}
+
+	[Fact]
+	public void Gift_AChestNeedsItsKey_OpeningSendsItsId_AndTheResultShowsWhatItGave()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(60, 4145, 2, PackageSubType.PackageSubType_Common, 0));
+			Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(60) != null));
+			GameObject fastGot = Load("ItemFastGotPanel");
+			GameObject result = Load("GiftResultPanel");
+			GameObject tips = Load("ToolTipPanel");
+			ToolTipPanel.Me.ShowItemTipsPanel(TSingleton<ItemManager>.Me.GetItem(60), NeedTipsSourceType.NeedTipsSourceType_CharacterPackage, ItemToolTipsLayout.Middle);
+			// No bronze key: the ways to get one show and nothing leaves.
+			Click(tips, "ShowTipsRoot/ShowTipsType_Gift/OpUseOneButton");
+			Assert.True(fastGot.activeSelf);
+			Label("Bronze key Text_FetchWay", fastGot, "Title");
+			SentNone(server, ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REQUEST_OPEN_MULTI_GIFT_CLIENTCMD_C);
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(61, 4148, 1, PackageSubType.PackageSubType_Common, 1));
+			Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(61) != null));
+			Frames(0.5f);
+			ToolTipPanel.Me.ShowItemTipsPanel(TSingleton<ItemManager>.Me.GetItem(60), NeedTipsSourceType.NeedTipsSourceType_CharacterPackage, ItemToolTipsLayout.Middle);
+			Click(tips, "ShowTipsRoot/ShowTipsType_Gift/OpUseOneButton");
+			// The box plays for a second of real time before the gift is opened.
+			System.Threading.Thread.Sleep(1100);
+			Frames(0.1f);
+			RequestOpenMultiGiftCmd open = Read<RequestOpenMultiGiftCmd>(Next(server, ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REQUEST_OPEN_MULTI_GIFT_CLIENTCMD_C));
+			Assert.Equal(new uint[] { 60, 1 }, new[] { open.this_id, open.num });
+			OpenGiftResultClientCmd gave = new OpenGiftResultClientCmd { count = 2 };
+			gave.item = new[] { new OpenGiftResultItem { item_base_id = 1001, item_num = 3 }, new OpenGiftResultItem { item_base_id = 1002, item_num = 5 } };
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.OPEN_GIFT_RESULT_CLIENTCMD_S, gave);
+			Transform few = result.transform.Find("GiftFewPanel");
+			Assert.True(server.Pump(() => few.gameObject.activeInHierarchy));
+			Label("5", few.gameObject, "Table/Item_1/Count");
+			Assert.False(result.transform.Find("GiftMulPanel").gameObject.activeSelf);
+		}
+	}
 }

@@ -319,4 +319,39 @@ public class GrowthScreenTests : IDisposable
 			Assert.False(result.transform.Find("GiftMulPanel").gameObject.activeSelf);
 		}
 	}
+
+	[Fact]
+	public void Strength_AsksTodaysCount_ShowsItOverTheVipLimit_AndEatingOrARefillNeedsWhatItCosts()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			Money(server, MoneyKind.MoneyKind_Real, 40);
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(70, 1205, 2, PackageSubType.PackageSubType_Common, 0));
+			Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(70) != null));
+			GameObject panel = Load("AddStrenghPanel");
+			// The currency bar's strength button.
+			AddStrenghPanel.Me.WantToShowPanel();
+			Next(server, ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.GET_LEFT_STONE_BUY_STRENGTH_COUNT_CLIENTCMD_C);
+			Assert.False(panel.activeSelf);
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.RET_LEFT_STONE_BUY_STRENGTH_COUNT_CLIENTCMD_S, new RetLeftBuyStrengthCountClientCmd { count = 1 });
+			Assert.True(server.Pump(() => panel.activeSelf));
+			Label("1/2", panel, "StrengthItem_2/PackageBagGrid/Count");
+			Label("50", panel, "NeedRealMoney");
+			Label("Dried meat", panel, "StrengthItem_0/Name");
+			Label("2", panel, "StrengthItem_0/Count");
+			Assert.Equal("button_03", panel.transform.Find("StrengthItem_1/Button").GetComponent<UISprite>().spriteName);
+			// No beef tendon to eat, 40 stones for a refill of 50: nothing leaves.
+			Click(panel, "StrengthItem_1/Button");
+			Click(panel, "StrengthItem_2/Button");
+			SentNone(server, ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.USE_STONE_BUY_STRENGTH_CLIENTCMD_C);
+			Click(panel, "StrengthItem_0/Button");
+			UseItemClientCmd eat = Read<UseItemClientCmd>(Next(server, ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.USE_ITEM_CLIENTCMD_C));
+			Assert.Equal(new uint[] { 70, 1 }, new[] { eat.thisid, (uint)eat.num });
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_COUNT_ITEM_CLIENTCMD_S, new RefreshCountItemClientCmd { thisid = 70, num = 1 });
+			Assert.True(server.Pump(() => "1" == panel.transform.Find("StrengthItem_0/Count").GetComponent<UILabel>().text));
+			Money(server, MoneyKind.MoneyKind_Real, 50);
+			Click(panel, "StrengthItem_2/Button");
+			Next(server, ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.USE_STONE_BUY_STRENGTH_CLIENTCMD_C);
+		}
+	}
 }

@@ -354,4 +354,36 @@ public class GrowthScreenTests : IDisposable
 			Next(server, ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.USE_STONE_BUY_STRENGTH_CLIENTCMD_C);
 		}
 	}
+
+	[Fact]
+	public void PlayerInfo_AsksForThePlayer_ShowsTheReply_AndInvitesHimAsAFriend()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			GameObject panel = Load("PlayerInfoPanel");
+			// A name clicked in the rank list.
+			PlayerInfoPanel.Me.CheckPlayerInfo(77, CheckInfoFrom.CkeckInfo_FromNormal, null);
+			Message ask = Next(server, ClientCmdFirstNumber.DATA_CLIENTCMD, 18);
+			Assert.Equal(77u, ask.Reader.ReadUInt32());
+			// The server's answer: an offline mage of level 42 in no guild, not my friend.
+			BeWatchPlayerDataClientCmd cmd = new BeWatchPlayerDataClientCmd { online = false };
+			cmd.info = new PlayerInfo { id = 77, role = 2, level = 42, power = 900 };
+			Utf8Util.CopyStringToByteArray("Mira", ref cmd.info.name);
+			cmd.map_player_data.status = new uint[0];
+			cmd.m_dragon_soul_info = new[] { new DragonSoulInfo(), new DragonSoulInfo(), new DragonSoulInfo() };
+			server.Send(ClientCmdFirstNumber.DATA_CLIENTCMD, 19, cmd);
+			Assert.True(server.Pump(() => panel.activeSelf));
+			Label("Mira", panel, "Name");
+			Label("Guild_NoGuild", panel, "Guild");
+			Assert.Equal("head_mage_03", panel.transform.Find("RoleIcon").GetComponent<UISprite>().spriteName);
+			Assert.True(panel.transform.Find("OfflineTips").gameObject.activeSelf);
+			Assert.False(panel.transform.Find("Button/LeftBtn").gameObject.activeSelf);
+			Label("ChatWhisper_AddFriend", panel, "Button/RightBtn/RightLabel");
+			Click(panel, "Button/RightBtn");
+			InviteAddFriendClientCmd invite = new InviteAddFriendClientCmd();
+			Next(server, ClientCmdFirstNumber.FRIEND_CLIENTCMD, 3).ReadClass(invite);
+			Assert.Equal(77u, invite.fid);
+			Assert.Equal("Mira", Utf8Util.String(invite.fname));
+		}
+	}
 }

@@ -386,4 +386,28 @@ public class GrowthScreenTests : IDisposable
 			Assert.Equal("Mira", Utf8Util.String(invite.fname));
 		}
 	}
+
+	[Fact]
+	public void ForgeEffect_TheStrengthenReplyPlaysTheEffect_ThenTheGain()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, Data(51, 2101, PackageSubType.PackageSubType_Equip, 1, new ItemData { Power = 100 }));
+			Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(51) != null));
+			GameObject effect = Load("OperateEquipEffectPanel");
+			Open("OperateEquipPanel");
+			OperateEquipPanel.Me.OperateThisEquip(51);
+			Assert.False(effect.activeSelf);
+			// The server raises the knife to level 1, power 150, and reports success.
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_DATA_ITEM_CLIENTCMD_S,
+				new RefreshDataItemClientCmd { item_thisid = 51, data = Data(51, 2101, PackageSubType.PackageSubType_Equip, 1, new ItemData { Power = 150, StrengLevel = 1 }) });
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REPOND_STRENGTHEN_CLIENTCMD_S, new RepondStrengthenClientCmd { item_thisid = 51, result = true });
+			Assert.True(server.Pump(() => effect.activeSelf));
+			Assert.True(effect.transform.Find("StrengthEffectRoot").gameObject.activeSelf);
+			Assert.False(effect.transform.Find("SucceedTextEffectMiddle").gameObject.activeSelf);
+			Frames(1.1f);
+			Assert.True(effect.transform.Find("SucceedTextEffectMiddle").gameObject.activeSelf);
+			Assert.False(effect.transform.Find("FailedTextEffectMiddle").gameObject.activeSelf);
+		}
+	}
 }

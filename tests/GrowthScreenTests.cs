@@ -410,4 +410,19 @@ public class GrowthScreenTests : IDisposable
 			Assert.False(effect.transform.Find("FailedTextEffectMiddle").gameObject.activeSelf);
 		}
 	}
+
+	[Fact]
+	public void MonthCardOffer_ShowsItsGiftsAndGold_AndPayingAsksForItsOrder()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			GameObject offer = Open("FirstCharge2Panel");
+			Label("3", offer, "Background/Item/Item_0/Count");
+			Label("5", offer, "Background/Item/Item_1/Count");
+			Label("2000", offer, "Background/Item/Item_2/Count");
+			Click(offer, "PayButton");
+			GetChargeOrderNumber order = Read<GetChargeOrderNumber>(Next(server, ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.GET_CHARGE_ORDER_NUMBER_C));
+			Assert.Equal((uint)FirstCharge2.FIRST_CHARGE2_GIFT, order.product_id);
+		}
+	}
 }

@@ -1,0 +1,112 @@
+using System;
+using System.IO;
+using Network;
+using UnityEngine;
+using Xunit;
+
+// The dragon soul screens that open beside the soul list: exchange, fetch, inherit, recycle, the
+// compare before equipping, the stone tips and the dragon skill operation. The running game's panel
+// manager makes the panels from their layouts, the requests leave for a loopback game server
+// (ItemServer) and its replies come back through the client's dispatch.
+[Collection("UnityPlayer")]
+public class DragonScreenTests : IDisposable
+{
+	readonly GameObject m_UICamera;
+
+	public DragonScreenTests()
+	{
+		UnityPlayer.Reset();
+		TSingletonX<UtilGlobalEvent>.CreateSingleton();
+		if (NetworkManager.Me == null)
+			NetworkManager.Create();
+		TSingleton<ItemManager>.Me.ClearAllItem();
+		string cwd = Directory.GetCurrentDirectory();
+		Directory.SetCurrentDirectory(Application.streamingAssetsPath);
+		try { RCD.LoadAllTextFile(); }
+		finally { Directory.SetCurrentDirectory(cwd); }
+		GameObject root = new GameObject("UIRootPanel");
+		root.AddComponent<BackgroundWorker>();
+		m_UICamera = new GameObject("UICameraRoot");
+		m_UICamera.transform.parent = root.transform;
+		PanelManager panels = root.AddComponent<PanelManager>();
+		panels.AddLoginPanels();
+		panels.AddRunningPanels();
+
+		EntityManager.Me.RemoveEntity(1);
+		GameObject player = new GameObject("MainPlayer");
+		player.AddComponent<EntityPropertyContainer>();
+		EntityBaseComponent entity = player.AddComponent<EntityBaseComponent>();
+		player.AddComponent<MainPlayerBaseComponent>();
+		EntityUtil.PreInitEntity(player);
+		entity.set_entityid(1);
+		entity.SetAddProperty("Level", 30u);
+		entity.SetAddProperty("Role", Role.Role_Warrior);
+		EntityManager.Me.SetMainPlayer(1);
+	}
+
+	public void Dispose()
+	{
+		EntityManager.Me.RemoveEntity(1);
+		UnityPlayer.Reset();
+	}
+
+	// The layout the panel manager would load, handed to the panel, which is then shown.
+	GameObject Open(string panel)
+	{
+		AssetBundle bundle = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "ui/layout_" + panel + ".unity3d"));
+		GameObject go = (GameObject)UnityEngine.Object.Instantiate(bundle.mainAsset);
+		go.transform.parent = m_UICamera.transform;
+		PanelManager.GetPanel(panel).gameObject = go;
+		PanelManager.GetPanel(panel).ShowPanel();
+		UnityPlayer.Step(0.05f);
+		return go;
+	}
+
+	static T Read<T>(Message msg) where T : new()
+	{
+		T cmd = new T();
+		msg.ReadStruct(ref cmd);
+		return cmd;
+	}
+
+	static void Click(GameObject panel, string path)
+	{
+		UICamera.Notify(panel.transform.Find(path).gameObject, "OnClick", null);
+	}
+
+	static void Label(string text, GameObject panel, string path)
+	{
+		Assert.Equal(text, panel.transform.Find(path).GetComponent<UILabel>().text);
+	}
+
+	static void Give(ItemServer server, uint thisId, uint baseId, uint num)
+	{
+		server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(thisId, baseId, num, PackageSubType.PackageSubType_Common, 0));
+		Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(thisId) != null));
+	}
+
+	[Fact]
+	public void Exchange_NeedsTheChipsOfItsRow_AndSendsTheChipAndItsBall()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			Give(server, 71, 4301, 5);
+			GameObject panel = Open("DragonSoulExchangePanel");
+			GameObject row = panel.transform.Find("ChipClipPanel/Group_1_Table").GetChild(0).gameObject;
+			Label("30", row, "StarNum");
+			Label("5/10", row, "Count");
+			Assert.False(row.transform.Find("ExchangeButton").gameObject.activeSelf);
+			// Five of ten chips: the click sends nothing.
+			Click(row, "ExchangeButton");
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_COUNT_ITEM_CLIENTCMD_S, new RefreshCountItemClientCmd { thisid = 71, num = 10 });
+			Assert.True(server.Pump(() => "10/10" == row.transform.Find("Count").GetComponent<UILabel>().text));
+			Assert.True(row.transform.Find("ExchangeButton").gameObject.activeSelf);
+			Click(row, "ExchangeButton");
+			Message sent = server.Read();
+			Assert.Equal(dragon_soul_command.USE_DRAGON_SOUL_CHIP_CLIENTCMD_C, sent.m_second);
+			UseDragonSoulGiftClientCmd use = Read<UseDragonSoulGiftClientCmd>(sent);
+			Assert.Equal(new uint[] { 1, 5301 }, new[] { use.id, use.dragon_ball_id });
+		}
+	}
+}

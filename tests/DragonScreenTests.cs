@@ -109,4 +109,20 @@ public class DragonScreenTests : IDisposable
 			Assert.Equal(new uint[] { 1, 5301 }, new[] { use.id, use.dragon_ball_id });
 		}
 	}
+
+	[Fact]
+	public void Fetch_PickingASoulOfTheFirstBattle_AsksForIt_AndCloses()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			GameObject panel = Open("DragonSoulFetchPanel");
+			Assert.Equal("DragonSoul_Icon2_1", panel.transform.Find("DragonSoulTexture_2000/DragonSoulIcon_2000").GetComponent<UISprite>().spriteName);
+			Click(panel, "DragonSoulTexture_2000");
+			Message sent = server.Read();
+			Assert.Equal(dragon_soul_command.REQUEST_DRAGON_SOUL_GIFT_CLIENTCMD_C, sent.m_second);
+			Assert.Equal((ushort)2000, Read<RequestDragonSoulGiftClientCmd>(sent).base_id);
+			UnityPlayer.Step(1f);
+			Assert.False(DragonSoulFetchPanel.Me.logicVisible);
+		}
+	}
 }

@@ -125,4 +125,77 @@ public class DragonScreenTests : IDisposable
 			Assert.False(DragonSoulFetchPanel.Me.logicVisible);
 		}
 	}
+
+	// The layout handed to the panel, which is not shown yet.
+	void Load(string panel)
+	{
+		AssetBundle bundle = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "ui/layout_" + panel + ".unity3d"));
+		GameObject go = (GameObject)UnityEngine.Object.Instantiate(bundle.mainAsset);
+		go.transform.parent = m_UICamera.transform;
+		PanelManager.GetPanel(panel).gameObject = go;
+	}
+
+	// Azure souls of level 5 and quality 2 (two stone slots open); the first is 9.
+	static DragonSoulInfo Soul(ushort thisId)
+	{
+		return new DragonSoulInfo { this_id = thisId, base_id = 301, level = 5, quality = 2, attack = 70, hp = 600, attack_bean_num = 3 };
+	}
+
+	static void SoulInfo(ItemServer server, DragonSoulInfoType type, params DragonSoulInfo[] souls)
+	{
+		RetDragonSoulInfoClientCmd all = new RetDragonSoulInfoClientCmd { flag = (uint)type, num = (uint)souls.Length, info = souls };
+		bool told = false;
+		UtilEventHandler handler = arg => told = true;
+		UtilGlobalEvent._RegisterEvent(GlobalEvent.DragonSoulInfoChanged, handler);
+		server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.RET_INFO_DRAGON_SOUL_CLIENTCMD_S, all);
+		Assert.True(server.Pump(() => told));
+		UtilGlobalEvent._UnregisterEvent(GlobalEvent.DragonSoulInfoChanged, handler);
+	}
+
+	// A crit stone of level 1 with 30 exp, in the given package.
+	static void Stone(ItemServer server, uint thisId, PackageSubType package)
+	{
+		ItemData data = new ItemData { Level = 1, Exp = 30 };
+		data.item_base = ItemServer.Item(thisId, 6001, 1, package, 0).base_data;
+		ItemSerialize wire = new ItemSerialize();
+		data.Serialize(wire);
+		server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, wire);
+		Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(thisId) != null));
+	}
+
+	[Fact]
+	public void Stone_OfAKindTheSoulHolds_IsRefused_TheSetOneComesOff_AndTheFreeSlotTakesTheNew()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			Stone(server, 81, PackageSubType.PackageSubType_DragonSoulStone);
+			Stone(server, 82, PackageSubType.PackageSubType_DragonSoulStoneEquip);
+			DragonSoulInfo soul = Soul(9);
+			soul.m_equip_dragon_stone_this_id[0] = 82;
+			SoulInfo(server, DragonSoulInfoType.GetDragonSoulInfoType_All, soul);
+			Load("DragonStoneToolTipPanel");
+			Open("ItemCursorPanel");
+			GameObject list = Open("DragonSoulListPanel");
+			Click(list, "ListPanelRoot/DragonSoulListClipPanel/TableParent/DragonSoulGrid_0");
+			Click(list, "CurrDragonSoulRoot/DragonStoneGroup/Slot_1");
+			Click(list, "CurrDragonSoulRoot/DragonLianHunRoot/DragonStonePackage/Grid_0");
+			GameObject tips = DragonStoneToolTipPanel.Me.gameObject;
+			Label("30/100", tips, "ShowTipsRoot/DragonStoneSelect/TelantExp");
+			Label("Lv 1", tips, "ShowTipsRoot/DragonStoneSelect/Icon/Property");
+			// A crit stone is set already: this one is refused.
+			Click(tips, "ShowTipsRoot/DragonStoneSelect/OperatorButton");
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			Click(list, "CurrDragonSoulRoot/DragonStoneGroup/Slot_0");
+			Click(tips, "ShowTipsRoot/DragonStoneSelect/OperatorButton");
+			Message sent = server.Read();
+			Assert.Equal(dragon_soul_command.DRAGON_STONE_UNEQUIP_CLIENTCMD_S, sent.m_second);
+			DragonStoneUnequipClientCmd off = Read<DragonStoneUnequipClientCmd>(sent);
+			Assert.Equal(new uint[] { 9, 82, 0 }, new[] { (uint)off.dragon_soul_id, off.stone_this_id, (uint)off.SlotIndex });
+			SoulInfo(server, DragonSoulInfoType.GetDragonSoulInfoType_All, Soul(9));
+			Click(list, "CurrDragonSoulRoot/DragonLianHunRoot/DragonStonePackage/Grid_0");
+			Click(tips, "ShowTipsRoot/DragonStoneSelect/OperatorButton");
+			DragonStoneEquipClientCmd on = Read<DragonStoneEquipClientCmd>(server.Read());
+			Assert.Equal(new uint[] { 9, 81, 0 }, new[] { (uint)on.dragon_soul_id, on.stone_this_id, (uint)on.SlotIndex });
+		}
+	}
 }

@@ -105,8 +105,8 @@ public class DragonSoulSubPanel_DragonProperty : SubPanelBase
 		(CoreUtility.findGameObjectComponentX<UISlider>(base.gameObject, "DragonSoulQuality.Progress") as UIProgressBar).value = (float)soul.cur_quality_exp / (float)soul.need_stone;
 		// Each click spends one crystal. The label shows that one against the count held.
 		CoreUtility.findGameObjectComponentX<UILabel>(base.gameObject, "DragonSoulQuality.LastCostCrystalNum").text = "1/" + TSingleton<ItemManager>.Me.GetItemCount((uint)soul.Entry.AddGradeStoneId, PackageSubType.PackageSubType_Common).ToString();
-		CoreUtility.findGameObjectComponentX<UILabel>(base.gameObject, "LevelValGroup.DragonSoulExp").text = soul.cur_exp.ToString() + "/" + soul.need_exp.ToString();
-		(CoreUtility.findGameObjectComponentX<UISlider>(base.gameObject, "LevelValGroup.Progress") as UIProgressBar).value = (float)soul.cur_exp / (float)soul.need_exp;
+		CoreUtility.findGameObjectComponentX<UILabel>(base.gameObject, "PropertyBG.LevelValGroup.DragonSoulExp").text = soul.cur_exp.ToString() + "/" + soul.need_exp.ToString();
+		(CoreUtility.findGameObjectComponentX<UISlider>(base.gameObject, "PropertyBG.LevelValGroup.Progress") as UIProgressBar).value = (float)soul.cur_exp / (float)soul.need_exp;
 	}
 
 	private void SetProgressGroup(DragonSoulData soul)

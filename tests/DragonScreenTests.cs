@@ -198,4 +198,57 @@ public class DragonScreenTests : IDisposable
 			Assert.Equal(new uint[] { 9, 81, 0 }, new[] { (uint)on.dragon_soul_id, on.stone_this_id, (uint)on.SlotIndex });
 		}
 	}
+
+	[Fact]
+	public void Recycle_NeedsSomethingChosen_SacrificesTheSoulsPicked_AndTheReplyEmptiesTheChoice()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			DragonSoulInfo higher = Soul(10);
+			higher.level = 6;
+			SoulInfo(server, DragonSoulInfoType.GetDragonSoulInfoType_All, Soul(9), higher);
+			GameObject panel = Open("DragonSoulRecyclePanel");
+			Assert.Equal(dragon_soul_command.GET_DRAGON_FRAGMENT_SHOP_INFO_CLIENTCMD_C, server.Read().m_second);
+			// Nothing chosen: nothing leaves.
+			Click(panel, "ChooseMaterial/SacrificeButton");
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			Click(panel, "ChooseMaterial/SoulAddSpr");
+			GameObject picker = panel.transform.Find("SoulRecycleSubPanel_DragonSoul").gameObject;
+			// The picker lists the lower level first.
+			Click(picker, "Panel/Content/DragonSoul_1");
+			Click(picker, "ChooseEndButton");
+			Label("X1", panel, "ChooseMaterial/SoulNum");
+			// A soul of three stars gives five gold tokens.
+			Label("5", panel, "ChooseMaterial/GetNum");
+			Click(panel, "ChooseMaterial/SacrificeButton");
+			Message sent = server.Read();
+			Assert.Equal(dragon_soul_command.SACRIFICE_DRAGON_THINGS_CLIENTCMD_C, sent.m_second);
+			Assert.Equal(new uint[] { 1, 1, 10 }, new[] { sent.Reader.ReadUInt32(), sent.Reader.ReadUInt32(), sent.Reader.ReadUInt32() });
+			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.RET_SACRIFICE_DRAGON_THINGS_CLIENTCMD_S, new RetSacrificeDragonThings { total_stone_num = 5, stone_num = 5 });
+			Assert.True(server.Pump(() => "X0" == panel.transform.Find("ChooseMaterial/SoulNum").GetComponent<UILabel>().text));
+		}
+	}
+
+	[Fact]
+	public void FragmentShop_ShowsTheServersGoods_AndBuysOnlyOneNotSold()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			GameObject panel = Open("DragonSoulRecyclePanel");
+			server.Read();
+			RetDragonFragmentShopInfo shop = new RetDragonFragmentShopInfo { item_id = new uint[] { 1, 2, 1, 1, 1, 1 }, flag = 1, free_fresh_times = 2, total_fresh_times = 3, next_fresh_seconds = 600 };
+			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.RET_DRAGON_FRAGMENT_SHOP_INFO_CLIENTCMD_S, shop);
+			Assert.True(server.Pump(() => "8" == panel.transform.Find("Exchange/ExchangeItem_1/CostNum").GetComponent<UILabel>().text));
+			Assert.EndsWith("Azure ball", panel.transform.Find("Exchange/ExchangeItem_1/Name").GetComponent<UILabel>().text);
+			Label("2/3", panel, "Exchange/LastTimes");
+			// The first good is sold: its click sends nothing.
+			Assert.True(panel.transform.Find("Exchange/ExchangeItem_0/IsSold").gameObject.activeSelf);
+			Click(panel, "Exchange/ExchangeItem_0/PackageBagGrid");
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			Click(panel, "Exchange/ExchangeItem_1/PackageBagGrid");
+			Message sent = server.Read();
+			Assert.Equal(dragon_soul_command.BUY_DRAGON_FRAGMENT_CLIENTCMD_C, sent.m_second);
+			Assert.Equal(2u, sent.Reader.ReadUInt32());
+		}
+	}
 }

@@ -251,4 +251,42 @@ public class DragonScreenTests : IDisposable
 			Assert.Equal(2u, sent.Reader.ReadUInt32());
 		}
 	}
+
+	[Fact]
+	public void Inherit_NeedsItsLevelAndBothSouls_SendsBaseToHeir_AndTheReplyRedrawsTheHeir()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			DragonSoulInfo starred = Soul(10);
+			starred.attack_bean_num = 4;
+			SoulInfo(server, DragonSoulInfoType.GetDragonSoulInfoType_All, Soul(9), starred);
+			// Inheriting opens at level 25.
+			EntityManager.Me.GetPlayerComponent<EntityBaseComponent>().SetAddProperty("Level", 20u);
+			DragonSoulInheritPanel.Me.ShowPanel();
+			Assert.False(DragonSoulInheritPanel.Me.logicVisible);
+			EntityManager.Me.GetPlayerComponent<EntityBaseComponent>().SetAddProperty("Level", 30u);
+			GameObject panel = Open("DragonSoulInheritPanel");
+			Click(panel, "SubPanelInherit/InheritButton");
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			// The picker lists the most stars first.
+			Click(panel, "SubPanelInherit/BaseDragonSoulRoot/SelectButton");
+			Click(panel, "SelectSubPanel/ClipPanel/TableContent/DragonSoulGrid_0");
+			Assert.EndsWith("4", panel.transform.Find("SubPanelInherit/BaseDragonSoulRoot/DragonSoulData/StarCount").GetComponent<UILabel>().text);
+			Click(panel, "SubPanelInherit/InheritDragonSoulRoot/SelectButton");
+			Assert.Equal(1, panel.transform.Find("SelectSubPanel/ClipPanel/TableContent").childCount);
+			Click(panel, "SelectSubPanel/ClipPanel/TableContent/DragonSoulGrid_0");
+			Label("Lv5", panel, "SubPanelInherit/InheritDragonSoulRoot/DragonSoulData/Level");
+			Click(panel, "SubPanelInherit/InheritButton");
+			Message sent = server.Read();
+			Assert.Equal(dragon_soul_command.DRAGON_SOUL_INHERIT_CLIENTCMD_S, sent.m_second);
+			DragonSoulInheritClientCmd cmd = Read<DragonSoulInheritClientCmd>(sent);
+			Assert.Equal(new[] { 10, 9 }, new int[] { cmd.src_id, cmd.dest_id });
+			DragonSoulInfo heir = Soul(9);
+			heir.level = 6;
+			// The server's reply names the base soul, which is gone, then the heir.
+			SoulInfo(server, DragonSoulInfoType.GetDragonSoulInfoType_DragonSoulInherit, starred, heir);
+			Label("Lv6", panel, "SubPanelInherit/InheritDragonSoulRoot/DragonSoulData/Level");
+			Assert.True(panel.transform.Find("SubPanelInherit/BaseDragonSoulRoot/SelectButton").gameObject.activeSelf);
+		}
+	}
 }

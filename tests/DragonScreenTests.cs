@@ -289,4 +289,43 @@ public class DragonScreenTests : IDisposable
 			Assert.True(panel.transform.Find("SubPanelInherit/BaseDragonSoulRoot/SelectButton").gameObject.activeSelf);
 		}
 	}
+
+	[Fact]
+	public void SkillBook_FromItsTips_FeedsTheBooksPickedToReachItsExp_AndTheReplyShowsTheNewBook()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			DragonSoulInfo grown = Soul(9);
+			grown.level = 10;
+			SoulInfo(server, DragonSoulInfoType.GetDragonSoulInfoType_All, grown);
+			Give(server, 91, 7001, 1);
+			Give(server, 92, 7001, 1);
+			Give(server, 93, 7001, 1);
+			GameObject tips = Open("ToolTipPanel");
+			Load("OperateDragonSkillPanel");
+			GameObject panel = OperateDragonSkillPanel.Me.gameObject;
+			ToolTipPanel.Me.ShowItemTipsPanel(TSingleton<ItemManager>.Me.GetItem(91), NeedTipsSourceType.NeedTipsSourceType_CharacterPackage);
+			// A soul of level 10 may learn from a book.
+			Click(tips, "ShowTipsRoot/ShowTipsType_CommonItem/DragonSkillLinWuButton");
+			Label("Lv1Combo strike", panel, "SkillInfo/SkillNameDesLab");
+			Label("Lv2Combo strike", panel, "SkillInfo/NextSkillNameDesLab");
+			Label("500", panel, "CostMoney");
+			// No book chosen: nothing leaves.
+			Click(panel, "SureButton");
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+			// Two books of 50 give the 100 exp of the next level.
+			Click(panel, "AutoSelectButton");
+			Label("100%", panel, "Percent");
+			Click(panel, "SureButton");
+			Message sent = server.Read();
+			Assert.Equal(dragon_soul_command.DRAGON_BOOK_EAT_BOOK_CLIENTCMD_C, sent.m_second);
+			Assert.Equal(new uint[] { 91, 2, 92, 93 }, new[] { sent.Reader.ReadUInt32(), sent.Reader.ReadUInt32(), sent.Reader.ReadUInt32(), sent.Reader.ReadUInt32() });
+			foreach (uint eaten in new uint[] { 91, 92, 93 })
+				server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REMOVE_DATA_ITEM_CLIENTCMD_CS, new RemoveDataItemClientCmd { thisid = eaten });
+			Give(server, 94, 7002, 1);
+			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.RET_DRAGON_BOOK_EAT_BOOK_CLIENTCMD_S, new RetDragonBookEatBook { book_this_id = 91, new_book_this_id = 94 });
+			Assert.True(server.Pump(() => "Lv2Combo strike" == panel.transform.Find("SkillInfo/SkillNameDesLab").GetComponent<UILabel>().text));
+			Label("800", panel, "CostMoney");
+		}
+	}
 }

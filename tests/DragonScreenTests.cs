@@ -143,7 +143,11 @@ public class DragonScreenTests : IDisposable
 
 	static void SoulInfo(ItemServer server, DragonSoulInfoType type, params DragonSoulInfo[] souls)
 	{
-		RetDragonSoulInfoClientCmd all = new RetDragonSoulInfoClientCmd { flag = (uint)type, num = (uint)souls.Length, info = souls };
+		Tell(server, new RetDragonSoulInfoClientCmd { flag = (uint)type, num = (uint)souls.Length, info = souls });
+	}
+
+	static void Tell(ItemServer server, RetDragonSoulInfoClientCmd all)
+	{
 		bool told = false;
 		UtilEventHandler handler = arg => told = true;
 		UtilGlobalEvent._RegisterEvent(GlobalEvent.DragonSoulInfoChanged, handler);
@@ -326,6 +330,39 @@ public class DragonScreenTests : IDisposable
 			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.RET_DRAGON_BOOK_EAT_BOOK_CLIENTCMD_S, new RetDragonBookEatBook { book_this_id = 91, new_book_this_id = 94 });
 			Assert.True(server.Pump(() => "Lv2Combo strike" == panel.transform.Find("SkillInfo/SkillNameDesLab").GetComponent<UILabel>().text));
 			Label("800", panel, "CostMoney");
+		}
+	}
+
+	// The compare handler of the panel: no code of the game calls it, so the test does.
+	static void Compare(ushort soulId, byte slot)
+	{
+		typeof(EquipDragonsoulPanel).GetMethod("OnCompareDragonsoulItemClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(EquipDragonsoulPanel.Me, new object[] { soulId, slot });
+	}
+
+	[Fact]
+	public void EquipCompare_ShowsTheWornSoulBesideTheNew_OrNoneForAnEmptySlot_AndEquipsIntoTheSlot()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			DragonSoulInfo other = Soul(10);
+			other.level = 7;
+			RetDragonSoulInfoClientCmd all = new RetDragonSoulInfoClientCmd { flag = (uint)DragonSoulInfoType.GetDragonSoulInfoType_All, cur_dragon_sourl_1 = 9, num = 2, info = new[] { Soul(9), other } };
+			Tell(server, all);
+			Load("EquipDragonsoulPanel");
+			GameObject panel = EquipDragonsoulPanel.Me.gameObject;
+			Compare(10, 1);
+			Label("7", panel, "CompareTable/DragonSoul_0/DragonSoulLevel");
+			Assert.False(panel.transform.Find("CompareTable/DragonSoul_1").gameObject.activeSelf);
+			Assert.False(panel.transform.Find("Mark").gameObject.activeSelf);
+			Compare(10, 0);
+			Assert.True(panel.transform.Find("CompareTable/DragonSoul_1").gameObject.activeSelf);
+			Label("5", panel, "CompareTable/DragonSoul_1/DragonSoulLevel");
+			Assert.True(panel.transform.Find("Mark").gameObject.activeSelf);
+			Click(panel, "EquipButton");
+			Message sent = server.Read();
+			Assert.Equal(dragon_soul_command.EQUIP_DRAGON_SOUL_CLIENTCMD_S, sent.m_second);
+			EquipDragonSoulInfoClientCmd equip = Read<EquipDragonSoulInfoClientCmd>(sent);
+			Assert.Equal(new[] { 0, 10 }, new int[] { equip.index, equip.id });
 		}
 	}
 }

@@ -365,4 +365,74 @@ public class DragonScreenTests : IDisposable
 			Assert.Equal(new[] { 0, 10 }, new int[] { equip.index, equip.id });
 		}
 	}
+
+	// Soul 9 as given, shown on the soul list's page of the soul.
+	GameObject SoulPage(ItemServer server, DragonSoulInfo soul)
+	{
+		SoulInfo(server, DragonSoulInfoType.GetDragonSoulInfoType_All, soul);
+		Open("ItemCursorPanel");
+		GameObject list = Open("DragonSoulListPanel");
+		Click(list, "ListPanelRoot/DragonSoulListClipPanel/TableParent/DragonSoulGrid_0");
+		return list.transform.Find("CurrDragonSoulRoot").gameObject;
+	}
+
+	[Fact]
+	public void SoulSkill_AnOpenSlotLearnsABookOfItsKind_AndTheReplyShowsTheSkill()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			DragonSoulInfo soul = Soul(9);
+			soul.level = 10;
+			GameObject page = SoulPage(server, soul);
+			// No combo book held: the slot offers none.
+			Click(page, "DragonBaseInfoRoot/SkillGroup/BirthSkill");
+			Assert.False(page.transform.Find("DragonSoulSkill/SelectSkillPanel").gameObject.activeInHierarchy);
+			Give(server, 91, 7001, 1);
+			Click(page, "DragonBaseInfoRoot/SkillGroup/BirthSkill");
+			Transform books = page.transform.Find("DragonSoulSkill/SelectSkillPanel/Panel/PackageBagContent");
+			Assert.Equal(1, books.childCount);
+			UICamera.Notify(books.GetChild(0).gameObject, "OnClick", null);
+			Label("Lv1Combo strike", page, "DragonSoulSkill/PackageSkillClickInfo/SkillNameDesLab");
+			Click(page, "DragonSoulSkill/PackageSkillClickInfo/EquipButton");
+			Message sent = server.Read();
+			Assert.Equal(dragon_soul_command.EQUIP_DRAGON_SKILL_BOOK_CLIENTCMD_C, sent.m_second);
+			EquipDragonSkillBook learn = Read<EquipDragonSkillBook>(sent);
+			Assert.Equal(new uint[] { 9, 1, 91 }, new[] { learn.dragon_soul_this_id, learn.skill_type, learn.book_this_id });
+			soul.translate_skill = new SkillKey { id = 1, level = 1 };
+			SoulInfo(server, DragonSoulInfoType.GetDragonSoulInfoType_UpdateSkill, soul);
+			Assert.Equal("dskill_1", page.transform.Find("DragonBaseInfoRoot/SkillGroup/BirthSkill/DsSkillIcon").GetComponent<UISprite>().spriteName);
+		}
+	}
+
+	[Fact]
+	public void SoulSkill_FeedingItTheBooksPicked_SendsThemForTheSoulsSlot_AndTheReplyShowsTheNextLevel()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			DragonSoulInfo soul = Soul(9);
+			soul.level = 10;
+			soul.translate_skill = new SkillKey { id = 1, level = 1 };
+			Give(server, 92, 7001, 1);
+			Load("OperateDragonSkillPanel");
+			GameObject page = SoulPage(server, soul);
+			Click(page, "DragonBaseInfoRoot/SkillGroup/BirthSkill");
+			Label("Lv1Combo strike", page, "DragonSoulSkill/EquipSkillClickInfo/SkillNameDesLab");
+			Click(page, "DragonSoulSkill/EquipSkillClickInfo/OperaButton");
+			GameObject panel = OperateDragonSkillPanel.Me.gameObject;
+			Label("Lv1Combo strike", panel, "SkillInfo/SkillNameDesLab");
+			// The first material grid opens the picker of books.
+			Click(panel, "SelectItmes/PackageBagGrid_0");
+			UICamera.Notify(panel.transform.Find("SelectSkillPanel/Panel/PackageBagContent").GetChild(0).gameObject, "OnClick", null);
+			Click(panel, "SelectSkillPanel/CloseButton");
+			Label("50%", panel, "Percent");
+			Click(panel, "SureButton");
+			Message sent = server.Read();
+			Assert.Equal(dragon_soul_command.DRAGON_BOOK_ON_DRAGON_EAT_BOOK_CLIENTCMD_C, sent.m_second);
+			Assert.Equal(new uint[] { 9, 1, 1, 92 }, new uint[] { sent.Reader.ReadUInt16(), sent.Reader.ReadUInt32(), sent.Reader.ReadUInt32(), sent.Reader.ReadUInt32() });
+			soul.translate_skill = new SkillKey { id = 1, level = 2 };
+			SoulInfo(server, DragonSoulInfoType.GetDragonSoulInfoType_UpdateSkill, soul);
+			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.RET_DRAGON_BOOK_ON_DRAGON_EAT_BOOK_CLIENTCMD_C, new RetDragonBookOnDragonEatBook { dragon_soul_this_id = 9, new_dragon_skill_book_this_id = 1 });
+			Assert.True(server.Pump(() => "Lv2Combo strike" == panel.transform.Find("SkillInfo/SkillNameDesLab").GetComponent<UILabel>().text));
+		}
+	}
 }

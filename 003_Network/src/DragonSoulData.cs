@@ -42,11 +42,18 @@ public class DragonSoulData
     public long TotalHp { get { return life + (long)life_add; } }
 
     /// <summary>
-    /// The skills cast for the soul's three skill slots: the dragon skill key itself.
+    /// The skills cast for the soul's three skill slots: the skill of the soul's group in the dragon
+    /// skill's row, at the dragon skill's level (none without a row).
     /// </summary>
-    public HashKey RealTranslateSkill { get { return translate_skill; } }
-    public HashKey RealEndTranslateSkill { get { return end_translate_skill; } }
-    public HashKey RealBigSkill { get { return big_skill; } }
+    public HashKey RealTranslateSkill { get { return Real(translate_skill); } }
+    public HashKey RealEndTranslateSkill { get { return Real(end_translate_skill); } }
+    public HashKey RealBigSkill { get { return Real(big_skill); } }
+
+    HashKey Real(SkillKey key)
+    {
+        DragonSkill skill = RCD.DragonSkill(key.id, key.level);
+        return null == skill || null == Entry ? new HashKey() : new HashKey(skill[Entry.Group], key.level);
+    }
 
     public bool HavePassiveBigSkill { get { return 0 != big_skill.id; } }
 

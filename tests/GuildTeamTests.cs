@@ -36,9 +36,10 @@ public class GuildTeamTests
 		return Message.MakeMessageID((byte)first, second);
 	}
 
+	// Steps frames, running the game's timers as MainObject does, until done() or 20 seconds.
 	static bool Until(Func<bool> done)
 	{
-		return SocialScreen.Until(done);
+		return SocialScreen.Until(() => { if (TSingletonX<UtilGlobalTimer>.Me != null) TSingletonX<UtilGlobalTimer>.Me.Update(); return done(); });
 	}
 
 	static string Text(PanelBase panel, string path)
@@ -60,6 +61,52 @@ public class GuildTeamTests
 		Utf8Util.CopyStringToByteArray("Lions", ref guild.name);
 		TSingleton<GuildManager>.Me.SetMyGuildInfo(GuildInfoFlag.GuildInfoFlag_Update, guild);
 		TSingleton<GuildManager>.Me.AddGuildPlayerInfo(new GuildPlayerInfo { pid = 5, job = 1 });
+	}
+
+	// Panels of earlier tests' screens still listen on the game-wide events; the program builds its
+	// panels once, so only the current screen's panels are kept listening to ev.
+	static void OnlyCurrentPanelsListen(GlobalEvent ev)
+	{
+		IDictionary events = (IDictionary)typeof(UtilGlobalEvent).GetField("m_Events", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(UtilGlobalEvent.Me);
+		foreach (Delegate d in ((Delegate)events[(int)ev]).GetInvocationList())
+		{
+			PanelBase panel = d.Target as PanelBase;
+			if (panel != null && PanelManager.GetPanel(panel.GetType().Name) != panel)
+				UtilGlobalEvent.Me.UnregisterEvent(ev, (UtilEventHandler)d);
+		}
+	}
+
+	// The instances, their inspire buffs and the VIP rows.
+	static void InstanceTables()
+	{
+		List<InstanceEntry> instances = new List<InstanceEntry>();
+		Rows(instances, "InstanceEntry");
+		foreach (InstanceEntry row in instances)
+			RCD.m_InstanceEntry[row.Id] = row;
+		List<SkillStatusEntry> buffs = new List<SkillStatusEntry>();
+		Rows(buffs, "SkillStatusEntry");
+		foreach (SkillStatusEntry row in buffs)
+			RCD.m_SkillStatusEntry[UnionTools.merge(row.id, row.Level)] = row;
+		List<VIP> vips = new List<VIP>();
+		Rows(vips, "VIP");
+		foreach (VIP row in vips)
+			RCD.m_Vip[row.Id] = row;
+	}
+
+	static void EnterInstance(uint id, byte type, byte step)
+	{
+		TSingletonX<UtilGlobalTimer>.CreateSingleton();
+		InstanceTables();
+		OnlyCurrentPanelsListen(GlobalEvent.OnSyncInstanceStatus);
+		SyncInstanceStatusClientCmd status = new SyncInstanceStatusClientCmd { fb_id = id, leave_time = 600000, fb_type = type, fb_step = step };
+		SocialPeer.Reply(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_INSTANCE_STATUS_CLIENT_S, status);
+	}
+
+	static byte[] Name(string name)
+	{
+		byte[] bytes = new byte[type_define.MAX_NAMESIZE];
+		Utf8Util.CopyStringToByteArray(name, ref bytes);
+		return bytes;
 	}
 
 	static GUILDPVP_BID_INFO Bids(uint castle, uint max, params object[] guilds)
@@ -174,6 +221,262 @@ public class GuildTeamTests
 			// Nothing left for the bid: the next request is the next castle's bids.
 			SocialScreen.Click(battle, "GuildBattleSubPanel_Map/House/House_1");
 			Assert.Equal(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_SYNC_CASTLE_BID_INFO_C), screen.Sent().GetMessageID());
+		}
+	}
+
+	[Fact]
+	public void GuildBattleInstance_TheInspiresShow_OneIsBoughtWithGuildMoney_TheWonCastleGoesBackToTown()
+	{
+		using (SocialScreen screen = new SocialScreen("GuildBattleInstancePanel", 30))
+		{
+			RCD.m_UILayoutLoadConfig["GuildBattleResultPanel"] = new UILayoutLoadConfig { id = "GuildBattleResultPanel" };
+			MyGuild(500);
+			EnterInstance(3001, 10, 0); // SceneType_GuildPVP
+			PanelBase siege = GuildBattleInstancePanel.Me;
+			Assert.True(Until(() => siege.visible));
+			// The guild's info and the inspires bought so far are asked for.
+			screen.Sent(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_INFO_CLIENTCMD_C));
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_SYNC_INSTANCE_BUFF_LAYOUT_C));
+			Message layout = new Message(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REPOND_SYNC_INSTANCE_BUFF_LAYOUT_S);
+			layout.Writer.Write(1u);
+			layout.WriteClass(new InstBuff { idx = 0, num = 2 });
+			SocialPeer.Reply(layout);
+			Assert.Equal("2", Text(siege, "AttackNum"));
+			Assert.Equal("0", Text(siege, "HpNum"));
+
+			SocialScreen.Click(siege, "InspireButton");
+			SocialScreen.Click(siege, "BuffSelectPanel/Background/HpSelectGrid");
+			SelectInstBuffAddClientCmd inspire = new SelectInstBuffAddClientCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SELECT_INST_BUFF_ADD_CLIENT_C)).ReadStruct(ref inspire);
+			Assert.Equal(1, inspire.select_idx);
+			Assert.False(SocialScreen.UI(siege, "BuffSelectPanel").activeSelf);
+			SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.SYNC_ADD_GUILD_PVP_BUFF_S, new SyncAddGuildPVPBuffClientCmd { idx = 1 });
+			Assert.Equal("1", Text(siege, "HpNum"));
+
+			Message result = new Message(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RESULT_GUILD_PVP_INSTANCE_CLIENT_S);
+			result.Writer.Write(2u);
+			result.Writer.Write(7u);
+			result.Writer.Write(Name("Lions"));
+			foreach (uint v in new uint[] { 1, 3, 20, 30 })
+				result.Writer.Write(v);
+			result.Writer.Write(Name("Wolves"));
+			foreach (uint v in new uint[] { 2, 18, 30, 2 })
+				result.Writer.Write(v);
+			foreach (object[] score in new[] { new object[] { 7u, "Hero", 40u }, new object[] { 9u, "Bo", 25u } })
+			{
+				result.Writer.Write((uint)score[0]);
+				result.Writer.Write(Name((string)score[1]));
+				result.Writer.Write((uint)score[2]);
+			}
+			SocialPeer.Reply(result);
+			PanelBase won = GuildBattleResultPanel.Me;
+			Assert.True(Until(() => won.visible));
+			Assert.Equal("Lions", Text(won, "GuildInfoSucceed/Name"));
+			Assert.Equal("18/30", Text(won, "GuildInfoFaild/Num"));
+			Transform mine = SocialScreen.UI(won, "FeatsSucceed/Panel/Table").transform.GetChild(0);
+			Assert.True(mine.Find("IsMe").gameObject.activeSelf);
+			Assert.Equal("40", mine.Find("FeatsNum").GetComponent<UILabel>().text);
+			Assert.Equal("[4C4C4C]Bo", SocialScreen.UI(won, "FeatsFaild/Panel/Table").transform.GetChild(0).Find("Name").GetComponent<UILabel>().text);
+			SocialScreen.Click(won, "ReturnButton");
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.EXIT_INSTANCE_CLIENTCMD_C));
+			Assert.True(Until(() => !won.visible));
+		}
+	}
+
+	[Fact]
+	public void GuildBattleInstance_AnInspireTheGuildCannotPayFor_IsRefused()
+	{
+		using (SocialScreen screen = new SocialScreen("GuildBattleInstancePanel", 30))
+		{
+			// The first inspire costs 20 of the guild's money; it has 15.
+			MyGuild(15);
+			EnterInstance(3001, 10, 0);
+			PanelBase siege = GuildBattleInstancePanel.Me;
+			Assert.True(Until(() => siege.visible));
+			SocialScreen.Click(siege, "InspireButton");
+			SocialScreen.Click(siege, "BuffSelectPanel/Background/AttackSelectGrid");
+			Assert.True(Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(Localization.Get("GuildBattle_InspireError"), SocialScreen.Broadcast());
+			Assert.True(SocialScreen.UI(siege, "BuffSelectPanel").activeSelf);
+			screen.Sent(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_INFO_CLIENTCMD_C));
+			Assert.Equal(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_SYNC_INSTANCE_BUFF_LAYOUT_C), screen.Sent().GetMessageID());
+		}
+	}
+
+	static void TeamResult(bool win, params AwardItem[] items)
+	{
+		Message msg = new Message(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_TEAM_INSTANCE_AWARD_CLIENT_S);
+		msg.Writer.Write(1u);
+		msg.Writer.Write(win);
+		string[] names = { "Hero", "Ann", "" };
+		for (int i = 0; i < 3; i++)
+		{
+			msg.Writer.Write((uint)(5 + i));
+			msg.Writer.Write((uint)(300 - 100 * i));
+			msg.Writer.Write(Name(names[i]));
+		}
+		msg.Writer.Write((uint)items.Length);
+		foreach (AwardItem item in items)
+			msg.WriteClass(item);
+		SocialPeer.Reply(msg);
+	}
+
+	[Fact]
+	public void TeamInstance_EnteringOffersTheBuffs_ThePickedOneLeaves_ALostRunShowsTheDamageAndGoesBackToTown()
+	{
+		using (SocialScreen screen = new SocialScreen("MulInstancePanel", 30))
+		{
+			EnterInstance(2001, 2, 0); // SceneType_InstanceTeam
+			PanelBase team = MulInstancePanel.Me;
+			Assert.True(Until(() => team.visible));
+			// The run reaches its buff choice.
+			SyncInstanceStatusClientCmd status = new SyncInstanceStatusClientCmd { fb_id = 2001, leave_time = 500000, fb_type = 2, fb_step = InstanceStatus.INSTANCE_STATUS_SELECT_BUFF };
+			SocialPeer.Reply(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_INSTANCE_STATUS_CLIENT_S, status);
+			Assert.True(SocialScreen.UI(team, "BuffSelectPanel").activeSelf);
+			Transform buffs = SocialScreen.UI(team, "BuffSelectPanel/BuffParent").transform;
+			Assert.Equal(2, buffs.childCount);
+			Assert.Equal("15%", buffs.GetChild(1).Find("Name").GetComponent<UILabel>().text);
+			Assert.Equal("0%", Text(team, "BuffSelectPanel/CurBuff_0"));
+
+			UICamera.Notify(buffs.GetChild(1).gameObject, "OnClick", null);
+			SelectInstBuffAddClientCmd pick = new SelectInstBuffAddClientCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SELECT_INST_BUFF_ADD_CLIENT_C)).ReadStruct(ref pick);
+			Assert.Equal(1, pick.select_idx);
+			Assert.False(SocialScreen.UI(team, "BuffSelectPanel").activeSelf);
+
+			TeamResult(false);
+			Assert.True(SocialScreen.UI(team, "MulInsResultPanel/FailPanel").activeSelf);
+			Assert.Equal("Ann", Text(team, "MulInsResultPanel/FailPanel/Limits/Limint_1/Name"));
+			Assert.Equal("300", Text(team, "MulInsResultPanel/FailPanel/Limits/Limint_0/Damage"));
+			Assert.False(SocialScreen.UI(team, "MulInsResultPanel/FailPanel/Limits/Limint_2").activeSelf);
+			Assert.Equal(string.Format(Localization.Get("Result_LastSecond"), 10), Text(team, "MulInsResultPanel/FailPanel/ReturnBotton/lastTime"));
+			Assert.True(Until(() => !SocialScreen.UI(team, "MulInsResultPanel").activeSelf));
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.EXIT_INSTANCE_CLIENTCMD_C));
+		}
+	}
+
+	[Fact]
+	public void TeamInstance_AWonRunDealsTheCards_ThePickedCardLeaves_AndItsItemShows()
+	{
+		using (SocialScreen screen = new SocialScreen("MulInstancePanel", 30))
+		{
+			Items();
+			EnterInstance(2001, 2, 0);
+			PanelBase team = MulInstancePanel.Me;
+			Assert.True(Until(() => team.visible));
+			TeamResult(true, new AwardItem { item_id = 1001, item_num = 3 }, new AwardItem { item_id = 3001, item_num = 1 });
+			Assert.True(SocialScreen.UI(team, "BalancePanel").activeSelf);
+			Assert.Equal("3", Text(team, "BalancePanel/WarItem/item1/Count"));
+			// The cards are shuffled, then they take clicks.
+			GameObject card = SocialScreen.UI(team, "BalancePanel/WarItem/ItemBg3");
+			Assert.True(Until(() => card.GetComponent<BoxCollider>().enabled));
+			UICamera.Notify(card, "OnClick", null);
+			TeamInstanceAwardLotteryClientCmd lottery = new TeamInstanceAwardLotteryClientCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.TEAM_INSTANCE_AWARD_LOTTERY_CLIENT_CS)).ReadStruct(ref lottery);
+			Assert.Equal(3u, lottery.index);
+
+			Assert.Equal("", Text(team, "BalancePanel/WarItem/item3/Count"));
+			SocialPeer.Reply(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.TEAM_INSTANCE_AWARD_LOTTERY_CLIENT_CS, new TeamInstanceAwardLotteryClientCmd { index = 3, item_id = 1001, stone_num = 20 });
+			Assert.Equal("3", Text(team, "BalancePanel/WarItem/item3/Count"));
+			Assert.True(Until(() => SocialScreen.UI(team, "BalancePanel/ReturnBotton").activeSelf));
+			Assert.Equal("20", Text(team, "BalancePanel/WarItem/ItemBg1/text"));
+		}
+	}
+
+	[Fact]
+	public void ArenaLost_TheScoreFallShows_AndTenSecondsLaterItGoesBackToTown()
+	{
+		using (SocialScreen screen = new SocialScreen("ArenaResultPanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			SyncArenaOutComeClientCmd lost = new SyncArenaOutComeClientCmd { is_win = false, result = 2, old_score = 1200, score = 1180, dan = 2 };
+			SocialPeer.Reply(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 19, lost);
+			PanelBase result = ArenaResultPanel.Me;
+			Assert.True(Until(() => result.visible));
+			Assert.True(SocialScreen.UI(result, "FailPanel").activeSelf);
+			Assert.Equal("1180", Text(result, "FailPanel/Score"));
+			Assert.Equal("20", Text(result, "FailPanel/ScoreChange"));
+			Assert.Equal("arrows_down_01", SocialScreen.UI(result, "FailPanel/UpdownSpr").GetComponent<UISprite>().spriteName);
+			// No rewarded matches are left today: no honour.
+			Assert.Equal("0", Text(result, "FailPanel/HonorGet"));
+			Assert.True(Until(() => !result.visible));
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.EXIT_INSTANCE_CLIENTCMD_C));
+		}
+	}
+
+	[Fact]
+	public void ShadowArenaWon_TheRankRiseShowsAfterTheSlowDown_AndReturnGoesBackToTown()
+	{
+		using (SocialScreen screen = new SocialScreen("ArenaRobotResultPanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			FightResultShadowCmd won = new FightResultShadowCmd { result = 1, old_rank = 35, new_rank = 21, got_money = 1520 };
+			SocialPeer.Reply(ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.FIGHT_RESULT_SHADOWCMD_S, won);
+			PanelBase result = ArenaRobotResultPanel.Me;
+			Assert.True(Until(() => result.visible && SocialScreen.UI(result, "SucceedPanel").activeSelf));
+			Assert.Equal("21", Text(result, "SucceedPanel/Limint_0/Score"));
+			Assert.Equal("14", Text(result, "SucceedPanel/Limint_0/ScoreChange"));
+			Assert.Equal("arrows_up_01", SocialScreen.UI(result, "SucceedPanel/Limint_0/UpdownSpr").GetComponent<UISprite>().spriteName);
+			Assert.Equal("1520", Text(result, "SucceedPanel/Limint_1/HonorGet"));
+			SocialScreen.Click(result, "SucceedPanel/ReturnBotton");
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.EXIT_INSTANCE_CLIENTCMD_C));
+			Assert.True(Until(() => !result.visible));
+		}
+	}
+
+	[Fact]
+	public void ArenaAbandoned_GoesBackToTownAtOnce()
+	{
+		using (SocialScreen screen = new SocialScreen("ArenaResultPanel", 30))
+		{
+			SocialPeer.Reply(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 19, new SyncArenaOutComeClientCmd { result = 4 });
+			Assert.True(Until(() => ArenaResultPanel.Me.gameObject != null));
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.EXIT_INSTANCE_CLIENTCMD_C));
+			UnityPlayer.Step();
+			Assert.False(ArenaResultPanel.Me.visible);
+		}
+	}
+
+	[Fact]
+	public void AncientBattlefieldResult_ShowsThePlayersKilled()
+	{
+		using (SocialScreen screen = new SocialScreen("AncientBattleResultPanel", 30))
+		{
+			SocialPeer.Reply(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.ANCIENT_FIELD_RESULT_CLIENT_S, new AncientFieldResultClientCmd { kill_player_num = 7 });
+			PanelBase result = AncientBattleResultPanel.Me;
+			Assert.True(Until(() => result.visible));
+			Assert.Equal("7", Text(result, "KillNum"));
+			SocialScreen.Click(result, "CloseButton");
+			Assert.True(Until(() => !result.visible));
+		}
+	}
+
+	[Fact]
+	public void NoticePrompt_AsksWithBothAnswers_CancelRunsOnlyItsOwn_AnEmptyMessageAsksNothing()
+	{
+		using (SocialScreen screen = new SocialScreen("NoticeDialogPanel", 30))
+		{
+			List<string> answers = new List<string>();
+			PanelBase.ShowMessageBox("Guild", "Leave the guild?[n]Its money stays.", () => answers.Add("ok"), () => answers.Add("cancel"));
+			PanelBase notice = PanelManager.GetPanel("NoticeDialogPanel");
+			Assert.True(Until(() => notice.visible));
+			Assert.Equal("Guild", Text(notice, "Title"));
+			Assert.Equal("[4C4C4C]Leave the guild?\nIts money stays.", Text(notice, "Content"));
+			Assert.False(SocialScreen.UI(notice, "OnlyConfirmButton").activeSelf);
+			SocialScreen.Click(notice, "CancelButton");
+			Assert.Equal(new[] { "cancel" }, answers.ToArray());
+			Assert.True(Until(() => !notice.visible));
+
+			PanelBase.ShowMessageBox("", "", () => answers.Add("empty"));
+			UnityPlayer.Step();
+			Assert.False(notice.visible);
+
+			// With no cancel only the confirm button is offered.
+			PanelBase.ShowMessageBox("", "Leave the battle?", () => answers.Add("ok"));
+			Assert.True(Until(() => notice.visible));
+			Assert.False(SocialScreen.UI(notice, "CancelButton").activeSelf);
+			SocialScreen.Click(notice, "OnlyConfirmButton");
+			Assert.Equal(new[] { "cancel", "ok" }, answers.ToArray());
 		}
 	}
 }

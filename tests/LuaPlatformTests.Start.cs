@@ -12,6 +12,7 @@ public class LuaStartTests : IDisposable
 	public void Dispose()
 	{
 		UnityPlayer.Reset();
+		MainObject.Me = null;
 	}
 
 	// An NPC's death runs its logic script's Die hook (ServerNpcLogic_Death): the packaged NPC logic 1

@@ -203,6 +203,25 @@ public class GuildTeamTests
 	}
 
 	[Fact]
+	public void GuildBattle_InTheBattleHourTheCastleMyGuildBidOnIsEntered()
+	{
+		using (SocialScreen screen = new SocialScreen("GuildBattlePanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			ServerTime(new DateTime(2026, 6, 6, 20, 10, 0)); // Saturday, within 20:00-20:30
+			MyGuild(500);
+			GuildBattlePanel battle = OpenGuildBattle(Bids(2, 210, 7u, "Lions", 210u, 9u, "Wolves", 200u));
+			Assert.True(battle.IsGuildBattleTime);
+			Assert.True(SocialScreen.UI(battle, "GuildBattleSubPanel_Map/House/House_2/State").GetComponent<UISprite>().enabled);
+			Assert.Equal("button_01", SocialScreen.UI(battle, "GuildBattleSubPanel_Map/EnterBtn").GetComponent<UISprite>().spriteName);
+			SocialScreen.Click(battle, "GuildBattleSubPanel_Map/EnterBtn");
+			RequestIntoGuildPvpInstanceClientCmd enter = new RequestIntoGuildPvpInstanceClientCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_INTO_GUILD_PVP_INSTANCE_CLIENTCMD_C)).ReadStruct(ref enter);
+			Assert.Equal(2u, enter.castle_id);
+		}
+	}
+
+	[Fact]
 	public void GuildBattle_ABidBelowTheCastlesMinimum_IsRefusedWithoutARequest()
 	{
 		using (SocialScreen screen = new SocialScreen("GuildBattlePanel", 30))

@@ -375,7 +375,7 @@ public class GuildTeamTests
 	}
 
 	[Fact]
-	public void TeamInstance_AWonRunDealsTheCards_ThePickedCardLeaves_AndItsItemShows()
+	public void TeamInstance_AWonRunDealsTheCards_ThePickedCardLeaves_ThenTheDropsShowOnTheWayToTown()
 	{
 		using (SocialScreen screen = new SocialScreen("MulInstancePanel", 30))
 		{
@@ -399,6 +399,21 @@ public class GuildTeamTests
 			Assert.Equal("3", Text(team, "BalancePanel/WarItem/item3/Count"));
 			Assert.True(Until(() => SocialScreen.UI(team, "BalancePanel/ReturnBotton").activeSelf));
 			Assert.Equal("20", Text(team, "BalancePanel/WarItem/ItemBg1/text"));
+
+			// The instance's drops, then back: the damage and the drops show before the way to town.
+			Message drops = new Message(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_TEAM_INSTANCE_LOST_AWARD_CLIENT_S);
+			drops.Writer.Write(0u);
+			drops.Writer.Write(0u);
+			drops.Writer.Write(1u);
+			drops.WriteClass(new AwardItem { item_id = 3001, item_num = 2 });
+			SocialPeer.Reply(drops);
+			SocialScreen.Click(team, "BalancePanel/ReturnBotton");
+			Assert.True(SocialScreen.UI(team, "MulInsResultPanel/SucceedPanel").activeSelf);
+			Assert.Equal("Hero", Text(team, "MulInsResultPanel/SucceedPanel/Limits/Limint_0/Name"));
+			Assert.True(SocialScreen.UI(team, "MulInsResultPanel/SucceedPanel/ItemAward/ItemGrid_0").activeSelf);
+			Assert.False(SocialScreen.UI(team, "MulInsResultPanel/SucceedPanel/ItemAward/ItemGrid_1").activeSelf);
+			SocialScreen.Click(team, "MulInsResultPanel/SucceedPanel/ReturnBotton");
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.EXIT_INSTANCE_CLIENTCMD_C));
 		}
 	}
 

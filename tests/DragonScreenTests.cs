@@ -91,7 +91,12 @@ public class DragonScreenTests : IDisposable
 		using (ItemServer server = new ItemServer())
 		{
 			Give(server, 71, 4301, 5);
-			GameObject panel = Open("DragonSoulExchangePanel");
+			// The growth screen's exchange way opens it.
+			GameObject ways = Open("IntensifyPanel");
+			Load("DragonSoulExchangePanel");
+			Click(ways, "IntensifyWay/Way_8");
+			GameObject panel = DragonSoulExchangePanel.Me.gameObject;
+			Assert.True(DragonSoulExchangePanel.Me.visible);
 			GameObject row = panel.transform.Find("ChipClipPanel/Group_1_Table").GetChild(0).gameObject;
 			Label("30", row, "StarNum");
 			Label("5/10", row, "Count");

@@ -239,17 +239,19 @@ public class DragonScreenTests : IDisposable
 	}
 
 	[Fact]
-	public void FragmentShop_ShowsTheServersGoods_AndBuysOnlyOneNotSold()
+	public void FragmentShop_ShowsTheServersGoods_BuysOnlyOneNotSold_AndRefreshesWithAScroll()
 	{
 		using (ItemServer server = new ItemServer())
 		{
 			GameObject panel = Open("DragonSoulRecyclePanel");
 			server.Read();
-			RetDragonFragmentShopInfo shop = new RetDragonFragmentShopInfo { item_id = new uint[] { 1, 2, 1, 1, 1, 1 }, flag = 1, free_fresh_times = 2, total_fresh_times = 3, next_fresh_seconds = 600 };
+			RetDragonFragmentShopInfo shop = new RetDragonFragmentShopInfo { item_id = new uint[] { 1, 2, 1, 1, 1, 1 }, flag = 1, total_fresh_times = 3, next_fresh_seconds = 600 };
 			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.RET_DRAGON_FRAGMENT_SHOP_INFO_CLIENTCMD_S, shop);
 			Assert.True(server.Pump(() => "8" == panel.transform.Find("Exchange/ExchangeItem_1/CostNum").GetComponent<UILabel>().text));
 			Assert.EndsWith("Azure ball", panel.transform.Find("Exchange/ExchangeItem_1/Name").GetComponent<UILabel>().text);
-			Label("2/3", panel, "Exchange/LastTimes");
+			// No free refresh left and no refresh scroll held: the refresh sends nothing.
+			Label("0", panel, "Exchange/ScrollTimes");
+			Click(panel, "Exchange/RefreshButton");
 			// The first good is sold: its click sends nothing.
 			Assert.True(panel.transform.Find("Exchange/ExchangeItem_0/IsSold").gameObject.activeSelf);
 			Click(panel, "Exchange/ExchangeItem_0/PackageBagGrid");
@@ -258,6 +260,9 @@ public class DragonScreenTests : IDisposable
 			Message sent = server.Read();
 			Assert.Equal(dragon_soul_command.BUY_DRAGON_FRAGMENT_CLIENTCMD_C, sent.m_second);
 			Assert.Equal(2u, sent.Reader.ReadUInt32());
+			Give(server, 72, 1016, 1);
+			Click(panel, "Exchange/RefreshButton");
+			Assert.Equal(dragon_soul_command.FRESH_DRAGON_FRAGMENT_CLIENTCMD_C, server.Read().m_second);
 		}
 	}
 

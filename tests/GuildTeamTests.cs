@@ -322,6 +322,25 @@ public class GuildTeamTests
 		}
 	}
 
+	[Fact]
+	public void GuildBattleInstance_DeathShowsTheRebornWait_TheReliveHidesIt()
+	{
+		using (SocialScreen screen = new SocialScreen("GuildBattleInstancePanel", 30))
+		{
+			MyGuild(500);
+			EnterInstance(3001, 10, 0);
+			PanelBase siege = GuildBattleInstancePanel.Me;
+			Assert.True(Until(() => siege.visible));
+			OnlyCurrentPanelsListen(GlobalEvent.OnMainPlayerDeath);
+			OnlyCurrentPanelsListen(GlobalEvent.OnRelivePlayerDeathReliveClientCmd);
+			SocialPeer.Reply(ClientCmdFirstNumber.DEATH_RELIVE_CLIENTCMD, death_relive_command.DIE_PLAYER_DEATHRELIVE_CLIENTCMD_S, new DiePlayerDeathReliveClientCmd { tempid = 5 });
+			Assert.True(SocialScreen.UI(siege, "RelievePanel").activeSelf);
+			Assert.Equal((byte)1, EntityManager.Me.GetPlayerComponent<MainPlayerBaseComponent>().GetValueT<byte>("DeadTimes", 0));
+			SocialPeer.Reply(ClientCmdFirstNumber.DEATH_RELIVE_CLIENTCMD, death_relive_command.RELIVE_PLAYER_DEATHRELIVE_CLIENTCMD_S, new RelivePlayerDeathReliveClientCmd { tempid = 5 });
+			Assert.False(SocialScreen.UI(siege, "RelievePanel").activeSelf);
+		}
+	}
+
 	static void TeamResult(bool win, params AwardItem[] items)
 	{
 		Message msg = new Message(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_TEAM_INSTANCE_AWARD_CLIENT_S);

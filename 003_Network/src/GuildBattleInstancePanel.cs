@@ -50,14 +50,14 @@ public class GuildBattleInstancePanel : PanelBase
     }
 
     /// <summary>
-    /// The first status value of slot 0's buff at its level. It is 0 when there is no table entry
+    /// The first status value of slot 1's (hp) buff at its level. It is 0 when there is no table entry
     /// or no elements.
     /// </summary>
     uint CurHpAddValue
     {
         get
         {
-            BuffInfo tempBuffInfo = m_SelectBuff[0];
+            BuffInfo tempBuffInfo = m_SelectBuff[1];
             if (tempBuffInfo == null )
             {
                 return 0;
@@ -79,7 +79,7 @@ public class GuildBattleInstancePanel : PanelBase
     {
         get
         {
-            BuffInfo tempBuffInfo = m_SelectBuff[1];
+            BuffInfo tempBuffInfo = m_SelectBuff[0];
             if (tempBuffInfo == null)
             {
                 return 0;

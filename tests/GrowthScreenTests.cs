@@ -22,6 +22,12 @@ public class GrowthScreenTests : IDisposable
 		if (NetworkManager.Me == null)
 			NetworkManager.Create();
 		TSingleton<ItemManager>.Me.ClearAllItem();
+		// No gold or star stones left from another test.
+		foreach (MoneyKind kind in new[] { MoneyKind.MoneyKind_Normal, MoneyKind.MoneyKind_Real })
+		{
+			MoneyData none = new MoneyData { Kind = kind };
+			TSingleton<ItemManager>.Me.RefreshMoney(ref none);
+		}
 		string cwd = Directory.GetCurrentDirectory();
 		Directory.SetCurrentDirectory(Application.streamingAssetsPath);
 		try { RCD.LoadAllTextFile(); }

@@ -431,4 +431,34 @@ public class GrowthScreenTests : IDisposable
 			Assert.Equal((uint)FirstCharge2.FIRST_CHARGE2_GIFT, order.product_id);
 		}
 	}
+
+	[Fact]
+	public void SkillReset_NeedsTheScrollsItCosts_AndTheReplyRedrawsTheLevels()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			server.Send(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRSH_SKILL_SKILL_CLIENTCMD_S, Skills(2, 111, 2));
+			Assert.True(server.Pump(() => MainPlayerSkillComponent.GetSkillData(111) != null));
+			GameObject fastGot = Load("ItemFastGotPanel");
+			GameObject panel = Open("SkillPanel");
+			Next(server, ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.GET_RESET_SKILL_LEVEL_COST_CLIENTCMD_C);
+			server.Send(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.RET_RESET_SKILL_LEVEL_COST_CLIENTCMD_S, new RetResetSkillLevelCost { item_id = 30001, item_num = 2 });
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(80, 30001, 1, PackageSubType.PackageSubType_Common, 0));
+			Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(80) != null));
+			Click(panel, "Role_EquipSkill/SkillInfoPage/ResetButton");
+			Transform reset = panel.transform.Find("Role_ResetSkill");
+			Assert.True(reset.gameObject.activeSelf);
+			Assert.StartsWith("[C32900]", reset.Find("UseNum").GetComponent<UILabel>().text);
+			// One scroll of the two it costs: the ways to get them show and nothing leaves.
+			Click(panel, "Role_ResetSkill/SureButton");
+			Label("Forget scroll Text_FetchWay", fastGot, "Title");
+			SentNone(server, ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.RESET_SKILL_LEVEL_CLIENTCMD_C);
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_COUNT_ITEM_CLIENTCMD_S, new RefreshCountItemClientCmd { thisid = 80, num = 2 });
+			Assert.True(server.Pump(() => 2 == TSingleton<ItemManager>.Me.GetItemCount(30001, PackageSubType.PackageSubType_Common)));
+			Click(panel, "Role_ResetSkill/SureButton");
+			Next(server, ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.RESET_SKILL_LEVEL_CLIENTCMD_C);
+			server.Send(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRSH_SKILL_SKILL_CLIENTCMD_S, Skills(2, 111, 1));
+			Assert.True(server.Pump(() => "1" == panel.transform.Find("Role_EquipSkill/SkillInfos/Current/CurLevel").GetComponent<UILabel>().text));
+		}
+	}
 }

@@ -203,6 +203,25 @@ public class GuildTeamTests
 	}
 
 	[Fact]
+	public void GuildBattle_InTheBattleHourTheCastleMyGuildBidOnIsEntered()
+	{
+		using (SocialScreen screen = new SocialScreen("GuildBattlePanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			ServerTime(new DateTime(2026, 6, 6, 20, 10, 0)); // Saturday, within 20:00-20:30
+			MyGuild(500);
+			GuildBattlePanel battle = OpenGuildBattle(Bids(2, 210, 7u, "Lions", 210u, 9u, "Wolves", 200u));
+			Assert.True(battle.IsGuildBattleTime);
+			Assert.True(SocialScreen.UI(battle, "GuildBattleSubPanel_Map/House/House_2/State").GetComponent<UISprite>().enabled);
+			Assert.Equal("button_01", SocialScreen.UI(battle, "GuildBattleSubPanel_Map/EnterBtn").GetComponent<UISprite>().spriteName);
+			SocialScreen.Click(battle, "GuildBattleSubPanel_Map/EnterBtn");
+			RequestIntoGuildPvpInstanceClientCmd enter = new RequestIntoGuildPvpInstanceClientCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_INTO_GUILD_PVP_INSTANCE_CLIENTCMD_C)).ReadStruct(ref enter);
+			Assert.Equal(2u, enter.castle_id);
+		}
+	}
+
+	[Fact]
 	public void GuildBattle_ABidBelowTheCastlesMinimum_IsRefusedWithoutARequest()
 	{
 		using (SocialScreen screen = new SocialScreen("GuildBattlePanel", 30))
@@ -303,6 +322,25 @@ public class GuildTeamTests
 		}
 	}
 
+	[Fact]
+	public void GuildBattleInstance_DeathShowsTheRebornWait_TheReliveHidesIt()
+	{
+		using (SocialScreen screen = new SocialScreen("GuildBattleInstancePanel", 30))
+		{
+			MyGuild(500);
+			EnterInstance(3001, 10, 0);
+			PanelBase siege = GuildBattleInstancePanel.Me;
+			Assert.True(Until(() => siege.visible));
+			OnlyCurrentPanelsListen(GlobalEvent.OnMainPlayerDeath);
+			OnlyCurrentPanelsListen(GlobalEvent.OnRelivePlayerDeathReliveClientCmd);
+			SocialPeer.Reply(ClientCmdFirstNumber.DEATH_RELIVE_CLIENTCMD, death_relive_command.DIE_PLAYER_DEATHRELIVE_CLIENTCMD_S, new DiePlayerDeathReliveClientCmd { tempid = 5 });
+			Assert.True(SocialScreen.UI(siege, "RelievePanel").activeSelf);
+			Assert.Equal((byte)1, EntityManager.Me.GetPlayerComponent<MainPlayerBaseComponent>().GetValueT<byte>("DeadTimes", 0));
+			SocialPeer.Reply(ClientCmdFirstNumber.DEATH_RELIVE_CLIENTCMD, death_relive_command.RELIVE_PLAYER_DEATHRELIVE_CLIENTCMD_S, new RelivePlayerDeathReliveClientCmd { tempid = 5 });
+			Assert.False(SocialScreen.UI(siege, "RelievePanel").activeSelf);
+		}
+	}
+
 	static void TeamResult(bool win, params AwardItem[] items)
 	{
 		Message msg = new Message(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_TEAM_INSTANCE_AWARD_CLIENT_S);
@@ -356,7 +394,7 @@ public class GuildTeamTests
 	}
 
 	[Fact]
-	public void TeamInstance_AWonRunDealsTheCards_ThePickedCardLeaves_AndItsItemShows()
+	public void TeamInstance_AWonRunDealsTheCards_ThePickedCardLeaves_ThenTheDropsShowOnTheWayToTown()
 	{
 		using (SocialScreen screen = new SocialScreen("MulInstancePanel", 30))
 		{
@@ -380,6 +418,21 @@ public class GuildTeamTests
 			Assert.Equal("3", Text(team, "BalancePanel/WarItem/item3/Count"));
 			Assert.True(Until(() => SocialScreen.UI(team, "BalancePanel/ReturnBotton").activeSelf));
 			Assert.Equal("20", Text(team, "BalancePanel/WarItem/ItemBg1/text"));
+
+			// The instance's drops, then back: the damage and the drops show before the way to town.
+			Message drops = new Message(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_TEAM_INSTANCE_LOST_AWARD_CLIENT_S);
+			drops.Writer.Write(0u);
+			drops.Writer.Write(0u);
+			drops.Writer.Write(1u);
+			drops.WriteClass(new AwardItem { item_id = 3001, item_num = 2 });
+			SocialPeer.Reply(drops);
+			SocialScreen.Click(team, "BalancePanel/ReturnBotton");
+			Assert.True(SocialScreen.UI(team, "MulInsResultPanel/SucceedPanel").activeSelf);
+			Assert.Equal("Hero", Text(team, "MulInsResultPanel/SucceedPanel/Limits/Limint_0/Name"));
+			Assert.True(SocialScreen.UI(team, "MulInsResultPanel/SucceedPanel/ItemAward/ItemGrid_0").activeSelf);
+			Assert.False(SocialScreen.UI(team, "MulInsResultPanel/SucceedPanel/ItemAward/ItemGrid_1").activeSelf);
+			SocialScreen.Click(team, "MulInsResultPanel/SucceedPanel/ReturnBotton");
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.EXIT_INSTANCE_CLIENTCMD_C));
 		}
 	}
 

@@ -20,7 +20,64 @@ public class GameServerSimulator : TSingleton<GameServerSimulator>
         //各个子系统向模拟器注册消息接收响应
         TSingleton<SingleSimulateLogin>.Me.MsgReceiverRegister();
         TSingleton<SingleSimulateScene>.Me.MsgReceiverRegister();
+        // The client-run instance: entering it, its end and leaving it.
+        RegisterSimulationHandler(OnRequestIntoClientInstance, ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_INTO_CLIENT_INSTANCE_C);
+        RegisterSimulationHandler(OnFinishClientInstance, ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.FINISH_CLIENT_INSTANCE_C);
+        RegisterSimulationHandler(OnExitInstance, ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.EXIT_INSTANCE_CLIENTCMD_C);
     }
+
+    /// <summary>
+    /// A client instance the table allows starts on the client (level 0, no drops); the map and
+    /// place the player leaves are kept for the way back.
+    /// </summary>
+    void OnRequestIntoClientInstance(Network.Message msg)
+    {
+        RequestIntoClientInstance cmd = new RequestIntoClientInstance();
+        msg.ReadStruct(ref cmd);
+        InstanceEntry entry = RCD.InstanceEntry((ushort)cmd.instance_id);
+        EntityBaseComponent player = EntityManager.Me.GetPlayerComponent<EntityBaseComponent>();
+        if (null == entry || 0 == entry.CanBeClientInstance || null == player)
+            return;
+        m_TownMapId = player.GetValueT<uint>("MapID", 0);
+        m_TownPos.XYZ = player.transform.position;
+        m_EnterTime = (uint)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
+        SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.INTO_CLIENT_INSTANCE_S, new IntoClientInstance { instance_id = cmd.instance_id, enter_time = m_EnterTime });
+    }
+
+    /// <summary>
+    /// The end is confirmed, then scored: a success with its time taken and one goal met (the
+    /// score S), anything else with no time and no score, which the client shows as a failure.
+    /// </summary>
+    void OnFinishClientInstance(Network.Message msg)
+    {
+        // The id and the result lead the command; the events after them are not scored here.
+        FinishClientInstance cmd = new FinishClientInstance { instance_id = msg.Reader.ReadUInt16(), result = msg.Reader.ReadUInt32() };
+        SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.CONFIRM_FINISH_CLIENT_INSTANCE_S, new ConfirmFinishClientInstance { instance_id = cmd.instance_id, result = cmd.result });
+        bool success = (uint)ClientInstanceResult.ClientInstanceResult_Success == cmd.result;
+        uint now = (uint)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
+        Network.Message score = new Network.Message(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.INSTANCE_SCORE_CLIENT_S);
+        // result, score_level, use_times, hp_request, time_request, got_hp_request,
+        // got_time_request, item_id, item_num, num: no awards.
+        uint[] fields = { cmd.result, success ? (uint)Score.InstanceScore_S : 0, success ? Math.Max(1, now - m_EnterTime) : 0, 0, 0, 0, 0, 0, 0, 0 };
+        foreach (uint field in fields)
+            score.Writer.Write(field);
+        SendCommand(score);
+    }
+
+    /// <summary>
+    /// Leaving the instance puts the player back on the map and at the place it was entered from.
+    /// </summary>
+    void OnExitInstance(Network.Message msg)
+    {
+        if (0 == m_TownMapId)
+            return;
+        SendCommand(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, (byte)5, new AddMapMapScreenClientCmd { scene_id = m_TownMapId, pos = m_TownPos });
+        m_TownMapId = 0;
+    }
+
+    uint m_TownMapId;
+    Coordinate3D m_TownPos;
+    uint m_EnterTime;
 
     /// <summary>
     /// 注册消息处理

@@ -1,0 +1,188 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// A client-run single-player instance as a player goes through it: offline login (the channel
+// setting single_simulate serves the game from the program's GameServerSimulator) to the town, the
+// world map's instance and its details panel, entering, the instance's own server spawning its
+// monsters with their AI, the fight with the skill buttons, the end and its result panel, and back
+// to town. As in StartTests, each test plays in an application domain of its own where the GameMain
+// the boot loads from bytes is the only one.
+[Collection("Network")]
+public class InstanceRunTests : IDisposable
+{
+	static readonly string Bin = Path.Combine(Path.GetTempPath(), "instance-tests-bin");
+	readonly AppDomain m_Domain;
+	readonly Game m_Game;
+
+	public InstanceRunTests()
+	{
+		Environment.SetEnvironmentVariable("UNITY_ASSETS", Application.dataPath);
+		Directory.CreateDirectory(Bin);
+		foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
+			if (!Path.GetFileName(file).StartsWith("GameMain."))
+				File.Copy(file, Path.Combine(Bin, Path.GetFileName(file)), true);
+		m_Domain = AppDomain.CreateDomain("InstanceRunTests", null, new AppDomainSetup { ApplicationBase = Bin });
+		m_Domain.SetData("GameMain", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameMain.dll"));
+		m_Game = (Game)m_Domain.CreateInstanceAndUnwrap(typeof(Game).Assembly.FullName, typeof(Game).FullName);
+		m_Game.EnterTown();
+	}
+
+	public void Dispose()
+	{
+		m_Game.Quit();
+		AppDomain.Unload(m_Domain);
+	}
+
+	public class Game : MarshalByRefObject
+	{
+		const string UIRoot = "Main/UIRootPanel/UICameraRoot/";
+
+		public Game()
+		{
+			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_DATA")))
+				Environment.SetEnvironmentVariable("UNITY_DATA", Path.Combine(Path.GetTempPath(), "instance-test-data"));
+			// The game's types in these methods bind to the GameMain the boot loaded.
+			AppDomain.CurrentDomain.AssemblyResolve += (s, e) => AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.FullName == e.Name);
+			PlayerPrefs.DeleteAll();
+			File.Copy((string)AppDomain.CurrentDomain.GetData("GameMain"), ResManager.RawPath + "GameMain.dii", true);
+			FirstScene.Create();
+			ResourcePrepare.ResourceServerListURL = "";
+		}
+
+		public void Quit() { UnityPlayer.Reset(); }
+
+		static bool Until(Func<bool> done, float seconds = 100f)
+		{
+			for (float t = 0f; t < seconds && !done(); t += 0.05f)
+			{
+				UnityPlayer.Step(0.05f);
+				Thread.Sleep(1);
+			}
+			return done();
+		}
+
+		static GameObject UI(string panel, string path)
+		{
+			GameObject go = GameObject.Find(UIRoot + panel + "(Clone)");
+			go = go && path != "" ? go.transform.Find(path)?.gameObject : go;
+			return go && go.activeInHierarchy ? go : null;
+		}
+
+		public bool Shows(string panel, string path) { return Until(() => UI(panel, path) != null); }
+
+		public void Click(string panel, string path) { UICamera.Notify(UI(panel, path), "OnClick", null); }
+
+		public string Text(string panel, string path) { return UI(panel, path).GetComponent<UILabel>().text; }
+
+		public string Find(string panel, string path) { GameObject go = UI(panel, path); return go ? go.name : null; }
+
+		public string Localized(string key) { return Localization.Get(key); }
+
+		public uint PlayerHp { get { return EntityManager.Me.GetPlayerComponent<EntityBaseComponent>().GetValueT<uint>("HP", 0); } }
+
+		public bool InTown() { return Until(() => ServerSingleInstance.GameInstance.Me == null && MapId == 101 && Count("Entity/Npc") == 2); }
+
+		public int Count(string path) { GameObject go = GameObject.Find(path); return go ? go.transform.childCount : -1; }
+
+		public bool Waits(float seconds) { return Until(() => false, seconds); }
+
+		/// <summary>Logs in offline with the first character and steps until it stands in town.</summary>
+		public void EnterTown()
+		{
+			Assert.True(Shows("LoginPanel", "NonSdkLoginRegisterUI/StartLoginUI"));
+			UI("LoginPanel", "NonSdkLoginRegisterUI/StartLoginUI/Login_AccountInput").GetComponent<UIInput>().value = "player";
+			UI("LoginPanel", "NonSdkLoginRegisterUI/StartLoginUI/Login_PasswordInput").GetComponent<UIInput>().value = "secret";
+			Click("LoginPanel", "NonSdkLoginRegisterUI/StartLoginUI/LoginButton");
+			Click("LoginPanel", "SelectServerSubPanel/ServerButton");
+			Assert.True(Shows("LoginPanel", "SelectServerSubPanel/SelectServerUI/ServerTable/ServerGrid_0"));
+			Click("LoginPanel", "SelectServerSubPanel/SelectServerUI/ServerTable/ServerGrid_0");
+			Assert.True(Shows("CreateSelectPanel", "SelectCharactorUI/EnterButton"));
+			Click("CreateSelectPanel", "SelectCharactorUI/EnterButton");
+			Assert.True(Until(() => MapId == 101 && Count("Entity/Npc") == 2));
+		}
+
+		public uint MapId { get { EntityBaseComponent p = EntityManager.Me.GetPlayerComponent<EntityBaseComponent>(); return p ? p.GetValueT<uint>("MapID", 0) : 0; } }
+
+		public bool InMap(uint map) { return Until(() => MapId == map && HandlerManager.CurrentHandlerType == HandlerType.RUNHANDLER); }
+
+		public string Dump()
+		{
+			var sb = new System.Text.StringBuilder();
+			sb.Append("map " + MapId + " handler " + HandlerManager.CurrentHandlerType + " step " + (ServerSingleInstance.GameInstance.Me != null ? ServerSingleInstance.GameInstance.Me.Step.ToString() : "-"));
+			foreach (Transform t in GameObject.Find("Entity/Npc").transform) sb.Append(" " + t.name);
+			foreach (Transform t in GameObject.Find(UIRoot).transform) sb.Append(" [" + (t.gameObject.activeSelf ? "" : "-") + t.name + "]");
+			return sb.ToString();
+		}
+
+		/// <summary>The player's skills as the server lists them: slash (101) on the first button.</summary>
+		public void LearnSlash()
+		{
+			Network.Message skills = new Network.Message(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRSH_SKILL_SKILL_CLIENTCMD_S);
+			skills.Writer.Write((ushort)1);
+			skills.Writer.Write((byte)0);
+			skills.WriteClass(new SkillProperty { skill_key = new SkillKey { id = 101, level = 1 } });
+			TSingleton<GameServerSimulator>.Me.SendCommand(skills);
+			ResfeshSkillSlotClientCmd slots = new ResfeshSkillSlotClientCmd();
+			slots.skillidArr[0] = 101;
+			TSingleton<GameServerSimulator>.Me.SendCommand(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRESH_SKILL_SLOT_CS, slots);
+		}
+
+		/// <summary>
+		/// Presses the first skill button every 0.3 s until the instance has ended; gives the
+		/// player's lowest HP on the way.
+		/// </summary>
+		public uint Fight()
+		{
+			uint lowest = PlayerHp;
+			for (int i = 0; i < 300 && Step < (int)FBStatusStep.DELAY_CLOSE_FB_STEP; i++)
+			{
+				if (UI("FightingPanel", "FightRoot/Char_OKBtn_0") != null)
+					Click("FightingPanel", "FightRoot/Char_OKBtn_0");
+				Until(() => false, 0.3f);
+				lowest = Math.Min(lowest, PlayerHp);
+			}
+			return lowest;
+		}
+
+		/// <summary>The running instance's step (FBStatusStep), 0 when none runs.</summary>
+		public int Step { get { return ServerSingleInstance.GameInstance.Me != null ? (int)ServerSingleInstance.GameInstance.Me.Step : 0; } }
+
+		/// <summary>The world map, as the town's map button opens it.</summary>
+		public void OpenWorldMap() { PanelManager.GetPanel("WorldMapPanel").ShowPanel(); }
+	}
+
+	[Fact]
+	public void EnterFightWin_TheResultShows_AndItGoesBackToTown()
+	{
+		m_Game.OpenWorldMap();
+		Assert.True(m_Game.Shows("WorldMapPanel", "WatchArea/WorldMapContent/DiTu_1/Instance_1"));
+		m_Game.Click("WorldMapPanel", "WatchArea/WorldMapContent/DiTu_1/Instance_1");
+		Assert.True(m_Game.Shows("InstanceExplainPanel", "EnterButton"), m_Game.Dump());
+		Assert.Equal("Goblin den", m_Game.Text("InstanceExplainPanel", "InstanceName"));
+		m_Game.Click("InstanceExplainPanel", "EnterButton");
+		Assert.True(m_Game.InMap(201), m_Game.Dump());
+		m_Game.LearnSlash();
+		Assert.True(m_Game.Shows("FightingPanel", "FightRoot/Char_OKBtn_0"), m_Game.Dump());
+		// Both goblins fall to the slashes (the kill condition of the stage), their bites cost the
+		// player some HP, and the instance ends.
+		Assert.InRange(m_Game.Fight(), 1u, 599u);
+		Assert.Equal((int)FBStatusStep.DELAY_CLOSE_FB_STEP, m_Game.Step);
+		Assert.Equal(0, m_Game.Count("Entity/Npc"));
+
+		// The server confirms the end and scores it: a win with one goal met, one star.
+		Assert.True(m_Game.Shows("InstanceResultPanel", "ReturnBotton"), m_Game.Dump());
+		Assert.True(m_Game.Shows("InstanceResultPanel", "SingleResult/Stars/Star_0"));
+		Assert.Null(m_Game.Find("InstanceResultPanel", "SingleResult/Stars/Star_1"));
+		Assert.Equal("[FFFFFF]" + m_Game.Localized("Result_Complete"), m_Game.Text("InstanceResultPanel", "Limits/Limint_0/StateLabel"));
+		Assert.Equal("[C32900]" + m_Game.Localized("Result_NotAchieved"), m_Game.Text("InstanceResultPanel", "Limits/Limint_2/StateLabel"));
+
+		// Back to town: the instance is gone and the town's NPCs stand again.
+		m_Game.Click("InstanceResultPanel", "ReturnBotton");
+		Assert.True(m_Game.InMap(101), m_Game.Dump());
+		Assert.True(m_Game.InTown(), m_Game.Dump());
+	}
+}

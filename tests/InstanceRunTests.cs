@@ -132,13 +132,13 @@ public class InstanceRunTests : IDisposable
 		}
 
 		/// <summary>
-		/// Presses the first skill button every 0.3 s until the instance has ended; gives the
-		/// player's lowest HP on the way.
+		/// Presses the first skill button every 0.3 s until the instance has ended, or until a
+		/// living monster of the logic id wave shows; gives the player's lowest HP on the way.
 		/// </summary>
-		public uint Fight()
+		public uint Fight(string wave = null)
 		{
 			uint lowest = PlayerHp;
-			for (int i = 0; i < 300 && Step < (int)FBStatusStep.DELAY_CLOSE_FB_STEP; i++)
+			for (int i = 0; i < 300 && Step < (int)FBStatusStep.DELAY_CLOSE_FB_STEP && (wave == null || !Monsters().Contains(wave)); i++)
 			{
 				if (UI("FightingPanel", "FightRoot/Char_OKBtn_0") != null)
 					Click("FightingPanel", "FightRoot/Char_OKBtn_0");
@@ -146,6 +146,24 @@ public class InstanceRunTests : IDisposable
 				lowest = Math.Min(lowest, PlayerHp);
 			}
 			return lowest;
+		}
+
+		/// <summary>The logic ids of the living monsters, in order.</summary>
+		public string Monsters()
+		{
+			var ids = new System.Collections.Generic.List<uint>();
+			TSingleton<ServerSingleInstance.GameNpcManager>.Me.ForeachNpc(npc => { if (!npc.HasEntityState(EntityStateIndex.ES_DEAD)) ids.Add(npc.GetValueT<uint>("LogicID", 0)); return true; });
+			ids.Sort();
+			return string.Join(" ", ids);
+		}
+
+		/// <summary>The details of an instance, as its world map button opens them, and its enter button.</summary>
+		public void Enter(ushort instance, uint map)
+		{
+			InstanceExplainPanel.Me.SetInstanceExplainPanel(instance);
+			Assert.True(Shows("InstanceExplainPanel", "EnterButton"));
+			Click("InstanceExplainPanel", "EnterButton");
+			Assert.True(InMap(map), Dump());
 		}
 
 		/// <summary>The running instance's step (FBStatusStep), 0 when none runs.</summary>
@@ -184,5 +202,35 @@ public class InstanceRunTests : IDisposable
 		m_Game.Click("InstanceResultPanel", "ReturnBotton");
 		Assert.True(m_Game.InMap(101), m_Game.Dump());
 		Assert.True(m_Game.InTown(), m_Game.Dump());
+	}
+
+	[Fact]
+	public void TheNextWave_ComesOnlyOnceTheWaveBeforeIsKilled_AndTheLastOneWinsTheRun()
+	{
+		m_Game.Enter(2, 202);
+		m_Game.LearnSlash();
+		// The camp keeps one to two monsters alive: its first wave, the two goblins.
+		Assert.Equal("3001 3001", m_Game.Monsters());
+		// The chief comes when the goblins are dead, not before.
+		m_Game.Fight("3002");
+		Assert.Equal("3002", m_Game.Monsters());
+		// With no monster left and none to come, the run is won.
+		m_Game.Fight();
+		Assert.Equal((int)FBStatusStep.DELAY_CLOSE_FB_STEP, m_Game.Step);
+		Assert.True(m_Game.Shows("InstanceResultPanel", "SingleResult/Stars/Star_0"), m_Game.Dump());
+	}
+
+	[Fact]
+	public void TheTimeLimit_EndsTheRunAsTimedOut_StraightBackToTown()
+	{
+		m_Game.Enter(2, 202);
+		// The camp gives 60 seconds: the run goes on through 55 of them...
+		m_Game.Waits(55f);
+		Assert.Equal((int)FBStatusStep.BATTLE_FB_STEP, m_Game.Step);
+		// ...and then ends as timed out, which the server scores so, and the client leaves at once
+		// without a result panel.
+		Assert.True(m_Game.InTown(), m_Game.Dump());
+		Assert.Null(m_Game.Find("InstanceFailResultPanel", ""));
+		Assert.Null(m_Game.Find("InstanceResultPanel", ""));
 	}
 }

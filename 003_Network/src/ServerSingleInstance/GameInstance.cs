@@ -603,7 +603,7 @@ namespace ServerSingleInstance
                 }
                 m_NeedCreateList.Add(cur_list[0]);
                 cur_list.RemoveAt(0);
-                need_num -= cur_list.Count;
+                need_num--;
             }
             if (m_InstanceEntry.DelayFreshNpc > 0)
             {

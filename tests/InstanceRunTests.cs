@@ -84,6 +84,8 @@ public class InstanceRunTests : IDisposable
 
 		public uint PlayerHp { get { return EntityManager.Me.GetPlayerComponent<EntityBaseComponent>().GetValueT<uint>("HP", 0); } }
 
+		public bool PlayerDead { get { return "SceneEntryState_Death" == "" + EntityManager.Me.GetPlayerComponent<EntityBaseComponent>().GetPropertyValue("SceneEntryState"); } }
+
 		public bool InTown() { return Until(() => ServerSingleInstance.GameInstance.Me == null && MapId == 101 && Count("Entity/Npc") == 2); }
 
 		public int Count(string path) { GameObject go = GameObject.Find(path); return go ? go.transform.childCount : -1; }
@@ -232,5 +234,20 @@ public class InstanceRunTests : IDisposable
 		Assert.True(m_Game.InTown(), m_Game.Dump());
 		Assert.Null(m_Game.Find("InstanceFailResultPanel", ""));
 		Assert.Null(m_Game.Find("InstanceResultPanel", ""));
+	}
+
+	[Fact]
+	public void ThePlayersDeath_LosesTheRun_TheFailurePanelCountsDownToTown()
+	{
+		m_Game.Enter(3, 203);
+		// The ogre's first bite kills: the run is lost, and after the server's score the failure
+		// panel counts its ten seconds down.
+		Assert.True(m_Game.Shows("InstanceFailResultPanel", "ReturnButton/lastTime"), m_Game.Dump());
+		Assert.True(m_Game.PlayerDead);
+		Assert.Contains(m_Game.Text("InstanceFailResultPanel", "ReturnButton/lastTime"), new[] { 10, 9 }.Select(n => string.Format(m_Game.Localized("Result_LastSecond"), n)));
+		Assert.Null(m_Game.Find("InstanceResultPanel", ""));
+		// Its end takes the player back to town, alive again.
+		Assert.True(m_Game.InTown(), m_Game.Dump());
+		Assert.False(m_Game.PlayerDead);
 	}
 }

@@ -214,8 +214,8 @@ public class InstanceRunTests : IDisposable
 		// The camp keeps one to two monsters alive: its first wave, the two goblins.
 		Assert.Equal("3001 3001", m_Game.Monsters());
 		// The chief comes when the goblins are dead, not before.
-		m_Game.Fight("3002");
-		Assert.Equal("3002", m_Game.Monsters());
+		m_Game.Fight("3004");
+		Assert.Equal("3004", m_Game.Monsters());
 		// With no monster left and none to come, the run is won.
 		m_Game.Fight();
 		Assert.Equal((int)FBStatusStep.DELAY_CLOSE_FB_STEP, m_Game.Step);

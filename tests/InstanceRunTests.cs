@@ -212,7 +212,7 @@ public class InstanceRunTests : IDisposable
 		m_Game.Enter(2, 202);
 		m_Game.LearnSlash();
 		// The camp keeps one to two monsters alive: its first wave, the two goblins.
-		Assert.Equal("3001 3001", m_Game.Monsters());
+		Assert.Equal("3005 3005", m_Game.Monsters());
 		// The chief comes when the goblins are dead, not before.
 		m_Game.Fight("3004");
 		Assert.Equal("3004", m_Game.Monsters());

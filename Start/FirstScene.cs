@@ -29,6 +29,13 @@ public static class FirstScene
 		GameObject main = Add(null, "Main", typeof(BackgroundWorker));
 		GameObject uiRoot = Add(main, "UIRootPanel", typeof(UIRoot), typeof(UIPanel));
 		GameObject uiCamera = Add(uiRoot, "UICameraRoot", typeof(Camera), typeof(UICamera));
+		// NGUI's 2D UI: the root scaled so one unit is one pixel of the screen's height, an orthographic camera.
+		uiRoot.transform.localScale = Vector3.one * (2f / Screen.height);
+		Camera camera = uiCamera.GetComponent<Camera>();
+		camera.orthographic = true;
+		camera.orthographicSize = 1f;
+		camera.nearClipPlane = -10f;
+		camera.farClipPlane = 10f;
 
 		GameObject prepare = Add(uiCamera, "ResourcePrepareUI");
 		GameObject box = Add(prepare, "MessageBox");

@@ -5,6 +5,10 @@
 //   input <path> <text>     sets the UIInput's value and submits it
 //   show [path]             prints the active objects under path (all roots when none) and their labels
 //   wait <seconds>          steps frames for that much game time
+//   where <path>            prints the object's world position (the main player: Entity/Player/MainPlayer)
+//   drag <path> <dx> <dy> [seconds]  presses the object, drags the touch dx,dy pixels (the joystick), holds, lets go
+//   press <path> [seconds]  presses the object, holds, lets go (a skill button)
+//   gesture <EasyTouch.GestureType> [x] [y]  hands a two-finger gesture to EasyTouch.Feed (pinch delta, swipe delta)
 //   quit                    ends (so does the end of input, or Application.Quit)
 using System;
 using System.Collections.Generic;
@@ -46,6 +50,8 @@ public static class Program
 			else if (!Run(command.Trim()))
 				break;
 		}
+		// The game closes its connection and the offline server as its objects go.
+		UnityPlayer.Reset();
 		return 0;
 	}
 
@@ -55,20 +61,39 @@ public static class Program
 		string[] parts = command.Split(new char[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
 		if (parts.Length == 0)
 			return true;
-		GameObject go = parts.Length > 1 && parts[0] != "wait" ? GameObject.Find(parts[1]) : null;
+		if (parts[0] == "drag" || parts[0] == "press" || parts[0] == "gesture")
+			parts = command.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		GameObject go = parts.Length > 1 && parts[0] != "wait" && parts[0] != "gesture" ? GameObject.Find(parts[1]) : null;
 		switch (parts[0])
 		{
 			case "quit":
 				return false;
 			case "wait":
-				float seconds;
-				float.TryParse(parts.Length > 1 ? parts[1] : "", NumberStyles.Float, CultureInfo.InvariantCulture, out seconds);
-				float end = Time.unscaledTime + seconds;
-				while (Time.unscaledTime < end && !UnityPlayer.quitRequested)
+				Wait(Number(parts, 1));
+				return true;
+			case "drag":
+			case "press":
+				if (!go)
+					break;
+				Camera camera = NGUITools.FindCameraForLayer(go.layer);
+				UICamera.currentTouch.pos = camera ? (Vector2)camera.WorldToScreenPoint(go.transform.position) : Vector2.zero;
+				UICamera.Notify(go, "OnPress", true);
+				if (parts[0] == "drag")
 				{
-					Thread.Sleep(15);
-					UnityPlayer.Step();
+					UICamera.Notify(go, "OnDragStart", null);
+					UICamera.currentTouch.delta = new Vector2(Number(parts, 2), Number(parts, 3));
+					UICamera.currentTouch.pos += UICamera.currentTouch.delta;
+					UICamera.Notify(go, "OnDrag", UICamera.currentTouch.delta);
 				}
+				Wait(Number(parts, parts[0] == "drag" ? 4 : 2));
+				if (parts[0] == "drag")
+					UICamera.Notify(go, "OnDragEnd", null);
+				UICamera.Notify(go, "OnPress", false);
+				break;
+			case "gesture":
+				EasyTouch.GestureType type;
+				if (parts.Length > 1 && Enum.TryParse(parts[1], out type))
+					EasyTouch.Feed(type, new Gesture { deltaPinch = Number(parts, 2), deltaPosition = new Vector2(Number(parts, 2), Number(parts, 3)) });
 				return true;
 			case "show":
 				if (go)
@@ -79,6 +104,10 @@ public static class Program
 						if (!root.parent)
 							Show(root, "");
 				}
+				break;
+			case "where":
+				if (go)
+					Console.WriteLine(parts[1] + " " + go.transform.position);
 				break;
 			case "click":
 				if (go)
@@ -94,12 +123,30 @@ public static class Program
 				go = input ? go : null;
 				break;
 			default:
-				Console.WriteLine("commands: click <path>, input <path> <text>, show [path], wait <seconds>, quit");
+				Console.WriteLine("commands: click <path>, input <path> <text>, show [path], where <path>, wait <seconds>, drag <path> <dx> <dy> [seconds], press <path> [seconds], gesture <type> [x] [y], quit");
 				return true;
 		}
 		if (parts.Length > 1 && !go)
 			Console.WriteLine("not found: " + parts[1]);
 		return true;
+	}
+
+	static float Number(string[] parts, int index)
+	{
+		float value;
+		float.TryParse(parts.Length > index ? parts[index] : "", NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+		return value;
+	}
+
+	// Steps frames for that much game time.
+	static void Wait(float seconds)
+	{
+		float end = Time.unscaledTime + seconds;
+		while (Time.unscaledTime < end && !UnityPlayer.quitRequested)
+		{
+			Thread.Sleep(15);
+			UnityPlayer.Step();
+		}
 	}
 
 	static void Show(Transform t, string indent)

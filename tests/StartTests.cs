@@ -83,6 +83,21 @@ public class StartTests : IDisposable
 
 		public void Click(string panel, string path) { UICamera.Notify(UI(panel, path), "OnClick", null); }
 
+		/// <summary>Presses the object, drags the touch by dx,dy pixels and holds it there for the seconds, then lets go.</summary>
+		public void Drag(string panel, string path, float dx, float dy, float seconds)
+		{
+			GameObject go = UI(panel, path);
+			UICamera.currentTouch.pos = NGUITools.FindCameraForLayer(go.layer).WorldToScreenPoint(go.transform.position);
+			UICamera.Notify(go, "OnPress", true);
+			UICamera.Notify(go, "OnDragStart", null);
+			UICamera.currentTouch.pos += new Vector2(dx, dy);
+			UICamera.Notify(go, "OnDrag", new Vector2(dx, dy));
+			for (float end = Time.time + seconds; Time.time < end - 0.001f; )
+				UnityPlayer.Step(0.05f);
+			UICamera.Notify(go, "OnDragEnd", null);
+			UICamera.Notify(go, "OnPress", false);
+		}
+
 		public void Input(string panel, string path, string text) { UI(panel, path).GetComponent<UIInput>().value = text; }
 
 		public string Text(string panel, string path) { return UI(panel, path).GetComponent<UILabel>().text; }
@@ -131,6 +146,29 @@ public class StartTests : IDisposable
 		Assert.True(m_Game.Shows(null, "Entity/Player/MainPlayer"));
 		Assert.True(m_Game.HasChildren("Entity/Npc", 2));
 		Assert.Equal(new float[] { 12f, 0f, 8f }, m_Game.Position("Entity/Player/MainPlayer"));
+	}
+
+	[Fact]
+	public void TheJoystickWalksTheMainPlayerInTown()
+	{
+		Login();
+		m_Game.Click("CreateSelectPanel", "SelectCharactorUI/EnterButton");
+		Assert.True(m_Game.Shows("PlayerAlwaysPanel", "JoyStick"));
+		// The stick pushed fully right for a second: the row of a level 12 warrior gives speed 6.
+		m_Game.Drag("PlayerAlwaysPanel", "JoyStick", 80f, 0f, 1f);
+		float[] p = m_Game.Position("Entity/Player/MainPlayer");
+		Assert.Equal(new float[] { 18f, 0f, 8f }, new float[] { (float)Math.Round(p[0], 1), p[1], p[2] });
+	}
+
+	[Fact]
+	public void AHudFunctionButtonOpensItsScreen()
+	{
+		Login();
+		m_Game.Click("CreateSelectPanel", "SelectCharactorUI/EnterButton");
+		// The ninth function row (WorldMapPanel) fills the ninth slot.
+		Assert.True(m_Game.Shows("HUDPanel", "HUD_Rest/GroupTween/GroupTweenScale/Function_8"));
+		m_Game.Click("HUDPanel", "HUD_Rest/GroupTween/GroupTweenScale/Function_8");
+		Assert.True(m_Game.Shows("WorldMapPanel", "WatchArea"));
 	}
 
 	[Fact]

@@ -67,5 +67,15 @@ public class SingleSimulateScene : TSingleton<SingleSimulateScene>
         // A missing MapID reads as 0, which then finds no scene config.
         int mapId = (int)entity.GetValueT<uint>("MapID", 0);
         BackgroundWorker.Me.StartCoroutine(SceneConfigLoaded(mapId));
+
+        // The entering player's speed, from the row of its role and level.
+        InitAttributeEntry attr = RCD.InitAttributeEntry((uint)entity.GetValueT<Role>("Role", Role.Role_Warrior), 0, entity.GetValueT<uint>("Level", 0));
+        if (null != attr)
+        {
+            RefreshMoveSpeedDataClientCmd speed = new RefreshMoveSpeedDataClientCmd();
+            speed.entity.FromEntityID(entity.EntityID);
+            speed.move_speed = attr.Speed;
+            TSingleton<GameServerSimulator>.Me.SendCommand(ClientCmdFirstNumber.DATA_CLIENTCMD, 9, speed);
+        }
     }
 }

@@ -57,7 +57,7 @@ public static class FirstScene
 		Add(main, "OperaShadowPlane");
 		Add(main, "EasyTouch");
 		Add(main, "GameSet");
-		Add(Add(main, "CameraRoot"), "MainCamera", typeof(Camera));
+		Add(Add(main, "CameraRoot"), "MainCamera", typeof(Camera)).tag = "MainCamera";
 
 		main.AddComponent<ResourcePrepare>();
 		return main;

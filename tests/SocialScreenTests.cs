@@ -167,6 +167,33 @@ public class SocialScreenTests
 	}
 
 	[Fact]
+	public void Mail_ASystemMailShowsTheItemsItCarries()
+	{
+		using (SocialScreen screen = new SocialScreen("SocialPanel", 30))
+		{
+			foreach (EUIControlID id in new[] { EUIControlID.SOCIAL_MAIL_PANEL, EUIControlID.SOCIAL_FRIEND_PANEL, EUIControlID.TITLE_PANEL })
+				RCD.m_UIControlEnable[(int)id] = new UIControlEnable { Id = (int)id, Level = 10 };
+			MailDataManager mails = TSingleton<MailDataManager>.Me;
+			mails.Clear();
+			mails.AddNewMail(new MailHeadInfo { mailid = 6, type = 1, state = 0, sendtime = 300, haveitem = 1 });
+			PanelBase social = PanelManager.GetPanel("SocialPanel");
+			social.ShowPanel();
+			Assert.True(SocialScreen.Until(() => social.visible && SocialScreen.UI(social, "MailSubPanel").activeInHierarchy));
+			Assert.Equal(6u, screen.Sent().Reader.ReadUInt32());
+
+			// The mail's text, then its three item places: 5 potions in the first, the others empty.
+			RepondMailInfoClientCmd text = new RepondMailInfoClientCmd { mail_id = 6 };
+			text.mail_info.item_list[0].item_baseid = 1001;
+			text.mail_info.item_list[0].item_num = 5;
+			SocialPeer.Reply(ClientCmdFirstNumber.MAIL_CLIENTCMD, mail_command.REPOND_MAILINFO_CLIENTCMD_S, text);
+			const string Items = "MailSubPanel/MailReadContent/FromSystem/HaveAward/ItemTable/";
+			Assert.True(SocialScreen.UI(social, Items + "Item_0").activeSelf);
+			Assert.Equal("5", SocialScreen.UI(social, Items + "Item_0/Count").GetComponent<UILabel>().text);
+			Assert.False(SocialScreen.UI(social, Items + "Item_1").activeSelf);
+		}
+	}
+
+	[Fact]
 	public void TeamInstance_ARoomIsAskedFor_ThenShowsItsMembers_AndAnEmptyPlaceInvites()
 	{
 		using (SocialScreen screen = new SocialScreen("MulPlayerPreparePanel", 30))

@@ -223,14 +223,21 @@ namespace Network
             Array arrObj = arr as Array;
             if (arrObj == null || arrObj.Length == 0)
                 return;
-            // The element type comes from the first element's runtime value. Only primitive and
-            // sequential-struct elements are read.
+            // The element type comes from the first element's runtime value. Class elements, as
+            // WriteArray writes them, are filled in place, so they must be allocated first.
             System.Type elemtype = arrObj.GetValue(0).GetType();
             if (elemtype.IsPrimitive)
             {
                 for (int i = 0; i < arrObj.Length; ++i)
                 {
                     arrObj.SetValue(ReadPrimitive(msg, elemtype), i);
+                }
+            }
+            else if (elemtype.IsClass)
+            {
+                for (int i = 0; i < arrObj.Length; ++i)
+                {
+                    ReadClass(msg, arrObj.GetValue(i));
                 }
             }
             else if (!elemtype.IsClass && elemtype.IsLayoutSequential)

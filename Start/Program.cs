@@ -9,6 +9,7 @@
 //   drag <path> <dx> <dy> [seconds]  presses the object, drags the touch dx,dy pixels (the joystick), holds, lets go
 //   press <path> [seconds]  presses the object, holds, lets go (a skill button)
 //   gesture <EasyTouch.GestureType> [x] [y]  hands a two-finger gesture to EasyTouch.Feed (pinch delta, swipe delta)
+//   echo <text>             prints the text (a mark in the output for a program driving this one)
 //   quit                    ends (so does the end of input, or Application.Quit)
 using System;
 using System.Collections.Generic;
@@ -71,6 +72,9 @@ public static class Program
 			case "wait":
 				Wait(Number(parts, 1));
 				return true;
+			case "echo":
+				Console.WriteLine(command.Substring(4).Trim());
+				return true;
 			case "drag":
 			case "press":
 				if (!go)
@@ -123,7 +127,7 @@ public static class Program
 				go = input ? go : null;
 				break;
 			default:
-				Console.WriteLine("commands: click <path>, input <path> <text>, show [path], where <path>, wait <seconds>, drag <path> <dx> <dy> [seconds], press <path> [seconds], gesture <type> [x] [y], quit");
+				Console.WriteLine("commands: click <path>, input <path> <text>, show [path], where <path>, wait <seconds>, echo <text>, drag <path> <dx> <dy> [seconds], press <path> [seconds], gesture <type> [x] [y], quit");
 				return true;
 		}
 		if (parts.Length > 1 && !go)

@@ -77,5 +77,10 @@ public class SingleSimulateScene : TSingleton<SingleSimulateScene>
             speed.move_speed = attr.Speed;
             TSingleton<GameServerSimulator>.Me.SendCommand(ClientCmdFirstNumber.DATA_CLIENTCMD, 9, speed);
         }
+
+        // The server's clock (seconds since 1970, UTC), as the game server syncs it on entry.
+        GameTimeTimerClientCmd time = new GameTimeTimerClientCmd();
+        time.game_time = (ulong)(System.DateTime.UtcNow - new System.DateTime(1970, 1, 1)).TotalSeconds;
+        TSingleton<GameServerSimulator>.Me.SendCommand(ClientCmdFirstNumber.TIME_CLIENTCMD, time_command.GAMETIME_TIMER_CLIENTCMD_PARA, time);
     }
 }

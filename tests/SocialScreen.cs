@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Collections;
 using System.Reflection;
 using Network;
 using UnityEngine;
@@ -57,14 +57,31 @@ public class SocialScreen : IDisposable
 		Server.Dispose();
 		EntityManager.Me.DestroyEntityNoCache(m_PlayerId);
 		UnityPlayer.Reset();
-		// The game makes its panels once and they never let go of the global events; the next
-		// screen makes new ones, so these panels and the destroyed player's components let go here.
-		Dictionary<int, UtilEventHandler> events = (Dictionary<int, UtilEventHandler>)typeof(UtilGlobalEvent)
-			.GetField("m_Events", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(UtilGlobalEvent.Me);
-		foreach (int id in new List<int>(events.Keys))
-			foreach (Delegate d in events[id] != null ? events[id].GetInvocationList() : new Delegate[0])
+		// The game makes its panels once and they never let go of the global events or of the
+		// network's commands; the next screen makes new ones, so these panels and the destroyed
+		// player's components let go here.
+		LetGo((IDictionary)typeof(UtilGlobalEvent).GetField("m_Events", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(UtilGlobalEvent.Me));
+		LetGo((IDictionary)typeof(ServiceClient).GetField("m_MessageParser", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(NetworkManager.Me.m_ServiceClient));
+		// The player's bag and purse go with him.
+		TSingleton<ItemManager>.Me.ClearAllItem();
+		foreach (MoneyKind kind in Enum.GetValues(typeof(MoneyKind)))
+		{
+			MoneyData none = new MoneyData { Kind = kind };
+			TSingleton<ItemManager>.Me.RefreshMoney(ref none);
+		}
+	}
+
+	static void LetGo(IDictionary handlers)
+	{
+		foreach (object id in new ArrayList(handlers.Keys))
+		{
+			Delegate all = (Delegate)handlers[id];
+			foreach (Delegate d in all != null ? all.GetInvocationList() : new Delegate[0])
 				if (d.Target is PanelBase || (d.Target is UnityEngine.Object && (UnityEngine.Object)d.Target == null))
-					UtilGlobalEvent.Me.UnregisterEvent(id, (UtilEventHandler)d);
+					all = Delegate.Remove(all, d);
+			if (all == null) handlers.Remove(id);
+			else handlers[id] = all;
+		}
 	}
 
 	/// <summary>Steps frames until done() or about 20 seconds of game time.</summary>

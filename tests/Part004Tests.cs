@@ -159,6 +159,8 @@ public class Part004Tests
 		var requested = new List<string>();
 		AudioClip clip = AudioClip.Create("hit", 10, 1, 8000, false);
 		SDAudioClipLoader.CustomHandler = (name, onLoad) => { requested.Add(name); onLoad(name, clip); };
+		// Sound effects on (a settings test before may have left them off).
+		SDAudioClipLoader.VolumeScale = 1f;
 		try
 		{
 			var go = new GameObject("Fx");

@@ -97,5 +97,11 @@ public class UtilGlobalEvent : UtilEventChannel
         _TriggerEvent((int)eventID, arg);
     }
 
+    // The argument list form (MagicDragonTowerPanel): a single argument reaches the handlers as itself.
+    public static void _TriggerEvent(int eventID, object[] args)
+    {
+        _TriggerEvent(eventID, null != args && args.Length == 1 ? args[0] : args);
+    }
+
     Dictionary<int, UtilEventHandler> m_Events = new Dictionary<int, UtilEventHandler>();
 }

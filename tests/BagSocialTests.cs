@@ -215,4 +215,60 @@ public class BagSocialTests : IDisposable
 		Assert.True(Shut(bag.GetChild(25)));
 		Assert.Equal("0/25", Text(character, "RoleSubPanel/Role_Package/UseNumber"));
 	}
+
+	[Fact]
+	public void Character_ARobeWornIntoTheEmptyClothesSlot_MovesThere_AndItsSlotOpensItsTips()
+	{
+		Grids(10);
+		Give(74, 2201, PackageSubType.PackageSubType_Common, 0);
+		GameObject tips = Load("ToolTipPanel");
+		GameObject character = Open("CharacterPanel");
+		CharacterPanel.Me.ShowRolePackage();
+		UICamera.Notify(character.transform.Find("RoleSubPanel/ItemPackageContainer/PackageBag/PackageBagContent").GetChild(0).gameObject, "OnClick", null);
+		Click(tips, "ShowTipsRoot/ShowTipsType_Equip/OperateButtonLayoutTable/OperateBtn");
+		MoveItemClientCmd move = Read<MoveItemClientCmd>(Next(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.MOVE_ITEM_CLIENTCMD_C));
+		Assert.Equal(74u, move.thisid);
+		Assert.Equal(new[] { 1, 0 }, new int[] { move.dst.z, move.dst.x });
+		// The clothes slot is cell 0 of the worn equipment.
+		Transform clothes = character.transform.Find("RoleSubPanel/Role_Model/Equip_Bag/ClothsGrid/PackageBagGrid");
+		Assert.False(clothes.Find("Sprite").GetComponent<UISprite>().enabled);
+		Reply(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.MOVE_ITEM_CLIENTCMD_C, move,
+			() => "0/10" == Text(character, "RoleSubPanel/Role_Package/UseNumber"));
+		Assert.Equal("robe_01", clothes.Find("Sprite").GetComponent<UISprite>().spriteName);
+		Assert.True(clothes.Find("Sprite").GetComponent<UISprite>().enabled);
+		UICamera.Notify(clothes.gameObject, "OnClick", null);
+		Assert.EndsWith("Robe", Text(tips, "ShowTipsRoot/ShowTipsType_Equip/LayoutTable/EquipItemTips_select/ItemName"));
+	}
+
+	[Fact]
+	public void Character_TheStatsShowWithTheirGrades_AndAnEquipSwapReplyShowsWhatRose()
+	{
+		m_Player.SetAddProperty("Attack", 150u);
+		m_Player.SetAddProperty("MaxHP", 900u);
+		m_Player.SetAddProperty("Crit", (ushort)125);
+		Give(51, 2101, PackageSubType.PackageSubType_Equip, 0);
+		Give(74, 2102, PackageSubType.PackageSubType_Common, 0);
+		GameObject character = Open("CharacterPanel");
+		Frames(0.1f);
+		Transform stats = character.transform.Find("RoleSubPanel/Role_Property");
+		Assert.Equal(new[] { "Hero", "30", "150", "900", "12.5%" }, Array.ConvertAll(new[] { "EntityName", "Level", "Attack", "MaxHP", "Crit" }, n => Text(stats.gameObject, n + "_text")));
+		// Scores of a level 30 warrior: attack 100, hp 1000; 1.5 times the score is grade A.
+		Assert.Equal("grade_a", stats.Find("Attack_Level").GetComponent<UISprite>().spriteName);
+		Assert.Equal("grade_c", stats.Find("MaxHP_Level").GetComponent<UISprite>().spriteName);
+		// The sword put on in place of the knife raises the attack.
+		m_Player.SetAddProperty("Attack", 250u);
+		SwapItemClientCmd swap = new SwapItemClientCmd { src_thisid = 74, dest_thisid = 51 };
+		swap.src_pos.z = (byte)PackageSubType.PackageSubType_Equip;
+		swap.dest_pos.z = (byte)PackageSubType.PackageSubType_Common;
+		Reply(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.SWAP_ITEM_CLIENTCMD_CS, swap,
+			() => PackageSubType.PackageSubType_Equip == TSingleton<ItemManager>.Me.GetItem(74).GetPackageSubType());
+		Transform change = character.transform.Find("RoleSubPanel/Role_Model/PropertyChange");
+		Assert.Equal("arrows_up_02", change.Find("AttackUpOrDown").GetComponent<UISprite>().spriteName);
+		Assert.Equal("", change.Find("LifeUpOrDown").GetComponent<UISprite>().spriteName);
+		Assert.Equal("150", Text(change.gameObject, "AttackChange_text"));
+		Frames(2f);
+		Assert.Equal("250", Text(change.gameObject, "AttackChange_text"));
+		Assert.Equal("250", Text(stats.gameObject, "Attack_text"));
+		Assert.Equal("grade_s", stats.Find("Attack_Level").GetComponent<UISprite>().spriteName);
+	}
 }

@@ -271,4 +271,81 @@ public class BagSocialTests : IDisposable
 		Assert.Equal("250", Text(stats.gameObject, "Attack_text"));
 		Assert.Equal("grade_s", stats.Find("Attack_Level").GetComponent<UISprite>().spriteName);
 	}
+
+	static FriendInfo Friend(uint pid, string name, bool online, uint power)
+	{
+		FriendInfo friend = new FriendInfo();
+		friend.info = new PlayerRoleInfo { pid = pid, online = online, power = power, level = 30, role = 1 };
+		Utf8Util.CopyStringToByteArray(name, ref friend.info.fname);
+		return friend;
+	}
+
+	// The social panel on its friend tab, with the server's list of the given friends.
+	GameObject Friends(params FriendInfo[] list)
+	{
+		GameObject social = Open("SocialPanel");
+		Click(social, "Buttons/Button_1");
+		Reply(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.RES_FRIEND_LIST_CLIENTCMD_S, new ResFriendListClientCmd { num = (uint)list.Length, data = list },
+			() => SocialPanel.Me.m_FriendList.Count == list.Length);
+		return social;
+	}
+
+	[Fact]
+	public void Friends_TheListShowsTheOnlineFirst_AFriendIsRemovedFromHisInfo_AndTheReplyDropsHisRow()
+	{
+		Load("PlayerInfoPanel");
+		GameObject social = Friends(Friend(8, "Ann", false, 900), Friend(9, "Bob", true, 100));
+		Transform rows = social.transform.Find("FriendSubPanel/ClipPanel/FriendContent");
+		Assert.Equal(new[] { "Bob", "Ann" }, new[] { Text(rows.gameObject, "FriendGrid_0/CharName"), Text(rows.gameObject, "FriendGrid_1/CharName") });
+		Assert.True(rows.Find("FriendGrid_0/ButtonLayoutTable/ButtonVisit").gameObject.activeSelf);
+		Assert.False(rows.Find("FriendGrid_1/ButtonLayoutTable/ButtonVisit").gameObject.activeSelf);
+		Assert.False(rows.Find("FriendGrid_1/ButtonLayoutTable/ButtonAddFriend").gameObject.activeSelf);
+		// Ann's face asks for her info; the server's answer says she is my friend.
+		Click(rows.gameObject, "FriendGrid_1/HeadIcon");
+		Assert.Equal(8u, Next(ClientCmdFirstNumber.DATA_CLIENTCMD, 18).Reader.ReadUInt32());
+		BeWatchPlayerDataClientCmd ann = new BeWatchPlayerDataClientCmd { player_attr_state = 8 };
+		ann.info = new PlayerInfo { id = 8, role = 1, level = 30 };
+		Utf8Util.CopyStringToByteArray("Ann", ref ann.info.name);
+		ann.map_player_data.status = new uint[0];
+		ann.m_dragon_soul_info = new[] { new DragonSoulInfo(), new DragonSoulInfo(), new DragonSoulInfo() };
+		GameObject info = PlayerInfoPanel.Me.gameObject;
+		Reply(ClientCmdFirstNumber.DATA_CLIENTCMD, 19, ann, () => info.activeSelf);
+		Click(info, "Button/RightBtn");
+		Assert.Equal(8u, Read<RemoveFriendClientCmd>(Next(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.REMOVE_FRIEND_CLIENTCMD_C)).fid);
+		Reply(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.RES_REMOVE_FRIEND_CLIENTCMD_S, new ResRemoveFriendClientCmd { fid = 8 },
+			() => 1 == rows.childCount);
+		Assert.Null(SocialPanel.Me.GetFriendInfo(8));
+	}
+
+	[Fact]
+	public void Friends_AnEmptySearchAsksNothing_TheFoundPlayerIsInvited_AndTheNoticeAddsHisRow()
+	{
+		GameObject social = Friends();
+		Assert.True(social.transform.Find("FriendSubPanel/NoFriendNotice").gameObject.activeSelf);
+		Load("BroadcastPanel");
+		Click(social, "FriendSubPanel/FindButton");
+		Click(social, "FriendSubPanel/FindFriendPanel/SearchButton");
+		Assert.Contains(Localization.Get("PleaseEnterID"), Text(BroadcastPanel.Me.gameObject, "Content"));
+		SentNone(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.QUERY_PLAYER_CLIENTCMD_C);
+		social.transform.Find("FriendSubPanel/FindFriendPanel/FindInput").GetComponent<UIInput>().value = "Cid";
+		Click(social, "FriendSubPanel/FindFriendPanel/SearchButton");
+		QueryPlayerClientCmd query = new QueryPlayerClientCmd();
+		Next(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.QUERY_PLAYER_CLIENTCMD_C).ReadClass(query);
+		Assert.Equal("Cid", Utf8Util.String(query.name));
+		Assert.Equal(0u, query.pid);
+		Transform found = social.transform.Find("FriendSubPanel/FindFriendPanel/FriendResult");
+		Reply(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.RET_QUERY_FRIEND_CLIENTCMD_S, new RetQueryFriendClientCmd { player = Friend(12, "Cid", true, 500).info },
+			() => found.gameObject.activeSelf);
+		Assert.Equal("500", Text(found.gameObject, "CombatPower"));
+		Click(found.gameObject, "ButtonLayoutTable/ButtonAddFriend");
+		InviteAddFriendClientCmd invite = new InviteAddFriendClientCmd();
+		Next(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.INVITE_ADD_FRIEND_CLIENTCMD_C).ReadClass(invite);
+		Assert.Equal(12u, invite.fid);
+		Assert.Equal("Cid", Utf8Util.String(invite.fname));
+		// Cid accepts: the server tells of the new friend.
+		Reply(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.NOTIFY_FRIEND_CLIENTCMD_S, new NotifyFriendClientCmd { info = Friend(12, "Cid", true, 500) },
+			() => null != social.transform.Find("FriendSubPanel/ClipPanel/FriendContent/FriendGrid_0"));
+		Assert.Equal("Cid", Text(social, "FriendSubPanel/ClipPanel/FriendContent/FriendGrid_0/CharName"));
+		Assert.False(social.transform.Find("FriendSubPanel/NoFriendNotice").gameObject.activeSelf);
+	}
 }

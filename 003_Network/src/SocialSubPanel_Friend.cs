@@ -526,7 +526,7 @@ public class SocialSubPanel_Friend : SubPanelBase
     // 查找界面中点击添加好友
     void OnFindPlayerOpButtonClick()
     {
-        GameObject resultInfo = CoreUtility.findGameObject(this.FindFriendPanel, "FindResult");
+        GameObject resultInfo = CoreUtility.findGameObject(this.FindFriendPanel, "FriendResult");
 
         if (resultInfo && resultInfo.activeInHierarchy)
         {

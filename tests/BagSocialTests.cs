@@ -348,4 +348,27 @@ public class BagSocialTests : IDisposable
 		Assert.Equal("Cid", Text(social, "FriendSubPanel/ClipPanel/FriendContent/FriendGrid_0/CharName"));
 		Assert.False(social.transform.Find("FriendSubPanel/NoFriendNotice").gameObject.activeSelf);
 	}
+
+	[Fact]
+	public void Titles_TheTabAsksForMine_AnOwnedOneIsChosen_AndTheStateReplyShowsItWorn()
+	{
+		GameObject social = Open("SocialPanel");
+		Click(social, "Buttons/Button_2");
+		Next(ClientCmdFirstNumber.TITLE_CLIENTCMD, title_command.GET_ALL_TITLE_CLIENTCMD_C);
+		// The VIP titles show first, none owned yet.
+		Transform rows = social.transform.Find("RoleTitlePanel/ClipPanel/Table");
+		Assert.Equal(2, rows.childCount);
+		Assert.Equal("[4C4C4C]Attack +10", Text(rows.GetChild(0).gameObject, "PropertyGroup/Property_0"));
+		Assert.False(rows.GetChild(0).Find("EquipButton").gameObject.activeSelf);
+		RetAllTitleClientCmd mine = new RetAllTitleClientCmd { num = 1, titles = new ushort[] { 1 } };
+		Reply(ClientCmdFirstNumber.TITLE_CLIENTCMD, title_command.RET_ALL_TITLE_CLIENTCMD_S, mine, () => rows.GetChild(0).Find("EquipButton").gameObject.activeSelf);
+		Assert.False(rows.GetChild(1).Find("EquipButton").gameObject.activeSelf);
+		Click(rows.GetChild(0).gameObject, "EquipButton");
+		Assert.Equal(1, Read<SelectTitleClientCmd>(Next(ClientCmdFirstNumber.TITLE_CLIENTCMD, title_command.SELECT_TITLE_CLIENTCMD_C)).select_id);
+		Reply(ClientCmdFirstNumber.TITLE_CLIENTCMD, title_command.STATE_TITLE_CLIENT_S, new StateTitleClientCmd { select_id = 1, player_id = 1 },
+			() => rows.GetChild(0).Find("EquipedFlag").gameObject.activeSelf);
+		Assert.False(rows.GetChild(0).Find("EquipButton").gameObject.activeSelf);
+		Click(rows.GetChild(0).gameObject, "UnEquipButton");
+		Assert.Equal(0, Read<SelectTitleClientCmd>(Next(ClientCmdFirstNumber.TITLE_CLIENTCMD, title_command.SELECT_TITLE_CLIENTCMD_C)).select_id);
+	}
 }

@@ -371,4 +371,46 @@ public class BagSocialTests : IDisposable
 		Click(rows.GetChild(0).gameObject, "UnEquipButton");
 		Assert.Equal(0, Read<SelectTitleClientCmd>(Next(ClientCmdFirstNumber.TITLE_CLIENTCMD, title_command.SELECT_TITLE_CLIENTCMD_C)).select_id);
 	}
+
+	[Fact]
+	public void ChatLink_MyItemSaidOnTheWorldChannel_ShowsAsALink_ThatOpensItsTips()
+	{
+		GameObject tips = Load("ToolTipPanel");
+		GameObject chat = Open("ChatPanel");
+		// The server says my line back: "Look " and the potion's link after it.
+		MemoryStream data = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(data);
+		w.Write(5);
+		w.Write(Utf8Util.Bytes("Look "));
+		w.Write(1);
+		w.Write(5);
+		Message.WriteClass(w, ItemServer.Item(91, 1001, 3, PackageSubType.PackageSubType_Common, 0));
+		RetCommonChatClientCmd said = new RetCommonChatClientCmd { type = (ushort)CHAT_CHANNEL.CC_WORLD, pos = 1, flag = 1, pid = 1, data = data.ToArray() };
+		said.num = (ushort)said.data.Length;
+		Utf8Util.CopyStringToByteArray("Hero", ref said.name);
+		Transform lines = chat.transform.Find("MessageList");
+		Reply(ClientCmdFirstNumber.CHAT_CLIENTCMD, 7, said, () => 2 == lines.childCount);
+		GameObject line = lines.GetChild(1).Find("Content").gameObject;
+		Assert.Contains("Look [u]", line.GetComponent<UILabel>().text);
+		Assert.Contains("[url=ChatItem:", line.GetComponent<UILabel>().text);
+		UICamera.Notify(line, "OnClick", null);
+		Transform common = tips.transform.Find("ShowTipsRoot/ShowTipsType_CommonItem");
+		Assert.True(common.gameObject.activeInHierarchy);
+		Assert.EndsWith("Potion", Text(common.gameObject, "ItemName"));
+	}
+
+	[Fact]
+	public void Broadcast_TheServersSystemLineShowsAtTheTop_ForThreeSeconds()
+	{
+		GameObject top = Load("BroadcastPanel");
+		Load("ChatPanel");
+		CommonChatClientCmd news = new CommonChatClientCmd { type = (ushort)CHAT_CHANNEL.CC_SYSTEM, pos = (byte)CHANNEL_SECTION_MASK.broadcast };
+		news.Message = "The castle siege begins";
+		Reply(ClientCmdFirstNumber.CHAT_CLIENTCMD, 1, news, () => BroadcastPanel.Me.visible);
+		Assert.Equal("[C9AC80]The castle siege begins", Text(top, "Content"));
+		Frames(2.5f);
+		Assert.True(BroadcastPanel.Me.visible);
+		Frames(1f);
+		Assert.False(BroadcastPanel.Me.visible);
+	}
 }

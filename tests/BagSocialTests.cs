@@ -413,4 +413,22 @@ public class BagSocialTests : IDisposable
 		Frames(1f);
 		Assert.False(BroadcastPanel.Me.visible);
 	}
+
+	[Fact]
+	public void Placards_OnlyThoseOfTheServersTimeAreListed_TheFirstShows_AChosenOneShowsItsText()
+	{
+		GameTimeTimerClientCmd time = new GameTimeTimerClientCmd { game_time = (ulong)(new DateTime(2026, 6, 3, 12, 0, 0) - new DateTime(1970, 1, 1)).TotalSeconds };
+		Reply(ClientCmdFirstNumber.TIME_CLIENTCMD, time_command.GAMETIME_TIMER_CLIENTCMD_PARA, time,
+			() => 3 == TSingleton<Network.MsgDataHolder.TimeMsg>.Me.GetServerTime().Day);
+		// A Wednesday of June: the version's dates and the siege's days hold it, spring's do not.
+		GameObject cards = Open("SysPlaCardPanel");
+		Transform tabs = cards.transform.Find("ChooseTab");
+		Assert.Equal(new[] { "Version 2", "Castle siege" }, new[] { Text(tabs.gameObject, "ChooseItem_0/ItemNameLab"), Text(tabs.gameObject, "ChooseItem_1/ItemNameLab") });
+		Assert.Equal(2, tabs.childCount);
+		Assert.Equal("The new version brings the tower.", Text(cards, "ContPanel_1/ContLab"));
+		Click(tabs.gameObject, "ChooseItem_1");
+		Assert.Equal("Bid for a castle before Saturday.", Text(cards, "ContPanel_1/ContLab"));
+		Assert.Equal("button_middle_01", tabs.Find("ChooseItem_1").GetComponent<UISprite>().spriteName);
+		Assert.Equal("button_middle_03", tabs.Find("ChooseItem_0").GetComponent<UISprite>().spriteName);
+	}
 }

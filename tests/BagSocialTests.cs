@@ -431,4 +431,21 @@ public class BagSocialTests : IDisposable
 		Assert.Equal("button_middle_01", tabs.Find("ChooseItem_1").GetComponent<UISprite>().spriteName);
 		Assert.Equal("button_middle_03", tabs.Find("ChooseItem_0").GetComponent<UISprite>().spriteName);
 	}
+
+	[Fact]
+	public void ItemGain_TheGiftsReplyShowsWhatItGave_AndAClickShowsItsTips()
+	{
+		Give(91, 1001, PackageSubType.PackageSubType_Common, 0);
+		Give(92, 2102, PackageSubType.PackageSubType_Common, 1);
+		GameObject tips = Load("ToolTipPanel");
+		GameObject gain = Load("ItemGainPanel");
+		Reply(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REPOND_GIFT_ITEM_CLIENTCMD_S, new RepondGiftItemClientCmd { num = 2, data = new uint[] { 91, 92 } },
+			() => ItemGainPanel.Me.visible);
+		Transform table = gain.transform.Find("ItemTable");
+		Assert.EndsWith("Potion", Text(table.gameObject, "Item_0/ItemName"));
+		Assert.EndsWith("Sword", Text(table.gameObject, "Item_1/ItemName"));
+		Assert.False(table.Find("Item_2").gameObject.activeSelf);
+		Click(table.gameObject, "Item_1");
+		Assert.EndsWith("Sword", Text(tips, "ShowTipsRoot/ShowTipsType_Equip/LayoutTable/EquipItemTips_select/ItemName"));
+	}
 }

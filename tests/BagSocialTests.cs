@@ -448,4 +448,64 @@ public class BagSocialTests : IDisposable
 		Click(table.gameObject, "Item_1");
 		Assert.EndsWith("Sword", Text(tips, "ShowTipsRoot/ShowTipsType_Equip/LayoutTable/EquipItemTips_select/ItemName"));
 	}
+
+	// A crit stone of level 1 in the given package.
+	void Stone(uint thisId, PackageSubType package)
+	{
+		ItemData data = new ItemData { Level = 1 };
+		data.item_base = ItemServer.Item(thisId, 6001, 1, package, 0).base_data;
+		ItemSerialize wire = new ItemSerialize();
+		data.Serialize(wire);
+		Reply(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, wire, () => TSingleton<ItemManager>.Me.GetItem(thisId) != null);
+	}
+
+	[Fact]
+	public void StoneDrag_TheCursorCarriesIt_AKindHeldIsRefused_ItsOwnSlotSwapsIt_AnotherStoneIsComposedWithIt()
+	{
+		Stone(81, PackageSubType.PackageSubType_DragonSoulStone);
+		Stone(82, PackageSubType.PackageSubType_DragonSoulStoneEquip);
+		// Soul 9 (two stone slots open) holds crit stone 82 in its first slot.
+		DragonSoulInfo soul = new DragonSoulInfo { this_id = 9, base_id = 301, level = 5, quality = 2, attack = 70, hp = 600 };
+		soul.m_equip_dragon_stone_this_id[0] = 82;
+		RetDragonSoulInfoClientCmd all = new RetDragonSoulInfoClientCmd { flag = (uint)DragonSoulInfoType.GetDragonSoulInfoType_All, num = 1, info = new[] { soul } };
+		bool told = false;
+		UtilGlobalEvent._RegisterEvent(GlobalEvent.DragonSoulInfoChanged, arg => told = true);
+		Reply(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.RET_INFO_DRAGON_SOUL_CLIENTCMD_S, all, () => told);
+		Load("DragonStoneToolTipPanel");
+		Load("BroadcastPanel");
+		GameObject cursor = Open("ItemCursorPanel").transform.Find("DragDropUI").gameObject;
+		GameObject list = Open("DragonSoulListPanel");
+		Click(list, "ListPanelRoot/DragonSoulListClipPanel/TableParent/DragonSoulGrid_0");
+		Click(list, "CurrDragonSoulRoot/DragonStoneGroup/Slot_1");
+		GameObject stone = list.transform.Find("CurrDragonSoulRoot/DragonLianHunRoot/DragonStonePackage/Grid_0").gameObject;
+		UICamera.onDragStart(stone);
+		Assert.True(cursor.activeSelf);
+		Assert.Equal(1, cursor.transform.childCount);
+		// The free slot: the soul holds a crit stone already.
+		UICamera.onDrop(list.transform.Find("CurrDragonSoulRoot/DragonStoneGroup/Slot_1").gameObject, stone);
+		UICamera.onDragEnd(stone);
+		Assert.False(cursor.activeSelf);
+		Assert.Equal(0, cursor.transform.childCount);
+		Assert.Contains(Localization.Get("Soul_Tips2"), Text(BroadcastPanel.Me.gameObject, "Content"));
+		SentNone(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.DRAGON_STONE_EQUIP_CLIENTCMD_S);
+		// The crit stone's own slot: the set one comes off and the new one goes on.
+		UICamera.onDragStart(stone);
+		UICamera.onDrop(list.transform.Find("CurrDragonSoulRoot/DragonStoneGroup/Slot_0").gameObject, stone);
+		UICamera.onDragEnd(stone);
+		DragonStoneUnequipClientCmd off = Read<DragonStoneUnequipClientCmd>(Next(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.DRAGON_STONE_UNEQUIP_CLIENTCMD_S));
+		Assert.Equal(new uint[] { 9, 82, 0 }, new[] { (uint)off.dragon_soul_id, off.stone_this_id, (uint)off.SlotIndex });
+		DragonStoneEquipClientCmd on = Read<DragonStoneEquipClientCmd>(Next(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.DRAGON_STONE_EQUIP_CLIENTCMD_S));
+		Assert.Equal(new uint[] { 9, 81, 0 }, new[] { (uint)on.dragon_soul_id, on.stone_this_id, (uint)on.SlotIndex });
+		// A stone dropped on another in the bag is composed with it.
+		Stone(83, PackageSubType.PackageSubType_DragonSoulStone);
+		GameObject other = list.transform.Find("CurrDragonSoulRoot/DragonLianHunRoot/DragonStonePackage/Grid_1").gameObject;
+		UICamera.onDragStart(stone);
+		UICamera.onDrop(other, stone);
+		UICamera.onDragEnd(stone);
+		ComposeDragonSoulStoneClientCmd compose = new ComposeDragonSoulStoneClientCmd { material_this_id = new uint[1] };
+		Next(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.COMPOSE_DRAGON_SOUL_STONE_CLIENTCMD_S).ReadClass(compose);
+		uint[] both = new[] { compose.this_id, compose.material_this_id[0] };
+		Array.Sort(both);
+		Assert.Equal(new uint[] { 81, 83 }, both);
+	}
 }

@@ -376,6 +376,8 @@ public class BagSocialTests : IDisposable
 	public void ChatLink_MyItemSaidOnTheWorldChannel_ShowsAsALink_ThatOpensItsTips()
 	{
 		GameObject tips = Load("ToolTipPanel");
+		// The game makes its chat panel once and the chat manager keeps the first; here it is this test's.
+		typeof(ChatManager).GetField("m_ChattingPanel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(TSingleton<ChatManager>.Me, ChatPanel.Me);
 		GameObject chat = Open("ChatPanel");
 		// The server says my line back: "Look " and the potion's link after it.
 		MemoryStream data = new MemoryStream();
@@ -389,8 +391,9 @@ public class BagSocialTests : IDisposable
 		said.num = (ushort)said.data.Length;
 		Utf8Util.CopyStringToByteArray("Hero", ref said.name);
 		Transform lines = chat.transform.Find("MessageList");
-		Reply(ClientCmdFirstNumber.CHAT_CLIENTCMD, 7, said, () => 2 == lines.childCount);
-		GameObject line = lines.GetChild(1).Find("Content").gameObject;
+		int shown = lines.childCount;
+		Reply(ClientCmdFirstNumber.CHAT_CLIENTCMD, 7, said, () => shown + 1 == lines.childCount);
+		GameObject line = lines.GetChild(shown).Find("Content").gameObject;
 		Assert.Contains("Look [u]", line.GetComponent<UILabel>().text);
 		Assert.Contains("[url=ChatItem:", line.GetComponent<UILabel>().text);
 		UICamera.Notify(line, "OnClick", null);

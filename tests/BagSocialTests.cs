@@ -228,8 +228,8 @@ public class BagSocialTests : IDisposable
 		Click(tips, "ShowTipsRoot/ShowTipsType_Equip/OperateButtonLayoutTable/OperateBtn");
 		MoveItemClientCmd move = Read<MoveItemClientCmd>(Next(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.MOVE_ITEM_CLIENTCMD_C));
 		Assert.Equal(74u, move.thisid);
+		// Into the worn equipment (package 1), its clothes slot (cell 0).
 		Assert.Equal(new[] { 1, 0 }, new int[] { move.dst.z, move.dst.x });
-		// The clothes slot is cell 0 of the worn equipment.
 		Transform clothes = character.transform.Find("RoleSubPanel/Role_Model/Equip_Bag/ClothsGrid/PackageBagGrid");
 		Assert.False(clothes.Find("Sprite").GetComponent<UISprite>().enabled);
 		Reply(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.MOVE_ITEM_CLIENTCMD_C, move,

@@ -1,0 +1,142 @@
+using System.Collections.Generic;
+using System.Reflection;
+using Network;
+using UnityEngine;
+using Xunit;
+
+// Movement in the world through the client's own dispatch: server moves of NPCs and other players,
+// other players entering and leaving with their dragon baby, the camera, auto-fight, death and relive.
+[Collection("UnityPlayer")]
+public class WorldMoveTests : System.IDisposable
+{
+	public WorldMoveTests()
+	{
+		UnityPlayer.Reset();
+		// As MainObject.Awake: the global events, timers and the client's message dispatch, then
+		// the parts of the main object the map needs and the entity roots.
+		TSingletonX<UtilGlobalEvent>.CreateSingleton();
+		TSingletonX<UtilGlobalTimer>.CreateSingleton();
+		NetworkManager.Create();
+		GameObject main = new GameObject("Main");
+		main.AddComponent<ResourceLoader>();
+		GameObject uiRoot = Child(main, "UIRootPanel");
+		uiRoot.AddComponent<UIRoot>();
+		Child(uiRoot, "UICameraRoot").AddComponent<UICamera>();
+		uiRoot.AddComponent<PanelManager>();
+		GameObject cameraRoot = Child(main, "CameraRoot");
+		SDCameraSystem cameras = cameraRoot.AddComponent<SDCameraSystem>();
+		cameras.m_CameraRoot = cameraRoot.transform;
+		cameras.m_RealCamera = Child(cameraRoot, "MainCamera").AddComponent<Camera>();
+		BuildMainObject.BuildEntity();
+		Table(RCD.m_NpcProperty, "NpcProperty", "id");
+		Table(RCD.m_MapData, "MapData", "id");
+		Table(RCD.m_DragonSoulEntry, "DragonSoulEntry", "id");
+	}
+
+	public void Dispose()
+	{
+		EntityManager.Me.DestroyAllEntity(true);
+		UnityPlayer.Reset();
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	static void Table(System.Collections.IDictionary table, string file, string key)
+	{
+		System.Type type = table.GetType().GetGenericArguments()[1];
+		var rows = new List<object>();
+		Assert.Equal("", RecordCSV.ReadFromCsvFileList(Application.dataPath + "/editordata/csv/" + file + ".csv", rows, type, true, true));
+		foreach (object row in rows)
+			table[type.GetField(key).GetValue(row)] = row;
+	}
+
+	// Frames as MainObject.Update runs them.
+	static void Run(float seconds)
+	{
+		for (float t = 0f; t < seconds; t += 0.05f)
+		{
+			NetworkManager.Me.m_ServiceClient.Process();
+			UnityPlayer.Step(0.05f);
+			TSingletonX<UtilGlobalTimer>.Me.Update();
+		}
+	}
+
+	static void Deliver(ClientCmdFirstNumber first, byte second, System.Action<Message> write)
+	{
+		Message msg = new Message(first, second);
+		write(msg);
+		byte[] frame = ServiceClient.PackMessage(msg);
+		NetworkManager.Me.m_ServiceClient.Receive(frame, frame.Length);
+		NetworkManager.Me.m_ServiceClient.Process();
+	}
+
+	static void Deliver(ClientCmdFirstNumber first, byte second, object cmd)
+	{
+		Deliver(first, second, msg => { if (cmd.GetType().IsClass) msg.WriteClass(cmd); else msg.WriteStruct(cmd); });
+	}
+
+	// The run state on a map, as HandlerManager and RunHandler.OnEnter leave it.
+	static void InMap(uint mapId, MapFieldType field)
+	{
+		GameObject go = new GameObject("Handlers");
+		HandlerManager handlers = go.AddComponent<HandlerManager>();
+		handlers.enabled = false;
+		BindingFlags own = BindingFlags.NonPublic | BindingFlags.Instance;
+		typeof(HandlerManager).GetField("m_CurrentHandler", own).SetValue(handlers, HandlerType.RUNHANDLER);
+		Component run = go.GetComponent(typeof(StateHandler).Assembly.GetType("RunHandler"));
+		run.GetType().GetField("m_MapId", own).SetValue(run, mapId);
+		run.GetType().GetField("m_MapFieldType", own).SetValue(run, field);
+	}
+
+	static MapPlayer Player(uint id, float x, float z, ushort babyId = 0)
+	{
+		MapPlayer p = new MapPlayer { sceneid = 101, level = 12, hp = 300, hp_max = 300, speed = 30 };
+		p.map_entry_base.id = id;
+		p.map_entry_base.pos.XYZ = new Vector3(x, 0f, z);
+		p.data.role = (byte)Role.Role_Warrior;
+		p.data.hold_dragon_soul_base_id = babyId;
+		p.data.hold_dragon_soul_quality = 3;
+		p.status = new uint[0];
+		return p;
+	}
+
+	static void MovePlayer(uint pid, float x, float z)
+	{
+		var move = new PlayerMoveMentClientCmd { pid = pid };
+		move.pos.XYZ = new Vector3(x, 0f, z);
+		Deliver(ClientCmdFirstNumber.MOVE_CLIENTCMD, move_command.PLAYER_MOVEMENT_CLIENTCMD_CS, move);
+	}
+
+	// Another player comes into sight with its model, walks where the server moves it (a move
+	// over 10 m away puts it there at once) and goes when it leaves the screen.
+	[Fact]
+	public void AnotherPlayer_EntersTheScreen_WalksWhereTheServerSays_AndLeaves()
+	{
+		InMap(101, MapFieldType.Normal);
+		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 3, msg => msg.WriteClass(Player(42, 10f, 8f)));
+		ulong id = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_Player, 42);
+		EntityBaseComponent other = EntityManager.Me.GetEntityComponent<EntityBaseComponent>(id);
+		Assert.Equal("Player 42", other.name);
+		Assert.Equal(new Vector3(10f, 0f, 8f), other.transform.position);
+		Run(0.2f);
+		Assert.Same(other.transform, other.GetAvatar().transform.parent);
+		Assert.Equal("jianshinan", other.GetAvatar().name);
+		Assert.Equal(PlayerWeaponState.FightState, other.GetValueT("WeaponState", PlayerWeaponState.RestState));
+
+		MovePlayer(42, 13f, 8f);
+		Run(0.2f);
+		Assert.InRange(other.transform.position.x, 10.2f, 12.5f);
+		Run(1f);
+		Assert.Equal(13f, other.transform.position.x, 2);
+		MovePlayer(42, 30f, 8f);
+		Assert.Equal(30f, other.transform.position.x, 2);
+
+		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 2, new RemovePlayerMapScreenClientCmd { pid = 42 });
+		Assert.Null(EntityManager.Me.GetEntity(id));
+	}
+}

@@ -12,6 +12,8 @@ public class WorldMoveTests : System.IDisposable
 	public WorldMoveTests()
 	{
 		UnityPlayer.Reset();
+		// Models loaded by an earlier test went with its objects.
+		typeof(ResourceDatabase).GetField("ms_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		// As MainObject.Awake: the global events, timers and the client's message dispatch, then
 		// the parts of the main object the map needs and the entity roots.
 		TSingletonX<UtilGlobalEvent>.CreateSingleton();
@@ -138,5 +140,78 @@ public class WorldMoveTests : System.IDisposable
 
 		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 2, new RemovePlayerMapScreenClientCmd { pid = 42 });
 		Assert.Null(EntityManager.Me.GetEntity(id));
+	}
+
+	static EntityBaseComponent Npc(uint id, float x, float z)
+	{
+		var batch = new BatchAddNpcMapScreenClientCmd();
+		MapNpc npc = new MapNpc { table_id = 3001, hp = 100, hp_max = 100, level = 3, speed = 40, camp = (byte)Country.Country_DefaultMonster };
+		npc.map_entry_base.id = id;
+		npc.map_entry_base.pos.XYZ = new Vector3(x, 0f, z);
+		batch.Data.Add(npc);
+		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 9, batch.WriteToMessage);
+		return EntityManager.Me.GetEntityComponent<EntityBaseComponent>(EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_NPC, id));
+	}
+
+	// A server move of the NPC's form: its id, the flag, where it starts and its way points.
+	static void MoveNpc(uint id, uint flag, Vector3 from, params Vector3[] path)
+	{
+		Deliver(ClientCmdFirstNumber.MOVE_CLIENTCMD, move_command.NPC_MOVEMENT_CLIENTCMD_S, msg =>
+		{
+			msg.Writer.Write(id);
+			msg.Writer.Write(flag);
+			var src = new Coordinate3D { XYZ = from };
+			msg.WriteStruct(src);
+			msg.Writer.Write((ushort)path.Length);
+			foreach (Vector3 p in path)
+				msg.WriteStruct(new Coordinate3D { XYZ = p });
+		});
+	}
+
+	// An NPC walks the server's path point by point to its end; a knock-back waits half a second
+	// or more before it pushes the NPC.
+	[Fact]
+	public void NpcServerMove_WalksThePathToItsEnd_AndAKnockBackComesLater()
+	{
+		EntityBaseComponent npc = Npc(601, 10f, 8f);
+		UnityPlayer.Step();
+		MoveNpc(601, (uint)MoveFlag.MF_MovePath, new Vector3(10f, 0f, 8f), new Vector3(12f, 0f, 8f), new Vector3(12f, 0f, 11f));
+		Run(0.4f);
+		Assert.True(npc.transform.position.x > 10.5f && npc.transform.position.z == 8f);
+		Run(1.5f);
+		Assert.Equal(new Vector3(12f, 0f, 11f), npc.transform.position);
+
+		MoveNpc(601, (uint)PostRunState.Sync_Beat_Back, new Vector3(12f, 0f, 11f), new Vector3(12f, 0f, 13f));
+		Run(0.45f);
+		Assert.Equal(11f, npc.transform.position.z);
+		Run(1.5f);
+		Assert.Equal(13f, npc.transform.position.z, 2);
+	}
+
+	// A player holding a dragon soul brings its baby: it runs after its master, jumps to it from
+	// more than 8 m away, and goes with it.
+	[Fact]
+	public void DragonBaby_FollowsItsMaster_JumpsWhenFarBehind_AndGoesWithIt()
+	{
+		InMap(101, MapFieldType.Normal);
+		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 3, msg => msg.WriteClass(Player(43, 10f, 8f, 301)));
+		ulong master = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_Player, 43);
+		DragonBabyBaseComponent baby = Assert.Single(DragonBabyBaseComponent.FindByMaster(master));
+		Assert.Same(Util.DragonBabyRoot.transform, baby.transform.parent);
+		Assert.Equal(301u, baby.m_BabyBaseId);
+		Run(0.5f);
+		Vector3 masterPos = new Vector3(10f, 0f, 8f);
+		Assert.InRange(Vector3.Distance(baby.transform.position, masterPos), 0.85f, 1.15f);
+
+		MovePlayer(43, 15f, 8f);
+		Run(3f);
+		Assert.InRange(Vector3.Distance(baby.transform.position, new Vector3(15f, 0f, 8f)), 0f, 4f);
+		MovePlayer(43, 40f, 8f);
+		Run(0.3f);
+		Assert.InRange(Vector3.Distance(baby.transform.position, new Vector3(40f, 0f, 8f)), 0.85f, 1.15f);
+
+		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 2, new RemovePlayerMapScreenClientCmd { pid = 43 });
+		Assert.Empty(DragonBabyBaseComponent.FindByMaster(master));
+		Assert.False(baby.gameObject.activeSelf);
 	}
 }

@@ -151,6 +151,8 @@ public class DragonBabyBaseComponent : EntityComponent
         this.SetValueT<uint>("DragonBabyThisId", this_id);
 
         this.m_MasterId = master;
+        this.m_BabyBaseId = base_id;
+        this.m_BabyThisId = this_id;
         this.m_Quality = quality;
 
         this.SetBabyModel(base_id, master_role);

@@ -175,6 +175,7 @@ public class DragonBabyMoveComponent : EntityComponent
     {
         float time = Time.realtimeSinceStartup;
         if (time - m_LastCheckMoveTime < CheckMoveInterval) return;
+        m_LastCheckMoveTime = time;
 
         Vector3 master_pos = EntityUtil.GetEntityPosition(this.m_BabyMaster);
         // A zero master position is treated as the master being unavailable. The current target is

@@ -214,4 +214,77 @@ public class WorldMoveTests : System.IDisposable
 		Assert.Empty(DragonBabyBaseComponent.FindByMaster(master));
 		Assert.False(baby.gameObject.activeSelf);
 	}
+
+	// The main player as LoginHandler builds it when the select server places it on a map.
+	static EntityBaseComponent MainPlayer(uint charId, Vector3 pos)
+	{
+		GameObject root = new GameObject("MainPlayer");
+		root.transform.parent = Util.PlayerRoot.transform;
+		EntityCreator.CreateMainPlayer(root, EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_Player, charId));
+		EntityUtil.PreInitEntity(root);
+		EntityBaseComponent player = root.GetComponent<EntityBaseComponent>();
+		MapScreenPlayerData_Util.Entity_Add_SelectPlayerData(player, new SelectPlayerData { charid = charId, role = (byte)Role.Role_Warrior, level = 30, sceneid = 101 });
+		player.SetAddProperty("MapID", 101u);
+		player.SetAddProperty("RolePos", pos);
+		player.SetAddProperty("Direction", 0f);
+		EntityUtil.InitEntity(root);
+		return player;
+	}
+
+	// The third-person camera hangs 8 m out at 45 degrees above the main player and follows it; a
+	// pinch brings it in.
+	[Fact]
+	public void Camera_FollowsTheMainPlayer_AndAPinchBringsItIn()
+	{
+		GameObject touch = new GameObject("EasyTouch");
+		touch.AddComponent<EasyTouch>();
+		touch.AddComponent<EasyTouchEventListener>();
+		InMap(101, MapFieldType.Normal);
+		EntityBaseComponent player = MainPlayer(7, new Vector3(10f, 0f, 8f));
+		Run(0.1f);
+		Transform cam = SDCameraSystem.Me.m_CameraRoot;
+		Assert.Equal(SDCameraMode.ThirdPerson, SDCameraSystem.Me.TopCameraMode);
+		Assert.Equal(10f + 5.657f, cam.position.x, 2);
+		Assert.Equal(1.3f + 5.657f, cam.position.y, 2);
+		Assert.Equal(8f, cam.position.z, 2);
+
+		EntityUtil.ForceSetPosition(player, new Vector3(20f, 0f, 8f));
+		Run(0.1f);
+		Assert.Equal(20f + 5.657f, cam.position.x, 2);
+
+		EasyTouch.Feed(EasyTouch.GestureType.PinchIn, new Gesture { deltaPinch = 100f });
+		Run(0.1f);
+		Assert.Equal(20f + 3.536f, cam.position.x, 2);
+		Assert.Equal(1.3f + 3.536f, cam.position.y, 2);
+	}
+
+	// The main player's death hides its body and stops the fight; the server's relive brings it
+	// back where the reply says. A death of another player leaves the main player as it is.
+	[Fact]
+	public void MainPlayer_DiesAndIsRelivedWhereTheServerSays()
+	{
+		InMap(101, MapFieldType.Normal);
+		EntityBaseComponent player = MainPlayer(7, new Vector3(10f, 0f, 8f));
+		var heard = new List<object>();
+		UtilGlobalEvent._RegisterEvent(GlobalEvent.OnMainPlayerDeath, heard.Add);
+		Run(0.2f);
+		GameObject body = player.GetAvatar();
+		Assert.True(body.activeSelf);
+
+		Deliver(ClientCmdFirstNumber.DEATH_RELIVE_CLIENTCMD, death_relive_command.DIE_PLAYER_DEATHRELIVE_CLIENTCMD_S, new DiePlayerDeathReliveClientCmd { tempid = 8 });
+		Assert.False(player.HasEntityState(EntityStateIndex.ES_DEAD));
+		Assert.Empty(heard);
+		Deliver(ClientCmdFirstNumber.DEATH_RELIVE_CLIENTCMD, death_relive_command.DIE_PLAYER_DEATHRELIVE_CLIENTCMD_S, new DiePlayerDeathReliveClientCmd { tempid = 7 });
+		Assert.True(player.HasEntityState(EntityStateIndex.ES_DEAD));
+		Assert.False(body.activeSelf);
+		Assert.Single(heard);
+
+		var relive = new RelivePlayerDeathReliveClientCmd { tempid = 7 };
+		relive.pos.XYZ = new Vector3(3f, 0f, 4f);
+		Deliver(ClientCmdFirstNumber.DEATH_RELIVE_CLIENTCMD, death_relive_command.RELIVE_PLAYER_DEATHRELIVE_CLIENTCMD_S, relive);
+		Run(0.1f);
+		Assert.False(player.HasEntityState(EntityStateIndex.ES_DEAD));
+		Assert.True(body.activeSelf);
+		Assert.Equal(new Vector3(3f, 0f, 4f), player.transform.position);
+	}
 }

@@ -58,6 +58,13 @@ public class MainPlayerCameraController : EntityComponent
         m_angleSpeed = 0.2f;
 
         TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(21, OnRunHandler_Enter);
+        if (null != EasyTouchEventListener.Me)
+        {
+            EasyTouchEventListener.Me.onPinchIn.Add(new EasyTouch.PinchInHandler(OnPinchIn));
+            EasyTouchEventListener.Me.onPinchOut.Add(new EasyTouch.PinchOutHandler(OnPinchOut));
+            EasyTouchEventListener.Me.onSwipe2Fingers.Add(new EasyTouch.Swipe2FingersHandler(OnTwoFiguresSwipe));
+            EasyTouchEventListener.Me.onDoubleTap2Fingers.Add(new EasyTouch.DoubleTap2FingersHandler(OnTwoFinguresDoubleTap));
+        }
 
         // The player may already be in a map when this component starts, so the angles are applied
         // now instead of waiting for event 21.

@@ -48,13 +48,17 @@ public class WorldMoveTests : System.IDisposable
 		return go;
 	}
 
-	static void Table(System.Collections.IDictionary table, string file, string key)
+	// Rows of the shipped tables as RCD reads them; tables keyed by id and level merge the two.
+	static void Table(System.Collections.IDictionary table, string file, string key, string level = null)
 	{
 		System.Type type = table.GetType().GetGenericArguments()[1];
 		var rows = new List<object>();
 		Assert.Equal("", RecordCSV.ReadFromCsvFileList(Application.dataPath + "/editordata/csv/" + file + ".csv", rows, type, true, true));
 		foreach (object row in rows)
-			table[type.GetField(key).GetValue(row)] = row;
+		{
+			object id = type.GetField(key).GetValue(row);
+			table[level == null ? id : UnionTools.merge((ushort)id, (ushort)type.GetField(level).GetValue(row))] = row;
+		}
 	}
 
 	// Frames as MainObject.Update runs them.
@@ -228,6 +232,9 @@ public class WorldMoveTests : System.IDisposable
 		player.SetAddProperty("RolePos", pos);
 		player.SetAddProperty("Direction", 0f);
 		EntityUtil.InitEntity(root);
+		var speed = new RefreshMoveSpeedDataClientCmd { move_speed = 50 };
+		speed.entity.FromEntityID(player.EntityID);
+		Deliver(ClientCmdFirstNumber.DATA_CLIENTCMD, 9, speed);
 		return player;
 	}
 
@@ -286,5 +293,36 @@ public class WorldMoveTests : System.IDisposable
 		Assert.False(player.HasEntityState(EntityStateIndex.ES_DEAD));
 		Assert.True(body.activeSelf);
 		Assert.Equal(new Vector3(3f, 0f, 4f), player.transform.position);
+	}
+
+	// Five idle seconds on a fight map start the auto-fight: it takes the nearest monster, not the
+	// one further off, runs until its slash reaches it and strikes.
+	[Fact]
+	public void AutoFight_StartsWhenIdle_RunsToTheNearestMonster_AndStrikes()
+	{
+		Table(RCD.m_SkillEntry, "SkillEntry", "id", "Level");
+		Table(RCD.m_InstanceEntry, "InstanceEntry", "Id");
+		RCD.m_Some.Clear();
+		RecordCSV.ReadFromCsvFileList(Application.dataPath + "/editordata/csv/Some.csv", RCD.m_Some, typeof(Some), true, true);
+		InMap(201, MapFieldType.Fight);
+		EntityBaseComponent player = MainPlayer(7, new Vector3(10f, 0f, 8f));
+		var skills = new RefreshSkillSkillClientCmd { num = 1, skill_pro = new[] { new SkillProperty() } };
+		skills.skill_pro[0].skill_key.id = 101;
+		skills.skill_pro[0].skill_key.level = 1;
+		Deliver(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRSH_SKILL_SKILL_CLIENTCMD_S, skills);
+		Deliver(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRESH_SKILL_SLOT_CS, new ResfeshSkillSlotClientCmd { skillidArr = new ushort[] { 101, 0, 0, 0 } });
+		Deliver(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_INSTANCE_STATUS_CLIENT_S, new SyncInstanceStatusClientCmd { fb_id = 1, fb_type = 1 });
+		EntityBaseComponent near = Npc(611, 16f, 8f), far = Npc(612, 10f, 20f);
+		var fight = player.GetComponent<MainPlayerAutoFightComponent>();
+
+		Run(3.5f);
+		Assert.False(fight.IsOn);
+		Assert.Equal(new Vector3(10f, 0f, 8f), player.transform.position);
+		Run(3f);
+		Assert.True(fight.IsOn);
+		Run(2f);
+		Assert.InRange(Vector3.Distance(player.transform.position, near.transform.position), 0f, 3f);
+		Assert.True(MainPlayerSkillComponent.GetSkillData(101).LastUseTime > 3.5f);
+		Assert.True(Vector3.Distance(player.transform.position, far.transform.position) > 10f);
 	}
 }

@@ -12,8 +12,9 @@ public class WorldMoveTests : System.IDisposable
 	public WorldMoveTests()
 	{
 		UnityPlayer.Reset();
-		// Models loaded by an earlier test went with its objects.
+		// Models loaded by an earlier test went with its objects, and no client-run instance is left.
 		typeof(ResourceDatabase).GetField("ms_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(ServerSingleInstance.GameInstance).GetField("_Me", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		// As MainObject.Awake: the global events, timers and the client's message dispatch, then
 		// the parts of the main object the map needs and the entity roots.
 		TSingletonX<UtilGlobalEvent>.CreateSingleton();
@@ -295,6 +296,20 @@ public class WorldMoveTests : System.IDisposable
 		Assert.Equal(new Vector3(3f, 0f, 4f), player.transform.position);
 	}
 
+	// The skills the server gives the main player, the first on the first shortcut.
+	static void Skills(params ushort[] ids)
+	{
+		var skills = new RefreshSkillSkillClientCmd { num = (ushort)ids.Length, skill_pro = new SkillProperty[ids.Length] };
+		for (int i = 0; i < ids.Length; i++)
+		{
+			skills.skill_pro[i] = new SkillProperty();
+			skills.skill_pro[i].skill_key.id = ids[i];
+			skills.skill_pro[i].skill_key.level = 1;
+		}
+		Deliver(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRSH_SKILL_SKILL_CLIENTCMD_S, skills);
+		Deliver(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRESH_SKILL_SLOT_CS, new ResfeshSkillSlotClientCmd { skillidArr = new ushort[] { ids[0], 0, 0, 0 } });
+	}
+
 	// Five idle seconds on a fight map start the auto-fight: it takes the nearest monster, not the
 	// one further off, runs until its slash reaches it and strikes.
 	[Fact]
@@ -306,11 +321,7 @@ public class WorldMoveTests : System.IDisposable
 		RecordCSV.ReadFromCsvFileList(Application.dataPath + "/editordata/csv/Some.csv", RCD.m_Some, typeof(Some), true, true);
 		InMap(201, MapFieldType.Fight);
 		EntityBaseComponent player = MainPlayer(7, new Vector3(10f, 0f, 8f));
-		var skills = new RefreshSkillSkillClientCmd { num = 1, skill_pro = new[] { new SkillProperty() } };
-		skills.skill_pro[0].skill_key.id = 101;
-		skills.skill_pro[0].skill_key.level = 1;
-		Deliver(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRSH_SKILL_SKILL_CLIENTCMD_S, skills);
-		Deliver(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRESH_SKILL_SLOT_CS, new ResfeshSkillSlotClientCmd { skillidArr = new ushort[] { 101, 0, 0, 0 } });
+		Skills(101);
 		Deliver(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_INSTANCE_STATUS_CLIENT_S, new SyncInstanceStatusClientCmd { fb_id = 1, fb_type = 1 });
 		EntityBaseComponent near = Npc(611, 16f, 8f), far = Npc(612, 10f, 20f);
 		var fight = player.GetComponent<MainPlayerAutoFightComponent>();
@@ -324,5 +335,36 @@ public class WorldMoveTests : System.IDisposable
 		Assert.InRange(Vector3.Distance(player.transform.position, near.transform.position), 0f, 3f);
 		Assert.True(MainPlayerSkillComponent.GetSkillData(101).LastUseTime > 3.5f);
 		Assert.True(Vector3.Distance(player.transform.position, far.transform.position) > 10f);
+	}
+
+	// A second press of the twin cut's button after its combo window (0.3 to 0.6 s) casts the twin
+	// cut again; one inside the window casts the rising cut 0.5 s after the twin cut.
+	[Fact]
+	public void ComboSkill_APressAfterTheWindowCastsItAgain_OneInsideCastsTheNextStep()
+	{
+		Table(RCD.m_SkillEntry, "SkillEntry", "id", "Level");
+		Table(RCD.m_ComboSkillInSameShortcut, "ComboSkillInSameShortcut", "Id");
+		RCD.m_SkillCombo.Clear();
+		RecordCSV.ReadFromCsvFileList(Application.dataPath + "/editordata/csv/SkillCombo.csv", RCD.m_SkillCombo, typeof(SkillCombo), true, true);
+		InMap(201, MapFieldType.Fight);
+		MainPlayer(7, new Vector3(10f, 0f, 8f));
+		Skills(121, 122);
+		Npc(621, 12f, 8f);
+		ClientSkillData twin = MainPlayerSkillComponent.GetSkillData(121), rising = MainPlayerSkillComponent.GetSkillData(122);
+		Run(0.3f);
+
+		UtilGlobalEvent._TriggerEvent(GlobalEvent.ShortCutKeyClicked, 0);
+		float first = twin.LastUseTime;
+		Assert.True(first > 0f);
+		Run(0.7f);
+		UtilGlobalEvent._TriggerEvent(GlobalEvent.ShortCutKeyClicked, 0);
+		Assert.Equal(first + 0.7f, twin.LastUseTime, 2);
+
+		Run(0.35f);
+		UtilGlobalEvent._TriggerEvent(GlobalEvent.ShortCutKeyClicked, 0);
+		Assert.True(rising.LastUseTime < 0f);
+		Run(0.3f);
+		Assert.Equal(first + 1.2f, rising.LastUseTime, 1);
+		Assert.Equal(first + 0.7f, twin.LastUseTime, 2);
 	}
 }

@@ -73,6 +73,15 @@ public class WorldMoveTests : System.IDisposable
 		}
 	}
 
+	// Seconds of frames until done() (or the limit).
+	static float Until(System.Func<bool> done, float limit)
+	{
+		float t = 0f;
+		for (; t < limit && !done(); t += 0.05f)
+			Run(0.05f);
+		return t;
+	}
+
 	static void Deliver(ClientCmdFirstNumber first, byte second, System.Action<Message> write)
 	{
 		Message msg = new Message(first, second);
@@ -366,5 +375,34 @@ public class WorldMoveTests : System.IDisposable
 		Run(0.3f);
 		Assert.Equal(first + 1.2f, rising.LastUseTime, 1);
 		Assert.Equal(first + 0.7f, twin.LastUseTime, 2);
+	}
+
+	// In town other players walk the town's routes (scene 1000's patrols) on their own: from the
+	// route's start point by point to its end, where they stay 10 to 50 s, then back to its start.
+	[Fact]
+	public void InTown_AnotherPlayerWalksTheTownRoute_StaysAtItsEnd_AndWalksItAgain()
+	{
+		NpcConfigManager configs = TSingleton<NpcConfigManager>.Me;
+		if (configs.GetSceneConfig(1000) == null)
+		{
+			System.Collections.IEnumerator load = configs.LoadSceneConfig();
+			while (load.MoveNext())
+			{
+				WWW www = load.Current as WWW;
+				if (www != null)
+					UnityPlayer.RunUntil(() => www.isDone, 5f);
+			}
+		}
+		InMap(101, MapFieldType.Rest);
+		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 3, msg => msg.WriteClass(Player(44, 20f, 20f)));
+		EntityBaseComponent other = EntityManager.Me.GetEntityComponent<EntityBaseComponent>(EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_Player, 44));
+		Assert.NotNull(other.GetComponent<PlayerImitateMoveComponent>());
+		Assert.Equal(PlayerWeaponState.RestState, other.GetValueT("WeaponState", PlayerWeaponState.FightState));
+		Assert.Equal(new Vector3(10f, 0f, 8f), other.transform.position);
+		Vector3 end = new Vector3(14f, 0f, 12f);
+		Assert.InRange(Until(() => other.transform.position == new Vector3(14f, 0f, 8f), 2f), 1.2f, 1.5f);
+		Assert.InRange(Until(() => other.transform.position == end, 17f), 1.2f, 17f);
+		Assert.InRange(Until(() => other.transform.position != end, 51f), 9.9f, 50.1f);
+		Assert.InRange(Until(() => other.transform.position == new Vector3(10f, 0f, 8f), 3f), 1.6f, 2.1f);
 	}
 }

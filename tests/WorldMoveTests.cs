@@ -129,10 +129,13 @@ public class WorldMoveTests : System.IDisposable
 	}
 
 	// Another player comes into sight with its model, walks where the server moves it (a move
-	// over 10 m away puts it there at once) and goes when it leaves the screen.
+	// over 10 m away puts it there at once) with its shadow under it, and goes when it leaves the
+	// screen.
 	[Fact]
 	public void AnotherPlayer_EntersTheScreen_WalksWhereTheServerSays_AndLeaves()
 	{
+		GameObject shadowPlane = new GameObject("ShadowPlane");
+		shadowPlane.AddComponent<EntityShadowManager>();
 		InMap(101, MapFieldType.Normal);
 		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 3, msg => msg.WriteClass(Player(42, 10f, 8f)));
 		ulong id = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_Player, 42);
@@ -149,11 +152,15 @@ public class WorldMoveTests : System.IDisposable
 		Assert.InRange(other.transform.position.x, 10.2f, 12.5f);
 		Run(1f);
 		Assert.Equal(13f, other.transform.position.x, 2);
+		Mesh shadows = shadowPlane.GetComponent<MeshFilter>().sharedMesh;
+		Assert.Equal(new Vector3(13f, 0.01f, 8f), shadows.bounds.center);
 		MovePlayer(42, 30f, 8f);
 		Assert.Equal(30f, other.transform.position.x, 2);
 
 		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 2, new RemovePlayerMapScreenClientCmd { pid = 42 });
 		Assert.Null(EntityManager.Me.GetEntity(id));
+		UnityPlayer.Step();
+		Assert.Empty(shadows.vertices);
 	}
 
 	static EntityBaseComponent Npc(uint id, float x, float z)

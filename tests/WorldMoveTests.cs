@@ -312,7 +312,7 @@ public class WorldMoveTests : System.IDisposable
 		Assert.Equal(new Vector3(3f, 0f, 4f), player.transform.position);
 	}
 
-	// The skills the server gives the main player, the first on the first shortcut.
+	// The skills the server gives the main player, on its shortcuts in that order.
 	static void Skills(params ushort[] ids)
 	{
 		var skills = new RefreshSkillSkillClientCmd { num = (ushort)ids.Length, skill_pro = new SkillProperty[ids.Length] };
@@ -323,7 +323,23 @@ public class WorldMoveTests : System.IDisposable
 			skills.skill_pro[i].skill_key.level = 1;
 		}
 		Deliver(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRSH_SKILL_SKILL_CLIENTCMD_S, skills);
-		Deliver(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRESH_SKILL_SLOT_CS, new ResfeshSkillSlotClientCmd { skillidArr = new ushort[] { ids[0], 0, 0, 0 } });
+		Deliver(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRESH_SKILL_SLOT_CS, new ResfeshSkillSlotClientCmd { skillidArr = new ushort[] { ids[0], ids.Length > 1 ? ids[1] : (ushort)0, 0, 0 } });
+	}
+
+	// The main player on a fight map of a personal instance (where auto-fight looks for monsters)
+	// with these skills on its shortcuts.
+	static EntityBaseComponent AutoFighter(params ushort[] skills)
+	{
+		Table(RCD.m_SkillEntry, "SkillEntry", "id", "Level");
+		Table(RCD.m_InstanceEntry, "InstanceEntry", "Id");
+		Table(RCD.m_AutoFightSkill, "AutoFightSkill", "Id");
+		RCD.m_Some.Clear();
+		RecordCSV.ReadFromCsvFileList(Application.dataPath + "/editordata/csv/Some.csv", RCD.m_Some, typeof(Some), true, true);
+		InMap(201, MapFieldType.Fight);
+		EntityBaseComponent player = MainPlayer(7, new Vector3(10f, 0f, 8f));
+		Skills(skills);
+		Deliver(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_INSTANCE_STATUS_CLIENT_S, new SyncInstanceStatusClientCmd { fb_id = 1, fb_type = 1 });
+		return player;
 	}
 
 	// Five idle seconds on a fight map start the auto-fight: it takes the nearest monster, not the
@@ -331,14 +347,7 @@ public class WorldMoveTests : System.IDisposable
 	[Fact]
 	public void AutoFight_StartsWhenIdle_RunsToTheNearestMonster_AndStrikes()
 	{
-		Table(RCD.m_SkillEntry, "SkillEntry", "id", "Level");
-		Table(RCD.m_InstanceEntry, "InstanceEntry", "Id");
-		RCD.m_Some.Clear();
-		RecordCSV.ReadFromCsvFileList(Application.dataPath + "/editordata/csv/Some.csv", RCD.m_Some, typeof(Some), true, true);
-		InMap(201, MapFieldType.Fight);
-		EntityBaseComponent player = MainPlayer(7, new Vector3(10f, 0f, 8f));
-		Skills(101);
-		Deliver(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SYNC_INSTANCE_STATUS_CLIENT_S, new SyncInstanceStatusClientCmd { fb_id = 1, fb_type = 1 });
+		EntityBaseComponent player = AutoFighter(101);
 		EntityBaseComponent near = Npc(611, 16f, 8f), far = Npc(612, 10f, 20f);
 		var fight = player.GetComponent<MainPlayerAutoFightComponent>();
 
@@ -411,5 +420,25 @@ public class WorldMoveTests : System.IDisposable
 		Assert.InRange(Until(() => other.transform.position == end, 17f), 1.2f, 17f);
 		Assert.InRange(Until(() => other.transform.position != end, 51f), 9.9f, 50.1f);
 		Assert.InRange(Until(() => other.transform.position == new Vector3(10f, 0f, 8f), 3f), 1.6f, 2.1f);
+	}
+
+	// Auto-fight takes the leap strike when it is ready and slashes meanwhile: after a leap it
+	// waits the leap's 3 s of auto-fight cooldown, longer than its 0.8 s cooldown, to leap again.
+	[Fact]
+	public void AutoFight_LeapsAgainOnlyAfterItsAutoFightCooldown_AndSlashesMeanwhile()
+	{
+		EntityBaseComponent player = AutoFighter(101, 131);
+		Npc(613, 12f, 8f);
+		Run(3f);
+		player.GetComponent<MainPlayerAutoFightComponent>().StartAutoFight();
+		ClientSkillData slash = MainPlayerSkillComponent.GetSkillData(101), leap = MainPlayerSkillComponent.GetSkillData(131);
+		Run(0.2f);
+		float first = leap.LastUseTime;
+		Assert.True(first > 0f);
+		Run(2.5f);
+		Assert.Equal(first, leap.LastUseTime);
+		Assert.True(slash.LastUseTime > first);
+		Run(1f);
+		Assert.InRange(leap.LastUseTime, first + 3f, first + 3.5f);
 	}
 }

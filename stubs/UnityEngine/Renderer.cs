@@ -63,7 +63,12 @@ namespace UnityEngine
 			get
 			{
 				Instance();
-				return m_Materials.Length > 0 ? m_Materials[0] : null;
+				// A renderer with no material of its own (one the code added) gets a blank one, as nothing is drawn.
+				if (m_Materials.Length == 0)
+					m_Materials = new Material[1];
+				if (m_Materials[0] == null)
+					m_Materials[0] = new Material((Shader)null);
+				return m_Materials[0];
 			}
 			set { sharedMaterial = value; }
 		}

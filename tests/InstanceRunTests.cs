@@ -9,32 +9,44 @@ using Xunit;
 // setting single_simulate serves the game from the program's GameServerSimulator) to the town, the
 // world map's instance and its details panel, entering, the instance's own server spawning its
 // monsters with their AI, the fight with the skill buttons, the end and its result panel, and back
-// to town. As in StartTests, each test plays in an application domain of its own where the GameMain
-// the boot loads from bytes is the only one.
+// to town. As in StartTests, the game plays in an application domain of its own where the GameMain
+// the boot loads from bytes is the only one; the tests share one session (one domain, logged in
+// once), each starting and ending in town.
 [Collection("Network")]
-public class InstanceRunTests : IDisposable
+public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 {
-	static readonly string Bin = Path.Combine(Path.GetTempPath(), "instance-tests-bin");
-	readonly AppDomain m_Domain;
 	readonly Game m_Game;
 
-	public InstanceRunTests()
+	public InstanceRunTests(Session session)
 	{
-		Environment.SetEnvironmentVariable("UNITY_ASSETS", Application.dataPath);
-		Directory.CreateDirectory(Bin);
-		foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
-			if (!Path.GetFileName(file).StartsWith("GameMain."))
-				File.Copy(file, Path.Combine(Bin, Path.GetFileName(file)), true);
-		m_Domain = AppDomain.CreateDomain("InstanceRunTests", null, new AppDomainSetup { ApplicationBase = Bin });
-		m_Domain.SetData("GameMain", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameMain.dll"));
-		m_Game = (Game)m_Domain.CreateInstanceAndUnwrap(typeof(Game).Assembly.FullName, typeof(Game).FullName);
-		m_Game.EnterTown();
+		m_Game = session.Game;
+		Assert.True(m_Game.InTown(), m_Game.Dump());
 	}
 
-	public void Dispose()
+	public class Session : IDisposable
 	{
-		m_Game.Quit();
-		AppDomain.Unload(m_Domain);
+		static readonly string Bin = Path.Combine(Path.GetTempPath(), "instance-tests-bin");
+		readonly AppDomain m_Domain;
+		public readonly Game Game;
+
+		public Session()
+		{
+			Environment.SetEnvironmentVariable("UNITY_ASSETS", Application.dataPath);
+			Directory.CreateDirectory(Bin);
+			foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
+				if (!Path.GetFileName(file).StartsWith("GameMain."))
+					File.Copy(file, Path.Combine(Bin, Path.GetFileName(file)), true);
+			m_Domain = AppDomain.CreateDomain("InstanceRunTests", null, new AppDomainSetup { ApplicationBase = Bin });
+			m_Domain.SetData("GameMain", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameMain.dll"));
+			Game = (Game)m_Domain.CreateInstanceAndUnwrap(typeof(Game).Assembly.FullName, typeof(Game).FullName);
+			Game.EnterTown();
+		}
+
+		public void Dispose()
+		{
+			Game.Quit();
+			AppDomain.Unload(m_Domain);
+		}
 	}
 
 	public class Game : MarshalByRefObject
@@ -86,7 +98,7 @@ public class InstanceRunTests : IDisposable
 
 		public bool PlayerDead { get { return "SceneEntryState_Death" == "" + EntityManager.Me.GetPlayerComponent<EntityBaseComponent>().GetPropertyValue("SceneEntryState"); } }
 
-		public bool InTown() { return Until(() => ServerSingleInstance.GameInstance.Me == null && MapId == 101 && Count("Entity/Npc") == 2); }
+		public bool InTown() { return Until(() => ServerSingleInstance.GameInstance.Me == null && MapId == 101 && Count("Entity/Npc") == 2 && !PlayerDead); }
 
 		public int Count(string path) { GameObject go = GameObject.Find(path); return go ? go.transform.childCount : -1; }
 
@@ -219,7 +231,9 @@ public class InstanceRunTests : IDisposable
 		// With no monster left and none to come, the run is won.
 		m_Game.Fight();
 		Assert.Equal((int)FBStatusStep.DELAY_CLOSE_FB_STEP, m_Game.Step);
-		Assert.True(m_Game.Shows("InstanceResultPanel", "SingleResult/Stars/Star_0"), m_Game.Dump());
+		Assert.True(m_Game.Shows("InstanceResultPanel", "ReturnBotton"), m_Game.Dump());
+		Assert.True(m_Game.Shows("InstanceResultPanel", "SingleResult/Stars/Star_0"));
+		m_Game.Click("InstanceResultPanel", "ReturnBotton");
 	}
 
 	[Fact]

@@ -52,13 +52,16 @@ public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 	public class Game : MarshalByRefObject
 	{
 		const string UIRoot = "Main/UIRootPanel/UICameraRoot/";
+		static System.Reflection.Assembly s_GameMain;
 
 		public Game()
 		{
 			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_DATA")))
 				Environment.SetEnvironmentVariable("UNITY_DATA", Path.Combine(Path.GetTempPath(), "instance-test-data"));
-			// The game's types in these methods bind to the GameMain the boot loaded.
-			AppDomain.CurrentDomain.AssemblyResolve += (s, e) => AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.FullName == e.Name);
+			// The game's types in these methods bind to the GameMain the boot loads. The resolve
+			// handler allocates nothing: it runs inside the runtime's type lookups.
+			AppDomain.CurrentDomain.AssemblyLoad += (s, e) => { if (e.LoadedAssembly.GetName().Name == "GameMain") s_GameMain = e.LoadedAssembly; };
+			AppDomain.CurrentDomain.AssemblyResolve += (s, e) => e.Name.StartsWith("GameMain,", StringComparison.Ordinal) ? s_GameMain : null;
 			PlayerPrefs.DeleteAll();
 			File.Copy((string)AppDomain.CurrentDomain.GetData("GameMain"), ResManager.RawPath + "GameMain.dii", true);
 			FirstScene.Create();

@@ -46,7 +46,8 @@ public class GameServerSimulator : TSingleton<GameServerSimulator>
 
     /// <summary>
     /// The end is confirmed, then scored: a success with its time taken and one goal met (the
-    /// score S), anything else with no time and no score, which the client shows as a failure.
+    /// score S, kept as the instance's score), anything else with no time and no score, which the
+    /// client shows as a failure.
     /// </summary>
     void OnFinishClientInstance(Network.Message msg)
     {
@@ -62,6 +63,9 @@ public class GameServerSimulator : TSingleton<GameServerSimulator>
         foreach (uint field in fields)
             score.Writer.Write(field);
         SendCommand(score);
+        // A win is the instance's new score.
+        if (success)
+            SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.INSTANCE_OPENNEW_CLIENTCMD_S, new InstanceOpenNewClientCmd { data = { id = cmd.instance_id, score = (byte)Score.InstanceScore_S } });
     }
 
     /// <summary>

@@ -1,0 +1,231 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Network;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Settings, tools, adventure, legend quest and guild jobs on the game's screens: the panel opens
+/// the way the game opens it, clicks send the request it filled, replies of the server's form go
+/// through the client's dispatch. Tables are the shipped rows (Assets/editordata/csv).
+/// </summary>
+[Collection("Network")]
+public class SettingsActivityTests
+{
+	static void Rows(IList table, string file)
+	{
+		Type type = table.GetType().GetGenericArguments()[0];
+		List<object> rows = new List<object>();
+		Assert.Equal("", RecordCSV.ReadFromCsvFileList(Application.dataPath + "/editordata/csv/" + file + ".csv", rows, type, true, true));
+		table.Clear();
+		foreach (object row in rows)
+			table.Add(row);
+	}
+
+	static ushort Id(ClientCmdFirstNumber first, byte second)
+	{
+		return Message.MakeMessageID((byte)first, second);
+	}
+
+	static string Text(PanelBase panel, string path)
+	{
+		return SocialScreen.UI(panel, path).GetComponent<UILabel>().text;
+	}
+
+	// The first scene's settings object, as BuildMainObject fills it.
+	static GameObject Settings()
+	{
+		GameObject go = new GameObject("GameSet");
+		go.AddComponent<VideoQualityManager>();
+		go.AddComponent<SoundSetManager>();
+		return go;
+	}
+
+	[Fact]
+	public void Settings_FirstStartTakesTheTablesDefaults_AChangedOneIsKeptAfterARestart()
+	{
+		using (SocialScreen screen = new SocialScreen("ExitPanel", 30))
+		{
+			PlayerPrefs.DeleteAll();
+			Rows(RCD.m_GameSet, "GameSet");
+			GameObject set = Settings();
+			// Nothing saved yet: music on and sound effects off, as the table's row has them.
+			Assert.True(SoundSetManager.Me.IsBackMusic);
+			Assert.False(SoundSetManager.Me.IsSoundEffect);
+			Assert.Equal(0f, NGUIX_UIPlaySound.VolumeScale);
+
+			// The settings screen opens only while the game runs (the run handler is current).
+			GameObject handlers = new GameObject("Handlers");
+			typeof(HandlerManager).GetField("m_CurrentHandler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(handlers.AddComponent<HandlerManager>(), HandlerType.RUNHANDLER);
+			handlers.SetActive(false);
+			PanelBase exit = ExitPanel.Me;
+			exit.ShowPanel();
+			Assert.True(SocialScreen.Until(() => exit.visible));
+			Assert.Equal(Localization.Get("GameSet_Open"), Text(exit, "Background/MusicOn/MusicLabel"));
+			Assert.Equal(Localization.Get("GameSet_Close"), Text(exit, "Background/MusicEffectOn/EffectLabel"));
+
+			SocialScreen.Click(exit, "Background/MusicOn");
+			SocialScreen.Click(exit, "Background/Quality_0");
+			Assert.Equal(Localization.Get("GameSet_Close"), Text(exit, "Background/MusicOn/MusicLabel"));
+			Assert.Equal("button_middle_01", SocialScreen.UI(exit, "Background/Quality_0").GetComponent<UISprite>().spriteName);
+
+			// A restart makes the settings object anew: it reads what was kept.
+			UnityEngine.Object.DestroyImmediate(set);
+			Settings();
+			Assert.False(SoundSetManager.Me.IsBackMusic);
+			Assert.False(SoundSetManager.Me.IsSoundEffect);
+			Assert.Equal(VideoQuality.Quality_Low, VideoQualityManager.Me.Quality);
+		}
+	}
+
+	[Fact]
+	public void GMHelper_APickedCommandIsSentSplitAtItsSpace_AClientOneRunsHere()
+	{
+		using (SocialScreen screen = new SocialScreen("ClientGMHelperPanel", 30))
+		{
+			Rows(RCD.m_GMCommand, "GMCommand");
+			RCD.m_UILayoutLoadConfig["AdventurePanel"] = new UILayoutLoadConfig { id = "AdventurePanel" };
+			PanelBase gm = ClientGMHelperPanel.Me;
+			gm.ShowPanel();
+			Assert.True(SocialScreen.Until(() => gm.visible));
+			// The hidden command has no row.
+			Transform rows = SocialScreen.UI(gm, "Background/GMListBg/GMListPanel/Parent").transform;
+			Assert.Equal(2, rows.childCount);
+			Assert.Equal("Add item", rows.GetChild(0).Find("Des").GetComponent<UILabel>().text);
+
+			UICamera.Notify(rows.GetChild(0).gameObject, "OnClick", null);
+			Assert.Equal("Puts five potions in the bag", Text(gm, "DescribeLabel"));
+			SocialScreen.Click(gm, "Background/SendButton");
+			GMChatClientCmd sent = new GMChatClientCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.CHAT_CLIENTCMD, (byte)chat_command.GM_CHAT_CLIENTCMD_C)).ReadClass(sent);
+			Assert.Equal("additem", Utf8Util.String(sent.cmd_data.command));
+			Assert.Equal("1001 5", Utf8Util.String(sent.cmd_data.data));
+
+			// A client command runs here and nothing leaves; typed text with no space is not sent.
+			UICamera.Notify(rows.GetChild(1).gameObject, "OnClick", null);
+			Assert.Equal("#show AdventurePanel", SocialScreen.UI(gm, "Background/InputBg").GetComponent<UIInput>().value);
+			SocialScreen.Click(gm, "Background/SendButton");
+			Assert.True(SocialScreen.Until(() => AdventurePanel.Me.visible));
+			SocialScreen.UI(gm, "Background/InputBg").GetComponent<UIInput>().value = "help";
+			SocialScreen.Click(gm, "Background/SendButton");
+			GuildInfoPanel.Me.RequireGuildData(1);
+			Assert.Equal(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_INFO_CLIENTCMD_C), screen.Sent().GetMessageID());
+		}
+	}
+
+	[Fact]
+	public void Adventure_LockedDoorsShowTheirLevel_ALockedOneSaysSo_AnOpenOneOpensItsPanel()
+	{
+		using (SocialScreen screen = new SocialScreen("AdventurePanel", 30))
+		{
+			Rows(RCD.m_Some, "Some");
+			RCD.m_UILayoutLoadConfig["AwardTaskPanel"] = new UILayoutLoadConfig { id = "AwardTaskPanel" };
+			PanelBase adventure = AdventurePanel.Me;
+			adventure.ShowPanel();
+			Assert.True(SocialScreen.Until(() => adventure.visible));
+			// Level 30: team instances open at 35, bounties at 20.
+			Assert.True(SocialScreen.UI(adventure, "MulInstanceButton/MulOpenMark").activeSelf);
+			Assert.Equal(string.Format(Localization.Get("Some_OpenLevel"), 35), Text(adventure, "MulInstanceButton/MulOpenMark/Label"));
+			Assert.False(SocialScreen.UI(adventure, "AwardTaskButton/AwardTaskOpenMark").activeSelf);
+
+			SocialScreen.Click(adventure, "MulInstanceButton");
+			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(string.Format(Localization.Get("Some_OpenLevel"), 35), SocialScreen.Broadcast());
+			SocialScreen.Click(adventure, "AwardTaskButton");
+			Assert.True(SocialScreen.Until(() => AwardTaskPanel.Me.visible && !adventure.visible));
+			screen.Sent(Id(ClientCmdFirstNumber.QUEST_CLIENTCMD, 38));
+		}
+	}
+
+	[Fact]
+	public void LegendScroll_TheServersOfferAsksFirst_TheConfirmSendsTheNewQuestAndTheScroll()
+	{
+		using (SocialScreen screen = new SocialScreen("NoticeDialogPanel", 30))
+		{
+			SocialPeer.Reply(ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.QUEST_USE_LEGEND_SCROLL_CLIENTCMD_S, new QuestUseLegendScrollClientCmd { current_legend_quest_id = 2, new_legend_quest_id = 3, item_this_id = 51 });
+			PanelBase notice = PanelManager.GetPanel("NoticeDialogPanel");
+			Assert.True(SocialScreen.Until(() => notice.visible));
+			Assert.Contains(Localization.Get("LegendTaskReplaceTips"), Text(notice, "Content"));
+			SocialScreen.Click(notice, "OnlyConfirmButton");
+			ConfirmUseLegendScrollClientCmd confirm = new ConfirmUseLegendScrollClientCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.CONFIRM_USE_LEGEND_SCROLL_CLIENTCMD_S)).ReadStruct(ref confirm);
+			Assert.Equal(3u, confirm.new_legend_quest_id);
+			Assert.Equal(51u, confirm.item_this_id);
+		}
+	}
+
+	[Fact]
+	public void GuildCard_AskedByIdShowsTheReply_AndApplyingSendsItsId()
+	{
+		using (SocialScreen screen = new SocialScreen("GuildInfoPanel", 30))
+		{
+			TSingleton<GuildManager>.Me.ClearAllData();
+			GuildInfoPanel.Me.RequireGuildData(7);
+			RequestGuildInfoClientCmd ask = new RequestGuildInfoClientCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_INFO_CLIENTCMD_C)).ReadClass(ask);
+			Assert.Equal(7u, ask.gid);
+
+			GuildInfoClientCmd card = new GuildInfoClientCmd { flag = (uint)GuildInfoFlag.GuildInfoFlag_ViewOther };
+			card.info.gid = 7;
+			card.info.level = 3;
+			card.info.size = 12;
+			card.info.max_size = 30;
+			Utf8Util.CopyStringToByteArray("Ann", ref card.info.leaderName);
+			SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_INFO_CLIENTCMD_S, card);
+			PanelBase info = GuildInfoPanel.Me;
+			Assert.True(SocialScreen.Until(() => info.visible && SocialScreen.UI(info, "FindSendBtn").activeSelf));
+			Assert.Equal("Ann", Text(info, "GuildLeaderName"));
+			Assert.Equal("12/30", Text(info, "GuildNum"));
+
+			SocialScreen.Click(info, "FindSendBtn");
+			InviteOrRequestGuildClientCmd apply = new InviteOrRequestGuildClientCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.INVITE_OR_REQUEST_PLAYER_GUILD_CLIENTCMD_C)).ReadStruct(ref apply);
+			Assert.Equal((byte)GuildInvitFlag.GUILD_INVIT_REQUEST, apply.flag);
+			Assert.Equal(7u, apply.des_guild_id);
+		}
+	}
+
+	static InvitaEvent Invite(byte type, string from, string guild, uint param1, uint param2)
+	{
+		InvitaEvent et = new InvitaEvent { type = type, param1 = param1, param2 = param2, param3 = 33 };
+		Utf8Util.CopyStringToByteArray(from, ref et.name1);
+		Utf8Util.CopyStringToByteArray(guild, ref et.name2);
+		return et;
+	}
+
+	[Fact]
+	public void Invites_EachShowsItsRow_AGuildOneIsAccepted_AFriendOneRefusedOnlyHere()
+	{
+		using (SocialScreen screen = new SocialScreen("GuildInviteManagePanel", 30))
+		{
+			SocialPeer.Reply(ClientCmdFirstNumber.CHAT_CLIENTCMD, 14, Invite(0, "Ann", "Wolves", 5, 7));
+			SocialPeer.Reply(ClientCmdFirstNumber.CHAT_CLIENTCMD, 14, Invite(2, "Bob", "", 9, 2));
+			PanelBase invites = PanelManager.GetPanel("GuildInviteManagePanel");
+			invites.ShowPanel();
+			Assert.True(SocialScreen.Until(() => invites.visible));
+			Transform rows = SocialScreen.UI(invites, "MemberContent/MemberParent").transform;
+			Assert.Equal(2, rows.childCount);
+			Transform guild = rows.GetChild(0).Find("GuildName") ? rows.GetChild(0) : rows.GetChild(1);
+			Transform friend = guild == rows.GetChild(0) ? rows.GetChild(1) : rows.GetChild(0);
+			Assert.Equal("Wolves", guild.Find("GuildName").GetComponent<UILabel>().text);
+			Assert.Equal("Bob", friend.Find("PlayerName").GetComponent<UILabel>().text);
+
+			// Accepting tells the server the invite is gone, then answers the guild.
+			UICamera.Notify(guild.Find("AcceptButton").gameObject, "OnClick", null);
+			Assert.Equal(Id(ClientCmdFirstNumber.CHAT_CLIENTCMD, 15), screen.Sent().GetMessageID());
+			ClientResGuildClientCmd yes = new ClientResGuildClientCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, 6)).ReadClass(yes);
+			Assert.Equal(new uint[] { 1, 1, 7 }, new[] { yes.flag, yes.ok, yes.guild_id });
+			Assert.Equal("Ann", Utf8Util.String(yes.player_name));
+
+			// A refused friend invite is only dropped: the last one gone closes the panel.
+			UICamera.Notify(friend.Find("RefuseButton").gameObject, "OnClick", null);
+			DeleteInvitaEventClientCmd gone = new DeleteInvitaEventClientCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.CHAT_CLIENTCMD, 15)).ReadStruct(ref gone);
+			Assert.Equal(2, gone.type);
+			Assert.True(SocialScreen.Until(() => !invites.visible));
+			Assert.Equal(0, MainPlayerInviteComponent.InviteCount);
+		}
+	}
+}

@@ -23,6 +23,15 @@ public class SettingsActivityTests
 			table.Add(row);
 	}
 
+	static void Rows(IDictionary table, string file, string key)
+	{
+		Type type = table.GetType().GetGenericArguments()[1];
+		IList rows = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(type));
+		Rows(rows, file);
+		foreach (object row in rows)
+			table[type.GetField(key).GetValue(row)] = row;
+	}
+
 	static ushort Id(ClientCmdFirstNumber first, byte second)
 	{
 		return Message.MakeMessageID((byte)first, second);
@@ -226,6 +235,55 @@ public class SettingsActivityTests
 			Assert.Equal(2, gone.type);
 			Assert.True(SocialScreen.Until(() => !invites.visible));
 			Assert.Equal(0, MainPlayerInviteComponent.InviteCount);
+		}
+	}
+
+	[Fact]
+	public void ActivityPages_AButtonOpensItsPage_AReadyWellTradeIsClaimed_AClaimedSpendTierIsNot()
+	{
+		using (SocialScreen screen = new SocialScreen("ActivityPanel", 30))
+		{
+			Rows(RCD.m_ActivityConfig, "ActivityConfig");
+			Rows(RCD.m_GiftDataEntry, "GiftDataEntry");
+			Rows(RCD.m_GiftItem, "GiftItem");
+			Rows(RCD.m_ItemDataEntry, "ItemDataEntry", "id");
+			SocialPeer.Reply(ClientCmdFirstNumber.TIME_CLIENTCMD, time_command.GAMETIME_TIMER_CLIENTCMD_PARA, new GameTimeTimerClientCmd { game_time = (ulong)(new DateTime(2026, 6, 1) - new DateTime(1970, 1, 1)).TotalSeconds });
+			// The spend and well activities are shown this time.
+			foreach (ActivityConfig conf in RCD.m_ActivityConfig)
+				conf.Isdisplay = conf.Id == 4 || conf.Id == 5 ? (byte)1 : conf.Isdisplay;
+			ActivityPanel activity = ActivityPanel.Me;
+			activity.ShowPanel();
+			Assert.True(SocialScreen.Until(() => activity.visible));
+			SocialScreen.Click(activity, "Background/Buttons/Panel/Table/ActivityButton_5");
+			Assert.True(SocialScreen.UI(activity, "ActivitySubPanel_Wish").activeSelf);
+			Assert.False(SocialScreen.UI(activity, "ActivitySubPanel_SumCharge").activeSelf);
+			Assert.Equal("Trade well tokens for gifts", Text(activity, "ActivityTips"));
+
+			// Seven tokens in, one trade taken: two more trades of three are ready; the other gift needs five.
+			RetWellActivityInfo well = new RetWellActivityInfo { num = 2 };
+			well.data = new[] { new RetWellActivityInfo.ItemInfo { item_id = 1005, once_need_num = 3, current_num = 7, got_num = 1 }, new RetWellActivityInfo.ItemInfo { item_id = 1016, once_need_num = 5, current_num = 2 } };
+			SocialPeer.Reply(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.RET_WELL_ACTIVITY_INFO_S, well);
+			Transform trades = SocialScreen.UI(activity, "ActivitySubPanel_Wish/Panel/Table").transform;
+			Transform ready = trades.Find("Grid_0_0"), notYet = trades.Find("Grid_1_1");
+			Assert.Equal(string.Format(Localization.Get("Activity_CanReciveNum"), 2), ready.Find("Times").GetComponent<UILabel>().text);
+			Assert.Equal("[C32900]2/5", notYet.Find("StateNum").GetComponent<UILabel>().text);
+			Assert.False(notYet.Find("GetButton").GetComponent<BoxCollider>().enabled);
+			UICamera.Notify(ready.Find("GetButton").gameObject, "OnClick", null);
+			GetWellActivityItem trade = new GetWellActivityItem();
+			screen.Sent(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, 45)).ReadStruct(ref trade);
+			Assert.Equal(1005u, trade.item_id);
+
+			// 800 spent: the 500 tier is reached and already claimed, the 2000 one is not reached.
+			RetChargeSumActivityInfo spent = new RetChargeSumActivityInfo { consume_sum_flag = 1, consume_sum_got_flag = 1, consume_sum_cur = 800 };
+			SocialPeer.Reply(ClientCmdFirstNumber.CHARGE_CLIENTCMD, (byte)charge_command.RET_CHARGE_SUM_ACTIVITY_INFO_S, spent);
+			SocialScreen.Click(activity, "Background/Buttons/Panel/Table/ActivityButton_4");
+			Assert.Equal(string.Format(Localization.Get("Activity_TotalComesume"), 800), Text(activity, "MoneyNum"));
+			Transform tiers = SocialScreen.UI(activity, "ActivitySubPanel_Consume/Panel/Table").transform;
+			Transform got = tiers.Find("Grid_2_1");
+			Assert.Equal("500", got.Find("CostNum").GetComponent<UILabel>().text);
+			Assert.Equal(Localization.Get("Activity_HasAward"), got.Find("State").GetComponent<UILabel>().text);
+			Assert.False(got.Find("GetButton").GetComponent<BoxCollider>().enabled);
+			Assert.False(tiers.Find("Grid_1_2/GetButton").GetComponent<BoxCollider>().enabled);
 		}
 	}
 }

@@ -286,4 +286,117 @@ public class SettingsActivityTests
 			Assert.False(tiers.Find("Grid_1_2/GetButton").GetComponent<BoxCollider>().enabled);
 		}
 	}
+
+	static GuildPlayerInfo Member(uint pid, string name, uint job, byte online)
+	{
+		GuildPlayerInfo info = new GuildPlayerInfo { pid = pid, role = 1, level = 30, job = job, merit = 10 * pid, is_online = online };
+		Utf8Util.CopyStringToByteArray(name, ref info.name);
+		return info;
+	}
+
+	// The server tells the player's guild, the guild panel opens on it and the members the page
+	// asks for arrive: the player (id 5) with the given job and the leader Ann.
+	static PanelBase MyGuild(SocialScreen screen, uint job)
+	{
+		TSingleton<GuildManager>.Me.ClearAllData();
+		RCD.m_UILayoutLoadConfig["NoticeDialogPanel"] = new UILayoutLoadConfig { id = "NoticeDialogPanel" };
+		GuildInfoClientCmd mine = new GuildInfoClientCmd { flag = (uint)GuildInfoFlag.GuildInfoFlag_Update };
+		mine.info.gid = 7;
+		mine.info.level = 2;
+		mine.info.money = 900;
+		Utf8Util.CopyStringToByteArray("Wolves", ref mine.info.name);
+		Utf8Util.CopyStringToByteArray("Hunt at dawn", ref mine.info.desc);
+		SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_INFO_CLIENTCMD_S, mine);
+		PanelBase guild = PanelManager.GetPanel("GuildPanel");
+		guild.ShowPanel();
+		Assert.True(SocialScreen.Until(() => guild.visible && SocialScreen.UI(guild, "GuildSubPanel_HaveGuild").activeInHierarchy));
+		screen.Sent(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_MEMBER_LIST_CLIENTCMD_C));
+		Message list = new Message(ClientCmdFirstNumber.GUILD_CLIENTCMD, 19);
+		list.Writer.Write(2u);
+		list.WriteClass(Member(5, "Hero", job, 1));
+		list.WriteClass(Member(9, "Ann", 1, 0));
+		SocialPeer.Reply(list);
+		return guild;
+	}
+
+	[Fact]
+	public void MyGuild_ItsCardAndMembersShow_SigningInIsOnceADay_AMemberLeavesAfterConfirming()
+	{
+		using (SocialScreen screen = new SocialScreen("GuildPanel", 30))
+		{
+			PanelBase guild = MyGuild(screen, 4);
+			Assert.Equal("Wolves", Text(guild, "GuildSubPanel_HaveGuild/GuildInfoBg/Name"));
+			Assert.Equal("Hunt at dawn", Text(guild, "GuildSubPanel_HaveGuild/GuildNoticeBg/Notice"));
+			// The leader comes first; the offline one says so.
+			Transform members = SocialScreen.UI(guild, "GuildSubPanel_HaveGuild/MemberMaskPanel/MemberParent").transform;
+			Assert.Equal("Ann", members.GetChild(0).Find("Name").GetComponent<UILabel>().text);
+			Assert.True(members.GetChild(0).Find("OnlineStateBg").gameObject.activeSelf);
+			Assert.Equal("tag_02", members.GetChild(1).GetComponent<UISprite>().spriteName);
+			// A plain member's operation button leaves the guild.
+			Assert.Equal(Localization.Get("Guild_ExitGuild"), Text(guild, "GuildSubPanel_HaveGuild/OperationBtn/ExitLabel"));
+
+			SocialScreen.Click(guild, "GuildSubPanel_HaveGuild/SignInBtn");
+			Assert.Equal(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, 0x1a), screen.Sent().GetMessageID());
+			SocialPeer.Reply(new Message(ClientCmdFirstNumber.GUILD_CLIENTCMD, 27));
+			Assert.Equal("button_03", SocialScreen.UI(guild, "GuildSubPanel_HaveGuild/SignInBtn").GetComponent<UISprite>().spriteName);
+			SocialScreen.Click(guild, "GuildSubPanel_HaveGuild/SignInBtn");
+			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(Localization.Get("Guild_GuildSignOnce"), SocialScreen.Broadcast());
+
+			SocialScreen.Click(guild, "GuildSubPanel_HaveGuild/OperationBtn");
+			PanelBase notice = PanelManager.GetPanel("NoticeDialogPanel");
+			Assert.True(SocialScreen.Until(() => notice.visible));
+			SocialScreen.Click(notice, "ConfirmButton");
+			Assert.Equal(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.LEAVE_PLAYER_GUILD_CLIENTCMD_C), screen.Sent().GetMessageID());
+		}
+	}
+
+	[Fact]
+	public void GuildLeader_AcceptsAnApplicant_AndSetsTheNoticeAndOpenness_AMemberMayNotSeeApplications()
+	{
+		using (SocialScreen screen = new SocialScreen("GuildPanel", 30))
+		{
+			PanelBase guild = MyGuild(screen, 1);
+			Message applicants = new Message(ClientCmdFirstNumber.GUILD_CLIENTCMD, 25);
+			applicants.Writer.Write(1u);
+			GuildRequestPlayer bob = new GuildRequestPlayer { pid = 12, role = 2, level = 25, power = 800 };
+			Utf8Util.CopyStringToByteArray("Bob", ref bob.name);
+			applicants.WriteClass(bob);
+			SocialPeer.Reply(applicants);
+			Assert.True(SocialScreen.UI(guild, "GuildSubPanel_HaveGuild/ApplyNumBg").activeSelf);
+
+			// The leader's operations: no leaving, but dissolving; the applications open.
+			SocialScreen.Click(guild, "GuildSubPanel_HaveGuild/OperationBtn");
+			Assert.True(SocialScreen.UI(guild, "GuildSubPanel_GuildOperate/DissolveButton").activeSelf);
+			Assert.False(SocialScreen.UI(guild, "GuildSubPanel_GuildOperate/ExitButton").activeSelf);
+			SocialScreen.Click(guild, "GuildSubPanel_GuildOperate/ApplyButton");
+			Transform rows = SocialScreen.UI(guild, "GuildSubPanel_GuildApply/GuildApplyManagePanel/MemberParent").transform;
+			Assert.Equal("Bob", rows.GetChild(0).Find("Name").GetComponent<UILabel>().text);
+			UICamera.Notify(rows.GetChild(0).Find("OkButton").gameObject, "OnClick", null);
+			ClientResGuildClientCmd ok = new ClientResGuildClientCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.CLINET_RES_GUILD_CLIENTCMD_C)).ReadClass(ok);
+			Assert.Equal(new uint[] { 2, 0, 7, 12 }, new[] { ok.flag, ok.ok, ok.guild_id, ok.player_id });
+			Assert.False(SocialScreen.UI(guild, "GuildSubPanel_HaveGuild/ApplyNumBg").activeSelf);
+
+			// A new notice and free joining leave with the guild's id.
+			SocialScreen.Click(guild, "GuildSubPanel_HaveGuild/OperationBtn");
+			SocialScreen.Click(guild, "GuildSubPanel_GuildOperate/SetButton");
+			Assert.Equal("Hunt at dawn", SocialScreen.UI(guild, "GuildSubPanel_GuildOperate/GuildSetPanel/NoticeBg").GetComponent<UIInput>().value);
+			SocialScreen.UI(guild, "GuildSubPanel_GuildOperate/GuildSetPanel/NoticeBg").GetComponent<UIInput>().value = "Hunt at dusk";
+			SocialScreen.Click(guild, "GuildSubPanel_GuildOperate/GuildSetPanel/FlagParent/Flag_2");
+			SocialScreen.Click(guild, "GuildSubPanel_GuildOperate/GuildSetPanel/SureButton");
+			UpdateGuildInfoClientCmd set = new UpdateGuildInfoClientCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.UPDATE_GUILD_INFO_CLIENTCMD_C)).ReadClass(set);
+			Assert.Equal(7u, set.gid);
+			Assert.Equal(2, set.open_flag);
+			Assert.Equal("Hunt at dusk", Utf8Util.String(set.desc));
+			Assert.Equal("Hunt at dusk", Text(guild, "GuildSubPanel_HaveGuild/GuildNoticeBg/Notice"));
+
+			// Demoted to a plain member, the applications are refused.
+			TSingleton<GuildManager>.Me.MyGuildPlayerInfo.job = 4;
+			SocialScreen.Click(guild, "GuildSubPanel_GuildOperate/ApplyButton");
+			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(Localization.Get("Guild_PowerTips_4"), SocialScreen.Broadcast());
+		}
+	}
 }

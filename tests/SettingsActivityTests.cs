@@ -295,8 +295,8 @@ public class SettingsActivityTests
 	}
 
 	// The server tells the player's guild, the guild panel opens on it and the members the page
-	// asks for arrive: the player (id 5) with the given job and the leader Ann.
-	static PanelBase MyGuild(SocialScreen screen, uint job)
+	// asks for arrive: the player (id 5) and Ann (id 9) with the given jobs.
+	static PanelBase MyGuild(SocialScreen screen, uint job, uint annsJob = 1)
 	{
 		TSingleton<GuildManager>.Me.ClearAllData();
 		RCD.m_UILayoutLoadConfig["NoticeDialogPanel"] = new UILayoutLoadConfig { id = "NoticeDialogPanel" };
@@ -314,7 +314,7 @@ public class SettingsActivityTests
 		Message list = new Message(ClientCmdFirstNumber.GUILD_CLIENTCMD, 19);
 		list.Writer.Write(2u);
 		list.WriteClass(Member(5, "Hero", job, 1));
-		list.WriteClass(Member(9, "Ann", 1, 0));
+		list.WriteClass(Member(9, "Ann", annsJob, 0));
 		SocialPeer.Reply(list);
 		return guild;
 	}
@@ -397,6 +397,49 @@ public class SettingsActivityTests
 			SocialScreen.Click(guild, "GuildSubPanel_GuildOperate/ApplyButton");
 			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
 			Assert.Contains(Localization.Get("Guild_PowerTips_4"), SocialScreen.Broadcast());
+		}
+	}
+
+	[Fact]
+	public void GuildLeader_PromotesAMemberFromHerProfile_ButNotToTheJobSheHas()
+	{
+		using (SocialScreen screen = new SocialScreen("GuildPanel", 30))
+		{
+			Rows(RCD.m_GuildConfig, "GuildConfig", "Id");
+			RCD.m_UILayoutLoadConfig["PlayerInfoPanel"] = new UILayoutLoadConfig { id = "PlayerInfoPanel" };
+			PanelBase guild = MyGuild(screen, 1, 4);
+			Transform ann = SocialScreen.UI(guild, "GuildSubPanel_HaveGuild/MemberMaskPanel/MemberParent").transform.GetChild(1);
+			SocialScreen.Click(guild, "GuildSubPanel_HaveGuild/MemberButton");
+			UICamera.Notify(ann.gameObject, "OnClick", null);
+			Message ask = screen.Sent(Id(ClientCmdFirstNumber.DATA_CLIENTCMD, 18));
+			Assert.Equal(9u, ask.Reader.ReadUInt32());
+			BeWatchPlayerDataClientCmd profile = new BeWatchPlayerDataClientCmd { online = false };
+			profile.info = new PlayerInfo { id = 9, role = 1, level = 30 };
+			Utf8Util.CopyStringToByteArray("Ann", ref profile.info.name);
+			profile.map_player_data.status = new uint[0];
+			profile.m_dragon_soul_info = new[] { new DragonSoulInfo(), new DragonSoulInfo(), new DragonSoulInfo() };
+			SocialPeer.Reply(ClientCmdFirstNumber.DATA_CLIENTCMD, 19, profile);
+			PanelBase info = PlayerInfoPanel.Me;
+			Assert.True(SocialScreen.Until(() => info.visible));
+			Assert.Equal(Localization.Get("PlayerInfoName_ApplyJob"), Text(info, "Button/MiddleBtn_0/MiddleLLabel"));
+			SocialScreen.Click(info, "Button/MiddleBtn_0");
+
+			// Level 2 allows one sub-leader and three officers; none are named yet.
+			Assert.True(SocialScreen.Until(() => SocialScreen.UI(guild, "GuildSubPanel_Job").activeInHierarchy));
+			Assert.Equal("0/1", Text(guild, "GuildSubPanel_Job/SubLeaderBtn/Num"));
+			Assert.Equal("0/3", Text(guild, "GuildSubPanel_Job/OfficerBtn/Num"));
+			SocialScreen.Click(guild, "GuildSubPanel_Job/NormalBtn");
+			SocialScreen.Click(guild, "GuildSubPanel_Job/OkButton");
+			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(Localization.Get("Guild_PowerTips_7"), SocialScreen.Broadcast());
+			SocialScreen.Click(guild, "GuildSubPanel_Job/SubLeaderBtn");
+			SocialScreen.Click(guild, "GuildSubPanel_Job/OkButton");
+			UpdateGuildMemberInfoClientCmd job = new UpdateGuildMemberInfoClientCmd();
+			Message sent = screen.Sent();
+			sent.ReadStruct(ref job);
+			Assert.Equal(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.UPDATE_GUILD_MEMBER_INFO_CLIENTCMD_C), sent.GetMessageID());
+			Assert.Equal(new uint[] { 7, 9, 2 }, new uint[] { job.gid, job.pid, job.job });
+			Assert.False(SocialScreen.UI(guild, "GuildSubPanel_Job").activeSelf);
 		}
 	}
 }

@@ -442,4 +442,43 @@ public class SettingsActivityTests
 			Assert.False(SocialScreen.UI(guild, "GuildSubPanel_Job").activeSelf);
 		}
 	}
+
+	static FriendInfo Friend(uint pid, string name, ushort level, bool online)
+	{
+		FriendInfo friend = new FriendInfo();
+		friend.info = new PlayerRoleInfo { pid = pid, role = 1, level = level, online = online };
+		Utf8Util.CopyStringToByteArray(name, ref friend.info.fname);
+		return friend;
+	}
+
+	[Fact]
+	public void GuildInvite_MyFriendsAreListed_OneOfTheGuildsLevelIsInvited_AYoungerOneIsNot()
+	{
+		using (SocialScreen screen = new SocialScreen("GuildPanel", 30))
+		{
+			PanelBase guild = MyGuild(screen, 3, 1);
+			SocialScreen.Click(guild, "GuildSubPanel_HaveGuild/InviteButton");
+			screen.Sent(Id(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.REQ_FRIEND_LIST_CLIENTCMD_C));
+			Message friends = new Message(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.RES_FRIEND_LIST_CLIENTCMD_S);
+			friends.Writer.Write(2u);
+			friends.WriteClass(Friend(21, "Cid", 35, true));
+			friends.WriteClass(Friend(22, "Dee", 12, false));
+			SocialPeer.Reply(friends);
+			Transform rows = SocialScreen.UI(guild, "GuildSubPanel_Invite/InvitePlayerPanel/MemberParent").transform;
+			Assert.Equal(2, rows.childCount);
+			Assert.Equal("Cid", rows.Find("0/Name").GetComponent<UILabel>().text);
+			Assert.True(rows.Find("1/OnlineStateBg").gameObject.activeSelf);
+
+			// Guilds take players from level 20: Dee is refused here, Cid's invitation leaves.
+			UICamera.Notify(rows.Find("1/InviteButton").gameObject, "OnClick", null);
+			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(Localization.Get("Guild_InviteNotEnough"), SocialScreen.Broadcast());
+			UICamera.Notify(rows.Find("0/InviteButton").gameObject, "OnClick", null);
+			InviteOrRequestGuildClientCmd invite = new InviteOrRequestGuildClientCmd();
+			Message sent = screen.Sent();
+			sent.ReadStruct(ref invite);
+			Assert.Equal(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.INVITE_OR_REQUEST_PLAYER_GUILD_CLIENTCMD_C), sent.GetMessageID());
+			Assert.Equal(new uint[] { 1, 7, 21 }, new uint[] { invite.flag, invite.des_guild_id, invite.des_player_id });
+		}
+	}
 }

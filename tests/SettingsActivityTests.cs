@@ -481,4 +481,39 @@ public class SettingsActivityTests
 			Assert.Equal(new uint[] { 1, 7, 21 }, new uint[] { invite.flag, invite.des_guild_id, invite.des_player_id });
 		}
 	}
+
+	[Fact]
+	public void GuildLog_APageIsAskedFor_ItsDaysHeadTheirEvents_TheEndOfAFullPageAsksForTheNext()
+	{
+		using (SocialScreen screen = new SocialScreen("GuildPanel", 30))
+		{
+			PanelBase guild = MyGuild(screen, 4);
+			SocialScreen.Click(guild, "GuildSubPanel_HaveGuild/LogButton");
+			GetGuildLogCmd ask = new GetGuildLogCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GET_GUILD_LOG_CLIENT_C)).ReadStruct(ref ask);
+			Assert.Equal(new uint[] { 15, 0 }, new[] { ask.num, ask.time });
+
+			// A full page of fifteen: Bob joined on one day, Ann signed in fourteen times the next.
+			uint day = (uint)(new DateTime(2026, 6, 1, 12, 0, 0) - new DateTime(1970, 1, 1)).TotalSeconds;
+			Message page = new Message(ClientCmdFirstNumber.GUILD_CLIENTCMD, 29);
+			page.Writer.Write(15u);
+			for (uint i = 0; i < 15; i++)
+			{
+				GuildLogRecod log = new GuildLogRecod { op = (byte)(i == 0 ? 1 : 9), time = i == 0 ? day : day + 86400 + i };
+				Utf8Util.CopyStringToByteArray(i == 0 ? "Bob" : "Ann", ref log.name);
+				page.WriteClass(log);
+			}
+			SocialPeer.Reply(page);
+			Transform rows = SocialScreen.UI(guild, "GuildSubPanel_GuildLog/GuildLogPanel/MemberContent/MemberParent").transform;
+			Assert.Equal(17, rows.childCount);
+			Assert.Equal(string.Format(Localization.Get("Guild_Data"), 6, 1), rows.GetChild(0).Find("Data").GetComponent<UILabel>().text);
+			Assert.Equal("Bob", rows.GetChild(1).Find("Name").GetComponent<UILabel>().text);
+			Assert.Equal(Localization.Get("Guild_GuildOp_Attend"), rows.GetChild(1).Find("Event").GetComponent<UILabel>().text);
+			Assert.NotNull(rows.GetChild(2).Find("Data"));
+
+			SocialScreen.UI(guild, "GuildSubPanel_GuildLog/GuildLogPanel/ScrollBar").GetComponent<UIProgressBar>().value = 1f;
+			screen.Sent(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GET_GUILD_LOG_CLIENT_C)).ReadStruct(ref ask);
+			Assert.Equal(day + 86400 + 14, ask.time);
+		}
+	}
 }

@@ -516,4 +516,48 @@ public class SettingsActivityTests
 			Assert.Equal(day + 86400 + 14, ask.time);
 		}
 	}
+
+	static GuildBasicInfo Guild(uint gid, string name, uint size)
+	{
+		GuildBasicInfo info = new GuildBasicInfo { gid = gid, level = 1, size = size, max_size = 20 };
+		Utf8Util.CopyStringToByteArray(name, ref info.name);
+		return info;
+	}
+
+	[Fact]
+	public void NoGuild_TheListShowsItsGuilds_AnOpenOneIsAppliedToOnce()
+	{
+		using (SocialScreen screen = new SocialScreen("GuildPanel", 30))
+		{
+			TSingleton<GuildManager>.Me.ClearAllData();
+			PanelBase guild = PanelManager.GetPanel("GuildPanel");
+			guild.ShowPanel();
+			Assert.True(SocialScreen.Until(() => guild.visible));
+			screen.Sent(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_INFO_LIST_CLIENTCMD_C));
+			Message list = new Message(ClientCmdFirstNumber.GUILD_CLIENTCMD, 23);
+			list.Writer.Write((ushort)2);
+			list.WriteClass(Guild(7, "Wolves", 12));
+			list.WriteClass(Guild(8, "Bears", 20));
+			SocialPeer.Reply(list);
+			Transform wolves = SocialScreen.UI(guild, "GuildSubPanel_HaveNot/GuildContent/GuildParent").transform.GetChild(0).Find("Guild_7");
+			Assert.Equal("Wolves", wolves.Find("Name").GetComponent<UILabel>().text);
+			Assert.Equal(Localization.Get("Guild_NoNotice"), wolves.Find("Notice").GetComponent<UILabel>().text);
+
+			UICamera.Notify(wolves.Find("ApplyButton").gameObject, "OnClick", null);
+			InviteOrRequestGuildClientCmd apply = new InviteOrRequestGuildClientCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.INVITE_OR_REQUEST_PLAYER_GUILD_CLIENTCMD_C)).ReadStruct(ref apply);
+			Assert.Equal(7u, apply.des_guild_id);
+			Assert.Equal(Localization.Get("Guild_ApplyAlread"), wolves.Find("GuildApplyLabel").GetComponent<UILabel>().text);
+			UICamera.Notify(wolves.Find("ApplyButton").gameObject, "OnClick", null);
+			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(Localization.Get("Guild_CantApplyTwice"), SocialScreen.Broadcast());
+			// The row itself asks for the guild's card.
+			UICamera.Notify(wolves.gameObject, "OnClick", null);
+			RequestGuildInfoClientCmd card = new RequestGuildInfoClientCmd();
+			Message sent = screen.Sent();
+			sent.ReadClass(card);
+			Assert.Equal(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_INFO_CLIENTCMD_C), sent.GetMessageID());
+			Assert.Equal(new uint[] { 5, 7 }, new[] { card.flag, card.gid });
+		}
+	}
 }

@@ -51,6 +51,14 @@ public class SettingsActivityTests
 		return go;
 	}
 
+	// The game's state handlers with the given one current (as HandlerManager sets it on entering).
+	static void Current(HandlerType handler)
+	{
+		GameObject handlers = new GameObject("Handlers");
+		typeof(HandlerManager).GetField("m_CurrentHandler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(handlers.AddComponent<HandlerManager>(), handler);
+		handlers.SetActive(false);
+	}
+
 	[Fact]
 	public void Settings_FirstStartTakesTheTablesDefaults_AChangedOneIsKeptAfterARestart()
 	{
@@ -65,9 +73,7 @@ public class SettingsActivityTests
 			Assert.Equal(0f, NGUIX_UIPlaySound.VolumeScale);
 
 			// The settings screen opens only while the game runs (the run handler is current).
-			GameObject handlers = new GameObject("Handlers");
-			typeof(HandlerManager).GetField("m_CurrentHandler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(handlers.AddComponent<HandlerManager>(), HandlerType.RUNHANDLER);
-			handlers.SetActive(false);
+			Current(HandlerType.RUNHANDLER);
 			PanelBase exit = ExitPanel.Me;
 			exit.ShowPanel();
 			Assert.True(SocialScreen.Until(() => exit.visible));
@@ -558,6 +564,64 @@ public class SettingsActivityTests
 			sent.ReadClass(card);
 			Assert.Equal(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_INFO_CLIENTCMD_C), sent.GetMessageID());
 			Assert.Equal(new uint[] { 5, 7 }, new[] { card.flag, card.gid });
+		}
+	}
+
+	[Fact]
+	public void SnapShoot_TheBlurredCaptureIsShown_AndTheSceneIsNotDrawnBehindItWhileItIsOpen()
+	{
+		using (SocialScreen screen = new SocialScreen("SnapShootPanel", 30))
+		{
+			SDCameraSystem cameras = new GameObject("CameraRoot").AddComponent<SDCameraSystem>();
+			Camera cam = new GameObject("MainCamera").AddComponent<Camera>();
+			cameras.m_RealCamera = cam;
+			int scene = LayerDefine.MakeMask("Default", "Entity");
+			cam.cullingMask = scene | LayerDefine.MakeMask("UI");
+			SnapShootPanel snap = SnapShootPanel.Me;
+			snap.ShowPanel();
+			Assert.True(SocialScreen.Until(() => snap.visible));
+			Assert.Equal(LayerDefine.MakeMask("UI"), cam.cullingMask);
+
+			snap.SnapShootScreen();
+			UITexture shown = SocialScreen.UI(snap, "Texture").GetComponent<UITexture>();
+			RenderTexture capture = (RenderTexture)shown.mainTexture;
+			Assert.Equal(new[] { 1280, 720 }, new[] { capture.width, capture.height });
+			Assert.Null(cam.targetTexture);
+			Assert.False(cam.GetComponent<BlurEffect>().enabled);
+
+			snap.ClosePanel();
+			Assert.True(SocialScreen.Until(() => !snap.gameObject.activeSelf));
+			Assert.Equal(scene | LayerDefine.MakeMask("UI"), cam.cullingMask);
+			snap.ReleaseSnapTexture();
+			Assert.Null(shown.mainTexture);
+		}
+	}
+
+	[Fact]
+	public void LoginMusic_PlaysLoopingWithTheCamera_SwitchedOffItFadesAway_AndNoneStartsWhileOff()
+	{
+		using (SocialScreen screen = new SocialScreen("ExitPanel", 30))
+		{
+			PlayerPrefs.SetInt(SoundSetManager.BackMusicOpen, 1);
+			PlayerPrefs.SetInt(SoundSetManager.SoundEffectOpen, 1);
+			SDCameraSystem cameras = new GameObject("CameraRoot").AddComponent<SDCameraSystem>();
+			Transform cam = new GameObject("MainCamera").AddComponent<Camera>().transform;
+			cameras.m_RealCamera = cam.GetComponent<Camera>();
+			Current(HandlerType.LOGINHANDLER);
+			Settings();
+			Assert.True(SocialScreen.Until(() => cam.childCount == 1));
+			AudioSource music = cam.GetChild(0).GetComponent<AudioSource>();
+			Assert.Equal("LoginBackSound", music.clip.name);
+			Assert.True(music.loop && music.isPlaying);
+			Assert.Equal(0, music.priority);
+
+			// Switched off (as the settings screen does): it fades out and goes a second later.
+			SoundSetManager.Me.IsBackMusic = false;
+			Assert.True(SocialScreen.Until(() => cam.childCount == 0));
+			TSingleton<RepeatSoundManager>.Me.PlaySound(new RepeatSoundManager.LoopSoundRequestInfo { clipName = "LoginBackSound", soundType = LoopSoundType.SceneBackgrounMusic, volume = 1f });
+			UnityPlayer.Step(0.1f);
+			UnityPlayer.Step(0.1f);
+			Assert.Equal(0, cam.childCount);
 		}
 	}
 }

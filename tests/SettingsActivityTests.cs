@@ -244,20 +244,25 @@ public class SettingsActivityTests
 		}
 	}
 
+	// The activities' tables, the server's clock in their time, and the given ones shown this time.
+	static ActivityPanel Activities(uint a, uint b)
+	{
+		Rows(RCD.m_ActivityConfig, "ActivityConfig");
+		Rows(RCD.m_GiftDataEntry, "GiftDataEntry");
+		Rows(RCD.m_GiftItem, "GiftItem");
+		Rows(RCD.m_ItemDataEntry, "ItemDataEntry", "id");
+		SocialPeer.Reply(ClientCmdFirstNumber.TIME_CLIENTCMD, time_command.GAMETIME_TIMER_CLIENTCMD_PARA, new GameTimeTimerClientCmd { game_time = (ulong)(new DateTime(2026, 6, 1) - new DateTime(1970, 1, 1)).TotalSeconds });
+		foreach (ActivityConfig conf in RCD.m_ActivityConfig)
+			conf.Isdisplay = conf.Id == a || conf.Id == b ? (byte)1 : conf.Isdisplay;
+		return ActivityPanel.Me;
+	}
+
 	[Fact]
 	public void ActivityPages_AButtonOpensItsPage_AReadyWellTradeIsClaimed_AClaimedSpendTierIsNot()
 	{
 		using (SocialScreen screen = new SocialScreen("ActivityPanel", 30))
 		{
-			Rows(RCD.m_ActivityConfig, "ActivityConfig");
-			Rows(RCD.m_GiftDataEntry, "GiftDataEntry");
-			Rows(RCD.m_GiftItem, "GiftItem");
-			Rows(RCD.m_ItemDataEntry, "ItemDataEntry", "id");
-			SocialPeer.Reply(ClientCmdFirstNumber.TIME_CLIENTCMD, time_command.GAMETIME_TIMER_CLIENTCMD_PARA, new GameTimeTimerClientCmd { game_time = (ulong)(new DateTime(2026, 6, 1) - new DateTime(1970, 1, 1)).TotalSeconds });
-			// The spend and well activities are shown this time.
-			foreach (ActivityConfig conf in RCD.m_ActivityConfig)
-				conf.Isdisplay = conf.Id == 4 || conf.Id == 5 ? (byte)1 : conf.Isdisplay;
-			ActivityPanel activity = ActivityPanel.Me;
+			ActivityPanel activity = Activities(4, 5);
 			activity.ShowPanel();
 			Assert.True(SocialScreen.Until(() => activity.visible));
 			SocialScreen.Click(activity, "Background/Buttons/Panel/Table/ActivityButton_5");
@@ -622,6 +627,32 @@ public class SettingsActivityTests
 			UnityPlayer.Step(0.1f);
 			UnityPlayer.Step(0.1f);
 			Assert.Equal(0, cam.childCount);
+		}
+	}
+
+	[Fact]
+	public void NewYearPages_TheBlessingOpensOnItsPage_AndIsClaimed_AClaimedChargeGiftIsNot()
+	{
+		using (SocialScreen screen = new SocialScreen("ActivityPanel", 30))
+		{
+			ActivityPanel activity = Activities(6, 7);
+			activity.ShowPanelSubPage(7);
+			Assert.True(SocialScreen.Until(() => activity.visible && SocialScreen.UI(activity, "ActivitySubPanel_NewYearBless").activeSelf));
+			// The blessing's gift (5002) is five elixirs: the other places are hidden.
+			Assert.Equal("5", Text(activity, "ActivitySubPanel_NewYearBless/Item_0/Count"));
+			Assert.False(SocialScreen.UI(activity, "ActivitySubPanel_NewYearBless/Item_1").activeSelf);
+			SocialPeer.Reply(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.RET_NEW_YEAR_GIFT_STATUS_S, new RetNewYearGiftStatus { have = 1 });
+			Assert.Equal(Localization.Get("Activity_CanAward"), Text(activity, "ActivitySubPanel_NewYearBless/State"));
+			SocialScreen.Click(activity, "ActivitySubPanel_NewYearBless/GetButton");
+			screen.Sent(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_NEW_YEAR_GIFT_C));
+
+			// The single 300 charge is done and its gift already taken.
+			SocialPeer.Reply(ClientCmdFirstNumber.CHARGE_CLIENTCMD, (byte)charge_command.RET_CHARGE_SUM_ACTIVITY_INFO_S, new RetChargeSumActivityInfo { charge_sum_1_flag = 1, charge_sum_1_got_flag = 1, charge_sum_1_cur = 300, charge_sum_1_max = 300 });
+			SocialScreen.Click(activity, "Background/Buttons/Panel/Table/ActivityButton_6");
+			Assert.Equal("300/300", Text(activity, "ActivitySubPanel_NewYear/Exp_Label"));
+			Assert.Equal(1f, SocialScreen.UI(activity, "ActivitySubPanel_NewYear/Progress").GetComponent<UISlider>().value);
+			Assert.Equal(Localization.Get("Activity_HasAward"), Text(activity, "ActivitySubPanel_NewYear/State"));
+			Assert.False(SocialScreen.UI(activity, "ActivitySubPanel_NewYear/GetButton").GetComponent<BoxCollider>().enabled);
 		}
 	}
 }

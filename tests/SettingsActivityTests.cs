@@ -245,15 +245,16 @@ public class SettingsActivityTests
 	}
 
 	// The activities' tables, the server's clock in their time, and the given ones shown this time.
-	static ActivityPanel Activities(uint a, uint b)
+	static ActivityPanel Activities(params uint[] shown)
 	{
 		Rows(RCD.m_ActivityConfig, "ActivityConfig");
 		Rows(RCD.m_GiftDataEntry, "GiftDataEntry");
 		Rows(RCD.m_GiftItem, "GiftItem");
 		Rows(RCD.m_ItemDataEntry, "ItemDataEntry", "id");
+		Rows(RCD.m_BuyStarStone, "BuyStarStone", "Id");
 		SocialPeer.Reply(ClientCmdFirstNumber.TIME_CLIENTCMD, time_command.GAMETIME_TIMER_CLIENTCMD_PARA, new GameTimeTimerClientCmd { game_time = (ulong)(new DateTime(2026, 6, 1) - new DateTime(1970, 1, 1)).TotalSeconds });
 		foreach (ActivityConfig conf in RCD.m_ActivityConfig)
-			conf.Isdisplay = conf.Id == a || conf.Id == b ? (byte)1 : conf.Isdisplay;
+			conf.Isdisplay = Array.IndexOf(shown, conf.Id) >= 0 ? (byte)1 : conf.Isdisplay;
 		return ActivityPanel.Me;
 	}
 
@@ -631,11 +632,11 @@ public class SettingsActivityTests
 	}
 
 	[Fact]
-	public void NewYearPages_TheBlessingOpensOnItsPage_AndIsClaimed_AClaimedChargeGiftIsNot()
+	public void ChargeGiftPages_TheBlessingOpensOnItsPage_AnEarnedFirstChargeGiftIsClaimed_AClaimedOneIsNot()
 	{
 		using (SocialScreen screen = new SocialScreen("ActivityPanel", 30))
 		{
-			ActivityPanel activity = Activities(6, 7);
+			ActivityPanel activity = Activities(6, 7, 2);
 			activity.ShowPanelSubPage(7);
 			Assert.True(SocialScreen.Until(() => activity.visible && SocialScreen.UI(activity, "ActivitySubPanel_NewYearBless").activeSelf));
 			// The blessing's gift (5002) is five elixirs: the other places are hidden.
@@ -645,6 +646,19 @@ public class SettingsActivityTests
 			Assert.Equal(Localization.Get("Activity_CanAward"), Text(activity, "ActivitySubPanel_NewYearBless/State"));
 			SocialScreen.Click(activity, "ActivitySubPanel_NewYearBless/GetButton");
 			screen.Sent(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_NEW_YEAR_GIFT_C));
+
+			// A first charge of 30 earned its gift, one of 98 did not happen.
+			SocialScreen.Click(activity, "Background/Buttons/Panel/Table/ActivityButton_2");
+			SocialPeer.Reply(ClientCmdFirstNumber.CHARGE_CLIENTCMD, (byte)charge_command.FIRST_CHARGE_FLAG_CHARGECMD_S, new FirstChargeFlagCommand { first_charge_double_item_flag = 1 << 6 });
+			Transform tiers = SocialScreen.UI(activity, "ActivitySubPanel_OnceCharge/Panel/Table").transform;
+			Transform earned = tiers.Find("Grid_0_7");
+			Assert.Equal(new[] { "number_honor_03", "number_honor_00" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(earned.Find("MoneyTable").GetComponentsInChildren<UISprite>(), x => x.spriteName)));
+			Assert.Equal("5", earned.Find("Item_0/Count").GetComponent<UILabel>().text);
+			Assert.False(tiers.Find("Grid_1_8/GetButton").GetComponent<BoxCollider>().enabled);
+			UICamera.Notify(earned.Find("GetButton").gameObject, "OnClick", null);
+			GetFirstChargeDoubleItem claim = new GetFirstChargeDoubleItem();
+			screen.Sent(Id(ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.GET_FIRST_CHARGE_DOUBLE_ITEM_C)).ReadStruct(ref claim);
+			Assert.Equal(7u, claim.id);
 
 			// The single 300 charge is done and its gift already taken.
 			SocialPeer.Reply(ClientCmdFirstNumber.CHARGE_CLIENTCMD, (byte)charge_command.RET_CHARGE_SUM_ACTIVITY_INFO_S, new RetChargeSumActivityInfo { charge_sum_1_flag = 1, charge_sum_1_got_flag = 1, charge_sum_1_cur = 300, charge_sum_1_max = 300 });

@@ -614,6 +614,8 @@ public class SettingsActivityTests
 			Transform cam = new GameObject("MainCamera").AddComponent<Camera>().transform;
 			cameras.m_RealCamera = cam.GetComponent<Camera>();
 			Current(HandlerType.LOGINHANDLER);
+			// A load an earlier test's reset cut off would stay pending: the store forgets it.
+			((IDictionary)typeof(SoundClipStore).GetField("m_LoadedSoundClip", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(TSingleton<SoundClipStore>.Me)).Remove("LoginBackSound");
 			Settings();
 			Assert.True(SocialScreen.Until(() => cam.childCount == 1));
 			AudioSource music = cam.GetChild(0).GetComponent<AudioSource>();

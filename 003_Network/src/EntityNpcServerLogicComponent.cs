@@ -83,6 +83,8 @@ public class EntityNpcServerLogicComponent : EntityComponent {
 
     public override void OnPreInit() {
     SetAddPropertyT<bool>("NpcAiPause", false);
+    // The team GameScene.regNpc sets; -1 is no team.
+    SetAddPropertyT<int>("NpcTeamId", -1);
   }
 
   bool m_Started;

@@ -511,9 +511,11 @@ public class EntityTransComponent : EntityComponent
         // start a new move.
         OnArrivedDestination callback = m_ArriveDesCallback;
         bool pushMe = EntityUtil.HasMoveFlag(this, 0x00002000);
+        bool serverCtrl = EntityUtil.HasMoveFlag(this, (uint)EMOVE_STATUS.EMS_SERVERCTRL);
         set_follow_mode(EntityFollowMode.None);
         if (callback != null) callback();
         if (pushMe) TriggerEvent((int)EntityEvent.InterruptMoving, null);
+        if (serverCtrl) TriggerEvent((int)EntityEvent.ServerControlMoveFinished, null);
     }
 
     public virtual void UpdateMove()

@@ -93,6 +93,9 @@ namespace NpcLogic
 			if (null != birthdata)
 			{
 				PatrolPath.parse_partol_list (m_PatrolPath, birthdata.patrol);
+				// A patrol starts from its point 0 (where patrol NPCs are born) towards the next.
+				if (hasPatrolPath)
+					m_PatrolState = PatrolState.Patrol_Go_Next;
 				BirthDirection = (ushort)birthdata.dir;
 				BirthPos = birthdata.XYZ;
 			}
@@ -265,6 +268,7 @@ namespace NpcLogic
 		//des_pos：目标位置 move_type：移动类型（随机、巡逻、追逐）
 		public void goPos(Vector3 des_pos,MoveMentType move_type)
 		{
+			goToFindPath(des_pos, move_type, null);
 		}
 
 		//根据指定的起点和终点移动，中间过程用A星寻路
@@ -433,6 +437,7 @@ namespace NpcLogic
 		//改变怪物的方向
 		public void changeDir(ushort dir)
 		{
+			m_Npc.SetValueT<float>("Direction", ConfigUtil.ConfigToEulerAngle(dir));
 		}
 
 		public bool isFullBlock(Vector3 pos)
@@ -476,6 +481,17 @@ namespace NpcLogic
 
 		private void TeamGoPatrolIdx(int idx)
 		{
+			getTeam().ForEachNpc(delegate(EntityComponent npc)
+			{
+				ServerNpcLogic_Move move = npc.GetComponent<EntityNpcServerLogicComponent>().GetNpcLogic<ServerNpcLogic_Move>();
+				if (move.m_PatrolPath.Count > idx && (move == this || move.m_PatrolState != PatrolState.Patrol_Go_Back))
+				{
+					move.PatrolIndex = idx;
+					move.goPos(move.m_PatrolPath[idx], MoveMentType.MoveMent_Patrol);
+					move.m_PatrolState = PatrolState.Patrol_Wait_Self;
+				}
+				return true;
+			});
 		}
 
 		//巡逻过程

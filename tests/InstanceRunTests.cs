@@ -9,7 +9,7 @@ using Xunit;
 // setting single_simulate serves the game from the program's GameServerSimulator) to the town, the
 // world map's instance and its details panel, entering, the instance's own server spawning its
 // monsters with their AI, the fight with the skill buttons, the end and its result panel, and back
-// to town. As in StartTests, the game plays in an application domain of its own where the GameMain
+// to town. The game plays in an application domain of its own where the GameMain
 // the boot loads from bytes is the only one; the tests share one session (one domain, logged in
 // once), each starting and ending in town.
 [Collection("Network")]
@@ -25,7 +25,7 @@ public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 
 	public class Session : IDisposable
 	{
-		static readonly string Bin = Path.Combine(Path.GetTempPath(), "instance-tests-bin");
+		static readonly string Bin = Path.Combine(Path.GetTempPath(), "instance-tests-bin-" + System.Diagnostics.Process.GetCurrentProcess().Id);
 		readonly AppDomain m_Domain;
 		public readonly Game Game;
 
@@ -57,7 +57,7 @@ public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 		public Game()
 		{
 			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_DATA")))
-				Environment.SetEnvironmentVariable("UNITY_DATA", Path.Combine(Path.GetTempPath(), "instance-test-data"));
+				Environment.SetEnvironmentVariable("UNITY_DATA", Path.Combine(Path.GetTempPath(), "instance-test-data-" + System.Diagnostics.Process.GetCurrentProcess().Id));
 			// The game's types in these methods bind to the GameMain the boot loads. The resolve
 			// handler allocates nothing: it runs inside the runtime's type lookups.
 			AppDomain.CurrentDomain.AssemblyLoad += (s, e) => { if (e.LoadedAssembly.GetName().Name == "GameMain") s_GameMain = e.LoadedAssembly; };

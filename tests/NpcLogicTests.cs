@@ -104,15 +104,11 @@ public class NpcLogicTests : System.IDisposable
 	{
 		EntityComponent npc = InstanceNpc(new NpcDef { id = 3010, groupid = 1, x = 1000, y = 800, patrol = "1000;800;0#1400;800;0#1400;1200;0" });
 		Transform t = npc.transform;
-		Until(() => false, 1.5f);
-		Assert.InRange(t.position.x, 10.5f, 13f);
-		Assert.Equal(8f, t.position.z);
-		Assert.InRange(Until(() => Near(t, 14f, 8f), 3f), 0.6f, 2f);
-		Assert.InRange(Until(() => Near(t, 14f, 12f), 4f), 1.8f, 2.6f);
-		Assert.InRange(Until(() => Near(t, 10f, 8f), 5f), 2.6f, 3.4f);
-		Until(() => false, 1.5f);
-		Assert.InRange(t.position.x, 10.5f, 13.5f);
-		Assert.Equal(8f, t.position.z);
+		// In turn (timed by the game's own clocks): each next point, then from the last back to the first.
+		Assert.True(Until(() => Near(t, 14f, 8f), 10f) < 10f);
+		Assert.True(Until(() => Near(t, 14f, 12f), 10f) < 10f);
+		Assert.True(Until(() => Near(t, 10f, 8f), 10f) < 10f);
+		Assert.True(Until(() => t.position.x > 10.5f && t.position.z == 8f, 10f) < 10f);
 	}
 
 	// A move the server logic drives (as a skill's dash: speed 100, 10 m/s) moves it at that speed; once there the

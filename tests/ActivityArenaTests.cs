@@ -593,7 +593,7 @@ public class ActivityArenaTests
 	{
 		using (SocialScreen screen = new SocialScreen("WorldMapPanel", 30))
 		{
-			Rows(RCD.m_InstanceGroup, "InstanceGroup", "GroupID");
+			Rows(RCD.m_InstanceGroup, "InstanceGroupEntry", "GroupID");
 			Rows(RCD.m_InstanceEntry, "InstanceEntry", "Id");
 			// The goblin den has no score yet: it is the next instance to play.
 			TSingleton<InstanceAreaInfo>.Me.InstanceAreaItem[1] = new InstanceInfo { id = 1 };

@@ -135,19 +135,6 @@ public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 			return sb.ToString();
 		}
 
-		/// <summary>The player's skills as the server lists them: slash (101) on the first button.</summary>
-		public void LearnSlash()
-		{
-			Network.Message skills = new Network.Message(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRSH_SKILL_SKILL_CLIENTCMD_S);
-			skills.Writer.Write((ushort)1);
-			skills.Writer.Write((byte)0);
-			skills.WriteClass(new SkillProperty { skill_key = new SkillKey { id = 101, level = 1 } });
-			TSingleton<GameServerSimulator>.Me.SendCommand(skills);
-			ResfeshSkillSlotClientCmd slots = new ResfeshSkillSlotClientCmd();
-			slots.skillidArr[0] = 101;
-			TSingleton<GameServerSimulator>.Me.SendCommand(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRESH_SKILL_SLOT_CS, slots);
-		}
-
 		/// <summary>
 		/// Presses the first skill button every 0.3 s until the instance has ended, or until a
 		/// living monster of the logic id wave shows; gives the player's lowest HP on the way.
@@ -200,11 +187,12 @@ public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 		Assert.Equal("Goblin den", m_Game.Text("InstanceExplainPanel", "InstanceName"));
 		m_Game.Click("InstanceExplainPanel", "EnterButton");
 		Assert.True(m_Game.InMap(201), m_Game.Dump());
-		m_Game.LearnSlash();
 		Assert.True(m_Game.Shows("FightingPanel", "FightRoot/Char_OKBtn_0"), m_Game.Dump());
 		// Both goblins fall to the slashes (the kill condition of the stage), their bites cost the
 		// player some HP, and the instance ends.
 		Assert.InRange(m_Game.Fight(), 1u, 599u);
+		// The slashes' damage floats as digits over the goblins.
+		Assert.NotNull(m_Game.Find("PlayerAlwaysPanel", "DamagePanel/20"));
 		Assert.Equal((int)FBStatusStep.DELAY_CLOSE_FB_STEP, m_Game.Step);
 		Assert.Equal(0, m_Game.Count("Entity/Npc"));
 
@@ -225,7 +213,6 @@ public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 	public void TheNextWave_ComesOnlyOnceTheWaveBeforeIsKilled_AndTheLastOneWinsTheRun()
 	{
 		m_Game.Enter(2, 202);
-		m_Game.LearnSlash();
 		// The camp keeps one to two monsters alive: its first wave, the two goblins.
 		Assert.Equal("3005 3005", m_Game.Monsters());
 		// The chief comes when the goblins are dead, not before.

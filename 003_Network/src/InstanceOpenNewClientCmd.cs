@@ -5,7 +5,7 @@ public struct InstanceOpenNewClientCmd
 {
     public struct Data
     {
-        public ushort id;
+        public uint id;
         public byte score;
     }
 

@@ -78,6 +78,23 @@ public class SingleSimulateScene : TSingleton<SingleSimulateScene>
             TSingleton<GameServerSimulator>.Me.SendCommand(ClientCmdFirstNumber.DATA_CLIENTCMD, 9, speed);
         }
 
+        // The entering player's skills: its profession's default skills at level 1, on the
+        // shortcuts it is born with.
+        ProfessionDefaultSkill skills = RCD.ProfessionDefaultSkill((int)entity.GetValueT<Role>("Role", Role.Role_Warrior));
+        if (null != skills)
+        {
+            Network.Message list = new Network.Message(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRSH_SKILL_SKILL_CLIENTCMD_S);
+            list.Writer.Write((ushort)skills.DefaultSkillIds.Length);
+            list.Writer.Write((byte)0);
+            foreach (uint id in skills.DefaultSkillIds)
+                list.WriteClass(new SkillProperty { skill_key = new SkillKey { id = (ushort)id, level = 1 } });
+            TSingleton<GameServerSimulator>.Me.SendCommand(list);
+            ResfeshSkillSlotClientCmd slots = new ResfeshSkillSlotClientCmd();
+            for (int i = 0; i < skills.BirthShortcuts.Length && i < slots.skillidArr.Length; i++)
+                slots.skillidArr[i] = (ushort)skills.BirthShortcuts[i];
+            TSingleton<GameServerSimulator>.Me.SendCommand(ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.REFRESH_SKILL_SLOT_CS, slots);
+        }
+
         // The server's clock (seconds since 1970, UTC), as the game server syncs it on entry.
         GameTimeTimerClientCmd time = new GameTimeTimerClientCmd();
         time.game_time = (ulong)(System.DateTime.UtcNow - new System.DateTime(1970, 1, 1)).TotalSeconds;

@@ -331,7 +331,7 @@ public class SkillHurt
         skillCmd.effect_id = effectid;
         skillCmd.time_stamp = time_stamp;
 		
-		attacker.TriggerEvent((int)EntityEvent.OnAttackResultSkillClientCmd, skillCmd);
+		attacker.TriggerEvent((int)EntityEvent.OnCasterEffectStateSkillClientCmd, skillCmd);
 	}
 
 	public void runHurtStatus(EntityClientSkillController attacker, EntityComponent defencer, EntitySkillData skill)

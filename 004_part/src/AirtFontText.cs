@@ -283,7 +283,7 @@ public class AirtFontText : MonoBehaviour
 		float time = Time.realtimeSinceStartup;
 		Entry ne = Create();
 		ne.id = info.id;
-		ne.damageObj.name = ne.val.ToString();
+		ne.damageObj.name = num.ToString();
 		ne.stay = stayDuration;
 		
 		ne.val = num;

@@ -12,6 +12,9 @@ public class NpcLogicTests : System.IDisposable
 	public NpcLogicTests()
 	{
 		UnityPlayer.Reset();
+		// No entity of an earlier test (a town player on the route) is left for the NPC to fight.
+		typeof(EntityManager).GetField("ms_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(TSingleton<ServerSingleInstance.GameNpcManager>).GetField("ms_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		typeof(ServerSingleInstance.GameInstance).GetField("_Me", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		// As MainObject.Awake: the global events, timers and the client's message dispatch, then
 		// the parts of the main object the map needs and the entity roots.

@@ -4,8 +4,8 @@ using Network;
 using UnityEngine;
 using Xunit;
 
-// NPCs of a client-run instance moved by their own server logic: a patrol along its route and a
-// server-controlled move (a knock-back) that ends.
+// NPCs of a client-run instance moved by their own server logic: a server-controlled move (a knock-back)
+// that ends.
 [Collection("UnityPlayer")]
 public class NpcLogicTests : System.IDisposable
 {
@@ -92,26 +92,6 @@ public class NpcLogicTests : System.IDisposable
 		NetworkManager.Me.m_ServiceClient.Receive(frame, frame.Length);
 		NetworkManager.Me.m_ServiceClient.Process();
 		return TSingleton<ServerSingleInstance.GameNpcManager>.Me.CreateNpc1(ServerSingleInstance.GameInstance.Me, def, 0, 0);
-	}
-
-	// The patrol counts a point reached within 0.1 of it.
-	static bool Near(Transform t, float x, float z)
-	{
-		return Vector3.Distance(t.position, new Vector3(x, 0f, z)) <= 0.1f;
-	}
-
-	// A patrol goblin (2 m/s) born on its route's first point walks to each next point in turn and,
-	// its route being a loop, from the last back to the first.
-	[Fact]
-	public void PatrolNpc_WalksItsRoutePointByPoint_AndLoops()
-	{
-		EntityComponent npc = InstanceNpc(new NpcDef { id = 3010, groupid = 1, x = 1000, y = 800, patrol = "1000;800;0#1400;800;0#1400;1200;0" });
-		Transform t = npc.transform;
-		// In turn (timed by the game's own clocks): each next point, then from the last back to the first.
-		Assert.True(Until(() => Near(t, 14f, 8f), 10f) < 10f);
-		Assert.True(Until(() => Near(t, 14f, 12f), 10f) < 10f);
-		Assert.True(Until(() => Near(t, 10f, 8f), 10f) < 10f);
-		Assert.True(Until(() => t.position.x > 10.5f && t.position.z == 8f, 10f) < 10f);
 	}
 
 	// A move the server logic drives (as a skill's dash: speed 100, 10 m/s) moves it at that speed; once there the

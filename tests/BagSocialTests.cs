@@ -58,23 +58,9 @@ public class BagSocialTests : IDisposable
 		UnityPlayer.Reset();
 	}
 
-	// The layout the panel manager would load, put under the UI camera and handed to the panel.
-	GameObject Load(string panel)
-	{
-		AssetBundle bundle = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "ui/layout_" + panel + ".unity3d"));
-		GameObject go = (GameObject)UnityEngine.Object.Instantiate(bundle.mainAsset);
-		go.transform.parent = m_UICamera.transform;
-		PanelManager.GetPanel(panel).gameObject = go;
-		return go;
-	}
+	GameObject Load(string panel) { return PanelLayout.Load(m_UICamera, panel); }
 
-	GameObject Open(string panel)
-	{
-		GameObject go = Load(panel);
-		PanelManager.GetPanel(panel).ShowPanel();
-		UnityPlayer.Step(0.05f);
-		return go;
-	}
+	GameObject Open(string panel) { return PanelLayout.Open(m_UICamera, panel); }
 
 	void Reply(ClientCmdFirstNumber first, byte second, object cmd, Func<bool> done)
 	{
@@ -94,12 +80,7 @@ public class BagSocialTests : IDisposable
 			() => num == TSingleton<ItemManager>.Me.PackageGridInfo.OpenedGridNum);
 	}
 
-	static T Read<T>(Message msg) where T : new()
-	{
-		T cmd = new T();
-		msg.ReadStruct(ref cmd);
-		return cmd;
-	}
+	static T Read<T>(Message msg) where T : new() { return PanelLayout.Read<T>(msg); }
 
 	// The next frame of the given command, passing over the others.
 	Message Next(ClientCmdFirstNumber first, byte second)

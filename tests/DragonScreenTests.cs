@@ -50,24 +50,9 @@ public class DragonScreenTests : IDisposable
 		UnityPlayer.Reset();
 	}
 
-	// The layout the panel manager would load, handed to the panel, which is then shown.
-	GameObject Open(string panel)
-	{
-		AssetBundle bundle = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "ui/layout_" + panel + ".unity3d"));
-		GameObject go = (GameObject)UnityEngine.Object.Instantiate(bundle.mainAsset);
-		go.transform.parent = m_UICamera.transform;
-		PanelManager.GetPanel(panel).gameObject = go;
-		PanelManager.GetPanel(panel).ShowPanel();
-		UnityPlayer.Step(0.05f);
-		return go;
-	}
+	GameObject Open(string panel) { return PanelLayout.Open(m_UICamera, panel); }
 
-	static T Read<T>(Message msg) where T : new()
-	{
-		T cmd = new T();
-		msg.ReadStruct(ref cmd);
-		return cmd;
-	}
+	static T Read<T>(Message msg) where T : new() { return PanelLayout.Read<T>(msg); }
 
 	static void Click(GameObject panel, string path)
 	{

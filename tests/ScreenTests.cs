@@ -51,24 +51,9 @@ public class ScreenTests : IDisposable
 		UnityPlayer.Reset();
 	}
 
-	// The layout the panel manager would load, put under the UI camera and handed to the panel.
-	GameObject Open(string panel)
-	{
-		GameObject go = Load(panel);
-		PanelManager.GetPanel(panel).ShowPanel();
-		UnityPlayer.Step(0.05f);
-		return go;
-	}
+	GameObject Open(string panel) { return PanelLayout.Open(m_UICamera, panel); }
 
-	// The layout loaded and handed to the panel, which is not shown yet.
-	GameObject Load(string panel)
-	{
-		AssetBundle bundle = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "ui/layout_" + panel + ".unity3d"));
-		GameObject go = (GameObject)UnityEngine.Object.Instantiate(bundle.mainAsset);
-		go.transform.parent = m_UICamera.transform;
-		PanelManager.GetPanel(panel).gameObject = go;
-		return go;
-	}
+	GameObject Load(string panel) { return PanelLayout.Load(m_UICamera, panel); }
 
 	static void Money(ItemServer server, MoneyKind kind, ulong num)
 	{
@@ -76,12 +61,7 @@ public class ScreenTests : IDisposable
 		Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetMoney(kind) == num));
 	}
 
-	static T Read<T>(Message msg) where T : new()
-	{
-		T cmd = new T();
-		msg.ReadStruct(ref cmd);
-		return cmd;
-	}
+	static T Read<T>(Message msg) where T : new() { return PanelLayout.Read<T>(msg); }
 
 	[Fact]
 	public void Shop_BuyingAGood_SendsTheShopAndGoodsIds()

@@ -1,40 +1,19 @@
-// Stand-in for the NGUI library: Localization, the key to text table. Before anything is loaded, Get reads the
-// UTF-8 file <Application.dataPath>/Localization.txt (Assets/Localization.txt): one "key=value" a line, blank
-// lines and lines starting with '#' skipped, "\n" in a value read as a line break. LoadCSV replaces or merges
-// the table from a CSV whose first row is "KEY,<language>,...". A missing key returns the key.
+// Stand-in for the NGUI library: Localization, the key to text table. It holds what the game loads: RCD hands
+// the UI_Localization block of data/csv_data.package to LoadCSV, which replaces or merges the table from a CSV
+// whose first row is "KEY,<language>,...". A missing key returns the key.
 using System.Collections.Generic;
-using System.IO;
 using System.Text;
-using UnityEngine;
 
 public static class Localization
 {
 	static Dictionary<string, string> mDictionary = new Dictionary<string, string>();
-	static bool mLoaded = false;
 
 	// The CSV column to read; null takes the first language column.
 	public static string language;
 
-	static void EnsureLoaded()
-	{
-		if (mLoaded) return;
-		mLoaded = true;
-		string path = Path.Combine(Application.dataPath, "Localization.txt");
-		if (!File.Exists(path)) return;
-		foreach (string raw in File.ReadAllLines(path, Encoding.UTF8))
-		{
-			string line = raw.Trim();
-			if (line.Length == 0 || line[0] == '#') continue;
-			int eq = line.IndexOf('=');
-			if (eq <= 0) continue;
-			mDictionary[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim().Replace("\\n", "\n");
-		}
-	}
-
 	public static string Get(string key)
 	{
 		if (string.IsNullOrEmpty(key)) return key;
-		EnsureLoaded();
 		string val;
 		return mDictionary.TryGetValue(key, out val) ? val : key;
 	}
@@ -42,7 +21,6 @@ public static class Localization
 	public static bool Exists(string key)
 	{
 		if (string.IsNullOrEmpty(key)) return false;
-		EnsureLoaded();
 		return mDictionary.ContainsKey(key);
 	}
 
@@ -60,7 +38,6 @@ public static class Localization
 		}
 		language = header[column];
 		if (!merge) mDictionary.Clear();
-		mLoaded = true;
 		for (int i = 1; i < rows.Count; ++i)
 		{
 			List<string> row = rows[i];

@@ -159,6 +159,18 @@ public class StartTests : IDisposable
 	}
 
 	[Fact]
+	public void TheGuildButtonBelowItsLevelTipsTheLevelItOpensAt()
+	{
+		Login();
+		Run("click " + UIRoot + "CreateSelectPanel(Clone)/SelectCharactorUI/EnterButton");
+		// The seventh function row (GuildPanel); the level 12 player is below GuildParam's MinLevel 20.
+		Assert.True(Shows("HUDPanel(Clone)/HUD_Rest/GroupTween/GroupTweenScale/Function_6"));
+		Run("click " + UIRoot + "HUDPanel(Clone)/HUD_Rest/GroupTween/GroupTweenScale/Function_6");
+		Assert.True(Shows("BroadcastPanel(Clone)/Content"));
+		Assert.EndsWith("20级开放公会", Text("BroadcastPanel(Clone)/Content"));
+	}
+
+	[Fact]
 	public void CreatingACharacterWithAnEmptyNameIsRefused()
 	{
 		Login();

@@ -151,7 +151,7 @@ public class GrowthScreenTests : IDisposable
 			GameObject panel = Load("LeveUpPanel");
 			server.Send(ClientCmdFirstNumber.DATA_CLIENTCMD, 3, new UpdateLevelExpDataClientCmd { level = 31, add_hp = 50, add_attack = 12 });
 			Assert.True(server.Pump(() => panel.activeSelf));
-			Assert.Equal("Soul_FightPoint+50 Text_AttackPer+12 ", panel.transform.Find("PropertyAdd").GetComponent<UILabel>().text);
+			Assert.Equal(Localization.Get("Soul_FightPoint") + "+50 " + Localization.Get("Text_AttackPer") + "+12 ", panel.transform.Find("PropertyAdd").GetComponent<UILabel>().text);
 			for (int i = 0; i < 30 && panel.activeSelf; i++)
 				UnityPlayer.Step(0.05f);
 			Assert.False(panel.activeSelf);
@@ -167,7 +167,7 @@ public class GrowthScreenTests : IDisposable
 		GameObject shop = Open("ShopPanel");
 		Click(shop, "ScrollView/SelectContent/ItemButton_7/BuyButton");
 		Assert.True(fastGot.activeSelf);
-		Label("Gold Text_FetchWay", fastGot, "Title");
+		Label("Gold " + Localization.Get("Text_FetchWay"), fastGot, "Title");
 		Label("Gold buys strengthening\nand goods", fastGot, "Desc");
 		// The third way opens at level 40: a player of level 30 sees two.
 		Transform ways = fastGot.transform.Find("ClipPanel/Table");
@@ -285,7 +285,7 @@ public class GrowthScreenTests : IDisposable
 			// No bronze key: the ways to get one show and nothing leaves.
 			Click(tips, "ShowTipsRoot/ShowTipsType_Gift/OpUseOneButton");
 			Assert.True(fastGot.activeSelf);
-			Label("Bronze key Text_FetchWay", fastGot, "Title");
+			Label("Bronze key " + Localization.Get("Text_FetchWay"), fastGot, "Title");
 			SentNone(server, ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REQUEST_OPEN_MULTI_GIFT_CLIENTCMD_C);
 			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(61, 4148, 1, PackageSubType.PackageSubType_Common, 1));
 			Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(61) != null));
@@ -361,7 +361,7 @@ public class GrowthScreenTests : IDisposable
 			server.Send(ClientCmdFirstNumber.DATA_CLIENTCMD, 19, cmd);
 			Assert.True(server.Pump(() => panel.activeSelf));
 			Label("Mira", panel, "Name");
-			Label("Guild_NoGuild", panel, "Guild");
+			Label(Localization.Get("Guild_NoGuild"), panel, "Guild");
 			Assert.Equal("head_mage_03", panel.transform.Find("RoleIcon").GetComponent<UISprite>().spriteName);
 			Assert.True(panel.transform.Find("OfflineTips").gameObject.activeSelf);
 			Assert.False(panel.transform.Find("Button/LeftBtn").gameObject.activeSelf);
@@ -432,7 +432,7 @@ public class GrowthScreenTests : IDisposable
 			Assert.StartsWith("[C32900]", reset.Find("UseNum").GetComponent<UILabel>().text);
 			// One scroll of the two it costs: the ways to get them show and nothing leaves.
 			Click(panel, "Role_ResetSkill/SureButton");
-			Label("Forget scroll Text_FetchWay", fastGot, "Title");
+			Label("Forget scroll " + Localization.Get("Text_FetchWay"), fastGot, "Title");
 			SentNone(server, ClientCmdFirstNumber.SKILL_CLIENTCMD, skill_command.RESET_SKILL_LEVEL_CLIENTCMD_C);
 			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_COUNT_ITEM_CLIENTCMD_S, new RefreshCountItemClientCmd { thisid = 80, num = 2 });
 			Assert.True(server.Pump(() => 2 == TSingleton<ItemManager>.Me.GetItemCount(30001, PackageSubType.PackageSubType_Common)));

@@ -365,7 +365,7 @@ public class GrowthScreenTests : IDisposable
 			Assert.Equal("head_mage_03", panel.transform.Find("RoleIcon").GetComponent<UISprite>().spriteName);
 			Assert.True(panel.transform.Find("OfflineTips").gameObject.activeSelf);
 			Assert.False(panel.transform.Find("Button/LeftBtn").gameObject.activeSelf);
-			Label("ChatWhisper_AddFriend", panel, "Button/RightBtn/RightLabel");
+			Label(Localization.Get("ChatWhisper_AddFriend"), panel, "Button/RightBtn/RightLabel");
 			Click(panel, "Button/RightBtn");
 			InviteAddFriendClientCmd invite = new InviteAddFriendClientCmd();
 			Next(server, ClientCmdFirstNumber.FRIEND_CLIENTCMD, 3).ReadClass(invite);

@@ -167,7 +167,7 @@ public class GuildTeamTests
 			SocialScreen.Click(battle, "GuildBattleSubPanel_Map/ReportBtn");
 			Transform rows = SocialScreen.UI(battle, "GuildBattleSubPanel_Report/Background/Panel/Table").transform;
 			Assert.Equal(1, rows.childCount);
-			Assert.Equal("GuildBattle_Report_3", rows.GetChild(0).Find("Content").GetComponent<UILabel>().text);
+			Assert.Equal(string.Format(Localization.Get("GuildBattle_Report_3"), "Wolves"), rows.GetChild(0).Find("Content").GetComponent<UILabel>().text);
 
 			// The keep: its bids are asked for again; its two-star minimum is 200, as high as the
 			// leading bid, so the bid starts there and an equal bid is refused.

@@ -9,8 +9,10 @@
 //   drag <path> <dx> <dy> [seconds]  presses the object, drags the touch dx,dy pixels (the joystick), holds, lets go
 //   press <path> [seconds]  presses the object, holds, lets go (a skill button)
 //   gesture <EasyTouch.GestureType> [x] [y]  hands a two-finger gesture to EasyTouch.Feed (pinch delta, swipe delta)
+//   key <KeyCode>           Input reports the key pressed for one frame (Escape: the Back key)
 //   echo <text>             prints the text (a mark in the output for a program driving this one)
 //   quit                    ends (so does the end of input, or Application.Quit)
+// A path step "name#n" is the n-th active child of that name (from 1), e.g. ButtonGrid(Clone)#2.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -64,7 +66,7 @@ public static class Program
 			return true;
 		if (parts[0] == "drag" || parts[0] == "press" || parts[0] == "gesture")
 			parts = command.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-		GameObject go = parts.Length > 1 && parts[0] != "wait" && parts[0] != "gesture" ? GameObject.Find(parts[1]) : null;
+		GameObject go = parts.Length > 1 && parts[0] != "wait" && parts[0] != "gesture" && parts[0] != "key" ? Find(parts[1]) : null;
 		switch (parts[0])
 		{
 			case "quit":
@@ -99,6 +101,15 @@ public static class Program
 				if (parts.Length > 1 && Enum.TryParse(parts[1], out type))
 					EasyTouch.Feed(type, new Gesture { deltaPinch = Number(parts, 2), deltaPosition = new Vector2(Number(parts, 2), Number(parts, 3)) });
 				return true;
+			case "key":
+				KeyCode key;
+				if (parts.Length > 1 && Enum.TryParse(parts[1], out key))
+				{
+					Input.SetKey(key, true);
+					UnityPlayer.Step();
+					Input.SetKey(key, false);
+				}
+				return true;
 			case "show":
 				if (go)
 					Show(go.transform, "");
@@ -127,12 +138,37 @@ public static class Program
 				go = input ? go : null;
 				break;
 			default:
-				Console.WriteLine("commands: click <path>, input <path> <text>, show [path], where <path>, wait <seconds>, echo <text>, drag <path> <dx> <dy> [seconds], press <path> [seconds], gesture <type> [x] [y], quit");
+				Console.WriteLine("commands: click <path>, input <path> <text>, show [path], where <path>, wait <seconds>, echo <text>, key <KeyCode>, drag <path> <dx> <dy> [seconds], press <path> [seconds], gesture <type> [x] [y], quit");
 				return true;
 		}
 		if (parts.Length > 1 && !go)
 			Console.WriteLine("not found: " + parts[1]);
 		return true;
+	}
+
+	// GameObject.Find, where a step "name#n" takes the n-th active child of that name.
+	static GameObject Find(string path)
+	{
+		string[] steps = path.Split('/');
+		int i = Array.FindIndex(steps, s => s.Contains("#"));
+		if (i <= 0)
+			return GameObject.Find(path);
+		GameObject go = GameObject.Find(string.Join("/", steps, 0, i));
+		for (; go && i < steps.Length; i++)
+		{
+			string[] step = steps[i].Split('#');
+			int n;
+			int.TryParse(step.Length > 1 ? step[1] : "1", out n);
+			Transform parent = go.transform;
+			go = null;
+			foreach (Transform child in parent)
+				if (child.name == step[0] && child.gameObject.activeInHierarchy && --n == 0)
+				{
+					go = child.gameObject;
+					break;
+				}
+		}
+		return go;
 	}
 
 	static float Number(string[] parts, int index)

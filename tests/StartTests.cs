@@ -169,4 +169,29 @@ public class StartTests : IDisposable
 		Assert.Contains(Localization.Get("CreatePlayerNameEmpty"), Text("BroadcastPanel(Clone)/Content"));
 		Assert.True(Shows("CreateSelectPanel(Clone)/CreateCharactorUI"));
 	}
+
+	[Fact]
+	public void TheBackKeyOpensTheSettings_AndMusicSwitchesOff()
+	{
+		Login();
+		Run("click " + UIRoot + "CreateSelectPanel(Clone)/SelectCharactorUI/EnterButton");
+		Assert.True(Shows("PlayerAlwaysPanel(Clone)/JoyStick"));
+		Run("key Escape");
+		Assert.True(Shows("ExitPanel(Clone)/Background/MusicOn"));
+		Assert.Equal(Localization.Get("GameSet_Open"), Text("ExitPanel(Clone)/Background/MusicOn/MusicLabel"));
+		Run("click " + UIRoot + "ExitPanel(Clone)/Background/MusicOn");
+		Assert.Equal(Localization.Get("GameSet_Close"), Text("ExitPanel(Clone)/Background/MusicOn/MusicLabel"));
+	}
+
+	[Fact]
+	public void ATwoFingerDoubleTapOpensTheGmPanel_AndItsSecondRowIsClickedByNumber()
+	{
+		Login();
+		Run("click " + UIRoot + "CreateSelectPanel(Clone)/SelectCharactorUI/EnterButton");
+		Assert.True(Shows("PlayerAlwaysPanel(Clone)/JoyStick"));
+		Run("gesture DoubleTap2Fingers");
+		Assert.True(Shows("ClientGMHelperPanel(Clone)/Background/GMListBg/GMListPanel/Parent"));
+		Run("click " + UIRoot + "ClientGMHelperPanel(Clone)/Background/GMListBg/GMListPanel/Parent/GMGrid(Clone)#2");
+		Assert.Equal("Opens the adventure doors", Text("ClientGMHelperPanel(Clone)/DescribeLabel"));
+	}
 }

@@ -682,6 +682,11 @@ public class ChatManager : TSingleton<ChatManager>
 
 	public void SendGMMessage( string message )
 	{
+		// "//command parameters" goes out as the GM panel's command: the name up to the first space,
+		// the rest as its parameters.
+		string line = message.Substring(2);
+		int pos = line.IndexOf(' ');
+		ClientGMHelperPanel.Me.SendGMCommand(pos < 0 ? line : line.Substring(0, pos), pos < 0 ? "" : line.Substring(pos + 1));
 	}
 
 	public static String GetChannelHeadString( CHAT_CHANNEL ccType, String sayerName,bool isSayer )

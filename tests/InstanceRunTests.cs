@@ -193,6 +193,8 @@ public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 		Assert.InRange(m_Game.Fight(), 1u, 599u);
 		// The slashes' damage floats as digits over the goblins.
 		Assert.NotNull(m_Game.Find("PlayerAlwaysPanel", "DamagePanel/20"));
+		// Their Lua logic (server/npc/3005.lua) makes them cry out as they fall.
+		Assert.Equal("Argh! Avenge me!", m_Game.Text("NpcTalkBubblePanel", "Content/TextTemplate(Clone)"));
 		Assert.Equal((int)FBStatusStep.DELAY_CLOSE_FB_STEP, m_Game.Step);
 		Assert.Equal(0, m_Game.Count("Entity/Npc"));
 

@@ -15,8 +15,8 @@ public class LuaStartTests : IDisposable
 		MainObject.Me = null;
 	}
 
-	// An NPC's death runs its logic script's Die hook (ServerNpcLogic_Death): the packaged NPC logic 1
-	// resumes every paused NPC AI through the game_npc library.
+	// An NPC's death runs its logic script's Die hook (ServerNpcLogic_Death): the packaged logic of the
+	// first instance's goblins (NpcProperty 3005) resumes every paused NPC AI through the game_npc library.
 	[Fact]
 	public void StartedProgram_NpcDeathHookResumesTheNpcAiThroughTheGameLibrary()
 	{
@@ -28,7 +28,7 @@ public class LuaStartTests : IDisposable
 		GameObject main = FirstScene.Create();
 		UnityEngine.Object.DestroyImmediate(main.GetComponent<ResourcePrepare>());
 		main.AddComponent<MainObject>();
-		Assert.True(UnityPlayer.RunUntil(() => UniLuaUtil.GetScript("server/npc/1.lua") != null, 5f));
+		Assert.True(UnityPlayer.RunUntil(() => UniLuaUtil.GetScript("server/npc/3005.lua") != null, 5f));
 
 		// A paused NPC of the single-player server (its logic component holds the pause, as
 		// GameNpcManager.CreateServerAiNpc builds it).
@@ -40,7 +40,7 @@ public class LuaStartTests : IDisposable
 		entity.SetValueT("NpcAiPause", true);
 		try
 		{
-			ServerScript.GameNpcScript.GetNpcModule(1).CallMethod("Die", 42UL, entity.EntityID);
+			ServerScript.GameNpcScript.GetNpcModule(3005).CallMethod("Die", 42UL, entity.EntityID);
 
 			Assert.False(entity.GetValueT("NpcAiPause", true));
 		}

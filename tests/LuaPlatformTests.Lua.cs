@@ -47,12 +47,12 @@ public partial class LuaPlatformTests
 	{
 		StartLua();
 
-		UniLuaCSharpModule npc = ServerScript.GameNpcScript.GetNpcModule(1);
+		UniLuaCSharpModule npc = ServerScript.GameNpcScript.GetNpcModule(3005);
 
 		Assert.NotNull(npc);
 		Assert.True(npc.HasMethod(ServerScript.GameNpcScript.ScriptFunc_Init));
 		Assert.True(npc.HasMethod(ServerScript.GameNpcScript.ScriptFunc_Die));
-		Assert.Same(npc, ServerScript.GameNpcScript.GetNpcModule(1));
+		Assert.Same(npc, ServerScript.GameNpcScript.GetNpcModule(3005));
 	}
 
 	[Fact]

@@ -24,6 +24,16 @@ public class GameServerSimulator : TSingleton<GameServerSimulator>
         RegisterSimulationHandler(OnRequestIntoClientInstance, ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_INTO_CLIENT_INSTANCE_C);
         RegisterSimulationHandler(OnFinishClientInstance, ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.FINISH_CLIENT_INSTANCE_C);
         RegisterSimulationHandler(OnExitInstance, ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.EXIT_INSTANCE_CLIENTCMD_C);
+        // The welfare state the HUD's welfare button waits for.
+        RegisterSimulationHandler(OnGetActivenessInfo, ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_INFO_CLIENTCMD_C);
+    }
+
+    /// <summary>
+    /// A player of the offline server has logged in once and claimed nothing.
+    /// </summary>
+    void OnGetActivenessInfo(Network.Message msg)
+    {
+        SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.RET_ACTIVENESS_INFO_CLIENTCMD_C, new RetActivenessInfoClientCmd { m_login_times = 1 });
     }
 
     /// <summary>

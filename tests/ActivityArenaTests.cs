@@ -171,10 +171,13 @@ public class ActivityArenaTests
 			DateTime now = new DateTime(2026, 6, 1, 12, 0, 0);
 			ServerTime(now);
 
-			// The HUD's button asks for today's tasks and the gifts' state; the state opens the panel.
+			// The HUD asks for the gifts' state when it shows; its welfare button asks for today's
+			// tasks and the state again, and that state opens the panel.
+			Hud.Show();
+			screen.Sent(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_INFO_CLIENTCMD_C));
+			Hud.Click("LeftButtonLayoutTable/WelfareButton");
 			WelfarePanel welfare = WelfarePanel.Me;
-			welfare.WantToShowPanel();
-			Assert.Equal(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_VALUE_INFO_CLIENTCMD_C), screen.Sent().GetMessageID());
+			screen.Sent(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_VALUE_INFO_CLIENTCMD_C));
 			Assert.Equal(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_INFO_CLIENTCMD_C), screen.Sent().GetMessageID());
 			SocialPeer.Reply(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.RET_ACTIVENESS_INFO_CLIENTCMD_C, new RetActivenessInfoClientCmd { m_activeness_value = 30 });
 			Assert.True(Until(() => welfare.visible && SocialScreen.UI(welfare, "Background/ActiveWelfare").activeInHierarchy));
@@ -199,7 +202,26 @@ public class ActivityArenaTests
 			sent.ReadStruct(ref claim);
 			Assert.Equal(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_GIFT_CLIENTCMD_C), sent.GetMessageID());
 			Assert.Equal(1u, claim.id);
+
+			// The level tab: level 30 has reached both gifts (levels 10 and 20); the first is claimed.
+			SocialScreen.Click(welfare, "Buttons/Button_6");
+			Transform levels = SocialScreen.UI(welfare, "Background/LevelWelfare/Panel/Parent").transform;
+			Assert.Equal(2, levels.childCount);
+			UICamera.Notify(levels.Find("WelfareLevel_0_010/GetButton").gameObject, "OnClick", null);
+			screen.Sent(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_GIFT_CLIENTCMD_C)).ReadStruct(ref claim);
+			Assert.Equal(10u, claim.id);
 		}
+	}
+
+	// The HUD's adventure button, then the door of the adventure screen (Some's open levels).
+	static void Adventure(string door)
+	{
+		Rows(RCD.m_Some, "Some");
+		RCD.m_UILayoutLoadConfig["AdventurePanel"] = new UILayoutLoadConfig { id = "AdventurePanel" };
+		Hud.Show();
+		Hud.Click("LeftButtonLayoutTable/AdventureButton");
+		Assert.True(SocialScreen.Until(() => AdventurePanel.Me.visible));
+		SocialScreen.Click(AdventurePanel.Me, door);
 	}
 
 	static QuestAwardRecord Bounty(uint id, QuestStep step, byte rank)
@@ -223,7 +245,7 @@ public class ActivityArenaTests
 			SocialPeer.Reply(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_MONEY_ITEM_CLIENTCMD_S, new RefreshMoneyItemClientCmd { num = 10, money_kind = (byte)MoneyKind.MoneyKind_Real });
 
 			PanelBase bounty = AwardTaskPanel.Me;
-			bounty.ShowPanel();
+			Adventure("AwardTaskButton");
 			Assert.True(SocialScreen.Until(() => bounty.visible));
 			screen.Sent(Id(ClientCmdFirstNumber.QUEST_CLIENTCMD, 38));
 
@@ -292,7 +314,8 @@ public class ActivityArenaTests
 			TSingletonX<UtilGlobalTimer>.CreateSingleton();
 			Rows(RCD.m_Some, "Some");
 			ArenaPanel arena = ArenaPanel.Me;
-			arena.ShowPanel();
+			Hud.Show();
+			Hud.Click("LeftButtonLayoutTable/BattleButton");
 			Assert.True(SocialScreen.Until(() => arena.visible && SocialScreen.UI(arena, "ArenaList").activeInHierarchy));
 			// Level 30 opens the single arena (20) and the battlefield (25), not the three-player one (35).
 			Assert.False(SocialScreen.UI(arena, "ArenaList/Arena_1/OpenMark_1").activeSelf);
@@ -301,7 +324,7 @@ public class ActivityArenaTests
 
 			SocialScreen.Click(arena, "ArenaList/Arena_1");
 			Assert.True(SocialScreen.UI(arena, "Arena").activeInHierarchy);
-			Assert.Equal(Id(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.REQUEST_ARENA_INFO_CLIENTCMD_C), screen.Sent().GetMessageID());
+			screen.Sent(Id(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.REQUEST_ARENA_INFO_CLIENTCMD_C));
 			Assert.Equal("Hero", SocialScreen.UI(arena, "Arena/PlayerInfo/PlayerName").GetComponent<UILabel>().text);
 
 			RepondArenaInfoClientCmd info = new RepondArenaInfoClientCmd();
@@ -318,6 +341,33 @@ public class ActivityArenaTests
 			SocialPeer.Reply(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 14, new ResultMatchArenaClientCmd { err_code = (byte)ArenaErrorCode.ARENA_ERROR_SUCCESS });
 			Assert.True(SocialScreen.UI(arena, "Arena/MatchInfo").activeSelf);
 			Assert.Equal("00:00", SocialScreen.UI(arena, "Arena/MatchInfo/Time").GetComponent<UILabel>().text);
+		}
+	}
+
+	[Fact]
+	public void Queue_TheHudOpensIt_TheTeamInstanceRowTakesASlot_TheArenaButtonsPickTheMatchesThatLeave()
+	{
+		using (SocialScreen screen = new SocialScreen("QueuePanel", 35))
+		{
+			Rows(RCD.m_Some, "Some");
+			Rows(RCD.m_TeamInstance, "TeamInstance", "id");
+			Rows(RCD.m_InstanceEntry, "InstanceEntry", "Id");
+			Hud.Show();
+			Hud.Click("TopLeftButtonLayoutTable/QueueButton");
+			PanelBase queue = QueuePanel.Me;
+			Assert.True(SocialScreen.Until(() => queue.visible));
+			Assert.Equal("Dragon Lair", SocialScreen.UI(queue, "TeamInstance/Instance_0/Name").GetComponent<UILabel>().text);
+			Assert.False(SocialScreen.UI(queue, "TeamInstance/Instance_1").activeSelf);
+
+			// Level 35 opens both arenas; the three-player one is picked and dropped again.
+			SocialScreen.Click(queue, "ArenaButton");
+			SocialScreen.Click(queue, "ArenaThreeButton");
+			SocialScreen.Click(queue, "ArenaThreeButton");
+			Assert.Equal("button_02", SocialScreen.UI(queue, "ArenaButton").GetComponent<UISprite>().spriteName);
+			Assert.Equal("button_03", SocialScreen.UI(queue, "ArenaThreeButton").GetComponent<UISprite>().spriteName);
+			SocialScreen.Click(queue, "Start");
+			Message match = screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.AUTO_MATCH_TOTAL_CLIENT_C));
+			Assert.Equal(new uint[] { 1, 0, 0 }, new uint[] { match.Reader.ReadUInt32(), match.Reader.ReadUInt32(), match.Reader.ReadUInt32() });
 		}
 	}
 
@@ -346,8 +396,13 @@ public class ActivityArenaTests
 		{
 			Rows(RCD.m_UIControlEnable, "UIControlEnable", "Id");
 			Rows(RCD.m_ShadowPrise, "ShadowPrise");
+			// The arena screen's list, from the HUD's battle button, has the robot arena's door.
+			RCD.m_UILayoutLoadConfig["ArenaPanel"] = new UILayoutLoadConfig { id = "ArenaPanel" };
+			Hud.Show();
+			Hud.Click("LeftButtonLayoutTable/BattleButton");
+			Assert.True(SocialScreen.Until(() => ArenaPanel.Me.visible));
+			SocialScreen.Click(ArenaPanel.Me, "ArenaList/ArenaRobot");
 			ArenaRobotPanel shadow = ArenaRobotPanel.Me;
-			shadow.ShowPanel();
 			Assert.True(SocialScreen.Until(() => shadow.visible && SocialScreen.UI(shadow, "OpponentChoosePanel").activeInHierarchy));
 			GetRankShadowCmd ranks = new GetRankShadowCmd();
 			screen.Sent(Id(ClientCmdFirstNumber.SHADOW_CLIENTCMD, 3)).ReadStruct(ref ranks);
@@ -549,7 +604,7 @@ public class ActivityArenaTests
 	[Fact]
 	public void DragonTower_MyFloorAndItsHolderShow_ChallengeEntersItsInstance()
 	{
-		using (SocialScreen screen = new SocialScreen("MagicDragonTowerPanel", 30))
+		using (SocialScreen screen = new SocialScreen("MagicDragonTowerPanel", 40))
 		{
 			Rows(RCD.m_DragonTower, "DragonTower", "id");
 			Rows(RCD.m_InstanceEntry, "InstanceEntry", "Id");
@@ -557,8 +612,9 @@ public class ActivityArenaTests
 			// The player's record of the floor's instance (no score yet).
 			TSingleton<InstanceAreaInfo>.Me.InstanceAreaItem[1] = new InstanceInfo { id = 1 };
 			MagicDragonTowerPanel tower = MagicDragonTowerPanel.Me;
-			tower.WantToShowPanel();
-			Assert.Equal(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 71), screen.Sent().GetMessageID());
+			// Level 40 opens the adventure's tower door.
+			Adventure("TowerButton");
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 71));
 			Assert.Equal(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 79), screen.Sent().GetMessageID());
 
 			SocialPeer.Reply(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RETURN_MY_DRAGON_TOWER_DATA_CLIENT_C, new ReturnMyDragonTowerDataClientCmd { cur_level = 1 });

@@ -137,7 +137,8 @@ public class SettingsActivityTests
 			Rows(RCD.m_Some, "Some");
 			RCD.m_UILayoutLoadConfig["AwardTaskPanel"] = new UILayoutLoadConfig { id = "AwardTaskPanel" };
 			PanelBase adventure = AdventurePanel.Me;
-			adventure.ShowPanel();
+			Hud.Show();
+			Hud.Click("LeftButtonLayoutTable/AdventureButton");
 			Assert.True(SocialScreen.Until(() => adventure.visible));
 			// Level 30: team instances open at 35, bounties at 20.
 			Assert.True(SocialScreen.UI(adventure, "MulInstanceButton/MulOpenMark").activeSelf);

@@ -196,14 +196,21 @@ public class SocialScreenTests
 	[Fact]
 	public void TeamInstance_ARoomIsAskedFor_ThenShowsItsMembers_AndAnEmptyPlaceInvites()
 	{
-		using (SocialScreen screen = new SocialScreen("MulPlayerPreparePanel", 30))
+		using (SocialScreen screen = new SocialScreen("MulPlayerPreparePanel", 35))
 		{
 			RCD.m_UILayoutLoadConfig["InvitePlayerPanel"] = new UILayoutLoadConfig { id = "InvitePlayerPanel" };
 			RCD.m_InstanceEntry[2001] = new InstanceEntry { Id = 2001, Name = "Dragon Lair", FightNum = 5000, AwardExp = 300 };
 			RCD.m_TeamInstance.Clear();
 			RCD.m_TeamInstance[2001] = new TeamInstance { id = 2001, BitIndex = 0 };
+			// Level 35 opens the team door of the adventure screen, from the HUD's adventure button.
+			RCD.m_Some.Clear();
+			RCD.m_Some.Add(new Some { id = 1, MulOpenLevel = 35 });
+			RCD.m_UILayoutLoadConfig["AdventurePanel"] = new UILayoutLoadConfig { id = "AdventurePanel" };
+			Hud.Show();
+			Hud.Click("LeftButtonLayoutTable/AdventureButton");
+			Assert.True(SocialScreen.Until(() => AdventurePanel.Me.visible));
+			SocialScreen.Click(AdventurePanel.Me, "MulInstanceButton");
 			PanelBase lobby = PanelManager.GetPanel("MulPlayerPreparePanel");
-			lobby.ShowPanel();
 			Assert.True(SocialScreen.Until(() => lobby.visible && SocialScreen.UI(lobby, "SubPanel_InstanceList").activeInHierarchy));
 			Assert.Equal("Dragon Lair", SocialScreen.UI(lobby, "SubPanel_InstanceList/InstanceListPanel/InstanceListTable/MulInstance_0/InstanceName").GetComponent<UILabel>().text);
 
@@ -248,11 +255,12 @@ public class SocialScreenTests
 	}
 
 	[Fact]
-	public void Ranks_EveryListIsAskedFor_ThenTheLevelListShowsItsRows()
+	public void Ranks_TheHudsRankButtonAsksForEveryList_ThenThePowerListShowsItsRows()
 	{
 		using (SocialScreen screen = new SocialScreen("RankListPanel", 30))
 		{
-			RankListPanel.Me.WantToShowPanel(RANKINGTYPE.RankingType_Level);
+			Hud.Show();
+			Hud.Click(Hud.Functions + "7");
 			System.Collections.Generic.List<uint> asked = new System.Collections.Generic.List<uint>();
 			for (int i = 0; i < 8; i++)
 			{
@@ -268,12 +276,31 @@ public class SocialScreenTests
 			RankReply(RANKINGTYPE.RankingType_GuildLevel, 0);
 			RankReply(RANKINGTYPE.RankingType_Level, 3, "Ann", "Bo");
 			PanelBase ranks = RankListPanel.Me;
-			Assert.True(SocialScreen.Until(() => ranks.visible && SocialScreen.UI(ranks, "RankListSubPanel_PlayerLevel").activeInHierarchy));
-			Transform rows = SocialScreen.UI(ranks, "RankListSubPanel_PlayerLevel/Panel/Table").transform;
-			Assert.Equal(2, rows.childCount);
+			Assert.True(SocialScreen.Until(() => ranks.visible && SocialScreen.UI(ranks, "RankListSubPanel_PlayerPower").activeInHierarchy));
+			Transform rows = SocialScreen.UI(ranks, "RankListSubPanel_PlayerPower/Panel/Table").transform;
+			Assert.Equal(1, rows.childCount);
 			Assert.Equal("Ann", rows.GetChild(0).Find("Name").GetComponent<UILabel>().text);
-			Assert.Equal("Lv60", rows.GetChild(0).Find("Level").GetComponent<UILabel>().text);
 			Assert.Equal("Lv30", SocialScreen.UI(ranks, "Common/PlayerData/Level").GetComponent<UILabel>().text);
+		}
+	}
+
+	[Fact]
+	public void Ranks_TheGuildScreensAndTheCharacterScreensRankButtonsAskForEveryList()
+	{
+		using (SocialScreen screen = new SocialScreen("GuildPanel", 30))
+		{
+			RCD.m_UILayoutLoadConfig["RankListPanel"] = new UILayoutLoadConfig { id = "RankListPanel" };
+			RCD.m_UILayoutLoadConfig["CharacterPanel"] = new UILayoutLoadConfig { id = "CharacterPanel" };
+			OpenGuild(screen);
+			Hud.Show();
+			Hud.Click(Hud.Functions + "0");
+			Assert.True(SocialScreen.Until(() => CharacterPanel.Me.visible));
+			foreach (string button in new[] { "GuildPanel/GuildRankListButton", "GuildPanel/RankingListButton", "CharacterPanel/RankListButton" })
+			{
+				SocialScreen.Click(PanelManager.GetPanel(button.Split('/')[0]), button.Split('/')[1]);
+				for (int i = 0; i < 8; i++)
+					screen.Sent(Message.MakeMessageID((byte)ClientCmdFirstNumber.RANKING_CLIENTCMD, 1));
+			}
 		}
 	}
 }

@@ -21,8 +21,11 @@ public class TaskScreenTests
 			RCD.m_QuestDaily[1] = new QuestDaily { id = 1, Name = "Main road" };
 			RCD.m_QuestDaily[2] = new QuestDaily { id = 2, Name = "Hunt", Goal = "Beat 5 wolves", Target = "7=5" };
 			RCD.m_QuestDaily[3] = new QuestDaily { id = 3, Name = "Pray", Goal = "Pray once", TaskRewardMoney = 500 };
+			// The HUD asks for the list for its red dot; its daily task button opens the panel, which asks again.
 			PanelBase daily = DailyTaskPanel.Me;
-			daily.ShowPanel();
+			Hud.Show();
+			screen.Sent(Message.MakeMessageID((byte)ClientCmdFirstNumber.QUEST_CLIENTCMD, 30));
+			Hud.Click(Hud.Functions + "3");
 			Assert.True(SocialScreen.Until(() => daily.visible));
 			screen.Sent(Message.MakeMessageID((byte)ClientCmdFirstNumber.QUEST_CLIENTCMD, 30));
 

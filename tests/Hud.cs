@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -15,14 +14,7 @@ static class Hud
 		foreach (ActiveFunction row in rows)
 			RCD.m_ActiveFunction[row.id] = row;
 		RCD.m_UILayoutLoadConfig["HUDPanel"] = new UILayoutLoadConfig { id = "HUDPanel" };
-		// The run state on a rest map, as HandlerManager and RunHandler.OnEnter leave it.
-		GameObject go = new GameObject("Handlers");
-		HandlerManager handlers = go.AddComponent<HandlerManager>();
-		handlers.enabled = false;
-		BindingFlags own = BindingFlags.NonPublic | BindingFlags.Instance;
-		typeof(HandlerManager).GetField("m_CurrentHandler", own).SetValue(handlers, HandlerType.RUNHANDLER);
-		Component run = go.GetComponent(typeof(StateHandler).Assembly.GetType("RunHandler"));
-		run.GetType().GetField("m_MapFieldType", own).SetValue(run, MapFieldType.Rest);
+		WorldMoveTests.InMap(101, MapFieldType.Rest);
 		HUDPanel.Me.ShowPanel();
 		Assert.True(SocialScreen.Until(() => HUDPanel.Me.visible));
 	}

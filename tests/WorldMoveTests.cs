@@ -97,7 +97,7 @@ public class WorldMoveTests : System.IDisposable
 	}
 
 	// The run state on a map, as HandlerManager and RunHandler.OnEnter leave it.
-	static void InMap(uint mapId, MapFieldType field)
+	internal static void InMap(uint mapId, MapFieldType field)
 	{
 		GameObject go = new GameObject("Handlers");
 		HandlerManager handlers = go.AddComponent<HandlerManager>();

@@ -210,6 +210,12 @@ public class ActivityArenaTests
 			UICamera.Notify(levels.Find("WelfareLevel_0_010/GetButton").gameObject, "OnClick", null);
 			screen.Sent(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_GIFT_CLIENTCMD_C)).ReadStruct(ref claim);
 			Assert.Equal(10u, claim.id);
+
+			// A task's shortcut: the bounty task's closes welfare and opens the bounties.
+			RCD.m_UILayoutLoadConfig["AwardTaskPanel"] = new UILayoutLoadConfig { id = "AwardTaskPanel" };
+			SocialScreen.Click(welfare, "Buttons/Button_1");
+			UICamera.Notify(tasks.Find("active_010/ToComplete").gameObject, "OnClick", null);
+			Assert.True(SocialScreen.Until(() => AwardTaskPanel.Me.visible && !welfare.visible));
 		}
 	}
 

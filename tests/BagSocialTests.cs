@@ -143,10 +143,10 @@ public class BagSocialTests : IDisposable
 		Give(72, 2101, PackageSubType.PackageSubType_Common, 1);
 		Give(73, 1002, PackageSubType.PackageSubType_Common, 2);
 		Give(74, 2102, PackageSubType.PackageSubType_Common, 3);
-		Give(75, 2102, PackageSubType.PackageSubType_Equip, 0);
+		Give(75, 2102, PackageSubType.PackageSubType_Equip, 1);
 		Load("ToolTipPanel");
 		GameObject character = Open("CharacterPanel");
-		CharacterPanel.Me.ShowRolePackage();
+		Click(character, "PackageTab");
 		Assert.Equal(new[] { "sword_01", "knife_01", "elixir_01", "potion_01" }, Bag(character));
 		Assert.Equal("4/10", Text(character, "RoleSubPanel/Role_Package/UseNumber"));
 		// A potion sold, then a knife got: the others keep their grids, the knife takes the freed one.
@@ -170,7 +170,7 @@ public class BagSocialTests : IDisposable
 		Load("BroadcastPanel");
 		GameObject notice = Load("NoticeDialogPanel");
 		GameObject character = Open("CharacterPanel");
-		CharacterPanel.Me.ShowRolePackage();
+		Click(character, "PackageTab");
 		// The first row bought costs 50 star stones; its five grids show shut.
 		Transform bag = character.transform.Find("RoleSubPanel/ItemPackageContainer/PackageBag/PackageBagContent");
 		Assert.Equal(25, bag.childCount);
@@ -204,7 +204,7 @@ public class BagSocialTests : IDisposable
 		Give(74, 2201, PackageSubType.PackageSubType_Common, 0);
 		GameObject tips = Load("ToolTipPanel");
 		GameObject character = Open("CharacterPanel");
-		CharacterPanel.Me.ShowRolePackage();
+		Click(character, "PackageTab");
 		UICamera.Notify(character.transform.Find("RoleSubPanel/ItemPackageContainer/PackageBag/PackageBagContent").GetChild(0).gameObject, "OnClick", null);
 		Click(tips, "ShowTipsRoot/ShowTipsType_Equip/OperateButtonLayoutTable/OperateBtn");
 		MoveItemClientCmd move = Read<MoveItemClientCmd>(Next(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.MOVE_ITEM_CLIENTCMD_C));
@@ -227,7 +227,7 @@ public class BagSocialTests : IDisposable
 		m_Player.SetAddProperty("Attack", 150u);
 		m_Player.SetAddProperty("MaxHP", 900u);
 		m_Player.SetAddProperty("Crit", (ushort)125);
-		Give(51, 2101, PackageSubType.PackageSubType_Equip, 0);
+		Give(51, 2101, PackageSubType.PackageSubType_Equip, 1);
 		Give(74, 2102, PackageSubType.PackageSubType_Common, 0);
 		GameObject character = Open("CharacterPanel");
 		Frames(0.1f);

@@ -95,7 +95,7 @@ public class ScreenTests : IDisposable
 	static OperateEquipPanel Equip(ItemServer server)
 	{
 		server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S,
-			ItemServer.Item(51, 2101, 1, PackageSubType.PackageSubType_Equip, 0));
+			ItemServer.Item(51, 2101, 1, PackageSubType.PackageSubType_Equip, 1));
 		Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(51) != null));
 		OperateEquipPanel.Me.OperateThisEquip(51);
 		return OperateEquipPanel.Me;
@@ -198,7 +198,7 @@ public class ScreenTests : IDisposable
 	// An item of the server's form holding the given data, worn.
 	static ItemSerialize Data(uint thisId, uint baseId, ItemData data)
 	{
-		data.item_base = ItemServer.Item(thisId, baseId, 1, PackageSubType.PackageSubType_Equip, 0).base_data;
+		data.item_base = ItemServer.Item(thisId, baseId, 1, PackageSubType.PackageSubType_Equip, 1).base_data;
 		ItemSerialize wire = new ItemSerialize();
 		data.Serialize(wire);
 		return wire;
@@ -280,7 +280,7 @@ public class ScreenTests : IDisposable
 	{
 		using (ItemServer server = new ItemServer())
 		{
-			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(51, 2101, 1, PackageSubType.PackageSubType_Equip, 0));
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(51, 2101, 1, PackageSubType.PackageSubType_Equip, 1));
 			Transform sword = Bag(server, 2102, 1);
 			UICamera.Notify(sword.gameObject, "OnClick", null);
 			Transform tips = ToolTipPanel.Me.gameObject.transform.Find("ShowTipsRoot/ShowTipsType_Equip");

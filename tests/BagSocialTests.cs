@@ -253,6 +253,39 @@ public class BagSocialTests : IDisposable
 		Assert.Equal("grade_s", stats.Find("Attack_Level").GetComponent<UISprite>().spriteName);
 	}
 
+	[Fact]
+	public void BagButtons_SortAsksTheServer_SellWhiteSendsOnlyTheWhiteEquipment()
+	{
+		Grids(10);
+		Give(71, 2101, PackageSubType.PackageSubType_Common, 0);
+		Give(72, 2102, PackageSubType.PackageSubType_Common, 1);
+		GameObject character = Open("CharacterPanel");
+		Click(character, "PackageTab");
+		Click(character, "RoleSubPanel/Role_Package/PackageOperate/SortButton");
+		Assert.Equal((byte)SortPackage.SortPackage_Self, Read<SortPackageClientCmd>(Next(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, package_command.SORT_PACKAGE_CLIENTCMD_CS)).type);
+		Click(character, "RoleSubPanel/Role_Package/PackageOperate/SellWhiteButton");
+		RequestSellSomeItemClientCmd sell = new RequestSellSomeItemClientCmd { item_thisid = new uint[1] };
+		Next(ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.REQUEST_SELL_SOME_ITEM_CLIENTCMD_C).ReadClass(sell);
+		Assert.Equal(new uint[] { 71 }, sell.item_thisid);
+	}
+
+	[Fact]
+	public void Tips_TheStrengthenButtonOpensTheStrengthenScreenOnTheItem()
+	{
+		Grids(10);
+		Give(72, 2102, PackageSubType.PackageSubType_Common, 0);
+		GameObject tips = Load("ToolTipPanel");
+		Load("OperateEquipPanel");
+		GameObject character = Open("CharacterPanel");
+		Click(character, "PackageTab");
+		UICamera.Notify(character.transform.Find("RoleSubPanel/ItemPackageContainer/PackageBag/PackageBagContent").GetChild(0).gameObject, "OnClick", null);
+		Click(tips, "ShowTipsRoot/ShowTipsType_Equip/LayoutTable/EquipItemTips_select/ToStrength");
+		Frames(0.1f);
+		Assert.True(OperateEquipPanel.Me.visible);
+		Assert.Equal(72u, OperateEquipPanel.Me.CurOperaItemThisId);
+		Assert.False(ToolTipPanel.Me.logicVisible);
+	}
+
 	static FriendInfo Friend(uint pid, string name, bool online, uint power)
 	{
 		FriendInfo friend = new FriendInfo();

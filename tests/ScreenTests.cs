@@ -77,6 +77,9 @@ public class ScreenTests : IDisposable
 			Assert.Equal((ushort)1, cmd.shop_id);
 			Assert.Equal(7u, cmd.goods_id);
 			Assert.Equal(1u, cmd.item_num);
+			// The layout's second tab lists its own goods.
+			UICamera.Notify(shop.transform.Find("Button_2").gameObject, "OnClick", null);
+			Assert.Equal("500", shop.transform.Find("ScrollView/SelectContent/ItemButton_9/ItemPrice").GetComponent<UILabel>().text);
 		}
 	}
 
@@ -435,6 +438,34 @@ public class ScreenTests : IDisposable
 			Money(server, MoneyKind.MoneyKind_Real, 99);
 			UICamera.Notify(good.Find("BuyButton").gameObject, "OnClick", null);
 			SentNone(server, ClientCmdFirstNumber.MALL_CLIENTCMD, 18);
+			// Another good, with no day limit, is still bought.
+			UICamera.Notify(mall.transform.Find("BuyItemRoot/LayoutTable").GetChild(1).Find("BuyButton").gameObject, "OnClick", null);
+			Assert.Equal(2u, Read<BuyMallItemClientCmd>(Next(server, ClientCmdFirstNumber.MALL_CLIENTCMD, 18)).id);
+		}
+	}
+
+	[Fact]
+	public void TokenShop_TheHudsVipShopButton_AsksForTheVipShop_AndTheReplyShowsIt()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			// VIP 1 may open the VIP shop: the town's HUD shows its button.
+			server.Send(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.UPDATE_VIP_CLIENTCMD_S, new UpdateVipClientCmd { vip_level = 1 });
+			Assert.True(server.Pump(() => 1 == VipPanel.Me.m_VipLevel));
+			Load("TokenMoneyPanel");
+			GameObject hud = Load("HUDPanel");
+			hud.SetActive(true);
+			Transform button = hud.transform.Find("HUD_Rest/TopLeftButtonLayoutTable/VIPShop");
+			Assert.True(button.gameObject.activeInHierarchy);
+			UICamera.Notify(button.gameObject, "OnClick", null);
+			Assert.Equal((uint)ShopType.ShopType_Vip, Read<GetShopInfoByTypeClientCmd>(Next(server, ClientCmdFirstNumber.SHOP_CLIENTCMD, 18)).type);
+			RetShopInfoByTypeClientCmd goods = new RetShopInfoByTypeClientCmd { type = (uint)ShopType.ShopType_Vip, time = 3600 };
+			goods.item_id = new uint[] { 1001, 1002, 1001, 1001, 1001, 1001 };
+			goods.item_num = new uint[] { 1, 1, 1, 1, 1, 1 };
+			goods.price = new uint[] { 10, 10, 10, 10, 10, 10 };
+			server.Send(ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.RET_SHOP_INFO_BY_TYPE_CLIENTCMD_S, goods);
+			Assert.True(server.Pump(() => TokenMoneyPanel.Me.visible));
+			Assert.Equal("20", TokenMoneyPanel.Me.gameObject.transform.Find("RefreshBar/RefreshCostValueBg/RefreshCostValue").GetComponent<UILabel>().text);
 		}
 	}
 
@@ -528,8 +559,12 @@ public class ScreenTests : IDisposable
 			Assert.True(vip.transform.Find("BuyStarStone").gameObject.activeInHierarchy);
 			Next(server, ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.GET_FIRST_CHARGE_INFO_C);
 			Assert.False(FirstChargePanel.Me.isFirstCharge);
-			server.Send(ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.FIRST_CHARGE_FLAG_CHARGECMD_S, new FirstChargeFlagCommand { had_first_charge = 1 });
+			server.Send(ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.FIRST_CHARGE_FLAG_CHARGECMD_S, new FirstChargeFlagCommand { had_first_charge = 1, first_charge_dragon_soul_id = 5301 });
 			Assert.True(server.Pump(() => FirstChargePanel.Me.isFirstCharge));
+			// Shown again, the soul of the server's group is the gift: its stars and name.
+			FirstChargePanel.Me.ShowPanel();
+			Assert.Equal("30", first.transform.Find("SoulSelect/Soul_0/StarNum").GetComponent<UILabel>().text);
+			Assert.Equal(Localization.Get("First_Quality3") + Localization.Get("First_Soul1"), first.transform.Find("SoulSelect/Soul_0/Name").GetComponent<UILabel>().text);
 		}
 	}
 

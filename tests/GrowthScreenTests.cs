@@ -181,6 +181,14 @@ public class GrowthScreenTests : IDisposable
 		Frames(0.5f);
 		Assert.True(map.activeSelf);
 		Assert.False(fetch.activeSelf);
+		// The second way, selling, opens the character screen on its bag.
+		GameObject character = Load("CharacterPanel");
+		PanelManager.GetPanel("ShopPanel").ShowPanel();
+		Frames(0.1f);
+		Click(shop, "ScrollView/SelectContent/ItemButton_7/BuyButton");
+		UICamera.Notify(ways.GetChild(1).Find("GotoButton").gameObject, "OnClick", null);
+		Frames(0.5f);
+		Assert.True(character.transform.Find("RoleSubPanel/Role_Package").gameObject.activeInHierarchy);
 	}
 
 	// An item of the server's form holding the given data, at the given cell of the given package.

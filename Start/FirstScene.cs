@@ -53,6 +53,8 @@ public static class FirstScene
 		Add(prepare, "State", typeof(UILabel));
 		prepare.AddComponent<ResourcePrepareUI>();
 
+		// PanelManager (on UIRootPanel) keeps the loaded atlases under this node.
+		Add(uiRoot, "_UI_Resource_Root_");
 		Add(main, "ShadowPlane");
 		Add(main, "OperaShadowPlane");
 		Add(main, "EasyTouch");

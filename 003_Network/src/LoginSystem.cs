@@ -32,6 +32,11 @@ public class LoginSystem : TSingleton<LoginSystem>
 		Message.RegisterCommandHandler(OnCheckName, ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.CHECKNAME_SELECT_CLIENTCMD_C);
 		Message.RegisterCommandHandler(OnLoginStep, ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.LOGIN_STEP_SELECT_CLIENTCMD_S);
 		Message.RegisterCommandHandler(OnLoginFailed, ClientCmdFirstNumber.LOGIN_CLIENTCMD, login_command.SERVER_RETURN_LOGIN_FAILED_S);
+		Message.RegisterCommandHandler(OnDeletePlayer, ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.RETURN_DELETE_SELECT_CLIENTCMD_S);
+		Message.RegisterCommandHandler(OnRandomName, ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.REPOND_RANDOM_NAME_CLIENTCMD_S);
+		Message.RegisterCommandHandler(OnLessRole, ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.REPOND_LESS_ROLE_CLIENTCMD_S);
+		Message.RegisterCommandHandler(OnAccountCheck, ClientCmdFirstNumber.LOGIN_CLIENTCMD, login_command.NEW_ACCOUNT_REPOND_LOGIN_CLIENTCMD_S);
+		Message.RegisterCommandHandler(OnFastRegisterFailed, ClientCmdFirstNumber.LOGIN_CLIENTCMD, login_command.REPOND_NEW_ACCOUNT_CLIENTCMD_S);
 	}
 
 	/// <summary>
@@ -122,14 +127,17 @@ public class LoginSystem : TSingleton<LoginSystem>
 	}
 
 	/// <summary>
-	/// Remembers the server; once an account has been given (start login), choosing a server of
-	/// the list logs in there.
+	/// Remembers the server; once signed in (the platform SDK's sign-in, or without an SDK an
+	/// account given at start login), choosing a server of the list logs in there.
 	/// </summary>
 	public void SelectServer(ushort game_id, ushort zone_id)
 	{
 		PlayerPrefs.SetInt(LastGameIdKey, game_id);
 		PlayerPrefs.SetInt(LastZoneIdKey, zone_id);
-		if (null != GetLastServer() && !string.IsNullOrEmpty(PlayerPrefs.GetString(LoginPanel.LoginUserName)))
+		bool signedIn = (PlatformSdkMain.Sdk is Platforms.SdkWrapper.NullSdkWrapper)
+			? !string.IsNullOrEmpty(PlayerPrefs.GetString(LoginPanel.LoginUserName))
+			: PlatformSdkMain.Sdk.logined;
+		if (null != GetLastServer() && signedIn)
 		{
 			SendUserLoginRequest();
 		}
@@ -166,6 +174,7 @@ public class LoginSystem : TSingleton<LoginSystem>
 		cmd.ReadFromMessage(msg);
 		m_SelectPlayerList.Clear();
 		m_SelectPlayerList.AddRange(cmd.Data);
+		CreateSelectPanel.SendLessRoleCommand();
 		LoginHandler.Me.LoginUI = LoginUIEnum.CreateSelectUI;
 		LoginHandler.Me.ShowLoginUI();
 	}
@@ -199,5 +208,57 @@ public class LoginSystem : TSingleton<LoginSystem>
 		msg.ReadStruct(ref cmd);
 		WaitingPanel.Me.ClosePanel();
 		BroadcastPanel.Me.AddBroadcastText("[C9AC80]" + Localization.Get("LoginFailed") + " " + cmd.ret_code);
+	}
+
+	void OnDeletePlayer(Message msg)
+	{
+		ReturnDeleteSelectClientCmd cmd = new ReturnDeleteSelectClientCmd();
+		msg.ReadStruct(ref cmd);
+		m_SelectPlayerList.RemoveAll(p => p.charid == cmd.charid);
+		if (null != CreateSelectPanel.Me && CreateSelectPanel.Me.visible)
+		{
+			CreateSelectPanel.Me.ShowPanel();
+		}
+	}
+
+	void OnRandomName(Message msg)
+	{
+		RepondRandomNameClientCmd cmd = new RepondRandomNameClientCmd();
+		msg.ReadClass(cmd);
+		if (null != CreateSelectPanel.Me)
+		{
+			CreateSelectPanel.Me.ShowRanderName(Utf8Util.String(cmd.name));
+		}
+	}
+
+	void OnLessRole(Message msg)
+	{
+		RepondLessRoleClientCmd cmd = new RepondLessRoleClientCmd();
+		msg.ReadStruct(ref cmd);
+		m_LeastRole = cmd.role;
+	}
+
+	/// <summary>
+	/// The answer to the account check of start login: a refused account is forgotten, so choosing
+	/// a server does not log in with it; an accepted one's id is kept for a reconnect.
+	/// </summary>
+	void OnAccountCheck(Message msg)
+	{
+		NewAccountRepondLoginClientCmd cmd = new NewAccountRepondLoginClientCmd();
+		msg.ReadStruct(ref cmd);
+		WaitingPanel.Me.ClosePanel();
+		if (0 != cmd.err_code)
+		{
+			PlayerPrefs.DeleteKey(LoginPanel.LoginUserName);
+			BroadcastPanel.Me.AddBroadcastText("[C9AC80]" + Localization.Get("LoginErrorTip"));
+			return;
+		}
+		TSingleton<ReConnectSystem>.Me.SetAccessServerAccountID(cmd.acc_id);
+	}
+
+	void OnFastRegisterFailed(Message msg)
+	{
+		WaitingPanel.Me.ClosePanel();
+		BroadcastPanel.Me.AddBroadcastText("[C9AC80]" + Localization.Get("RegisterFailed"));
 	}
 }

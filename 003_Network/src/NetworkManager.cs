@@ -179,8 +179,17 @@ public class NetworkManager
         }
     }
 
+    /// <summary>
+    /// A drop of the access server while running starts the reconnect, which goes back to login
+    /// when it fails; any other drop goes back to login at once.
+    /// </summary>
     void ProcessNetworkError()
     {
+        if (ServerType.AccessServer == m_ServerType && HandlerType.RUNHANDLER == HandlerManager.CurrentHandlerType)
+        {
+            TSingleton<ReConnectSystem>.Me.OnDisConnect();
+            return;
+        }
         NetworkErrorBackToLogin();
     }
 
@@ -192,14 +201,18 @@ public class NetworkManager
 		if (Connected)
 			return;
 		
-		// Only an access-server link sends the player back, and only while running or loading into
-		// the running state.
+		// Only an access-server link is handled: while running it is reconnected (the reconnect
+		// sends the player back when it fails), while loading into the running state the player
+		// goes back.
 		if ( ServerType.AccessServer == this.ServerType)
 		{
             HandlerType currentType = HandlerManager.CurrentHandlerType;
             if( HandlerType.RUNHANDLER == currentType)
             {
-                NetworkErrorBackToLogin();
+                if (ReConnState.None == TSingleton<ReConnectSystem>.Me.ReConnState)
+                {
+                    TSingleton<ReConnectSystem>.Me.OnDisConnect();
+                }
             }
             else if( (HandlerType.LOADHANDLER == currentType) && (HandlerType.RUNHANDLER == LoadHandler.Me.WantToHandlerType))
             {

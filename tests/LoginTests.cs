@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Network;
 using UnityEngine;
 using Xunit;
@@ -201,28 +200,11 @@ public class LoginTests : IDisposable
 		Assert.Equal(ServerType.Platform, NetworkManager.Me.ServerType);
 	}
 
-	// The channel setting platform_sdk chooses the SDK for the run.
-	static void Sdk(string wrapper)
-	{
-		string path = ResManager.ResPath + ChannelConfig1.FileName;
-		string shipped = File.ReadAllText(path);
-		try
-		{
-			File.WriteAllText(path, shipped + "\nplatform_sdk=" + wrapper + "\n");
-			ChannelConfig1.ReadChannelConfig();
-		}
-		finally
-		{
-			File.WriteAllText(path, shipped);
-		}
-		typeof(PlatformSdkMain).GetField("ms_Sdk", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-	}
-
 	[Fact]
 	public void SdkChosen_AnAccountSavedByAnEarlierLogin_DoesNotLeadToTheGameLogin()
 	{
 		PlayerPrefs.SetString("LoginUserName", "player");
-		Sdk("QuickSdkWrapper");
+		ScreenTests.Platform("QuickSdkWrapper");
 		try
 		{
 			PanelManager.GetPanel("LoginPanel").ShowPanel();
@@ -232,7 +214,7 @@ public class LoginTests : IDisposable
 		}
 		finally
 		{
-			Sdk("");
+			ScreenTests.Platform("");
 		}
 	}
 

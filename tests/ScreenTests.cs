@@ -604,7 +604,7 @@ public class ScreenTests : IDisposable
 	}
 
 	// The channel setting platform_sdk picks the billing SDK for this run.
-	static void Platform(string sdk)
+	internal static void Platform(string sdk)
 	{
 		string path = ResManager.ResPath + ChannelConfig1.FileName;
 		string shipped = File.ReadAllText(path);

@@ -5,7 +5,8 @@ using Network;
 /// <summary>
 /// 登录流程: the server list (serverlist.csv beside the game, MobileServerlistData rows), the
 /// connection to the login server (channel setting login_server=host:port), the login request of
-/// the chosen server, and the character list, select and create replies.
+/// the chosen server, the answers to the account check and fast register, and the character
+/// list, select, create, delete, random name and least role replies.
 /// </summary>
 public class LoginSystem : TSingleton<LoginSystem>
 {

@@ -13,7 +13,7 @@ using Xunit;
 // the boot loads from bytes is the only one; the tests share one session (one domain, logged in
 // once), each starting and ending in town.
 [Collection("Network")]
-public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
+public partial class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 {
 	readonly Game m_Game;
 
@@ -49,7 +49,7 @@ public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 		}
 	}
 
-	public class Game : MarshalByRefObject
+	public partial class Game : MarshalByRefObject
 	{
 		const string UIRoot = "Main/UIRootPanel/UICameraRoot/";
 		static System.Reflection.Assembly s_GameMain;

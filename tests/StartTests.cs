@@ -139,12 +139,15 @@ public class StartTests : IDisposable
 		Login();
 		Run("click " + UIRoot + "CreateSelectPanel(Clone)/SelectCharactorUI/EnterButton");
 		Assert.True(Shows("PlayerAlwaysPanel(Clone)/JoyStick"));
-		// The stick pushed fully right for a second (of real frames, give or take one): the row of a
-		// level 12 warrior gives speed 6.
+		// A press with no push stays. The stick pushed fully right for a second (of real frames, give
+		// or take one) walks the screen's right, +z with the camera at +x: the row of a level 12
+		// warrior gives speed 6.
+		Run("drag " + UIRoot + "PlayerAlwaysPanel(Clone)/JoyStick 0 0 1");
+		Assert.Equal(new float[] { 12f, 0f, 8f }, Position("Entity/Player/MainPlayer"));
 		Run("drag " + UIRoot + "PlayerAlwaysPanel(Clone)/JoyStick 80 0 1");
 		float[] p = Position("Entity/Player/MainPlayer");
-		Assert.InRange(p[0], 17.8f, 18.6f);
-		Assert.Equal(new float[] { 0f, 8f }, new float[] { p[1], p[2] });
+		Assert.InRange(p[2], 13.8f, 14.6f);
+		Assert.Equal(new float[] { 12f, 0f }, new float[] { p[0], p[1] });
 	}
 
 	[Fact]

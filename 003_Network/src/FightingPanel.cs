@@ -560,6 +560,11 @@ public class FightingPanel : PanelBase
         this.DragonBigSkill = CoreUtility.findGameObjectComponent<UISprite>(base.gameObject, "DragonBigSkill");
         this.DragonBigSkill.gameObject.SetActive(false);
         this.AutoFightButtonObj = CoreUtility.findGameObject(this.FightRoot, "AutoFightButton");
+        // Slot 0 is held to repeat: its press and release start and end tickShortcut0Press.
+        UIEventListener.Get(CoreUtility.findGameObject(this.FightRoot, "Char_OKBtn_0")).onPress = (go, pressed) =>
+        {
+            if (pressed) this.OnCharOKBtn0Press(); else this.OnCharOKBtn0Release();
+        };
         this.UpdateDragonSoulCdIcon();
     }
 
@@ -1084,6 +1089,7 @@ public class FightingPanel : PanelBase
     {
         this.UpdateSkillShortCutColdTime();
         this.UpdateHpColdDown();
+        this.tickShortcut0Press();
     }
 
     /// <summary>

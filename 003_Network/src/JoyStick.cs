@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// State of the on-screen joystick, written by JoyStickPositionControl and MoveControl and read by
-/// the main player's movement. ForwardAngle is in degrees: 0 for the stick pushed up, -90 right,
-/// 90 left, 180 down. Intensity runs from 0 (centre) to 1 (rim).
+/// the main player's movement. ForwardAngle is in degrees, as MoveFollow_WASD counts it: 0 for the
+/// stick pushed right, 90 up, 180 left, -90 down. Intensity runs from 0 (centre) to 1 (rim).
 /// </summary>
 public static class JoyStick
 {
@@ -21,6 +21,6 @@ public static class JoyStick
 
     public static float DirToJoyStickAngle(Vector2 dir)
     {
-        return Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg - 90.0f;
+        return Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
     }
 }

@@ -225,7 +225,8 @@ public class MainPlayerMoveComponent : EntityComponent
         {
             return;
         }
-        if (JoyStick.IsDraging)
+        // A press with no push (Intensity 0) has no direction and does not walk.
+        if (JoyStick.IsDraging && JoyStick.Intensity > 0f)
         {
             if (this.m_mainSkillComp)
             {

@@ -70,8 +70,8 @@ namespace Network.MsgDataHolder
                     OnMapChange(cmd);
                 });
 
-                // The knockback state is set in the same call that requests the mask, and nothing
-                // in this class clears it.
+                // The knockback state holds the player while the mask comes in; the mask's callback
+                // (OnMapChange) clears it.
                 main_player_com.SetEntityState(EntityStateIndex.ES_STIFF, true);
             }
         }
@@ -89,6 +89,7 @@ namespace Network.MsgDataHolder
 
             // MapID and RolePos are written before RUNHANDLER is requested, so the run handler
             // reads the new map and position.
+            main_player_com.SetEntityState(EntityStateIndex.ES_STIFF, false);
             main_player_com.SetValueT<uint>("MapID", cmd.scene_id);
             main_player_com.SetValueT<Vector3>("RolePos", cmd.pos.XYZ);
             MainPlayerRolePosRecord = cmd.pos.XYZ;

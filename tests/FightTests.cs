@@ -27,15 +27,46 @@ public class FightTests : IClassFixture<InstanceRunTests.Session>
 		m_Game.Click("InstanceResultPanel", "ReturnBotton");
 	}
 
-	// Holding the attack button strikes again every quarter second, not only once.
+	// Holding the attack button strikes again every quarter second, not only once; the second slot
+	// casts its twin cut.
 	[Fact]
-	public void HoldingTheAttackButton_StrikesRepeatedly()
+	public void HoldingTheAttackButton_StrikesRepeatedly_AndTheSecondSlotCasts()
 	{
 		m_Game.Enter(1, 201);
-		float[] casts = m_Game.Hold("FightingPanel", "FightRoot/Char_OKBtn_0", 0, 2f);
-		Assert.True(casts[0] > 0f && casts[1] > casts[0], string.Join(" ", casts));
+		m_Game.Press("FightingPanel", "FightRoot/Char_OKBtn_0", true);
+		m_Game.Waits(0.3f);
+		float first = m_Game.LastCast(0);
+		m_Game.Waits(2f);
+		float last = m_Game.LastCast(0);
+		m_Game.Press("FightingPanel", "FightRoot/Char_OKBtn_0", false);
+		Assert.True(first > 0f && last > first + 1f, first + " " + last);
+		m_Game.Waits(0.5f);
+		m_Game.Click("FightingPanel", "FightRoot/Char_OKBtn_1");
+		Assert.True(m_Game.LastCast(1) > last);
 		m_Game.Fight();
 		m_Game.Click("InstanceResultPanel", "ReturnBotton");
+	}
+
+	// The HUD's skill button opens the skill screen: the learned whirl shows its level and the
+	// next, its level-up with too few points opens the way to get them, and its equip button the
+	// slot row, where slot 3 takes it.
+	[Fact]
+	public void TheSkillScreen_ShowsALearnedSkillsLevels_LevelsUp_AndEquipsIt()
+	{
+		m_Game.Click("HUDPanel", "HUD_Rest/GroupTween/GroupTweenScale/Function_1");
+		Assert.True(m_Game.Shows("SkillPanel", "Role_Skill/Role_SkillList/Creategrid/SkillGrid_0"));
+		Assert.Equal("Whirl", m_Game.Text("SkillPanel", "Role_Skill/Role_SkillList/Creategrid/SkillGrid_0/skillName"));
+		m_Game.Click("SkillPanel", "Role_Skill/Role_SkillList/Creategrid/SkillGrid_0");
+		Assert.Equal("1", m_Game.Text("SkillPanel", "Role_EquipSkill/SkillInfos/Current/CurLevel"));
+		Assert.Equal("2", m_Game.Text("SkillPanel", "Role_EquipSkill/SkillInfos/Next/NextLevel"));
+		m_Game.Click("SkillPanel", "Role_EquipSkill/SkillInfos/UpButton");
+		Assert.True(m_Game.Shows("ItemFastGotPanel", ""));
+		m_Game.Close("ItemFastGotPanel");
+		m_Game.Click("SkillPanel", "Role_Skill/Role_SkillList/Creategrid/SkillGrid_0/EquipSkillButton");
+		Assert.True(m_Game.Shows("SkillPanel", "Role_EquipSkill/Char_OKBtn/Char_OKBtn_3"));
+		m_Game.Click("SkillPanel", "Role_EquipSkill/Char_OKBtn/Char_OKBtn_3");
+		Assert.Equal("Skill_SkillSlot3", m_Game.Text("SkillPanel", "Role_Skill/Role_SkillList/Creategrid/SkillGrid_0/Right_Anchor/Label"));
+		m_Game.Close("SkillPanel");
 	}
 }
 
@@ -43,21 +74,12 @@ public partial class InstanceRunTests
 {
 	public partial class Game
 	{
-		/// <summary>
-		/// Holds a button down for the seconds (as a touch does: press, then release) and gives the
-		/// last cast time of the skill on the shortcut slot at the hold's first and last frame.
-		/// </summary>
-		public float[] Hold(string panel, string path, int slot, float seconds)
-		{
-			GameObject button = UI(panel, path);
-			System.Func<float> last = () => MainPlayerSkillComponent.GetSkillData(EntityManager.Me.GetPlayerComponent<MainPlayerSkillComponent>().SkillShortcutKey[slot]).LastUseTime;
-			UICamera.Notify(button, "OnPress", true);
-			Until(() => false, 0.3f);
-			float first = last();
-			Until(() => false, seconds);
-			float end = last();
-			UICamera.Notify(button, "OnPress", false);
-			return new[] { first, end };
-		}
+		/// <summary>A touch pressing (or releasing) a button.</summary>
+		public void Press(string panel, string path, bool pressed) { UICamera.Notify(UI(panel, path), "OnPress", pressed); }
+
+		/// <summary>The last cast time of the skill on the shortcut slot.</summary>
+		public float LastCast(int slot) { return MainPlayerSkillComponent.GetSkillData(EntityManager.Me.GetPlayerComponent<MainPlayerSkillComponent>().SkillShortcutKey[slot]).LastUseTime; }
+
+		public void Close(string panel) { PanelManager.GetPanel(panel).ClosePanel(); }
 	}
 }

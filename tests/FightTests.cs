@@ -27,15 +27,16 @@ public class FightTests : IClassFixture<InstanceRunTests.Session>
 		m_Game.Click("InstanceResultPanel", "ReturnBotton");
 	}
 
-	// Holding the attack button strikes again every quarter second, not only once; the second slot
-	// casts its twin cut.
+	// Holding the attack button strikes again every quarter second, not only once, and each slash
+	// gives the player its battle fury, whose icon shows; the second slot casts its twin cut.
 	[Fact]
-	public void HoldingTheAttackButton_StrikesRepeatedly_AndTheSecondSlotCasts()
+	public void HoldingTheAttackButton_StrikesRepeatedly_WithItsBuff_AndTheSecondSlotCasts()
 	{
 		m_Game.Enter(1, 201);
 		m_Game.Press("FightingPanel", "FightRoot/Char_OKBtn_0", true);
 		m_Game.Waits(0.3f);
 		float first = m_Game.LastCast(0);
+		Assert.Equal("0", m_Game.Find("InstancePanel", "BuffIcon/Buff/0"));
 		m_Game.Waits(2f);
 		float last = m_Game.LastCast(0);
 		m_Game.Press("FightingPanel", "FightRoot/Char_OKBtn_0", false);

@@ -27,8 +27,9 @@ public class FightTests : IClassFixture<InstanceRunTests.Session>
 		m_Game.Click("InstanceResultPanel", "ReturnBotton");
 	}
 
-	// Holding the attack button strikes again every quarter second, not only once, and each slash
-	// gives the player its battle fury, whose icon shows; the second slot casts its twin cut.
+	// Holding the attack button strikes again every quarter second, not only once: each slash gives
+	// the player its battle fury, whose icon shows, and its effect binds to the player. The second
+	// slot casts its twin cut.
 	[Fact]
 	public void HoldingTheAttackButton_StrikesRepeatedly_WithItsBuff_AndTheSecondSlotCasts()
 	{
@@ -37,7 +38,8 @@ public class FightTests : IClassFixture<InstanceRunTests.Session>
 		m_Game.Waits(0.3f);
 		float first = m_Game.LastCast(0);
 		Assert.Equal("0", m_Game.Find("InstancePanel", "BuffIcon/Buff/0"));
-		m_Game.Waits(2f);
+		Assert.True(m_Game.Has("Entity/Player/MainPlayer/JianShiNan_slash(Clone)(Clone)"));
+		m_Game.Waits(1f);
 		float last = m_Game.LastCast(0);
 		m_Game.Press("FightingPanel", "FightRoot/Char_OKBtn_0", false);
 		Assert.True(first > 0f && last > first + 1f, first + " " + last);
@@ -80,6 +82,9 @@ public partial class InstanceRunTests
 
 		/// <summary>The last cast time of the skill on the shortcut slot.</summary>
 		public float LastCast(int slot) { return MainPlayerSkillComponent.GetSkillData(EntityManager.Me.GetPlayerComponent<MainPlayerSkillComponent>().SkillShortcutKey[slot]).LastUseTime; }
+
+		/// <summary>Steps up to two seconds until the object shows.</summary>
+		public bool Has(string path) { return Until(() => GameObject.Find(path) != null, 2f); }
 
 		public void Close(string panel) { PanelManager.GetPanel(panel).ClosePanel(); }
 	}

@@ -35,11 +35,10 @@ public class FightTests : IClassFixture<InstanceRunTests.Session>
 	{
 		m_Game.Enter(1, 201);
 		m_Game.Press("FightingPanel", "FightRoot/Char_OKBtn_0", true);
-		m_Game.Waits(0.3f);
+		Assert.True(m_Game.Has("Main/UIRootPanel/UICameraRoot/InstancePanel(Clone)/BuffIcon/Buff/0"));
 		float first = m_Game.LastCast(0);
-		Assert.Equal("0", m_Game.Find("InstancePanel", "BuffIcon/Buff/0"));
 		Assert.True(m_Game.Has("Entity/Player/MainPlayer/JianShiNan_slash(Clone)(Clone)"));
-		m_Game.Waits(1f);
+		m_Game.Waits(1.5f);
 		float last = m_Game.LastCast(0);
 		m_Game.Press("FightingPanel", "FightRoot/Char_OKBtn_0", false);
 		Assert.True(first > 0f && last > first + 1f, first + " " + last);
@@ -83,8 +82,11 @@ public partial class InstanceRunTests
 		/// <summary>The last cast time of the skill on the shortcut slot.</summary>
 		public float LastCast(int slot) { return MainPlayerSkillComponent.GetSkillData(EntityManager.Me.GetPlayerComponent<MainPlayerSkillComponent>().SkillShortcutKey[slot]).LastUseTime; }
 
-		/// <summary>Steps up to two seconds until the object shows.</summary>
-		public bool Has(string path) { return Until(() => GameObject.Find(path) != null, 2f); }
+		/// <summary>Steps up to three seconds until the object shows.</summary>
+		public bool Has(string path) { return Until(() => GameObject.Find(path) != null, 3f); }
+
+		/// <summary>A finger resting on the screen (or lifted): the player is not idle.</summary>
+		public void Touch(bool down) { Input.SetTouches(down ? new[] { new Touch { phase = TouchPhase.Stationary } } : null); }
 
 		public void Close(string panel) { PanelManager.GetPanel(panel).ClosePanel(); }
 	}

@@ -230,12 +230,15 @@ public partial class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 	public void TheTimeLimit_EndsTheRunAsTimedOut_StraightBackToTown()
 	{
 		m_Game.Enter(2, 202);
-		// The camp gives 60 seconds: the run goes on through 55 of them...
+		// The camp gives 60 seconds: the run of a player who touches the screen but does not fight
+		// (so auto-fight does not start) goes on through 55 of them...
+		m_Game.Touch(true);
 		m_Game.Waits(55f);
 		Assert.Equal((int)FBStatusStep.BATTLE_FB_STEP, m_Game.Step);
 		// ...and then ends as timed out, which the server scores so, and the client leaves at once
 		// without a result panel.
 		Assert.True(m_Game.InTown(), m_Game.Dump());
+		m_Game.Touch(false);
 		Assert.Null(m_Game.Find("InstanceFailResultPanel", ""));
 		Assert.Null(m_Game.Find("InstanceResultPanel", ""));
 	}

@@ -13,7 +13,7 @@ using Xunit;
 // the boot loads from bytes is the only one; the tests share one session (one domain, logged in
 // once), each starting and ending in town.
 [Collection("Network")]
-public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
+public partial class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 {
 	readonly Game m_Game;
 
@@ -49,7 +49,7 @@ public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 		}
 	}
 
-	public class Game : MarshalByRefObject
+	public partial class Game : MarshalByRefObject
 	{
 		const string UIRoot = "Main/UIRootPanel/UICameraRoot/";
 		static System.Reflection.Assembly s_GameMain;
@@ -232,12 +232,15 @@ public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 	public void TheTimeLimit_EndsTheRunAsTimedOut_StraightBackToTown()
 	{
 		m_Game.Enter(2, 202);
-		// The camp gives 60 seconds: the run goes on through 55 of them...
+		// The camp gives 60 seconds: the run of a player who touches the screen but does not fight
+		// (so auto-fight does not start) goes on through 55 of them...
+		m_Game.Touch(true);
 		m_Game.Waits(55f);
 		Assert.Equal((int)FBStatusStep.BATTLE_FB_STEP, m_Game.Step);
 		// ...and then ends as timed out, which the server scores so, and the client leaves at once
 		// without a result panel.
 		Assert.True(m_Game.InTown(), m_Game.Dump());
+		m_Game.Touch(false);
 		Assert.Null(m_Game.Find("InstanceFailResultPanel", ""));
 		Assert.Null(m_Game.Find("InstanceResultPanel", ""));
 	}

@@ -161,14 +161,18 @@ public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 			return string.Join(" ", ids);
 		}
 
-		/// <summary>The details of an instance, as its world map button opens them, and its enter button.</summary>
+		/// <summary>The world map's button of an instance, its details and their enter button.</summary>
 		public void Enter(ushort instance, uint map)
 		{
-			InstanceExplainPanel.Me.SetInstanceExplainPanel(instance);
+			OpenWorldMap();
+			Assert.True(Shows("WorldMapPanel", "WatchArea/WorldMapContent/DiTu_1/Instance_" + instance));
+			Click("WorldMapPanel", "WatchArea/WorldMapContent/DiTu_1/Instance_" + instance);
 			Assert.True(Shows("InstanceExplainPanel", "EnterButton"));
 			Click("InstanceExplainPanel", "EnterButton");
 			Assert.True(InMap(map), Dump());
 		}
+
+		public bool OperaPlays(int id) { return TSingleton<SDOperaSystem>.Me.isOperaPlaying(id); }
 
 		/// <summary>The running instance's step (FBStatusStep), 0 when none runs.</summary>
 		public int Step { get { return ServerSingleInstance.GameInstance.Me != null ? (int)ServerSingleInstance.GameInstance.Me.Step : 0; } }
@@ -241,9 +245,25 @@ public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 	}
 
 	[Fact]
+	public void LeavingBeforeTheEnd_LosesTheRun_AndTheTownHasItsNpcs()
+	{
+		m_Game.Enter(1, 201);
+		Assert.True(m_Game.Shows("FightingPanel", "FightRoot/BackToButton"), m_Game.Dump());
+		m_Game.Click("FightingPanel", "FightRoot/BackToButton");
+		Assert.True(m_Game.Shows("NoticeDialogPanel", "OnlyConfirmButton"));
+		m_Game.Click("NoticeDialogPanel", "OnlyConfirmButton");
+		// The run is cancelled: its failure panel counts down, and its end leaves the instance.
+		Assert.True(m_Game.Shows("InstanceFailResultPanel", "ReturnButton/lastTime"), m_Game.Dump());
+		Assert.True(m_Game.InTown(), m_Game.Dump());
+	}
+
+	[Fact]
 	public void ThePlayersDeath_LosesTheRun_TheFailurePanelCountsDownToTown()
 	{
 		m_Game.Enter(3, 203);
+		// The cave's opening opera plays; then the player stands in its trigger region, which
+		// brings the ogre.
+		Assert.True(m_Game.OperaPlays(2030), m_Game.Dump());
 		// The ogre's first bite kills: the run is lost, and after the server's score the failure
 		// panel counts its ten seconds down.
 		Assert.True(m_Game.Shows("InstanceFailResultPanel", "ReturnButton/lastTime"), m_Game.Dump());

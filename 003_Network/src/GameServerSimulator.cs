@@ -24,6 +24,8 @@ public class GameServerSimulator : TSingleton<GameServerSimulator>
         RegisterSimulationHandler(OnRequestIntoClientInstance, ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_INTO_CLIENT_INSTANCE_C);
         RegisterSimulationHandler(OnFinishClientInstance, ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.FINISH_CLIENT_INSTANCE_C);
         RegisterSimulationHandler(OnExitInstance, ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.EXIT_INSTANCE_CLIENTCMD_C);
+        // The first battle's end.
+        RegisterSimulationHandler(OnGotoMajoyCity, ClientCmdFirstNumber.MOVE_CLIENTCMD, move_command.REQUEST_GOTO_MAJOY_CITY_CLIENTCMD_C);
     }
 
     /// <summary>
@@ -41,6 +43,7 @@ public class GameServerSimulator : TSingleton<GameServerSimulator>
         m_TownMapId = player.GetValueT<uint>("MapID", 0);
         m_TownPos.XYZ = player.transform.position;
         m_EnterTime = (uint)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
+        m_Finished = false;
         SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.INTO_CLIENT_INSTANCE_S, new IntoClientInstance { instance_id = cmd.instance_id, enter_time = m_EnterTime });
     }
 
@@ -53,6 +56,7 @@ public class GameServerSimulator : TSingleton<GameServerSimulator>
     {
         // The id and the result lead the command; the events after them are not scored here.
         FinishClientInstance cmd = new FinishClientInstance { instance_id = msg.Reader.ReadUInt16(), result = msg.Reader.ReadUInt32() };
+        m_Finished = true;
         SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.CONFIRM_FINISH_CLIENT_INSTANCE_S, new ConfirmFinishClientInstance { instance_id = cmd.instance_id, result = cmd.result });
         bool success = (uint)ClientInstanceResult.ClientInstanceResult_Success == cmd.result;
         uint now = (uint)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
@@ -70,18 +74,36 @@ public class GameServerSimulator : TSingleton<GameServerSimulator>
 
     /// <summary>
     /// Leaving the instance puts the player back on the map and at the place it was entered from.
+    /// Leaving before its end is its cancel: the client reports the end, shows its result and
+    /// leaves again from there, once its instance is gone.
     /// </summary>
     void OnExitInstance(Network.Message msg)
     {
-        if (0 == m_TownMapId)
+        if (0 == m_TownMapId || !m_Finished)
             return;
         SendCommand(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, (byte)5, new AddMapMapScreenClientCmd { scene_id = m_TownMapId, pos = m_TownPos });
         m_TownMapId = 0;
     }
 
+    /// <summary>
+    /// The first battle ends as an instance is left, in the town at its birth point.
+    /// </summary>
+    void OnGotoMajoyCity(Network.Message msg)
+    {
+        SceneConfig town = TSingleton<NpcConfigManager>.Me.GetSceneConfig((int)TownMapId);
+        if (null == town)
+            return;
+        m_TownMapId = TownMapId;
+        m_TownPos.XYZ = town.GetFirstBirthPoint();
+        m_Finished = true;
+        OnExitInstance(msg);
+    }
+
+    const uint TownMapId = 101;
     uint m_TownMapId;
     Coordinate3D m_TownPos;
     uint m_EnterTime;
+    bool m_Finished;
 
     /// <summary>
     /// 注册消息处理

@@ -151,6 +151,11 @@ public class HUDPanel : PanelBase
     #region 奇遇
     private void CheckQiYuMarketVisible()
     {
+        if (null == gameObject)
+        {
+            return;
+        }
+
         m_QiYuMarketButton.SetActive(TokenMoneyPanel.ValidAdventureShopType != ShopType.None);
         // activeInHierarchy also depends on the parents. If the layout table is hidden, the
         // countdown timer is removed as well.

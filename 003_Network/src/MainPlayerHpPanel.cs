@@ -39,6 +39,8 @@ public class MainPlayerHpPanel : PanelBase
         CoreUtility.findGameObject(gameObject, "PlayerHp").SetActive(!(MapFieldType.Rest == mapFieldType));
 		
 		SetMainPlayerTitle();
+        // The HP set before the panel was loaded.
+        SetMainPlayerHp();
 
         MainPlayerBaseComponent mainPlayer = EntityManager.Me.GetPlayerComponent<MainPlayerBaseComponent>();
         if (null == mainPlayer)

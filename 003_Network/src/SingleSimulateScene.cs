@@ -34,6 +34,10 @@ public class SingleSimulateScene : TSingleton<SingleSimulateScene>
             uint id = 0x73883;
             foreach(NpcDef e in config.NpcSet)
             {
+                // A group's NPCs are spawned by the client's own logic (the first battle's steps,
+                // an instance's teams), not by the server.
+                if (0 != e.groupid)
+                    continue;
                 MapNpc npc = new MapNpc();
                 npc.map_entry_base.id = id;
                 npc.table_id = (ushort)e.id;

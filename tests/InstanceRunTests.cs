@@ -39,8 +39,10 @@ public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 			m_Domain = AppDomain.CreateDomain("InstanceRunTests", null, new AppDomainSetup { ApplicationBase = Bin });
 			m_Domain.SetData("GameMain", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameMain.dll"));
 			Game = (Game)m_Domain.CreateInstanceAndUnwrap(typeof(Game).Assembly.FullName, typeof(Game).FullName);
-			Game.EnterTown();
+			Enter();
 		}
+
+		protected virtual void Enter() { Game.EnterTown(); }
 
 		public void Dispose()
 		{
@@ -89,6 +91,8 @@ public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 
 		public bool Shows(string panel, string path) { return Until(() => UI(panel, path) != null); }
 
+		public bool Gone(string panel, string path) { return Until(() => UI(panel, path) == null); }
+
 		public void Click(string panel, string path) { UICamera.Notify(UI(panel, path), "OnClick", null); }
 
 		public string Text(string panel, string path) { return UI(panel, path).GetComponent<UILabel>().text; }
@@ -101,7 +105,7 @@ public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 
 		public bool PlayerDead { get { return "SceneEntryState_Death" == "" + EntityManager.Me.GetPlayerComponent<EntityBaseComponent>().GetPropertyValue("SceneEntryState"); } }
 
-		public bool InTown() { return Until(() => ServerSingleInstance.GameInstance.Me == null && MapId == 101 && Count("Entity/Npc") == 2 && !PlayerDead); }
+		public bool InTown() { return Until(() => ServerSingleInstance.GameInstance.Me == null && MapId == 101 && Count("Entity/Npc") == 3 && !PlayerDead); }
 
 		public int Count(string path) { GameObject go = GameObject.Find(path); return go ? go.transform.childCount : -1; }
 
@@ -109,6 +113,24 @@ public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 
 		/// <summary>Logs in offline with the first character and steps until it stands in town.</summary>
 		public void EnterTown()
+		{
+			Login();
+			Click("CreateSelectPanel", "SelectCharactorUI/EnterButton");
+			Assert.True(Until(() => MapId == 101 && Count("Entity/Npc") == 3));
+		}
+
+		/// <summary>Creates a character in the empty third slot, which enters the first battle.</summary>
+		public void EnterFirstBattle()
+		{
+			Login();
+			Click("CreateSelectPanel", "SelectCharactorUI/SelChar_Char_3");
+			Assert.True(Shows("CreateSelectPanel", "CreateCharactorUI/CreateButton"));
+			UI("CreateSelectPanel", "CreateCharactorUI/CC_NameInput").GetComponent<UIInput>().value = "Newcomer";
+			Click("CreateSelectPanel", "CreateCharactorUI/CreateButton");
+			Assert.True(InMap(999), Dump());
+		}
+
+		void Login()
 		{
 			Assert.True(Shows("LoginPanel", "NonSdkLoginRegisterUI/StartLoginUI"));
 			UI("LoginPanel", "NonSdkLoginRegisterUI/StartLoginUI/Login_AccountInput").GetComponent<UIInput>().value = "player";
@@ -118,8 +140,6 @@ public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 			Assert.True(Shows("LoginPanel", "SelectServerSubPanel/SelectServerUI/ServerTable/ServerGrid_0"));
 			Click("LoginPanel", "SelectServerSubPanel/SelectServerUI/ServerTable/ServerGrid_0");
 			Assert.True(Shows("CreateSelectPanel", "SelectCharactorUI/EnterButton"));
-			Click("CreateSelectPanel", "SelectCharactorUI/EnterButton");
-			Assert.True(Until(() => MapId == 101 && Count("Entity/Npc") == 2));
 		}
 
 		public uint MapId { get { EntityBaseComponent p = EntityManager.Me.GetPlayerComponent<EntityBaseComponent>(); return p ? p.GetValueT<uint>("MapID", 0) : 0; } }
@@ -173,6 +193,10 @@ public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 		}
 
 		public bool OperaPlays(int id) { return TSingleton<SDOperaSystem>.Me.isOperaPlaying(id); }
+
+		public string Npcs() { var names = new System.Collections.Generic.List<string>(); foreach (Transform t in GameObject.Find("Entity/Npc").transform) if (t.gameObject.activeSelf) names.Add(t.name); return string.Join(" ", names); }
+
+		public void EndFirstBattle() { FirstBattleGuidePanel.Me.SendEnterGameMessage(); }
 
 		/// <summary>The running instance's step (FBStatusStep), 0 when none runs.</summary>
 		public int Step { get { return ServerSingleInstance.GameInstance.Me != null ? (int)ServerSingleInstance.GameInstance.Me.Step : 0; } }
@@ -242,6 +266,18 @@ public class InstanceRunTests : IClassFixture<InstanceRunTests.Session>
 		Assert.True(m_Game.InTown(), m_Game.Dump());
 		Assert.Null(m_Game.Find("InstanceFailResultPanel", ""));
 		Assert.Null(m_Game.Find("InstanceResultPanel", ""));
+	}
+
+	[Fact]
+	public void TheNearButton_TalksWithTheTownsStoryNpc()
+	{
+		// The elder, a story NPC the client puts in town with its talk row, stands within reach.
+		Assert.True(m_Game.Shows("HUDPanel", "HUD_Rest/RightSideButtons/Near"));
+		m_Game.Click("HUDPanel", "HUD_Rest/RightSideButtons/Near");
+		Assert.True(m_Game.Shows("OperaSubtitlePanel", "TalkContentBg/SubtitleContent"), m_Game.Dump());
+		Assert.Equal("Goblins hold the hills west of town.", m_Game.Text("OperaSubtitlePanel", "TalkContentBg/SubtitleContent"));
+		m_Game.Click("OperaSubtitlePanel", "ClickMask");
+		Assert.True(m_Game.Gone("OperaSubtitlePanel", ""));
 	}
 
 	[Fact]

@@ -129,7 +129,7 @@ public class StartTests : IDisposable
 		Login();
 		Run("click " + UIRoot + "CreateSelectPanel(Clone)/SelectCharactorUI/EnterButton");
 		Assert.True(Shows("Entity/Player/MainPlayer"));
-		Assert.True(Until(() => Show("Entity/Npc").Count(l => l.StartsWith("  ") && l[2] != ' ') == 2));
+		Assert.True(Until(() => Show("Entity/Npc").Count(l => l.StartsWith("  ") && l[2] != ' ') == 3));
 		Assert.Equal(new float[] { 12f, 0f, 8f }, Position("Entity/Player/MainPlayer"));
 	}
 

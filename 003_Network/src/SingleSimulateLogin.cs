@@ -48,6 +48,44 @@ class SingleSimulateLogin : TSingleton<SingleSimulateLogin>
         TSingleton<GameServerSimulator>.Me.RegisterSimulationHandler(OnPlayerRequestLoginCmd, ClientCmdFirstNumber.LOGIN_CLIENTCMD, 1);
         //选择玩家进入游戏世界，发送玩家初始化数据
         TSingleton<GameServerSimulator>.Me.RegisterSimulationHandler(OnPlayerSelectClientCmd, ClientCmdFirstNumber.SELECT_CLIENTCMD, 3);
+        //创建新角色: 名字检查, 创建
+        TSingleton<GameServerSimulator>.Me.RegisterSimulationHandler(OnCheckNameSelectClientCmd, ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.CHECKNAME_SELECT_CLIENTCMD_C);
+        TSingleton<GameServerSimulator>.Me.RegisterSimulationHandler(OnCreateSelectClientCmd, ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.CREATE_SELECT_CLIENTCMD_C);
+    }
+
+    /// <summary>
+    /// Every name is free here: the check comes back with err_code 0.
+    /// </summary>
+    private void OnCheckNameSelectClientCmd(Network.Message msg)
+    {
+        CheckNameSelectClientCmd cmd = new CheckNameSelectClientCmd();
+        msg.ReadClass(cmd);
+        cmd.err_code = 0;
+        TSingleton<GameServerSimulator>.Me.SendCommand(ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.CHECKNAME_SELECT_CLIENTCMD_C, cmd);
+    }
+
+    /// <summary>
+    /// A new player's character starts at level 1 in the first battle, at its birth point; the
+    /// list is sent again with it last.
+    /// </summary>
+    private void OnCreateSelectClientCmd(Network.Message msg)
+    {
+        CreateSelectClientCmd cmd = new CreateSelectClientCmd();
+        msg.ReadClass(cmd);
+        RegionDef birth = TSingleton<NpcConfigManager>.Me.GetSceneConfig(FirstBattleSystem.FirstBattleMapId).GetFirstBirthRegion();
+        SinglePlayerData player = new SinglePlayerData();
+        foreach (SinglePlayerData e in m_SinglePlayerData)
+            player.charid = Math.Max(player.charid, e.charid + 1);
+        player.name = Utf8Util.String(cmd.data.name);
+        player.role = cmd.data.role;
+        player.sex = cmd.data.sex;
+        player.level = 1;
+        player.mapid = FirstBattleSystem.FirstBattleMapId;
+        player.x = birth.x;
+        player.y = birth.y;
+        player.z = birth.z;
+        m_SinglePlayerData.Add(player);
+        OnPlayerRequestLoginCmd(msg);
     }
 
     /// <summary>

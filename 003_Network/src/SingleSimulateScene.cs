@@ -35,8 +35,9 @@ public class SingleSimulateScene : TSingleton<SingleSimulateScene>
             foreach(NpcDef e in config.NpcSet)
             {
                 // A group's NPCs are spawned by the client's own logic (the first battle's steps,
-                // an instance's teams), not by the server.
-                if (0 != e.groupid)
+                // an instance's teams), and story NPCs are the client's (GameScene.isServerNpc).
+                NpcProperty prop = RCD.NpcProperty(e.id);
+                if (0 != e.groupid || (null != prop && !ServerSingleInstance.GameScene.isServerNpc((NpcType)prop.Type)))
                     continue;
                 MapNpc npc = new MapNpc();
                 npc.map_entry_base.id = id;

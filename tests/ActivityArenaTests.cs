@@ -25,7 +25,7 @@ public class ActivityArenaTests
 	}
 
 	// The same for a table keyed by one of its fields.
-	static void Rows(IDictionary table, string file, string key)
+	internal static void Rows(IDictionary table, string file, string key)
 	{
 		Type type = table.GetType().GetGenericArguments()[1];
 		IList rows = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(type));
@@ -60,7 +60,7 @@ public class ActivityArenaTests
 		}
 	}
 
-	static ushort Id(ClientCmdFirstNumber first, byte second)
+	internal static ushort Id(ClientCmdFirstNumber first, byte second)
 	{
 		return Message.MakeMessageID((byte)first, second);
 	}

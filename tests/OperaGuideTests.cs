@@ -408,6 +408,10 @@ public class OperaGuideTests : IDisposable
 		PanelManager.Me.LoadSpecialPanels();
 		MoviePanel movie = MoviePanel.Me;
 		GameObject go = movie.gameObject;
+		// The start movie (data/start_movie_info.json) plays by itself once its pictures are loaded.
+		for (int i = 0; i < 50 && !movie.visible; i++)
+			Run(0.1f);
+		Assert.True(movie.visible);
 		bool ended = false;
 
 		movie.StartMovie(1, () => ended = true);

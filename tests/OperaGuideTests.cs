@@ -365,15 +365,15 @@ public class OperaGuideTests : IDisposable
 		boss.subHp(100000, 201);
 		Assert.NotEqual(0u, boss.HpValue);
 
-		// A blow that would kill the player takes 440 HP while it has 450 or more. Below 450 the
-		// fight stops; 2 s later the next opera, then the dragon souls.
+		// A blow that would kill the player takes 440 HP while it has 450 or more (the boss's own
+		// blows may have landed already). Below 450 the fight stops; 2 s later the next opera,
+		// then the dragon souls.
 		EntityClientDamageComponent player = EntityManager.Me.GetPlayerComponent<EntityClientDamageComponent>();
-		Assert.Equal(1000u, player.HpValue);
-		player.subHp(5000, 201);
-		Assert.Equal(560u, player.HpValue);
-		Run(0.5f);
-		player.subHp(5000, 201);
-		Assert.Equal(120u, player.HpValue);
+		for (uint hp = player.HpValue; hp >= 450; hp = player.HpValue)
+		{
+			player.subHp(5000, 201);
+			Assert.Equal(hp - 440, player.HpValue);
+		}
 		Run(2.2f);
 		Assert.True(TSingleton<SDOperaSystem>.Me.isOperaPlaying(913));
 		ReadSubtitles();

@@ -67,7 +67,7 @@ public class FightTests : IClassFixture<InstanceRunTests.Session>
 		m_Game.Click("SkillPanel", "Role_Skill/Role_SkillList/Creategrid/SkillGrid_0/EquipSkillButton");
 		Assert.True(m_Game.Shows("SkillPanel", "Role_EquipSkill/Char_OKBtn/Char_OKBtn_3"));
 		m_Game.Click("SkillPanel", "Role_EquipSkill/Char_OKBtn/Char_OKBtn_3");
-		Assert.Equal("Skill_SkillSlot3", m_Game.Text("SkillPanel", "Role_Skill/Role_SkillList/Creategrid/SkillGrid_0/Right_Anchor/Label"));
+		Assert.Equal("技能槽3", m_Game.Text("SkillPanel", "Role_Skill/Role_SkillList/Creategrid/SkillGrid_0/Right_Anchor/Label"));
 		m_Game.Close("SkillPanel");
 	}
 }

@@ -181,7 +181,7 @@ public class StartTests : IDisposable
 		Assert.True(Shows("CreateSelectPanel(Clone)/CreateCharactorUI/CreateButton"));
 		Run("click " + UIRoot + "CreateSelectPanel(Clone)/CreateCharactorUI/CreateButton");
 		Assert.True(Shows("BroadcastPanel(Clone)/Content"));
-		Assert.Contains(Localization.Get("CreatePlayerNameEmpty"), Text("BroadcastPanel(Clone)/Content"));
+		Assert.Contains("名字不能为空", Text("BroadcastPanel(Clone)/Content"));
 		Assert.True(Shows("CreateSelectPanel(Clone)/CreateCharactorUI"));
 	}
 
@@ -193,9 +193,9 @@ public class StartTests : IDisposable
 		Assert.True(Shows("PlayerAlwaysPanel(Clone)/JoyStick"));
 		Run("key Escape");
 		Assert.True(Shows("ExitPanel(Clone)/Background/MusicOn"));
-		Assert.Equal(Localization.Get("GameSet_Open"), Text("ExitPanel(Clone)/Background/MusicOn/MusicLabel"));
+		Assert.Equal("开", Text("ExitPanel(Clone)/Background/MusicOn/MusicLabel"));
 		Run("click " + UIRoot + "ExitPanel(Clone)/Background/MusicOn");
-		Assert.Equal(Localization.Get("GameSet_Close"), Text("ExitPanel(Clone)/Background/MusicOn/MusicLabel"));
+		Assert.Equal("关", Text("ExitPanel(Clone)/Background/MusicOn/MusicLabel"));
 	}
 
 	[Fact]

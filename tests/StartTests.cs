@@ -107,6 +107,13 @@ public class StartTests : IDisposable
 		Assert.True(Shows("CreateSelectPanel(Clone)/SelectCharactorUI/EnterButton"));
 	}
 
+	/// <summary>Logs in and enters the first character's map.</summary>
+	void EnterTown()
+	{
+		Login();
+		Run("click " + UIRoot + "CreateSelectPanel(Clone)/SelectCharactorUI/EnterButton");
+	}
+
 	[Fact]
 	public void BootShowsTheLoginPanel()
 	{
@@ -126,8 +133,7 @@ public class StartTests : IDisposable
 	[Fact]
 	public void SelectingACharacterEntersItsMap()
 	{
-		Login();
-		Run("click " + UIRoot + "CreateSelectPanel(Clone)/SelectCharactorUI/EnterButton");
+		EnterTown();
 		Assert.True(Shows("Entity/Player/MainPlayer"));
 		Assert.True(Until(() => Show("Entity/Npc").Count(l => l.StartsWith("  ") && l[2] != ' ') == 3));
 		Assert.Equal(new float[] { 12f, 0f, 8f }, Position("Entity/Player/MainPlayer"));
@@ -136,8 +142,7 @@ public class StartTests : IDisposable
 	[Fact]
 	public void TheJoystickWalksTheMainPlayerInTown()
 	{
-		Login();
-		Run("click " + UIRoot + "CreateSelectPanel(Clone)/SelectCharactorUI/EnterButton");
+		EnterTown();
 		Assert.True(Shows("PlayerAlwaysPanel(Clone)/JoyStick"));
 		// A press with no push stays. The stick pushed fully right for a second (of real frames, give
 		// or take one) walks the screen's right, +z with the camera at +x: the row of a level 12
@@ -153,8 +158,7 @@ public class StartTests : IDisposable
 	[Fact]
 	public void AHudFunctionButtonOpensItsScreen()
 	{
-		Login();
-		Run("click " + UIRoot + "CreateSelectPanel(Clone)/SelectCharactorUI/EnterButton");
+		EnterTown();
 		// The ninth function row (WorldMapPanel) fills the ninth slot.
 		Assert.True(Shows("HUDPanel(Clone)/HUD_Rest/GroupTween/GroupTweenScale/Function_8"));
 		Run("click " + UIRoot + "HUDPanel(Clone)/HUD_Rest/GroupTween/GroupTweenScale/Function_8");
@@ -164,8 +168,7 @@ public class StartTests : IDisposable
 	[Fact]
 	public void TheGuildButtonBelowItsLevelTipsTheLevelItOpensAt()
 	{
-		Login();
-		Run("click " + UIRoot + "CreateSelectPanel(Clone)/SelectCharactorUI/EnterButton");
+		EnterTown();
 		// The seventh function row (GuildPanel); the level 12 player is below GuildParam's MinLevel 20.
 		Assert.True(Shows("HUDPanel(Clone)/HUD_Rest/GroupTween/GroupTweenScale/Function_6"));
 		Run("click " + UIRoot + "HUDPanel(Clone)/HUD_Rest/GroupTween/GroupTweenScale/Function_6");
@@ -188,8 +191,7 @@ public class StartTests : IDisposable
 	[Fact]
 	public void TheBackKeyOpensTheSettings_AndMusicSwitchesOff()
 	{
-		Login();
-		Run("click " + UIRoot + "CreateSelectPanel(Clone)/SelectCharactorUI/EnterButton");
+		EnterTown();
 		Assert.True(Shows("PlayerAlwaysPanel(Clone)/JoyStick"));
 		Run("key Escape");
 		Assert.True(Shows("ExitPanel(Clone)/Background/MusicOn"));
@@ -201,8 +203,7 @@ public class StartTests : IDisposable
 	[Fact]
 	public void ATwoFingerDoubleTapOpensTheGmPanel_AndItsSecondRowIsClickedByNumber()
 	{
-		Login();
-		Run("click " + UIRoot + "CreateSelectPanel(Clone)/SelectCharactorUI/EnterButton");
+		EnterTown();
 		Assert.True(Shows("PlayerAlwaysPanel(Clone)/JoyStick"));
 		Run("gesture DoubleTap2Fingers");
 		Assert.True(Shows("ClientGMHelperPanel(Clone)/Background/GMListBg/GMListPanel/Parent"));

@@ -445,6 +445,24 @@ public class ScreenTests : IDisposable
 	}
 
 	[Fact]
+	public void Mall_TheAwardSwitch_ShowsTheSumTiers_AndTheBuySwitchGoesBack()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			GameObject mall = Open("MallNewPanel");
+			Transform award = mall.transform.Find("AwardItemRoot"), buy = mall.transform.Find("BuyItemRoot");
+			UICamera.Notify(mall.transform.Find("AwardItemButton").gameObject, "OnClick", null);
+			Assert.True(award.gameObject.activeInHierarchy);
+			Assert.False(buy.gameObject.activeSelf);
+			// The spending tier of 100 stars, from the SumConsume rows.
+			Assert.Equal("100", award.Find("AwardSale/ClipPanel1/LayoutTable").GetChild(0).Find("Cost").GetComponent<UILabel>().text);
+			UICamera.Notify(mall.transform.Find("BuyItemButton").gameObject, "OnClick", null);
+			Assert.True(buy.gameObject.activeInHierarchy);
+			Assert.False(award.gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
 	public void TokenShop_TheHudsVipShopButton_AsksForTheVipShop_AndTheReplyShowsIt()
 	{
 		using (ItemServer server = new ItemServer())

@@ -53,6 +53,8 @@ public class MallNewPanel : PanelBase
 
         SubPanelBuyItem = m_BuyItemRoot.AddComponent<MallSubPanel_BuyItem>();
         SubPanelBuyItem.Parent = this;
+        SubPanelAwardItem = CoreUtility.findGameObject(gameObject, "AwardItemRoot").AddComponent<MallSubPanel_AwardItem>();
+        SubPanelAwardItem.Parent = this;
         // Inactive children are included, and each agent gets at most one UIItemGrid.
         UIItemGridAgent[] ga = gameObject.GetComponentsInChildren<UIItemGridAgent>(true);
         foreach (UIItemGridAgent a in ga)
@@ -177,6 +179,7 @@ public class MallNewPanel : PanelBase
     void ShowBuyItemPanel()
     {
         m_BuyItemRoot.SetActive(true);
+        SubPanelAwardItem.gameObject.SetActive(false);
 
         bool has = HaveCanAwardGift();
         EnableRedTips(has);
@@ -185,6 +188,7 @@ public class MallNewPanel : PanelBase
     void ShowAwardItemPanel()
     {
         m_BuyItemRoot.SetActive(false);
+        SubPanelAwardItem.gameObject.SetActive(true);
 
         RequestSumInfo();
     }

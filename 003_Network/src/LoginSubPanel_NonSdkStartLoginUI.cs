@@ -157,7 +157,7 @@ public class LoginSubPanel_NonSdkStartLoginUI : SubPanelBase
         // 处理错误情况
         if (string.IsNullOrEmpty(szAccount))
         {
-            UIControlUtil.SetUILocalizeKey(gameObject, "Reg_nameerror", "InputAccountTip");
+            UIControlUtil.SetUILocalizeKey(RegisterUI, "Reg_nameerror", "InputAccountTip");
             return;
         }
         if (string.IsNullOrEmpty(szPassword))

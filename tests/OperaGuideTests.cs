@@ -387,6 +387,8 @@ public class OperaGuideTests : IDisposable
 		Assert.True(panel.transform.Find("DragonSoulView/DragonView_1000").gameObject.activeSelf);
 		ClickGuide();
 		Assert.Equal(1000u, player.GetValueT<uint>("DragsoulTransId", 0u));
+		// The soul triples the max HP once and fills the HP to it, as the HP panel shows it.
+		Assert.Equal(player.GetValueT<uint>("MaxHP", 0u), player.HpValue);
 		Assert.False(battle.LockBossHp);
 		boss.subHp(100000, 201);
 		Assert.Empty(Npcs("_3002"));

@@ -254,7 +254,6 @@ public class FirstBattleGuidePanel : PanelBase
         EntityClientDamageComponent damageComp = effectComp.GetComponent<EntityClientDamageComponent>();
         // HP is refilled after the max HP change so that it uses the new maximum.
         damageComp.ResetFightData();
-        damageComp.MaxHp_Attack_x_3();
         damageComp.HpValue = damageComp.MaxHp;
         m_LockAnimation.SetActive(false);
     }

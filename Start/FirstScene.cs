@@ -18,7 +18,7 @@ public static class FirstScene
 
 	static GameObject Button(GameObject parent, string name, string text = "")
 	{
-		GameObject go = Add(parent, name);
+		GameObject go = Add(parent, name, typeof(BoxCollider));
 		Add(go, "Label", typeof(UILabel)).GetComponent<UILabel>().text = text;
 		return go;
 	}

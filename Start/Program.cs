@@ -1,7 +1,7 @@
 // The host example: plays Unity's part for the first scene. It serves the sample resource server
 // (Start/ResourceServer) on localhost, copies the built GameMain.dll to where ResourcePrepare loads
 // GameMain.dii, builds the first scene, runs the player loop and reads typed commands:
-//   click <path>            UICamera.Notify(go, "OnClick", null)
+//   click <path>            UICamera.Notify(go, "OnClick", null) on an active object with an enabled collider, a touch for a frame
 //   input <path> <text>     sets the UIInput's value and submits it
 //   show [path]             prints the active objects under path (all roots when none) and their labels
 //   wait <seconds>          steps frames for that much game time
@@ -77,12 +77,29 @@ public static class Program
 			case "echo":
 				Console.WriteLine(command.Substring(4).Trim());
 				return true;
+			case "click":
 			case "drag":
 			case "press":
 				if (!go)
 					break;
+				// A touch hits only what NGUI's camera hits: an object active in the hierarchy with an enabled collider.
+				Collider collider = go.GetComponent<Collider>();
+				if (!go.activeInHierarchy || !collider || !collider.enabled)
+				{
+					Console.WriteLine("no collider: " + parts[1]);
+					return true;
+				}
 				Camera camera = NGUITools.FindCameraForLayer(go.layer);
 				UICamera.currentTouch.pos = camera ? (Vector2)camera.WorldToScreenPoint(go.transform.position) : Vector2.zero;
+				// Input reports the touch while it is down: a click for one frame, a press or drag while it holds.
+				Input.SetTouches(new Touch { position = UICamera.currentTouch.pos, phase = TouchPhase.Began });
+				if (parts[0] == "click")
+				{
+					UnityPlayer.Step();
+					Input.SetTouches();
+					UICamera.Notify(go, "OnClick", null);
+					break;
+				}
 				UICamera.Notify(go, "OnPress", true);
 				if (parts[0] == "drag")
 				{
@@ -95,6 +112,7 @@ public static class Program
 				if (parts[0] == "drag")
 					UICamera.Notify(go, "OnDragEnd", null);
 				UICamera.Notify(go, "OnPress", false);
+				Input.SetTouches();
 				break;
 			case "gesture":
 				EasyTouch.GestureType type;
@@ -123,10 +141,6 @@ public static class Program
 			case "where":
 				if (go)
 					Console.WriteLine(parts[1] + " " + go.transform.position);
-				break;
-			case "click":
-				if (go)
-					UICamera.Notify(go, "OnClick", null);
 				break;
 			case "input":
 				UIInput input = go ? go.GetComponent<UIInput>() : null;

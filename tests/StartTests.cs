@@ -189,6 +189,17 @@ public class StartTests : IDisposable
 	}
 
 	[Fact]
+	public void AClickWhileTheCodeHasTurnedTheCollidersOffIsNotTaken()
+	{
+		Login();
+		Run("click " + UIRoot + "CreateSelectPanel(Clone)/SelectCharactorUI/SelChar_Char_3");
+		Assert.True(Shows("CreateSelectPanel(Clone)/CreateCharactorUI/CC_Group"));
+		// A switch turns CC_Group's collider off until its 0.3 s crossover ends: the second click, a frame later, is lost.
+		Run("click " + UIRoot + "CreateSelectPanel(Clone)/CreateCharactorUI/CC_Group\nclick " + UIRoot + "CreateSelectPanel(Clone)/CreateCharactorUI/CC_Group");
+		Assert.Equal("法师", Text("CreateSelectPanel(Clone)/CreateCharactorUI/DescTitle"));
+	}
+
+	[Fact]
 	public void TheBackKeyOpensTheSettings_AndMusicSwitchesOff()
 	{
 		EnterTown();

@@ -189,7 +189,7 @@ public class StartTests : IDisposable
 	}
 
 	[Fact]
-	public void AClickWhileTheCodeHasTurnedTheCollidersOffIsNotTaken()
+	public void AClickWhileTheCodeHasTurnedTheColliderOff_IsNotTaken()
 	{
 		Login();
 		Run("click " + UIRoot + "CreateSelectPanel(Clone)/SelectCharactorUI/SelChar_Char_3");

@@ -580,7 +580,7 @@ public class ActivityArenaTests
 			TSingletonX<UtilGlobalTimer>.CreateSingleton();
 			Rows(RCD.m_InstanceEntry, "InstanceEntry", "Id");
 			Items();
-			EntityManager.Me.GetPlayerComponent<MainPlayerBaseComponent>().SetValueT<uint>("InstanceId", 1);
+			EntityManager.Me.GetPlayerComponent<MainPlayerBaseComponent>().SetValueT<uint>("InstanceId", 2001);
 
 			// Score level 1 earns two stars; the two potion stacks are one award, the elixir is the first pass's.
 			Message score = new Message(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.DRAGON_TOWER_INSTANCE_SCORE_CLIENT_S);

@@ -191,12 +191,12 @@ public class StartTests : IDisposable
 	[Fact]
 	public void AClickWhileTheCodeHasTurnedTheColliderOff_IsNotTaken()
 	{
-		Login();
-		Run("click " + UIRoot + "CreateSelectPanel(Clone)/SelectCharactorUI/SelChar_Char_3");
-		Assert.True(Shows("CreateSelectPanel(Clone)/CreateCharactorUI/CC_Group"));
-		// A switch turns CC_Group's collider off until its 0.3 s crossover ends: the second click, a frame later, is lost.
-		Run("click " + UIRoot + "CreateSelectPanel(Clone)/CreateCharactorUI/CC_Group\nclick " + UIRoot + "CreateSelectPanel(Clone)/CreateCharactorUI/CC_Group");
-		Assert.Equal("法师", Text("CreateSelectPanel(Clone)/CreateCharactorUI/DescTitle"));
+		EnterTown();
+		Assert.True(Shows("HUDPanel(Clone)/HUD_Rest/TopLeftButtonLayoutTable/QueueButton"));
+		Run("click " + UIRoot + "HUDPanel(Clone)/HUD_Rest/TopLeftButtonLayoutTable/QueueButton");
+		Assert.True(Shows("QueuePanel(Clone)/ArenaButton"));
+		// Below the 1V1's level (20) the queue greys its button and turns its collider off: a touch does not reach it.
+		Assert.Contains("no collider: " + UIRoot + "QueuePanel(Clone)/ArenaButton", Run("click " + UIRoot + "QueuePanel(Clone)/ArenaButton"));
 	}
 
 	[Fact]

@@ -98,7 +98,7 @@ public static class Program
 					UnityPlayer.Step();
 					Input.SetTouches();
 					UICamera.Notify(go, "OnClick", null);
-					break;
+					return true; // the click may close the object's panel: it was found
 				}
 				UICamera.Notify(go, "OnPress", true);
 				if (parts[0] == "drag")
@@ -113,7 +113,7 @@ public static class Program
 					UICamera.Notify(go, "OnDragEnd", null);
 				UICamera.Notify(go, "OnPress", false);
 				Input.SetTouches();
-				break;
+				return true;
 			case "gesture":
 				EasyTouch.GestureType type;
 				if (parts.Length > 1 && Enum.TryParse(parts[1], out type))

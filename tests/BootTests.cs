@@ -152,4 +152,25 @@ public class BootTests : IDisposable
 		Assert.NotNull(saved.GetResourceVersion("boot_test/ok.txt"));
 		Assert.Null(saved.GetResourceVersion("boot_test/gone.txt"));
 	}
+
+	[Fact]
+	public void FailedDownloadIsFetchedOnTheNextStart()
+	{
+		string list = Server(1002, "boot_test/ok.txt", "ok", "boot_test/late.txt", "late");
+		string late = m_Temp + "server/1002/boot_test/late.txt";
+		File.Move(late, late + ".away");
+		Boot(list);
+		Assert.True(Until(() => UI("ConfirmDownload")));
+		UICamera.Notify(UI("ConfirmDownload/OkButton"), "OnClick", null);
+		Assert.True(Until(LoadingGame));
+
+		UnityPlayer.Reset();
+		File.Move(late + ".away", late);
+		Boot(list);
+		Assert.True(Until(() => UI("ConfirmDownload")));
+		UICamera.Notify(UI("ConfirmDownload/OkButton"), "OnClick", null);
+		Assert.True(Until(LoadingGame));
+		Assert.Equal("late", File.ReadAllText(Downloaded("boot_test/late.txt")));
+		Assert.True(ResManager.IsResOnSDCard("boot_test/late.txt"));
+	}
 }

@@ -235,12 +235,12 @@ public class ResourceDownloader : MonoBehaviour {
 		bool isMobileNet = (ResourcePrepare.NetState.MobileOn == ResourcePrepare.GetNetState());
 		
 		if(needUpdateApk()) {
-			ObbeLiaFileUtil.DeleteFileInDirectory(ResManager.AndroidResPathRoot);
 			if(!ChannelConfig1.HasKey("force_update") || !ChannelConfig1.GetValue("force_update").Equals("1")) {				
 				Debug.Log("Force Update := false");
 				ResourcePrepare.ResourceDownloadFinished();
 				yield break;
 			}
+			ObbeLiaFileUtil.DeleteFileInDirectory(ResManager.AndroidResPathRoot);
 			uint file_size = 31457280;
 			foreach(ResourceVersion ver in m_VersionFileServer.Versions.Values) {
 				file_size += ver.file_len;
@@ -292,6 +292,7 @@ public class ResourceDownloader : MonoBehaviour {
 		
 		Debug.Log("Start DoDwonloadResourceList := " + m_UpgradeList.Count);
 		m_TotalCount = (uint)m_UpgradeList.Count;
+		bool any_failed = false;
 		while(m_UpgradeList.Count > 0) {
 			ResourceVersion res = m_UpgradeList[0];
 			m_UpgradeList.RemoveAt(0);
@@ -320,11 +321,14 @@ public class ResourceDownloader : MonoBehaviour {
 					m_VersionFileLocal.Versions[res.url] = res;
 				} else {
 					Debug.LogError("ResourceDownloader.DoDwonloadResourceList( ' " + res.url + " ' ) Failed , isDone := false , " + error);
+					any_failed = true;
 				}
 			}
 		}
 		
-		m_VersionFileLocal.ResourcesVersion = m_VersionFileServer.ResourcesVersion;
+		if(!any_failed) {
+			m_VersionFileLocal.ResourcesVersion = m_VersionFileServer.ResourcesVersion;
+		}
 		m_VersionFileLocal.BinarySave(ResManager.AndroidResPathRoot + ResourcePrepare.VersionCheckFileName);
 		Debug.Log("Local Version File Saved , Version := " + m_VersionFileLocal.ResourcesVersion);
 		

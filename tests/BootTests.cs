@@ -173,4 +173,17 @@ public class BootTests : IDisposable
 		Assert.Equal("late", File.ReadAllText(Downloaded("boot_test/late.txt")));
 		Assert.True(ResManager.IsResOnSDCard("boot_test/late.txt"));
 	}
+
+	[Fact]
+	public void DownloadShorterThanListedIsLeftOut()
+	{
+		string list = Server(1002, "boot_test/cut.txt", "whole");
+		File.WriteAllText(m_Temp + "server/1002/boot_test/cut.txt", "who");
+		Boot(list);
+		Assert.True(Until(() => UI("ConfirmDownload")));
+		UICamera.Notify(UI("ConfirmDownload/OkButton"), "OnClick", null);
+		Assert.True(Until(LoadingGame));
+
+		Assert.False(ResManager.IsResOnSDCard("boot_test/cut.txt"));
+	}
 }

@@ -44,8 +44,18 @@ public class StrictFileDownloader : MonoBehaviour {
 		}
 	}
 	
+	Coroutine m_co = null;
+	iWebClient m_wc = null;
+	
 	public void Reset() {
-		StopCoroutine("StartDownloadFile");
+		if(m_co != null) {
+			StopCoroutine(m_co);
+			m_co = null;
+		}
+		if(m_wc != null) {
+			m_wc.Close();
+			m_wc = null;
+		}
 		m_url = string.Empty;
 		m_progress = 0.0f;
 		m_finish = false;
@@ -59,7 +69,7 @@ public class StrictFileDownloader : MonoBehaviour {
 		
 		Reset();
 		
-		StartCoroutine(DoDownloadFile( url, path, file_len, md5_hex));
+		m_co = StartCoroutine(DoDownloadFile( url, path, file_len, md5_hex));
 	}
 	
 	IEnumerator DoDownloadFile( string url, string path, uint file_len, string md5_hex ) {
@@ -72,6 +82,7 @@ public class StrictFileDownloader : MonoBehaviour {
 			}
 			
 			iWebClient wc = new iWebClient();
+			m_wc = wc;
 			if(url.Contains("ftp")) {
 				wc.SetFtpNameAndPwd(string.Empty, string.Empty);
 			}
@@ -96,6 +107,9 @@ public class StrictFileDownloader : MonoBehaviour {
 				continue;
 			} else if(file_len != 0 && wc.BytesReceived != file_len) {
 				wc.Close();
+				if(string.IsNullOrEmpty(m_error)) {
+					m_error = "length mismatch : " + path;
+				}
 				continue;
 			} else {
 				wc.Close();
@@ -115,6 +129,8 @@ public class StrictFileDownloader : MonoBehaviour {
 		if(dl_ct > 1) {
 			Debug.Log("Download File : " + url + " --> " + path + " , Finished , Try Count := " + dl_ct + " , Error := " + m_error);
 		}
+		m_wc = null;
+		m_co = null;
 		m_finish = true;
 	}
 	

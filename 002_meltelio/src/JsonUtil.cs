@@ -3,10 +3,11 @@ using System.Text;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 
 /// <summary>
-/// Appends raw text only; strings are wrapped in quotes without escaping, so quotes or backslashes
-/// inside them pass through unchanged.
+/// Appends raw text; strings are wrapped in quotes, with quotes, backslashes and line breaks
+/// inside them escaped.
 /// </summary>
 public sealed class JsonSerializer
 {
@@ -14,12 +15,12 @@ public sealed class JsonSerializer
 
     public void SerializeString(string str)
     {
-        builder.Append("\"" + str + "\"");
+        builder.Append("\"" + str.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n").Replace("\r", "\\r").Replace("\t", "\\t") + "\"");
     }
 
     /// <summary>
-    /// Bools are written lowercase; other primitives use ToString, which follows the current
-    /// culture, e.g. a float may come out with a comma as the decimal point.
+    /// Bools are written lowercase; other primitives are written with the invariant culture, so a
+    /// float always uses a dot as the decimal point.
     /// </summary>
     public void SerializePrimitive(object value)
     {
@@ -35,7 +36,7 @@ public sealed class JsonSerializer
         }
         else
         {
-            this.Append(value.ToString());
+            this.Append(Convert.ToString(value, CultureInfo.InvariantCulture));
         }
     }
 
@@ -59,11 +60,21 @@ public static class JsonUtil
 {
     /// <summary>
     /// An empty name writes the value alone, as inside a list; a non-empty name writes a "name":
-    /// prefix. A null item makes calls on it throw, and structs without sequential layout are
+    /// prefix. A null item is written as null, and structs without sequential layout are
     /// skipped with nothing written.
     /// </summary>
     public static void SerializeItem(Type item_type, object item, string name, JsonSerializer serializer)
     {
+        if (null == item)
+        {
+            if ("" != name)
+            {
+                serializer.SerializeString(name);
+                serializer.Append(":");
+            }
+            serializer.Append("null");
+            return;
+        }
         if (item_type.IsPrimitive)
         {
             if ("" != name)
@@ -212,7 +223,7 @@ public class JsonObject
     /// </summary>
     public static object GetPrimitive(Type want_type, object value)
     {
-        if ((!value.GetType().IsPrimitive) && (!(value is string)))
+        if (null == value || ((!value.GetType().IsPrimitive) && (!(value is string))))
         {
             return null;// 基础类型目前以及string格式错误
         }
@@ -322,13 +333,16 @@ public class JsonObject
                     info.SetValue(want, jsonobject.GetField(info.Name, info.FieldType));
                 }
             }
-            else if (info.FieldType.IsLayoutSequential)
+            else if (info.FieldType.IsLayoutSequential && !info.FieldType.IsPrimitive)
             {
                 info.SetValue(want, jsonobject.GetStruct(info.Name, info.GetValue(want)));
             }
-            // Runs for every field, after any branch above, so a value set there is overwritten by
-            // GetField's result, which is null for types GetPrimitive does not handle.
-            info.SetValue(want, jsonobject.GetField(info.Name, info.FieldType));
+            else
+            {
+                // Other fields take GetField's result, which is null for types GetPrimitive does
+                // not handle.
+                info.SetValue(want, jsonobject.GetField(info.Name, info.FieldType));
+            }
         }
         return want;
     }
@@ -340,7 +354,7 @@ public class JsonObject
     public void GetObject(string field, object want)
     {
         JsonObject jsonobject = this.GetJsonObject(field);
-        if (jsonobject == null)
+        if (jsonobject == null || want == null)
         {
             return;
         }
@@ -362,14 +376,15 @@ public class JsonObject
                     jsonobject.GetObject(info.Name, info.GetValue(want));
                 }
             }
-            else if (info.FieldType.IsLayoutSequential)
+            else if (info.FieldType.IsLayoutSequential && !info.FieldType.IsPrimitive)
             {
                 info.SetValue(want, jsonobject.GetStruct(info.Name, info.GetValue(want)));
             }
-
-            // Runs after the branches above as well, so their result is replaced by GetField's
-            // result.
-            info.SetValue(want, jsonobject.GetField(info.Name, info.FieldType));
+            else
+            {
+                // Other fields take GetField's result.
+                info.SetValue(want, jsonobject.GetField(info.Name, info.FieldType));
+            }
         }
     }
 
@@ -406,9 +421,8 @@ public class JsonObject
             Type item_type = _item.GetType();
             if (item_type.IsPrimitive || item_type == typeof(string))
             {
-                // The cast fails when ITEM differs from the parsed value's type, e.g. an int ITEM
-                // for a double value.
-                item = (ITEM)item_json.GetField("", _item.GetType());
+                // The parsed value is converted to ITEM before the cast.
+                item = (ITEM)item_json.GetField("", typeof(ITEM));
             }
             else if (item_type.IsClass)
             {
@@ -478,7 +492,7 @@ public class JsonObject
             JsonObject item_json = new JsonObject(item.Value);
             if (item.Value.GetType().IsPrimitive || item.Value.GetType() == typeof(string))
             {
-                val = (ITEM)item_json.GetField("", item.Value.GetType());
+                val = (ITEM)item_json.GetField("", typeof(ITEM));
             }
             else
             {

@@ -17,12 +17,12 @@ public static class MathTools
     }
 
     /// <summary>
-    /// % keeps the sign and wraps every _PI, so 4 radians gives (4 - 3.14159) / 3.14159 * 180,
-    /// about 49.2 and not about 229.2.
+    /// % keeps the sign and wraps every 2 * _PI, so 4 radians gives 4 / 3.14159 * 180,
+    /// about 229.2.
     /// </summary>
     public static float RadianToAngle(float radian)
     {
-        return (radian % _PI) / _PI * 180f;
+        return (radian % (2f * _PI)) / _PI * 180f;
     }
 
     /// <summary>

@@ -9,17 +9,25 @@ public class NgAnimation
         // get filled, and the null slots are skipped below.
         AnimationClip[] saveClip = new AnimationClip[tarAnimation.GetClipCount() - tarIndex + 1];
 
+        AnimationClip removeClip = null;
         foreach (AnimationState animState in tarAnimation)
         {
             if (tarIndex == nCount)
-                tarAnimation.RemoveClip(animState.clip);
+                removeClip = animState.clip;
 
             if (tarIndex < nCount)
             {
                 saveClip[nCount - tarIndex - 1] = animState.clip;
-                tarAnimation.RemoveClip(animState.clip);
             }
             nCount++;
+        }
+
+        if (removeClip != null)
+            tarAnimation.RemoveClip(removeClip);
+        for (int i = 0; i < saveClip.Length; i++)
+        {
+            if (saveClip[i] != null)
+                tarAnimation.RemoveClip(saveClip[i]);
         }
 
         // Adding the new clip before re-adding the saved ones puts it at tarIndex while the later

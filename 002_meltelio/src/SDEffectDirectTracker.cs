@@ -32,7 +32,8 @@ public class SDEffectDirectTracker : SDEntityEffectTracker
 		// Uses the origin's facing at start, or this effect's own forward when there is no origin.
 		if(null != Origin)
 		{
-			OriginDirection = Origin.TargetTransform(m_VirtualNode).forward;
+			Transform originTransform = Origin.TargetTransform(m_VirtualNode);
+			OriginDirection = (null != originTransform) ? originTransform.forward : transform.forward;
 		}
 		else
 		{

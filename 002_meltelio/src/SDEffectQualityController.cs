@@ -18,7 +18,7 @@ public class SDEffectQualityController : MonoBehaviour
             SDEffectQualityController.ms_CurrentQuality = value;
 
             //根据效果等级，更新对象激活状态；
-            foreach (SDEffectQualityController item in LIST)
+            foreach (SDEffectQualityController item in LIST.ToArray())
             {
                 item.QualityChanged();
             }

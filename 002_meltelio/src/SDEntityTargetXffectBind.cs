@@ -110,6 +110,11 @@ public class SDEntityTargetXffectBind : MonoBehaviour
     /// </summary>
     void OnEntityRemoved(ulong entity_id)
     {
+        if (entity_id != m_EntityId)
+        {
+            return;
+        }
+
         Xft.EffectLayer layer = GetComponent<Xft.EffectLayer>();
         if (null == layer)
         {

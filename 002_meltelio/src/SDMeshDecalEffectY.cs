@@ -82,10 +82,11 @@ public class SDMeshDecalEffectY : MonoBehaviour
         int c = m_SourceVertex.Length;
         for (int i = 0; i < c; ++i)
         {
-            // The result is a world position stored in mesh vertices, so this seems to assume an
-            // identity transform or a static-batched mesh.
+            // The height is found in world space, then the point is turned back into a local
+            // mesh vertex so the renderer's transform is applied only once.
             m_Vertex[i] = matrix.MultiplyPoint(m_SourceVertex[i]);
             m_Vertex[i].y = GetPhysicsHeight(m_Vertex[i]);
+            m_Vertex[i] = transform.InverseTransformPoint(m_Vertex[i]);
         }
         m_SourceMesh.vertices = m_Vertex;
     }

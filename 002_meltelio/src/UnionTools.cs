@@ -2,7 +2,7 @@ public static class UnionTools
 {
 	public static short merge(sbyte high, sbyte low)
 	{
-		return (short)((high << 8) + low);
+		return (short)((high << 8) | (byte)low);
 	}
 
 	public static void reduce(short large, out sbyte high, out sbyte low)
@@ -25,7 +25,7 @@ public static class UnionTools
 
 	public static int merge(short high, short low)
 	{
-		return (high << 16) + low;
+		return (high << 16) | (ushort)low;
 	}
 
 	public static void reduce(int large, out short high, out short low)
@@ -47,7 +47,7 @@ public static class UnionTools
 
 	public static long merge(int high, int low)
 	{
-		return ((long)high << 32) + low;
+		return ((long)high << 32) | (uint)low;
 	}
 
 	public static void reduce(long large, out int high, out int low)

@@ -70,7 +70,7 @@ namespace meltelio
                 return false;
             }
 
-            bool ret = m_FieldType.GetValue(record).Equals(m_val);
+            bool ret = object.Equals(m_FieldType.GetValue(record), m_val);
             return m_inverse ? !ret : ret;
         }
     }

@@ -44,7 +44,7 @@ public class NpcAiStateCallHelp : AIState
 		NpcLogic.ServerNpcLogic_Move move = m_Machine.Entity.GetNpcLogic<NpcLogic.ServerNpcLogic_Move>();
 		Vector3 targetpos = enemy.transform.position;
 		float range = Vector3.Distance(m_Machine.Entity.transform.position, targetpos);
-		if (range < move.ChaseRange)
+		if (range > move.ChaseRange)
 		{
 			manager.removeEnemy(enemy.EntityID, true);
 			m_Machine.SendEvent(AIEventEnum.AE_LOSE_ENEMY);

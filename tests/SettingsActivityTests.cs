@@ -300,6 +300,21 @@ public class SettingsActivityTests
 		}
 	}
 
+	[Fact]
+	public void ActivityPages_APageOfAnActivityNotOn_LeavesThePanelOpenWithoutIt()
+	{
+		using (SocialScreen screen = new SocialScreen("ActivityPanel", 30))
+		{
+			// Only the charge gifts (3) are on; the spend gifts (4) are not.
+			ActivityPanel activity = Activities();
+			activity.ShowPanel();
+			Assert.True(SocialScreen.Until(() => activity.visible));
+			activity.ShowPanelSubPage(4);
+			Assert.True(activity.visible);
+			Assert.Null(SocialScreen.UI(activity, "Background/Buttons/Panel/Table").transform.Find("ActivityButton_4"));
+		}
+	}
+
 	static GuildPlayerInfo Member(uint pid, string name, uint job, byte online)
 	{
 		GuildPlayerInfo info = new GuildPlayerInfo { pid = pid, role = 1, level = 30, job = job, merit = 10 * pid, is_online = online };

@@ -283,11 +283,16 @@ public class ActivityPanel : PanelBase
     }
 
     /// <summary>
-    /// Relies on ResetButtons having created "ActivityButton_" plus the current type's number.
+    /// Does nothing when ResetButtons made no "ActivityButton_" for the current type, e.g. when no
+    /// activity is active.
     /// </summary>
     void SelectCurrentButton()
     {
         GameObject buttonObj = CoreUtility.findGameObject(gameObject, "ActivityButton_" + ((int)m_ShowSubPanelType).ToString());
+        if (null == buttonObj)
+        {
+            return;
+        }
         _SelectButtonObj(buttonObj);
     }
 

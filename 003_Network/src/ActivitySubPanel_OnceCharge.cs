@@ -266,13 +266,13 @@ public class ActivitySubPanel_OnceCharge : SubPanelBase
         foreach (var item in doublePayMonys)
         {
             index = 0;
-            // The bit tested is one past the price's position in the stones list. For example, a
-            // price matching the first stone (index 0) tests mask 2. Prices not found give -1 and
+            // The bit tested is the matching stone's Id minus one, as in OnOnceChargeInfo. For
+            // example, a matching stone with Id 1 tests mask 1. Prices not found give -1 and
             // are skipped.
             index = stones.FindIndex((stone) => { return stone.Price == item; });
 
-            if (index >= 0 && 0 != (cmd.first_charge_double_item_flag & (1 << (index + 1))) &&
-                (0 == (cmd.first_charge_double_item_got_flag & (1 << (index + 1)))))
+            if (index >= 0 && 0 != (cmd.first_charge_double_item_flag & (1 << ((int)stones[index].Id - 1))) &&
+                (0 == (cmd.first_charge_double_item_got_flag & (1 << ((int)stones[index].Id - 1)))))
             { // 存在可提取的奖励
                 return true;
             }

@@ -62,17 +62,9 @@ public class AncientBattlePanel : PanelBase
         }
 
         // When the countdown ends, the label is hidden and back-to-town is enabled. OnDisable
-        // removes only the 0.2 s ticker, not this timer.
-        UtilGlobalTimer._AddOnceTimer(CountDownTime, () =>
-            {
-                CountDownText.gameObject.SetActive(false);
-
-                if (FightingPanel.Me != null)
-                {
-                    FightingPanel.Me.EnableBackTownButton(true);
-                }
-                
-            }, false);
+        // removes both the 0.2 s ticker and this timer.
+        UtilGlobalTimer._RemoveTimer(OnCountDownEnd);
+        UtilGlobalTimer._AddOnceTimer(CountDownTime, OnCountDownEnd, false);
 
         CountDownText.gameObject.SetActive(true);
         UtilGlobalTimer._AddTimer(0.2f, OnTimerInstanceCountDown, true);
@@ -83,6 +75,16 @@ public class AncientBattlePanel : PanelBase
 
     }
 	
+    private void OnCountDownEnd()
+    {
+        CountDownText.gameObject.SetActive(false);
+
+        if (FightingPanel.Me != null)
+        {
+            FightingPanel.Me.EnableBackTownButton(true);
+        }
+    }
+
 	private void ConnectProperties()
     {
         MainPlayerBaseComponent pMC = EntityManager.Me.GetPlayerComponent<MainPlayerBaseComponent>();
@@ -115,6 +117,7 @@ public class AncientBattlePanel : PanelBase
         }
 
         UtilGlobalTimer._RemoveTimer(OnTimerInstanceCountDown);
+        UtilGlobalTimer._RemoveTimer(OnCountDownEnd);
 
 		// Clears honour animations still running or left behind.
 		CoreUtility.DestroyAllChildrenImmediate(m_HornorParentObj);

@@ -452,11 +452,11 @@ public class ArenaThreeInstancePanel : PanelBase
             GameObject falidObj = CoreUtility.findGameObject(m_FalidPlayerInfoObj, "Player_" + i.ToString());
             _ResetResultPlayerData(falidObj, cmd.players2[i]);
 
-            if (cmd.players1[i].name_str == m_TempPlayerName)
+            if (null != cmd.players1[i] && cmd.players1[i].name_str == m_TempPlayerName)
             {
                 winTeam = 1;
             }
-            if (cmd.players2[i].name_str == m_TempPlayerName)
+            if (null != cmd.players2[i] && cmd.players2[i].name_str == m_TempPlayerName)
             {
                 winTeam = 2;
             }

@@ -67,7 +67,7 @@ internal class HyperlinkHandler : MonoBehaviour
 
 	public void _OnHyperLinkClicked( string url )
 	{
-		string[] items = url.Split( new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries );
+		string[] items = url.Split( new char[] { ':' }, 2, StringSplitOptions.RemoveEmptyEntries );
 		if ( items.Length < 1 )
 		{
 			return;
@@ -192,7 +192,7 @@ public class ChatManager : TSingleton<ChatManager>
 		if (!IsReady)
 			return;
 
-		String nowTimeStr = DateTime.Now.ToLongTimeString();
+		String nowTimeStr = DateTime.Now.ToString();
 
 		if ( mLastChannelMessageTimeStampDic.ContainsKey( ccType ) ) {
 			mLastChannelMessageTimeStampDic [ccType] = nowTimeStr;		

@@ -50,7 +50,9 @@ using UnityEngine;
         {
             base.OnDisable();
 
+            UniLuaCSharpCoroutine luaCoro = m_LuaCoro;
             m_LuaCoro = null;
+            if (luaCoro != null) luaCoro.Resume();
         }
 
         #region 界面的响应
@@ -134,7 +136,7 @@ using UnityEngine;
         #region 对外接口
         /// <summary>
         /// Shows the panel and pauses the caller's Lua coroutine until a soul is picked in
-        /// OnFetchConfirmSure.
+        /// OnFetchConfirmSure or the panel is disabled.
         /// </summary>
         public void FirstBattleShow(UniLuaCSharpCoroutine luaCor)
         {

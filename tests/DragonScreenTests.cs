@@ -194,6 +194,37 @@ public class DragonScreenTests : IDisposable
 	}
 
 	[Fact]
+	public void Quality_HoldingFeedPastTenSeconds_EndsWithTheStonesStillNeeded()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			Give(server, 91, 3003, 50);
+			DragonSoulInfo soul = Soul(9);
+			soul.cur_quality_exp = 15;
+			SoulInfo(server, DragonSoulInfoType.GetDragonSoulInfoType_All, soul);
+			GameObject list = Open("DragonSoulListPanel");
+			Click(list, "ListPanelRoot/DragonSoulListClipPanel/TableParent/DragonSoulGrid_0");
+			// Quality 2 needs 20 stones and 15 are fed: held past ten seconds, the last batch is 5.
+			UICamera.Notify(list.transform.Find("CurrDragonSoulRoot/DragonBaseInfoRoot/DragonSoulQuality/FeedButton").gameObject, "OnPress", true);
+			for (int i = 0; i < 80; i++)
+			{
+				UnityPlayer.Step(0.15f);
+				TSingletonX<UtilGlobalTimer>.Me.Update();
+			}
+			AddQualityDragonSoulClientCmd last = new AddQualityDragonSoulClientCmd();
+			try
+			{
+				for (Message m = server.Read(); ; m = server.Read())
+					if (26 == m.m_second)
+						last = Read<AddQualityDragonSoulClientCmd>(m);
+			}
+			catch (SystemException) { }
+			Assert.Equal(5u, last.num);
+		}
+	}
+
+	[Fact]
 	public void Recycle_NeedsSomethingChosen_SacrificesTheSoulsPicked_AndTheReplyEmptiesTheChoice()
 	{
 		using (ItemServer server = new ItemServer())

@@ -251,7 +251,7 @@ public class DragonSoulSubPanel_DragonProperty : SubPanelBase
 			if (dragonSoulData.cur_quality_exp + 10u >= dragonSoulData.need_stone)
 			{
 				lastBatch = true;
-				numStone = dragonSoulData.need_stone;
+				numStone = (uint)(dragonSoulData.need_stone - dragonSoulData.cur_quality_exp);
 			}
 			else
 			{

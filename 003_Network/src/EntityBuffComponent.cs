@@ -246,6 +246,10 @@ public class EntityBuffComponent : EntityComponent
 				}
 			}
 		} else if (BuffOpFlag.Remove == flag) {
+			if ("" != statusEffect.Anim)
+			{
+				ProcessBuffAnim(statusEffect.Anim,statusEffect.AnimLayer,flag);
+			}
 			if (null!=m_compEffect && statusEffect.NoAnimDestroyEffectList.Count > 0)
 			{
 				EffectOptionParameter _param = new EffectOptionParameter();
@@ -262,7 +266,8 @@ public class EntityBuffComponent : EntityComponent
 		_param.CasterId = EntityID;
 		List<string> _effectList = new List<string>();
 		_effectList.Add(effect);
-		m_compEffect.TriggerEffect(_effectList,_param);
+		if (null != m_compEffect)
+			m_compEffect.TriggerEffect(_effectList,_param);
 	}
 
 	private void ProcessBuffAnim(string AnimName,string layer,BuffOpFlag flag)

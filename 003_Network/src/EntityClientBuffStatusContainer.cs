@@ -826,6 +826,7 @@ public class EntityClientBuffStatusContainer : EntityComponent
 
   public void clearStatusByBuffType(StatusBuffType buffType)
   {
+    byte notify = 0;
     List<SkillStatus> remove_status = new List<SkillStatus>();
     foreach (SkillStatus key in m_StatusList)
     {
@@ -836,7 +837,11 @@ public class EntityClientBuffStatusContainer : EntityComponent
     }
     foreach (SkillStatus key in remove_status)
     {
-      removeStatus(key);
+      notify |= removeStatus(key);
+    }
+    if (0 != notify)
+    {
+      freshToAll(notify);
     }
   }
 

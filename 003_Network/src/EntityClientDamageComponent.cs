@@ -506,9 +506,8 @@ public class EntityClientDamageComponent : EntityComponent
         m_Attack = attrTab.Attack + MainPlayerEquipExtraData("Attack") + dragonSoul.m_Attack + (uint)tab.attack;
         m_Attack += con.getValueByType(SkillElementProperty.Attack, BuffStatusChangeOp.AddValue);
         m_Attack -= con.getValueByType(SkillElementProperty.Attack, BuffStatusChangeOp.SubValue);
-        // Equipment AttackPer is divided by 1000, added to the spirit percent, and that sum is
-        // divided by 100.
-        m_Attack = (uint)(m_Attack * (1.0f + ((float)MainPlayerEquipExtraData("AttackPer") / 1000 + (float)dragonSoul.m_AttackPer) / 100 + (float)con.getValueByType(SkillElementProperty.Attack, BuffStatusChangeOp.AddPercent) / 100
+        // Equipment AttackPer is divided by 1000 and the spirit percent by 100.
+        m_Attack = (uint)(m_Attack * (1.0f + (float)MainPlayerEquipExtraData("AttackPer") / 1000 + (float)dragonSoul.m_AttackPer / 100 + (float)con.getValueByType(SkillElementProperty.Attack, BuffStatusChangeOp.AddPercent) / 100
                                           - (float)con.getValueByType(SkillElementProperty.Attack, BuffStatusChangeOp.SubPercent) / 100 + tab.attack_percent / 100));
 
         //生命

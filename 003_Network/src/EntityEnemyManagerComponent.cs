@@ -277,6 +277,8 @@ public class EntityEnemyManagerComponent : EntityComponent {
       EntityComponent target = chooseTarget();
       if (null != target)
         changeTarget(target);
+      else
+        mCurTarget = 0;
     }
 
     if (Empty)

@@ -566,7 +566,7 @@ public class SkillSpellEvent : SkillEventBase
 						next_state = SkillState.STATE_CAST;
 					}
 					//超过了逻辑持续时间
-					else if (exec_time >= m_SkillData.getPropValue(SkillProp.SkillPropValue_ContinusTime)*0.001f)
+					else if (exec_time >= m_SkillData.getPropValue(SkillProp.SkillPropValue_ContinusTime))
 					{
 						next_state = SkillState.STATE_FINISHED;
 					}
@@ -969,14 +969,14 @@ public class SpellEventNew : SkillEventBase
 				targets[i].target_id = 0;
 				continue;
 			}
-			// Targets of the caster's own country are dropped.
-			if (country == target.GetValueT<Country>("Country", Country.Country_Num))
+			// Targets of the caster's own country are dropped for non-help skills.
+			if (!is_help && country == target.GetValueT<Country>("Country", Country.Country_Num))
 			{
 				targets[i].target_id = 0;
 				continue;
 			}
 			//如果技能是辅助类技能
-			if (is_help)
+			if (is_help && country != target.GetValueT<Country>("Country", Country.Country_Num))
 			{
 				targets[i].target_id = 0;
 				continue;

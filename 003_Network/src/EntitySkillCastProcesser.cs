@@ -440,6 +440,7 @@ class EntitySkillCastProcesser
     {
         // 按照服务器的算法找到目标
         m_Targets.Clear();
+        m_TargetInfos.Clear();
         m_AutoLockList.Clear();
         SkillReleaseType type = (SkillReleaseType)m_SkillData.ReleaseType;
         switch (type)

@@ -211,8 +211,8 @@ public class EntitySkillData
                 continue;
             }
 
-            if (bufContainer.hasStatus((ushort)status.first) && 0 < status.second)
-            {/* @brief if not found ignored */
+            if (false == bufContainer.hasStatus((ushort)status.first) && 0 < status.second)
+            {/* @brief not found but needed */
                 return false;
             }
 

@@ -481,8 +481,8 @@ public class EntitySpellComponent : EntityComponent
 		if(null == entry)
 			return;
 
-		// Looks up the spell this component last cast, not the skill_id in the result.
-		Spell spell = RCD.Spell(m_SpellState.m_SpellId);
+		// Looks up the spell of the skill_id in the result.
+		Spell spell = RCD.Spell(entry.ResourceID);
 		if(null == spell){
 			if(comp_target_effect.HasEntityState(1))
 				comp_target_effect.TriggerEvent(16, null);

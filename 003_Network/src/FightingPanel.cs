@@ -218,7 +218,7 @@ public class FightingPanel : PanelBase
     private void ExitInstanceScene()
     {
         InstanceUtil.ExitInstance();
-        if (TopDepthPanel.Me != null)
+        if (InstanceTargetPanel.Me != null)
         {
             InstanceTargetPanel.Me.CancelTimerBeginArenaCountDown();
         }
@@ -714,7 +714,10 @@ public class FightingPanel : PanelBase
                         // Ancient scenes never show a countdown and also stop counting.
                         if (SceneType.SceneType_Ancient == valueT)
                         {
-                            this.CountDownText.gameObject.SetActive(false);
+                            if (null != this.CountDownText)
+                            {
+                                this.CountDownText.gameObject.SetActive(false);
+                            }
                             this.IsCountDown = false;
                             return;
                         }

@@ -298,7 +298,7 @@ public static class GameUI_forlua
             if (_control) {
                 UISlider progressbar = _control.GetComponent<UISlider>();
                 if (progressbar) {
-                    double value = luaState.L_CheckNumber(4);
+                    double value = luaState.L_CheckNumber(3);
                     progressbar.value = (float)value;
                 }
             }

@@ -312,6 +312,17 @@ public class GrowthScreenTests : IDisposable
 			Assert.True(server.Pump(() => few.gameObject.activeInHierarchy));
 			Label("5", few.gameObject, "Table/Item_1/Count");
 			Assert.False(result.transform.Find("GiftMulPanel").gameObject.activeSelf);
+			// A second key: two chests could open now. A single open asked while the result shows
+			// (as the first-charge gift asks) waits for its close, then opens one.
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(62, 4148, 1, PackageSubType.PackageSubType_Common, 2));
+			Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(62) != null));
+			Assert.Equal(2u, ToolTipPanel.Me.GiftMaxOpenNum(60));
+			GiftResultPanel.Me.ToDelayOpenGift(60, false);
+			SentNone(server, ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REQUEST_OPEN_MULTI_GIFT_CLIENTCMD_C);
+			Click(few.gameObject, "Background/Sprite/Button/Button");
+			Frames(0.5f);
+			open = Read<RequestOpenMultiGiftCmd>(Next(server, ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REQUEST_OPEN_MULTI_GIFT_CLIENTCMD_C));
+			Assert.Equal(new uint[] { 60, 1 }, new[] { open.this_id, open.num });
 		}
 	}
 

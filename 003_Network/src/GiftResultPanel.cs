@@ -200,6 +200,7 @@ public class GiftResultPanel : PanelBase
             m_CacheGiftResult.Add(cmd);
             return;
         }
+        OnOpenGiftResultClient(cmd);
     }
 
     public void OnOpenGiftResultClient(OpenGiftResultClientCmd cmd)
@@ -431,7 +432,7 @@ public class GiftResultPanel : PanelBase
         }
         else if (m_DelayOpenThisid != 0)
         {
-            ToOpenGift(m_DelayOpenThisid, ToolTipPanel.Me.GiftMaxOpenNum(m_DelayOpenThisid));
+            ToOpenGift(m_DelayOpenThisid, m_DelayOpenMul ? ToolTipPanel.Me.GiftMaxOpenNum(m_DelayOpenThisid) : 1u);
             m_DelayOpenThisid = 0;
         }
     }

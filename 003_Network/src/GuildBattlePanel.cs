@@ -86,8 +86,8 @@ public class GuildBattlePanel : PanelBase
             {
                 return false;
             }
-            if (serverTime.Hour >= dayTimes[0] && serverTime.Hour <= dayTimes[2]
-                && serverTime.Minute >= dayTimes[1] && serverTime.Minute <= dayTimes[3])
+            if ((uint)(serverTime.Hour * 60 + serverTime.Minute) >= dayTimes[0] * 60 + dayTimes[1]
+                && (uint)(serverTime.Hour * 60 + serverTime.Minute) <= dayTimes[2] * 60 + dayTimes[3])
             {
                 return true;
             }

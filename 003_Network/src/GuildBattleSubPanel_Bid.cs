@@ -66,6 +66,10 @@ public class GuildBattleSubPanel_Bid : SubPanelBase
                 if (m_CastleInfo.ContainsKey(cmd.bid_info[i].castle_id))
                 {
                     m_CastleInfo[cmd.bid_info[i].castle_id] = cmd.bid_info[i];
+                    if (m_CurClickedInfo != null && m_CurClickedInfo.castle_id == cmd.bid_info[i].castle_id)
+                    {
+                        m_CurClickedInfo = cmd.bid_info[i];
+                    }
                 }
             }
         }
@@ -330,7 +334,8 @@ public class GuildBattleSubPanel_Bid : SubPanelBase
         }
         m_TempItemThisIds.Clear();
 
-        GuildPvpConfig guildPvpConfig = RCD.GuildPvpConfig(m_CurClickedInfo.castle_id);
+        var guildPvp = RCD.GuildPvp();
+        GuildPvpConfig guildPvpConfig = guildPvp == null ? null : RCD.GuildPvpConfig(guildPvp.GetCastleType(m_CurClickedInfo.castle_id));
         if (guildPvpConfig == null)
         {
             return;

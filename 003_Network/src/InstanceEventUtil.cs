@@ -23,6 +23,7 @@ public static class InstanceEventUtil
     {
         ClientInstanceEvent event_info = new ClientInstanceEvent();
         event_info.EventType = ClientInstanceEventType.ClientInstanceEventType_EndInstance;
+        event_info.caster.FromEntityID(player_id);
         event_info.param_1 = hp;
         event_info.param_2 = max_hp;
         event_info.param_3 = attack;
@@ -74,6 +75,8 @@ public static class InstanceEventUtil
         {
             event_info.EventType = ClientInstanceEventType.ClientInstanceEventType_NpcUseSkill;
         }
+        event_info.caster.FromEntityID(caster);
+        event_info.target.FromEntityID(target);
         event_info.param_1 = skill;
         // The enum is stored as its numeric value, so renumbering HurtRetType changes what readers
         // see.

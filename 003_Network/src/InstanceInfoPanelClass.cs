@@ -280,7 +280,7 @@ public class MulInsSubPanel_ChooseItem : SubPanelBase
         teamAward = cmd;
         gameObject.SetActive(true);
         RetCity.SetActive(false);
-        for (int i = 0; i < cmd.item_num; i++)
+        for (int i = 0; i < Math.Min(MaxCardNum, (int)cmd.item_num); i++)
         {
 
             IconSource _ItemIcon = RCD.IconSouce(cmd.items[i].item_id);
@@ -705,7 +705,7 @@ public class MulInsSubPanel_DamageResult : SubPanelBase
             return 0;
         }
 
-        return lItemEntry.Quality.CompareTo(rItemEntry.Quality);
+        return rItemEntry.Quality.CompareTo(lItemEntry.Quality);
     }
 
     //返回界面倒计时

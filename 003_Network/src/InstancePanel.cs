@@ -490,14 +490,17 @@ public class InstancePanel : PanelBase
     {
         ShowPanel();
         // Outside Fight and FightRace, ShowPanel returns without showing, so here the dragon
-        // listener is dropped and the buff list cleared.
+        // listener is dropped and the buff and debuff lists cleared.
         if (MapFieldType.Fight != RunHandler.CurrentMapFieldType && MapFieldType.FightRace != RunHandler.CurrentMapFieldType)
         {
             EntityBaseComponent baseComponent = EntityManager.Me.GetPlayerComponent<EntityBaseComponent>();
             if (baseComponent)
             {
                 baseComponent.DisconnectProperty("DragsoulTransId", OnMainPlayerTransDragonChanged);
-                m_PlayerBuff.Clear();
+                while (m_PlayerBuff.Count > 0)
+                    RemoveBuff(m_PlayerBuff[0].id);
+                while (m_PlayerDebuff.Count > 0)
+                    RemoveBuff(m_PlayerDebuff[0].id);
             }
         }
     }

@@ -67,7 +67,10 @@ public class InstanceResultPanel : PanelBase
 			}
 		}
 		else if (WantShowPanelType.LegendTaskResult == m_WantShowType)
+		{
+			m_WantShowType = WantShowPanelType.SingleInsResult_Defualt;
 			LegendTaskResult();
+		}
 	}
 	void HideAll()
 	{
@@ -102,7 +105,7 @@ public class InstanceResultPanel : PanelBase
 		// themselves.
 		if (entryleft == null || entryright == null)
 			return 0;
-		return entryleft.Quality.CompareTo(entryright.Quality);
+		return entryright.Quality.CompareTo(entryleft.Quality);
 	}
 	void AwardFromResultInfo(InstanceScoreClientCmd info)
 	{
@@ -138,7 +141,7 @@ public class InstanceResultPanel : PanelBase
 							}
 						}
 						
-						// Sorting is ascending by Quality and the trim keeps the first
+						// Sorting is descending by Quality and the trim keeps the first
 						// MaxInsItemNum (3) entries of that order. The first-pass award, money and
 						// exp are added only after the trim, so at most 3 + 1 + 1 + 1 = 6 entries
 						// fill ItemGrid_0 to ItemGrid_5, matching MaxShowItemNum.
@@ -288,6 +291,7 @@ public class InstanceResultPanel : PanelBase
 		if (null == base.gameObject)
 		{
 			m_InstanceScoreClientCmd = info;
+			m_WantShowType = WantShowPanelType.SingleInsResult_Defualt;
 			return;
 		}
 
@@ -488,7 +492,7 @@ public class InstanceResultPanel : PanelBase
         // Zero opens the failure screen.
         if (cmd.success != 0)
         {
-			if (AwardTaskResultPanel.Me != null)
+			if (AwardTaskResultPanel.Me != null && InstancePanel.Me != null)
 			{
 				InstancePanel.Me.PlayerInstanceResultEffect(() =>
 				{
@@ -522,6 +526,11 @@ public class InstanceResultPanel : PanelBase
     void LegendTaskResult()
     {
         ShowPanel();
+        if (null == base.gameObject)
+        {
+            m_WantShowType = WantShowPanelType.LegendTaskResult;
+            return;
+        }
 
         m_LegendResultObj.SetActive(true);
         for (int i = 0; i < LegendConditionNum; ++i)

@@ -363,7 +363,10 @@ class LoadHandler : StateHandler
 		}
 		else
 		{
-			 CameraMaskPanel.Me.ClosePanel();
+			if(CameraMaskPanel.Me != null)
+			{
+				CameraMaskPanel.Me.ClosePanel();
+			}
 			 LoadingPanel.Me.ClosePanel();
 		}
 	}

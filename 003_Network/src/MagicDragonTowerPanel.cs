@@ -283,6 +283,7 @@ public class MagicDragonTowerPanel : PanelBase
 			return;
 		}
 		this.m_ClickedTowerObj = null;
+		UtilGlobalTimer._RemoveTimer(new UtilTimer.OnTimerCallback(this.ResetTimeAndSlider));
 		this._RemoveTempInsItem();
 		this._RemoveTempOnhookItem();
 	}
@@ -539,6 +540,7 @@ public class MagicDragonTowerPanel : PanelBase
 	private void _OnOnhookEnd()
 	{
 		// Ends the state raised with true in OnRetDragonTowerAutofinish.
+		UtilGlobalTimer._RemoveTimer(new UtilTimer.OnTimerCallback(this.ResetTimeAndSlider));
 		UtilGlobalEvent._TriggerEvent(50, new object[]
 		{
 			false
@@ -877,7 +879,7 @@ public class MagicDragonTowerPanel : PanelBase
 			UISprite uISprite = CoreUtility.findGameObjectComponent<UISprite>(obj, "star_" + i.ToString());
 			// Star i (1 to 3) is lit when the floor has a score whose numeric value is at most i.
 			// Example: a value of 1 lights all three stars, and a value of 3 lights only star 3.
-			bool flag = info.insInfo.score != Score.InstanceScore_None && (int)info.insInfo.score <= i;
+			bool flag = info.insInfo != null && info.insInfo.score != Score.InstanceScore_None && (int)info.insInfo.score <= i;
 			if (null != uISprite)
 			{
 				uISprite.spriteName = ((!flag) ? "star_m_02" : "star_m_01");

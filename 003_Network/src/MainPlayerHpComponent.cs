@@ -83,7 +83,10 @@ public class MainPlayerHpComponent : EntityHeadComponent
 
     private void TimerDragsoulTranslate()
     {
-        MainPlayerHpPanel.Me.SetMainPlayerDragonsoul();
+        if (MainPlayerHpPanel.Me)
+        {
+            MainPlayerHpPanel.Me.SetMainPlayerDragonsoul();
+        }
     }
 
 

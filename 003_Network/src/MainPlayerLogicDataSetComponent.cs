@@ -19,8 +19,8 @@ public class MainPlayerLogicDataSetComponent : EntityComponent
 
     public UInt32 getLevelUpTime(uint lev)
     {
-        // Only levels 1 to Count-1 are looked up. With 3 entries, lev 3 returns 0, as lev 0 does.
-        if (lev <= 0 || lev >= m_LevelUpTime.Count)
+        // Only levels 1 to Count are looked up. With 3 entries, lev 4 returns 0, as lev 0 does.
+        if (lev <= 0 || lev > m_LevelUpTime.Count)
         {
             return 0;
         }

@@ -8,6 +8,7 @@ public class MainPlayerLogicEffectComponent : EntityLogicEffectComponent
     {
         
         // The effect resource is requested at init, before any level-up needs it.
+        MainPlayerLevelUpEffect.Clear();
         MainPlayerLevelUpEffect.Add("PlayerLevelUpEffect");
         EffectResourceDatabase.Me.RequestResourceList(MainPlayerLevelUpEffect, 1.0f, false);
 

@@ -253,12 +253,21 @@ public class MallSubPanel_AwardItem : SubPanelBase
                     {
                         ++index;
                         item.ServerData.item_base.num = id_num[1];
+                        itemGrid.gameObject.SetActive(true);
                         itemGrid.SetGridItem(item);
                         // Each preview adds a temporary item, and all of them are released
                         // together in RemoveTempWatchItem when the panel is disabled.
                         m_TempWatchItems.Add(item.ItemThisID);
                     }
                 }
+            }
+        }
+        for (int i = index; i < 4; i++)
+        {
+            UIItemGrid emptyGrid = CoreUtility.findGameObjectComponentX<UIItemGrid>(itemRoot, "Item_" + i.ToString());
+            if (emptyGrid)
+            {
+                emptyGrid.gameObject.SetActive(false);
             }
         }
         if (userData.BoolValue)

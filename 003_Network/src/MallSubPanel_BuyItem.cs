@@ -185,7 +185,7 @@ public class MallSubPanel_BuyItem : SubPanelBase
         }
         if (1 == mi.LimitType)
         {
-            CoreUtility.findGameObjectComponent<UILabel>(uidata.gameObject, "LimitTips").text = string.Format(Localization.Get("Text_MallBuyItemVipCount"), vip.Id, uidata.left_times);
+            CoreUtility.findGameObjectComponent<UILabel>(uidata.gameObject, "LimitTips").text = string.Format(Localization.Get("Text_MallBuyItemVipCount"), vip != null ? (object)vip.Id : VipPanel.Me.m_VipLevel, uidata.left_times);
         }
         else if (2 == mi.LimitType)
         {

@@ -132,6 +132,11 @@ public class MoviePanel : PanelBase
         m_MovieInfoList = RCD.MovieInfoList(groupid);
         if (m_MovieInfoList.Count <= 0)
         {
+            ClosePanel();
+            if (null != callback)
+            {
+                callback();
+            }
             return;
         }
         m_MovieIndex = 0;

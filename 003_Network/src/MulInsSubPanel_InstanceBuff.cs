@@ -29,7 +29,7 @@ public class MulInsSubPanel_InstanceBuff : SubPanelBase
         if(TSingletonX<UtilGlobalTimer>.Me != null)
             TSingletonX<UtilGlobalTimer>.Me.RemoveTimer(OnTimerBuffCountDown);
         m_PlayerBuffList.Clear();
-        m_InsBuffIdList.Clear();
+        m_InsBuffIdList = new List<HashKey>();
         gameObject.SetActive(false);
     }
 

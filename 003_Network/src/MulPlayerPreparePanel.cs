@@ -145,6 +145,10 @@ public class MulPlayerPreparePanel : PanelBase
         {
             PanelBase.ShowMessageBox("", Localization.Get("MulPlayerPreparePanel_IsConfirmReleaeTeam"), delegate
             {
+                if (null == CurrentHouse)
+                {
+                    return;
+                }
                 RequstQuitInstHouseClientCmd cmd2 = default(RequstQuitInstHouseClientCmd);
                 cmd2.house_id = CurrentHouse.id;
                 Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_QUIT_INST_HOUSE_CLIENT_C, cmd2);
@@ -168,8 +172,8 @@ public class MulPlayerPreparePanel : PanelBase
         {
             // The panel is not attached yet, so the team view is recorded for WantShowPanel to
             // apply.
-            ShowPanel();
             m_WantShowPanelType = MulPlayerPreparePanel.WantShowPanelType.InstanceTeam;
+            ShowPanel();
         }
         else
         {

@@ -468,6 +468,10 @@ public class NamePanel : PanelBase {
 		else if (SceneEntryType.SceneEntry_NPC == tType)
 		{
             EntityBaseComponent mEntity = EntityManager.Me.GetEntityComponent<EntityBaseComponent>(id);
+            if (null == mEntity)
+            {
+                return;
+            }
             bool isSame = false;
             mNameColor = NamePanel.NpcNameColor(mEntity, out isSame);
 

@@ -113,7 +113,7 @@ namespace Network.MsgDataHolder
             // A remaining time of zero milliseconds shows no countdown.
             if (cmd.msec > 0)
             {
-                if (TopDepthPanel.Me != null)
+                if (TopDepthPanel.Me != null && InstanceTargetPanel.Me != null)
                 {
                     InstanceTargetPanel.Me.ShowArenaBeginCountDown(cmd.msec);
                 }

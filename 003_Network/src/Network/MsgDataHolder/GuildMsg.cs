@@ -82,7 +82,7 @@ namespace Network.MsgDataHolder
                     break;
                 case GuildInfoFlag.GuildInfoFlag_ViewOther:
                     {
-                        if (GuildPanel.Me != null)
+                        if (GuildInfoPanel.Me != null)
                         {
                             GuildInfoPanel.Me.OnRetGuildData(sGuildInfo.info);
                         }

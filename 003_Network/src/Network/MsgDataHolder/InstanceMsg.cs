@@ -677,7 +677,8 @@ namespace Network.MsgDataHolder
                 }
                 else if ((uint)(EUSE_HOOKONCARDTYPE.EUSE_HOOKONCARD_MOUNT) == cmd.type)
                 {
-                    MagicDragonTowerPanel.Me.OnRetUseHookonCardInstance();
+                    if (MagicDragonTowerPanel.Me != null)
+                        MagicDragonTowerPanel.Me.OnRetUseHookonCardInstance();
                 }
             }
         }
@@ -793,11 +794,13 @@ namespace Network.MsgDataHolder
             // Only an is_win of 1 counts as a win; every other value shows the failure screen.
             if (1 == cmd.is_win)
             {
-                InstanceCommonSucceedPanel.Me.OnInstanceResult();
+                if (InstanceCommonSucceedPanel.Me != null)
+                    InstanceCommonSucceedPanel.Me.OnInstanceResult();
             }
             else
             {
-                InstanceFailResultPanel.Me.InstanceResultFail();
+                if (InstanceFailResultPanel.Me != null)
+                    InstanceFailResultPanel.Me.InstanceResultFail();
             }
         }
 

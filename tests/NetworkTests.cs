@@ -180,6 +180,21 @@ public class NetworkTests
 	}
 
 	[Fact]
+	public void PeerClosingTheLink_IsSeenAsADisconnect()
+	{
+		NetworkPeer peer = Connect();
+		ServiceTcp tcp = NetworkManager.Me.m_ServiceTcp;
+		Assert.True(tcp.CheckConnect());
+		// The peer closes its end in order: the client's read returns no bytes and no error.
+		peer.Dispose();
+		Stopwatch watch = Stopwatch.StartNew();
+		while (tcp.CheckConnect() && watch.ElapsedMilliseconds < 5000)
+			System.Threading.Thread.Sleep(10);
+		Assert.False(tcp.CheckConnect());
+		NetworkManager.Me.Disconnect();
+	}
+
+	[Fact]
 	public void InstanceEnd_SendsEachEventTypeAsItsInt()
 	{
 		FinishClientInstance cmd = new FinishClientInstance { instance_id = 3, result = 1 };

@@ -176,6 +176,12 @@ namespace Network
                     {
                         m_ReceiveFunction(m_ReceiveBuffer, len);
                     }
+                    else if (SocketError.Success == error_code)
+                    {
+                        // The peer closed the connection; close the socket so Connected turns false.
+                        m_Socket.Close();
+                        return;
+                    }
                 }
                 catch (Exception)
                 {

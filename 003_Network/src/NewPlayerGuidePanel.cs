@@ -449,7 +449,6 @@ public class NewPlayerGuidePanel : PanelBase
 	public void StartGuide(int guide_id)
 	{
 		m_SpicalGuideDragonSoulEquip.SetActive(false);
-		TSingleton<NewPlayerGuideManager>.Me.SendGuideBeginToServer((ushort)guide_id);
 		m_WaitingGuide     = 0;
 		// A running guide is finished first, which may itself schedule a follow or queued guide
 		// through the delayed path.
@@ -469,14 +468,13 @@ public class NewPlayerGuidePanel : PanelBase
         {
             return;
         }
-        // Non-Auto guides report the begin and enable UI controls only when the player entity
-        // exists.
+        TSingleton<NewPlayerGuideManager>.Me.SendGuideBeginToServer((ushort)guide_id);
+        // Non-Auto guides enable UI controls only when the player entity exists.
         if (NewPlayerGuideTriggerType.Auto != (NewPlayerGuideTriggerType)e_guide.TriggerType)
         {
             EntityBaseComponent main_player = EntityManager.Me.GetPlayerComponent<EntityBaseComponent>();
             if (main_player)
             {
-                TSingleton<NewPlayerGuideManager>.Me.SendGuideBeginToServer((ushort)guide_id);
                 NewPlayerGuideUtil.UpdateUIControl_Enable();
             }
         }

@@ -190,7 +190,7 @@ public static class NewPlayerGuideUtil
                 foreach (UIItemGrid i in igs)
                 {
                     ClientItemData id = i.GridItemData;
-                    if (null == id) break;
+                    if (null == id) continue;
 
                     if (id.ItemBaseID == item_base_id)
                     {

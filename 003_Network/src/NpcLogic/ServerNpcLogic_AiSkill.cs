@@ -65,8 +65,8 @@ namespace NpcLogic
                     if (0 != ai_skill.SkillId)
                         {
                             // CallHelp, Flee and Script rows are handled without a cast, so their
-                            // skill is not registered. Their handlers run only if getSkill in
-                            // doAiSkill() still finds a skill for their SkillId.
+                            // skill is not registered. Their handlers run in doAiSkill() without
+                            // needing a registered skill.
                             if ( "CallHelp" != ai_skill.TargetType && "Flee" != ai_skill.TargetType && "Script" != ai_skill.TargetType)
                             {
                                 m_SkillController.addSkill(ai_skill.SkillId, 1);
@@ -630,7 +630,7 @@ namespace NpcLogic
                     continue;
                 }
                 EntitySkillData skill = m_SkillController.getSkill(ai_skill.SkillId);
-                if (null == skill)
+                if (null == skill && "CallHelp" != ai_skill.TargetType && "Flee" != ai_skill.TargetType && "Script" != ai_skill.TargetType)
                 {
                     continue;
                 }

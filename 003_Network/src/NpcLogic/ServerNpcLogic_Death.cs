@@ -385,7 +385,7 @@ namespace NpcLogic
 				// Scatters each drop up to 2 units on each horizontal axis.
 				Vector3 droppos = deadpos + new Vector3(UnityEngine.Random.Range(-2.0f, 2.0f), 0, UnityEngine.Random.Range(-2.0f, 2.0f));
 				droppos.y = ServerMapUtil.CheckMapHeight(droppos);
-				if(!ServerMapUtil.IsInvalidHeight(droppos.y))
+				if(ServerMapUtil.IsInvalidHeight(droppos.y))
 					droppos = deadpos;
 				else if(Mathf.Abs(droppos.y - deadpos.y) > 1.0f)
 					droppos = deadpos;

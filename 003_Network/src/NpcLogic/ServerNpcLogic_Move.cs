@@ -532,7 +532,7 @@ namespace NpcLogic
 						}
 						else
 						{
-							switch_continue = false;
+							m_PatrolState = PatrolState.Patrol_Go_Next;
 						}
 					}
 					break;
@@ -553,8 +553,8 @@ namespace NpcLogic
 				case PatrolState.Patrol_Go_Next:
 				{
 					int OldPatrolIndex = PatrolIndex;
-					this.PatrolIndex = getNextPatrolIndex();
 					Vector3 next_pos = getNextPatrolPos();
+					this.PatrolIndex = getNextPatrolIndex();
 					//如果是单线巡逻，且走到路的尽头了，不要丢怪
 					if (this.PatrolIndex == 0 && isOnePatrol)
 					{
@@ -815,6 +815,10 @@ namespace NpcLogic
 			GameNpcManager.Me.ForeachNpcByType(NpcType.NpcType_Monster,
 				delegate(EntityComponent entity)
 			{
+				if (object.ReferenceEquals(entity, m_Npc))
+				{
+					return true;
+				}
 				Country h_camp;
 				h_camp = entity.GetValueT<Country>("Country", Country.Country_Num);
 				if (camp != h_camp)

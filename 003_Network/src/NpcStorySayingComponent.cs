@@ -115,6 +115,7 @@ public class NpcStorySayingComponent : EntityComponent
         {
             TSingletonX<UtilGlobalTimer>.Me.RemoveTimer(new UtilTimer.OnTimerCallback(OnEntityTimer_500ms));
             TSingletonX<UtilGlobalTimer>.Me.RemoveTimer(new UtilTimer.OnTimerCallback(this.ResumePatrolling));
+            TSingletonX<UtilGlobalTimer>.Me.RemoveTimer(new UtilTimer.OnTimerCallback(_ResumeAutoSaying));
         }
         if (TSingletonX<UtilGlobalEvent>.Me != null)
         {

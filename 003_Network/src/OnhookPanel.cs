@@ -93,6 +93,11 @@ public class OnhookPanel : PanelBase
         if (null == gameObject) return;
 
         // Reopening the panel re-applies whatever state the server responses left behind.
+        if (OnhookState.Onhook_Ing == m_OnhookState)
+        {
+            UtilGlobalTimer._RemoveTimer(new UtilTimer.OnTimerCallback(LastTimeTimer));
+            UtilGlobalTimer._AddTimer(0.2f, new UtilTimer.OnTimerCallback(LastTimeTimer));
+        }
         SetOnhookState(m_OnhookState);
     }
 

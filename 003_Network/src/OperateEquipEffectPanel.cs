@@ -254,8 +254,8 @@ public class OperateEquipEffectPanel : PanelBase
             return;
         }
 
-        UIControlUtil.PlaySpriteAnimationAndTweener(m_FuMoSucceedEffect);
-        UtilGlobalTimer._AddOnceTimer(2.0f, HideFuMoSucceedEffect, true);
+        UIControlUtil.PlaySpriteAnimationAndTweener(m_FailedTextEffectMiddle);
+        UtilGlobalTimer._AddOnceTimer(2.0f, HideFailedTextEffectMiddle, true);
     }
 
     private void _PlayResultEffect(GameObject result, uint diff, string text1)

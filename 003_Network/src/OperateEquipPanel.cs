@@ -470,6 +470,10 @@ public class OperateEquipPanel : PanelBase
             return false;
         }
         ClientItemData item = ItemManager.Me.GetItem(currentOperateItemId);
+        if (item == null)
+        {
+            return false;
+        }
 
         // Strengthening is allowed only while the strength level is below the player level: at
         // level 30, StrengLevel 29 passes and 30 does not. Quality rising needs an item below

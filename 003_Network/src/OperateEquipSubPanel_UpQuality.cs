@@ -320,12 +320,17 @@ public class OperateEquipSubPanel_UpQuality : SubPanelBase
 			
             if(hasAttackVal == true && hasHpMaxVal == false)
             {
-                // A property row is rewritten only when the preview raises it. Otherwise it keeps
-                // what FillEquipUIData wrote.
+                // A property row shows a bonus only when the preview raises it. Otherwise it shows
+                // the current value alone.
                 if (finalAttack > item.ServerData.Attack)
                 {
                     uint num = (finalAttack - item.ServerData.Attack);
                     EquipSubTipsUIUtil.SetMainProperty1(EquipItemTips_current, Localization.Get("Text_AttackPer"), item.ServerData.Attack.ToString(), "+" + num.ToString());
+                    EquipSubTipsUIUtil.SetMainProperty2(EquipItemTips_current, "", "", "");
+                }
+                else
+                {
+                    EquipSubTipsUIUtil.SetMainProperty1(EquipItemTips_current, Localization.Get("Text_AttackPer"), item.ServerData.Attack.ToString(), "");
                     EquipSubTipsUIUtil.SetMainProperty2(EquipItemTips_current, "", "", "");
                 }
             }
@@ -337,6 +342,11 @@ public class OperateEquipSubPanel_UpQuality : SubPanelBase
                     EquipSubTipsUIUtil.SetMainProperty1(EquipItemTips_current, Localization.Get("Text_HpMaxPer"), item.ServerData.HpMax.ToString(), "+" + num.ToString());
                     EquipSubTipsUIUtil.SetMainProperty2(EquipItemTips_current, "", "", "");
                 }
+                else
+                {
+                    EquipSubTipsUIUtil.SetMainProperty1(EquipItemTips_current, Localization.Get("Text_HpMaxPer"), item.ServerData.HpMax.ToString(), "");
+                    EquipSubTipsUIUtil.SetMainProperty2(EquipItemTips_current, "", "", "");
+                }
             }
             else if(hasHpMaxVal == true && hasAttackVal == true)
             {
@@ -345,11 +355,19 @@ public class OperateEquipSubPanel_UpQuality : SubPanelBase
                     uint num = (finalAttack - item.ServerData.Attack);
                     EquipSubTipsUIUtil.SetMainProperty1(EquipItemTips_current, Localization.Get("Text_AttackPer"), item.ServerData.Attack.ToString(), "+" + num.ToString());
                 }
+                else
+                {
+                    EquipSubTipsUIUtil.SetMainProperty1(EquipItemTips_current, Localization.Get("Text_AttackPer"), item.ServerData.Attack.ToString(), "");
+                }
 
                 if (finalHp > item.ServerData.HpMax)
                 {
                     uint num = (finalHp - item.ServerData.HpMax);
                     EquipSubTipsUIUtil.SetMainProperty2(EquipItemTips_current, Localization.Get("Text_HpMaxPer"), item.ServerData.HpMax.ToString(), "+" + num.ToString());
+                }
+                else
+                {
+                    EquipSubTipsUIUtil.SetMainProperty2(EquipItemTips_current, Localization.Get("Text_HpMaxPer"), item.ServerData.HpMax.ToString(), "");
                 }
             }
         }

@@ -243,6 +243,20 @@ public class GrowthScreenTests : IDisposable
 	}
 
 	[Fact]
+	public void Intensify_ShownAgainWhileItsCloseAnimationRuns_StaysOpen()
+	{
+		GameObject panel = Load("IntensifyPanel");
+		IntensifyPanel.Me.ShowPanel();
+		Frames(0.5f);
+		IntensifyPanel.Me.ClosePanel();
+		Frames(0.1f);
+		IntensifyPanel.Me.ShowPanel();
+		Frames(0.5f);
+		Assert.True(panel.activeSelf);
+		Assert.Equal(Vector3.one, panel.transform.localScale);
+	}
+
+	[Fact]
 	public void SelectPackage_OffersOnlyBagEquipmentAsJinjieMaterial_AndHandsTheChoiceBack()
 	{
 		using (ItemServer server = new ItemServer())

@@ -336,6 +336,14 @@ public class PanelBase
         }
         else
         {
+            // if needed, 取消关闭过程中的动画协成，并重新播放打开动画
+            if (null != m_ClosePanelCoroutine)
+            {
+                StopCoroutine(m_ClosePanelCoroutine);
+                m_ClosePanelCoroutine = null;
+                m_IsOpenFinished = false;
+                m_ShowPanelCoroutine = StartCoroutine(ShowPanelOnAnimationEnd());
+            }
             BringMeToTop();
         }
     }
@@ -377,6 +385,12 @@ public class PanelBase
                 m_ShowPanelCoroutine = StartCoroutine(ShowPanelOnAnimationEnd());
                 DisableShowPanelEffectOnce = false;
             }
+        }
+        else if (null != m_ClosePanelCoroutine)
+        {
+            StopCoroutine(m_ClosePanelCoroutine);
+            m_ClosePanelCoroutine = null;
+            m_ShowPanelCoroutine = StartCoroutine(ShowPanelOnAnimationEnd());
         }
 
         OnPanelSubPageShow();

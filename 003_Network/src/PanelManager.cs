@@ -402,7 +402,7 @@ public class PanelManager : MonoBehaviour
 
             for (int i = 0; i <= 1000; i++)
             {
-                if (null == m_resAtlasDict[atlas])
+                if (m_resAtlasDict.ContainsKey(atlas) && null == m_resAtlasDict[atlas])
                     yield return new WaitForSeconds(0.1f);
                 else
                     break;
@@ -423,7 +423,7 @@ public class PanelManager : MonoBehaviour
         {
             // The null placeholder goes in before the first yield, so a second request for the
             // same atlas finds the key and waits instead of starting a second download. If the
-            // download fails, the null stays, and every later request waits out the full loop.
+            // download fails, the key is removed, so a later request downloads again.
             m_resAtlasDict.Add(atlas, null);
 
             // For example, atlas "Common" becomes "ui/atlas_Common.unity3d" before WWW_Path.
@@ -437,6 +437,16 @@ public class PanelManager : MonoBehaviour
             if (www.error != null)
             {
                 Debug.LogError(www.error);
+                m_resAtlasDict.Remove(atlas);
+                if (null != on_load)
+                    try
+                    {
+                        on_load(atlas, null);
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
             }
             else
             {
@@ -463,8 +473,8 @@ public class PanelManager : MonoBehaviour
 
                         m_resAtlasDict[atlas] = cloneGo;
                         cloneGo.name = atlas;
-                        // on_load runs only when the atlas was cloned. On download or asset errors
-                        // it is never called.
+                        // Here on_load runs only when the atlas was cloned. On asset errors it is
+                        // never called; on a download error it gets a null atlas.
                         if (null != on_load)
                             try
                             {
@@ -569,7 +579,7 @@ public class PanelManager : MonoBehaviour
 
                     for (int i = 0; i <= 1000; i++)
                     {
-                        if (null == m_resAtlasDict[atlas])
+                        if (m_resAtlasDict.ContainsKey(atlas) && null == m_resAtlasDict[atlas])
                             yield return new WaitForSeconds(0.1f);
                         else
                             break;
@@ -589,6 +599,7 @@ public class PanelManager : MonoBehaviour
                     if (www.error != null)
                     {
                         Debug.LogError(www.error);
+                        m_resAtlasDict.Remove(atlas);
                     }
                     else
                     {

@@ -94,9 +94,11 @@ namespace Platforms.SdkWrapper
         public override void LoginSucceed(string sid, uint uid, byte[] token)
         {
             base.LoginSucceed(sid, uid, token);
-            // This assumes LoginPanel.Me and its SDK sub-panel exist. Either being null throws
-            // here.
-            LoginPanel.Me.SubPanelSdkLogin.EnableSdkEnterBtn();
+            m_Sid = sid;
+            if (LoginPanel.Me != null && LoginPanel.Me.SubPanelSdkLogin != null)
+            {
+                LoginPanel.Me.SubPanelSdkLogin.EnableSdkEnterBtn();
+            }
         }        
         string m_Sid = "";
     }

@@ -13,7 +13,7 @@ public class QiHooSdkCallbackComponent : MonoBehaviour
 
     public void OnLogined(string param)
     {
-        QiHooSdkWrapper.Me.LoginSucceed(QiHooSdkWrapper.Me.getSid(), 0, null);
+        QiHooSdkWrapper.Me.LoginSucceed(param, 0, null);
     }
 
     public void OnExited(string param)
@@ -86,6 +86,7 @@ public class QiHooSdkWrapper : IPlatformSdkWrapper
     public override void logout()
     {
         QiHooSdk.doSdkLogout();
+        m_Sid = "";
     }
 
     public override string getSid()
@@ -97,7 +98,10 @@ public class QiHooSdkWrapper : IPlatformSdkWrapper
     {
         base.LoginSucceed(sid, uid, token);
         m_Sid = sid;
-        LoginPanel.Me.SubPanelSdkLogin.EnableSdkEnterBtn();
+        if (LoginPanel.Me != null && LoginPanel.Me.SubPanelSdkLogin != null)
+        {
+            LoginPanel.Me.SubPanelSdkLogin.EnableSdkEnterBtn();
+        }
     }
 }
 } // end of namespace Platforms.SdkWrapper

@@ -190,7 +190,10 @@ public class UCSdkWrapper : IPlatformSdkWrapper
         base.LoginSucceed(sid, uid, token);
         // The sid is stored after the base call, so getSid is empty until then.
         m_Sid = sid;
-        LoginPanel.Me.SubPanelSdkLogin.EnableSdkEnterBtn();
+        if (LoginPanel.Me != null && LoginPanel.Me.SubPanelSdkLogin != null)
+        {
+            LoginPanel.Me.SubPanelSdkLogin.EnableSdkEnterBtn();
+        }
     }
 }
 } // end of namespace Platforms.SdkWrapper

@@ -335,7 +335,10 @@ public class PlayerAutoFightBaseComponent : EntityComponent
             m_SkillId = cur[0];
             ClientSkillData skillentry = skillComponent._GetSkillData(m_SkillId);
             // DistanceFar is scaled by 0.01, so 350 gives a range of 3.5.
-            m_SkillUseDis = skillentry.SkillEntry.DistanceFar * 0.01f;
+            if (null != skillentry)
+            {
+                m_SkillUseDis = skillentry.SkillEntry.DistanceFar * 0.01f;
+            }
 
             if (HasBoolState(StateBoolType.StateBoolType_CannotMove)
                 && Vector3.Distance(transform.position, EntityUtil.GetEntityPosition(m_TargetId)) > m_SkillUseDis)

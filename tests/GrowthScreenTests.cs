@@ -408,6 +408,32 @@ public class GrowthScreenTests : IDisposable
 	}
 
 	[Fact]
+	public void PlayerInfo_AGuildedPlayerOffersGuildInvite_AndItsButtonInvitesHim()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			GameObject panel = Load("PlayerInfoPanel");
+			PlayerInfoPanel.Me.CheckPlayerInfo(77, CheckInfoFrom.CkeckInfo_FromNormal, null);
+			Next(server, ClientCmdFirstNumber.DATA_CLIENTCMD, 18);
+			// My guild 5; the state has both the have-guild (2) and the let-out (4) bits.
+			BeWatchPlayerDataClientCmd cmd = new BeWatchPlayerDataClientCmd { online = false, guild_id = 5, player_attr_state = 2 | 4 };
+			cmd.info = new PlayerInfo { id = 77, role = 2, level = 42, power = 900 };
+			Utf8Util.CopyStringToByteArray("Mira", ref cmd.info.name);
+			cmd.map_player_data.status = new uint[0];
+			cmd.m_dragon_soul_info = new[] { new DragonSoulInfo(), new DragonSoulInfo(), new DragonSoulInfo() };
+			server.Send(ClientCmdFirstNumber.DATA_CLIENTCMD, 19, cmd);
+			Assert.True(server.Pump(() => panel.activeSelf));
+			Assert.False(panel.transform.Find("Button/MiddleBtn_0").gameObject.activeSelf);
+			Label(Localization.Get("PlayerInfoName_InviteGuild"), panel, "Button/MiddleBtn_1/MiddleRLabel");
+			Click(panel, "Button/MiddleBtn_1");
+			InviteOrRequestGuildClientCmd invite = new InviteOrRequestGuildClientCmd();
+			Next(server, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.INVITE_OR_REQUEST_PLAYER_GUILD_CLIENTCMD_C).ReadStruct(ref invite);
+			Assert.Equal(new uint[] { 5, 77 }, new[] { invite.des_guild_id, invite.des_player_id });
+			SentNone(server, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.KICK_OUT_GUILD_CLIENTCMD_C);
+		}
+	}
+
+	[Fact]
 	public void ForgeEffect_TheStrengthenReplyPlaysTheEffect_ThenTheGain()
 	{
 		using (ItemServer server = new ItemServer())

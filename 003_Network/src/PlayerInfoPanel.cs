@@ -123,7 +123,7 @@ public class PlayerInfoPanel : PanelBase
     ///中间按钮响应方法
     void OnMiddleButton1Click()
     {
-        m_MsgList[1].callback(CheckPlayerId);
+        m_MsgList.FindLast(d => null != d && 1 == d.ButtonIndex).callback(CheckPlayerId);
         ClosePanel();
     }
 
@@ -442,12 +442,12 @@ public class PlayerInfoPanel : PanelBase
     }
 
     /// <summary>
-    /// Kicks after confirmation when bit 4 is set, otherwise invites. Both paths need GuildPanel.Me
+    /// Kicks after confirmation when bit 4 is set and bit 2 is not, otherwise invites. Both paths need GuildPanel.Me
     /// and use CheckPlayerId, not player_id.
     /// </summary>
     private void OnGuildOpera(uint player_id)
     {
-        if (m_IsShowLetOut)
+        if (m_IsShowLetOut && !m_IsHaveGuild)
         {
             if (GuildPanel.Me != null)
             {

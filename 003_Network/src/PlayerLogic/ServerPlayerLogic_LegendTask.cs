@@ -363,9 +363,9 @@ namespace PlayerLogic
 
 				if( m_CheckLegendSeconds != 0 )
 				{
-					// The value is scaled by 0.001 before it goes to the timer, so 30000 becomes
-					// 30.0. A value of 0 schedules nothing.
-					TSingletonX<UtilGlobalTimer>.Me.AddOnceTimer( ((float)m_CheckLegendSeconds) * 0.001f, TimerCheckLegendSecond, false );
+					// The value goes to the timer as seconds, so 30 becomes 30.0. A value of 0
+					// schedules nothing.
+					TSingletonX<UtilGlobalTimer>.Me.AddOnceTimer( (float)m_CheckLegendSeconds, TimerCheckLegendSecond, false );
 				}
 			}
 		}

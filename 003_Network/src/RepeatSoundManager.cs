@@ -100,11 +100,12 @@ public class RepeatSoundManager : TSingleton<RepeatSoundManager>
         {
             if (item.first == type && item.second.clip.name == soundName)
             {
-                if (FadeOut)
+                SDAudioFadeComponent fade = item.second.GetComponent<SDAudioFadeComponent>();
+                if (FadeOut && null != fade)
                 {
                     // Fading out expects an SDAudioFadeComponent on the object, which only sources
                     // played with FadeIn are given.
-                    item.second.GetComponent<SDAudioFadeComponent>().FadeOut();
+                    fade.FadeOut();
                     // The object is destroyed one second later, after the 0.8 s fade-out has run.
                     // Its list entry is removed right away below.
                     BackgroundWorker.Me.StartCoroutine(DestroySoundAfterOneSec(item.second.gameObject));
@@ -129,9 +130,10 @@ public class RepeatSoundManager : TSingleton<RepeatSoundManager>
         {
             if (item.first == type)
             {
-                if (FadeOut)
+                SDAudioFadeComponent fade = item.second.GetComponent<SDAudioFadeComponent>();
+                if (FadeOut && null != fade)
                 {
-                    item.second.GetComponent<SDAudioFadeComponent>().FadeOut();
+                    fade.FadeOut();
                     BackgroundWorker.Me.StartCoroutine(DestroySoundAfterOneSec(item.second.gameObject));
                 }
                 else
@@ -153,9 +155,10 @@ public class RepeatSoundManager : TSingleton<RepeatSoundManager>
         {
             if (item.second.clip.name == soundName)
             {
-                if (FadeOut)
+                SDAudioFadeComponent fade = item.second.GetComponent<SDAudioFadeComponent>();
+                if (FadeOut && null != fade)
                 {
-                    item.second.GetComponent<SDAudioFadeComponent>().FadeOut();
+                    fade.FadeOut();
                     BackgroundWorker.Me.StartCoroutine(DestroySoundAfterOneSec(item.second.gameObject));
                 }
                 else

@@ -62,7 +62,8 @@ public static class ResourceLoadComplete
         for (int i = 0; i < oldSkt.Length; ++i)
         {
             oldSkt[i].enabled = false;
-            oldSkt[i].gameObject.SetActive(false);
+            if (oldSkt[i].gameObject != go)
+                oldSkt[i].gameObject.SetActive(false);
         }
 
         if (null == go.GetComponent<SkinnedMeshRenderer>())

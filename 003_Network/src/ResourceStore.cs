@@ -223,6 +223,7 @@ public class ResourceStore
                 else
                 {
                     Debug.Log("Resource load error , path := " + url + " , error := " + www.error);
+                    m_Resources.Remove(resName);
                 }
 
                 ResManager.DecResourceLoadingCount();

@@ -287,6 +287,9 @@ public class SD_Action_CameraVehicleMoveToPoint : SD_Action_CameraBase
             return;
         }
 
+        if (null == SDCameraSystem.Me)
+            return;
+
         // Travel time plus one second of slack. Worked example: a distance of 12 at speed 3 gives
         // 4 + 1 = 5 s. Tick normally ends it earlier on arrival.
         Duration = Vector3.Distance(VehiclePosition, SDCameraSystem.Me.CameraVehiclePosition) / m_MoveSpeed + 1f;

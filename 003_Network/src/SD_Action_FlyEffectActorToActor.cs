@@ -146,9 +146,10 @@ public class SD_Action_FlyEffectActorToActor : SD_Action_EffectBase
         SDChainEffect[] CEffects = effectInstance.GetComponentsInChildren<SDChainEffect>(true);
         foreach (var chainEff__ent in CEffects)
         {
-            // Segments without an Origin get only the start side. Segments that already have one
-            // get only the end side, which overwrites any Target the prefab set.
-            if (null == chainEff__ent.Origin)
+            // Segments without an Origin get the start side. Segments that already have one, or that
+            // have no Target, get the end side, which overwrites any Target the prefab set.
+            bool noOrigin = null == chainEff__ent.Origin;
+            if (noOrigin)
             {
                 //1..设置飞行开始位置的Entity 以及挂接位置
                 if (null != origin_EntityEffectTracker)
@@ -161,7 +162,7 @@ public class SD_Action_FlyEffectActorToActor : SD_Action_EffectBase
                 }
                 chainEff__ent.OrginNode = dataHolder.StartActorDummy;
             }
-            else
+            if (!noOrigin || null == chainEff__ent.Target)
             {
                // 2...设置飞行目标的Entity 以及挂接位置
                 chainEff__ent.TargetId = dataHolder.EndActorEntityId;

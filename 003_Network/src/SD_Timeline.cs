@@ -115,6 +115,7 @@ public class SD_Timeline : MonoBehaviour
         {
             actor.OnDestroy();
             m_Executing.Remove(actor);
+            ActorList.Remove(actor);
         }
         );
         m_Removing.Clear();

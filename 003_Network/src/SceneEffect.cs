@@ -40,9 +40,9 @@ public class SceneEffectBaseComponent : MonoBehaviour
 
     public virtual void Start()
     {
-        // This is compared against time since startup, not since Start. If a level opens after
-        // DelayTime seconds, the effect plays on the first Update.
-        m_NextPlayTime = DelayTime;
+        // This is compared against time since startup, so the delay is counted from Start by
+        // adding the current time.
+        m_NextPlayTime = Time.realtimeSinceStartup + DelayTime;
     }
 
     #region Process Control

@@ -176,7 +176,10 @@ public class SingleTextureStore : TSingleton<SingleTextureStore>
             TextureState state = it.Value;
             if (state == null || !state.loaded)
             {
-                removedKeys.Add(it.Key);
+                if (state == null)
+                {
+                    removedKeys.Add(it.Key);
+                }
                 continue;
             }
 

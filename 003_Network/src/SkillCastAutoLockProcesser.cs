@@ -90,8 +90,8 @@ public class SkillCastAutoLockProcesser
                 isFinishThisStep = ProcessRushTo(target, movePart);
                 break;
             case SkillCastAutoLockMode.BlinkToTarget:
-                // BlinkToTarget is handled by the rush step as well.
-                isFinishThisStep = ProcessRushTo(target, movePart);                
+                // BlinkToTarget is handled by the blink step.
+                isFinishThisStep = ProcessBlinkTo(target, movePart);
                 break;
             default:
                 // Any other mode counts as done at once.

@@ -82,7 +82,8 @@ class SkillDemoShow : MonoBehaviour
             }
         }
 
-        Camera camera = CoreUtility.findGameObjectComponent<Camera>(m_DemoRoot, CameraName);
+        m_Camera = CoreUtility.findGameObjectComponent<Camera>(m_DemoRoot, CameraName);
+        Camera camera = m_Camera;
         if (camera)
         {
             // The demo camera draws into the texture that the UITexture displays.
@@ -130,7 +131,10 @@ class SkillDemoShow : MonoBehaviour
 
         oEntity.SetActive( true );
 
-        DemoPlayButton.SetActive(true);
+        if (DemoPlayButton)
+        {
+            DemoPlayButton.SetActive(true);
+        }
         // Every enable plays the selected skill at once.
         OnDemoPlayButtonClicked();
     }
@@ -212,7 +216,7 @@ class SkillDemoShow : MonoBehaviour
 
             // Without an animation, the button is shown again right away instead of waiting for
             // OnSkillPlayFinished.
-            if (null == skillComp.GetAnimation())
+            if (null == skillComp.GetAnimation() && DemoPlayButton)
             {
                 DemoPlayButton.SetActive(true);
             }

@@ -144,7 +144,7 @@ public class SkillHurt
 		// The Treat bit is tested first, so it wins when both bits are set.
 		if ((skill.m_Entry.HurtType & (UInt32)SkillHurtType.SkillHurtType_Treat) != 0)
 		{
-			if (attacker.GetValueT<Country>("Country", Country.Country_Neutral) != defencer.GetValueT<Country>("Country", Country.Country_Neutral) && Country.Country_YuLiu5 != attacker.GetValueT<Country>("Country", Country.Country_Neutral))
+			if (attacker.GetValueT<Country>("Country", Country.Country_Neutral) == defencer.GetValueT<Country>("Country", Country.Country_Neutral) && Country.Country_YuLiu5 != attacker.GetValueT<Country>("Country", Country.Country_Neutral))
 			{
 				calculateTreat(attacker, defencer, skill);
 			}

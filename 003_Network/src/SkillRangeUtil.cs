@@ -51,7 +51,7 @@ public static class SkillRangeUtil
 				return SkillRangeUtil.Call_SkillRangeType_SelectEnemy( entry , spell_event ) ;
 
 			case SkillRangeType.SkillRangeType_Circle :
-				return SkillRangeUtil.Call_SkillRangeType_SelectEnemy( entry , spell_event ) ;
+				return SkillRangeUtil.Call_SkillRangeType_Circle( entry , spell_event ) ;
 
 			case SkillRangeType.SkillRangeType_Line :
 				return SkillRangeUtil.Call_SkillRangeType_Line( entry , spell_event ) ;

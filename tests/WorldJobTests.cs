@@ -229,6 +229,21 @@ public class WorldJobTests : System.IDisposable
 		Assert.Empty(buffs.m_StatusList);
 	}
 
+	// A status given what is left of its time, not its table's 2 s, ends when that runs out.
+	[Fact]
+	public void Buff_GivenItsRemainingTime_EndsWhenThatRunsOut()
+	{
+		EntityBaseComponent player = MainPlayer(7, new Vector3(10f, 0f, 8f));
+		var buffs = player.GetComponent<EntityClientBuffStatusContainer>();
+		UnityPlayer.Step();
+
+		Assert.NotNull(buffs.addStatus(501, 1, null, 1000, 1, Vector3.zero));
+		Run(0.5f);
+		Assert.True(buffs.hasStatus(501));
+		Run(1f);
+		Assert.False(buffs.hasStatus(501));
+	}
+
 	[Fact]
 	public void ClientInstance_NpcAiChasesAndBites_AndThePlayersDeathEndsIt()
 	{

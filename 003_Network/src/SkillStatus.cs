@@ -58,7 +58,7 @@ public class SkillStatus
         m_StatusRun.status_key.id = table.id;
         m_StatusRun.status_key.level = table.Level;
         m_StatusRun.StartTime = Time.realtimeSinceStartup;
-        m_StatusRun.time = table.Time;
+        m_StatusRun.time = 0 < time_continue ? (int)time_continue : table.Time;
         m_StatusRun.num = num;
         m_StatusRun.step = StatusRunType.StatusRun_Load;
         if (null != skill)

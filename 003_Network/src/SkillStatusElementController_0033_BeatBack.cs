@@ -49,6 +49,10 @@ public class SkillStatusElementController_0033_BeatBack : SkillStatusElementCont
         Vector3 hitDir = accept.transform.position - attackerPos;
         
         float angle = Vector3.Angle(spellForward,hitDir);
+        if( Vector3.Cross(spellForward,hitDir).y < 0f )
+        {
+            angle = 360f-angle;
+        }
         float angleReal = angle;
         if( angle > 180f )
         {

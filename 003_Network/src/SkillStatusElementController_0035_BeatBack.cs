@@ -67,9 +67,9 @@ public class SkillStatusElementController_0035_BeatBack : SkillStatusElementCont
         
         // 检测目标位置会不会碰到障碍物  
         Vector3 hitDes;
-        // The ray starts at attack_pos, not at the target, so an obstacle anywhere from attacker
-        // to end point limits the push.
-        if(!EntityUtil.GetFirstHitPoint(attacker_pos,endPos,out hitDes))
+        // The ray starts at the target, so only an obstacle between the target and the end point
+        // limits the push.
+        if(!EntityUtil.GetFirstHitPoint(startPos,endPos,out hitDes))
         {
             hitDes = endPos;
         }

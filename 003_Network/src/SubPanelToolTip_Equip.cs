@@ -187,6 +187,14 @@ public class SubPanelToolTip_Equip : SubPanelBase
                 fights.spriteName = "arrows_down_01";
             }
         }
+        else
+        {
+            UISprite fights = CoreUtility.findGameObjectComponent<UISprite>(root, "FightUpOrDown");
+            if (null != fights)
+            {
+                fights.enabled = false;
+            }
+        }
 
         CoreUtility.findGameObject(root, "Icon").GetComponent<UIItemGrid>().SetGridItem(item);
         string color = ColorStringUtil.GetColorByPropQualityType((ItemQualityType)item.ClientData.Quality);

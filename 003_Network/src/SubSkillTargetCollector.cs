@@ -284,7 +284,7 @@ public class SubSkillTargetCollector
         // Used when the sub-skill RangeType is 20. Table distances are in hundredths of world
         // units.
         Vector3 distanceVec = entity.transform.position - m_CurrentPos;
-        int distance = (int)distanceVec.magnitude * 100;
+        int distance = (int)(distanceVec.magnitude * 100);
         if ( distance < m_SkillEntry.DistanceNear || distance > m_SkillEntry.DistanceFar)
         {
             return false;

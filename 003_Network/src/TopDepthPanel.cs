@@ -409,7 +409,7 @@ internal class TopDepthPanel : PanelBase
         AddSysInfo(Item);
 
         // 根据情况播放
-        if (null == gameObject)
+        if (null == gameObject || null != curInfo)
         {
             return;
         }

@@ -200,7 +200,7 @@ public class UIEntitySkillComponent : EntityComponent
                         SkillStatusEntry soneTimeStatus = statusEntry;
                         // Summons are spawned one second after the status is added, into this
                         // BuffState's summon slots.
-                        TSingletonX<UtilGlobalTimer>.Me.AddOnceTimer(1.0f, () => { CreateStatusSummonEntity(soneTimeStatus, state);});
+                        TSingletonX<UtilGlobalTimer>.Me.AddOnceTimer(1.0f, () => { if (m_cacheBuff.Contains(state)) CreateStatusSummonEntity(soneTimeStatus, state);});
                     }
                     m_cacheBuff.Add(state);
                 }

@@ -203,6 +203,36 @@ public class GuildTeamTests
 	}
 
 	[Fact]
+	public void GuildBattle_AFullReportOfMoreThanFiftyEntries_ShowsTheLatestFifty()
+	{
+		using (SocialScreen screen = new SocialScreen("GuildBattlePanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			ServerTime(new DateTime(2026, 6, 3, 12, 0, 0));
+			MyGuild(500);
+			GuildBattlePanel battle = OpenGuildBattle(Bids(2, 200, 9u, "Wolves", 200u));
+			Message msg = new Message(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REPOND_GUILD_PVP_REPORT_S);
+			msg.Writer.Write(51u);
+			for (int i = 0; i < 51; i++)
+			{
+				GUILDPVP_REPORT report = new GUILDPVP_REPORT { type = (uint)GuildPvpBattleStatType.GPVPBS_OCUPPATION, castle_id = 1 };
+				Utf8Util.CopyStringToByteArray("Guild" + i, ref report.name1);
+				msg.WriteClass(report);
+			}
+			SocialPeer.Reply(msg);
+
+			SocialScreen.Click(battle, "GuildBattleSubPanel_Map/ReportBtn");
+			List<string> shown = new List<string>();
+			foreach (Transform row in SocialScreen.UI(battle, "GuildBattleSubPanel_Report/Background/Panel/Table").transform)
+				if (row.gameObject.activeSelf)
+					shown.Add(row.Find("Content").GetComponent<UILabel>().text);
+			Assert.Equal(50, shown.Count);
+			Assert.Equal(string.Format(Localization.Get("GuildBattle_Report_3"), "Guild1"), shown[0]);
+			Assert.Equal(string.Format(Localization.Get("GuildBattle_Report_3"), "Guild50"), shown[49]);
+		}
+	}
+
+	[Fact]
 	public void GuildBattle_InTheBattleHourTheCastleMyGuildBidOnIsEntered()
 	{
 		using (SocialScreen screen = new SocialScreen("GuildBattlePanel", 30))

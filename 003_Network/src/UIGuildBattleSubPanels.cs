@@ -106,11 +106,11 @@ public class GuildBattleSubPanel_Map : SubPanelBase
                 week = (uint)time.DayOfWeek;
 
             int dayOfAdd = 0;
-            // Scans today plus the next six days. Today counts only if its start time has not
+            // Scans today plus the next seven days. Today counts only if its start time has not
             // passed yet. Example: WeekDay {2,4}, start 20:00, now Tuesday 21:00. Day 2 has
             // passed, day 3 is not listed, day 4 matches, so the result is Thursday 20:00. If no
             // day qualifies, dayOfAdd stays 0 and today's start time is returned.
-            for (int i = 0; i < 7; i++ )
+            for (int i = 0; i < 8; i++ )
             {
                 // Wraps 7 back to 1: Saturday (6)+1 gives 7, Sunday (7)+1 gives 1.
                 UInt32 today = ((UInt32)i + week) % 7;
@@ -603,7 +603,13 @@ public class GuildBattleSubPanel_Report : SubPanelBase
 
     private void ResetBattleReportData()
     {
-        // Draws at most the first 50 stored entries, in stored order.
+        // Drops the oldest entries beyond 50, then draws the rest in stored order.
+        while (m_ReportInfo.Count > (int)MaxReportNum)
+        {
+            if (null != m_ReportInfo[0].reportGrid)
+                m_ReportInfo[0].reportGrid.SetActive(false);
+            m_ReportInfo.RemoveAt(0);
+        }
         int nNum = System.Math.Min(m_ReportInfo.Count, (int)MaxReportNum);
         for (int i = 0; i < nNum; i++)
         {

@@ -54,7 +54,11 @@ public class UINearNpcTalkComponent : MonoBehaviour {
         m_NearestNpcId = 0;
 
         if (m_NearNpcIds.Count <= 0)
+        {
+            GetComponent<UISprite>().enabled = false;
+            GetComponent<BoxCollider>().enabled = false;
             return;
+        }
 
         Vector3 v1 = EntityUtil.GetEntityPosition(EntityManager.Me.GetPlayerId());
 

@@ -130,33 +130,33 @@ public class UniLuaCSharpModule{
 		var l = UniLuaUtil.GlobalLuaState;
 		Type type = typeof(T);
 		if( typeof(bool) == type ){
-			return (T)(object)l.ToBoolean(1);
+			return (T)(object)l.ToBoolean(-1);
 		}
 		else if( typeof(byte) == type){
 			// Narrowing casts keep only the low bits, so a Lua result of 300 read as byte gives
 			// 44.
-			return (T)(object)(byte)l.L_CheckInteger(1);
+			return (T)(object)(byte)l.L_CheckInteger(-1);
 		}
 		else if( typeof(ushort) == type){
-			return (T)(object)(ushort)l.L_CheckInteger(1);
+			return (T)(object)(ushort)l.L_CheckInteger(-1);
 		}
 		else if( typeof(int) == type ){
-			return (T)(object)(int)l.L_CheckInteger(1);
+			return (T)(object)(int)l.L_CheckInteger(-1);
 		}
 		else if( typeof(uint) == type ){
-			return (T)(object)(uint)l.L_CheckUnsigned(1);
+			return (T)(object)(uint)l.L_CheckUnsigned(-1);
 		}
 		else if( typeof(float) == type ){
-			return (T)(object)(float)l.L_CheckNumber(1);
+			return (T)(object)(float)l.L_CheckNumber(-1);
 		}
 		else if( typeof(double) == type ){
-			return (T)(object)l.L_CheckNumber(1);
+			return (T)(object)l.L_CheckNumber(-1);
 		}
 		else if( typeof(UInt64) == type ){
-			return (T)(object)l.L_CheckUInt64(1);
+			return (T)(object)l.L_CheckUInt64(-1);
 		}
 		else if( typeof(string) == type ){
-			return (T)(object)l.L_CheckString(1);
+			return (T)(object)l.L_CheckString(-1);
 		}
 		return default (T);
 	} 

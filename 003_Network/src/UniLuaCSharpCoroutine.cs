@@ -180,7 +180,7 @@ public class UniLuaCSharpCoroutine
     {
         while (null != luaState)
         {
-            if (m_ForceSuspend)
+            while (m_ForceSuspend)
             {
                 yield return new WaitForSeconds(0.5f);
             }

@@ -373,6 +373,7 @@ public static class UniLuaUtil
             if (null != val) {
                 field.SetValue(obj, val);
             }
+            luaState.Pop(1);
         }
         
         return true;

@@ -183,7 +183,7 @@ public class VipPanel : PanelBase
             } 
         }
 
-        if (CurrentVip.UpgradeRmb == 0)
+        if (null == CurrentVip || CurrentVip.UpgradeRmb == 0)
         {
             UIControlUtil.SetProgressBarPercentAndSprite(gameObject, "VipProgress", 1f);
             UILabel processLabel = CoreUtility.findGameObjectComponentX<UILabel>(gameObject, "BackGround.RmbBg.ProgressValue");
@@ -207,7 +207,7 @@ public class VipPanel : PanelBase
         UILabel rechargeTips = CoreUtility.findGameObjectComponentX<UILabel>(gameObject, "BackGround.RmbBg.RechargeTips");
         if (null != rechargeTips)
         {
-            if (CurrentVip.UpgradeRmb == 0)
+            if (null == CurrentVip || CurrentVip.UpgradeRmb == 0)
             {
                 rechargeTips.text = Localization.Get("Vip_MaxLevel");
             }

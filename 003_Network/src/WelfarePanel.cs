@@ -1558,7 +1558,7 @@ public class WelfarePanel : PanelBase
         // tier an earlier refresh picked.
         if (m_TotalData != null)
         {
-            m_SignTotalBgObj.SetActive(false);
+            m_SignTotalBgObj.SetActive(true);
             var grid = CoreUtility.findGameObject(m_SignTotalBgObj, "GetBagGrid");
             if (null != grid)
             {

@@ -583,7 +583,14 @@ public class WishPanel : PanelBase
                 itemgrid.SetGridItem(itemdata);
             }
 
-            UIControlUtil.SetLabelText(m_WishOneResultObj, "Name", ColorStringUtil.GetColorByPropQualityType((ItemQualityType)itemdata.ClientData.Quality) + itemdata.ClientData.ShortName);
+            if (null != itemdata)
+            {
+                UIControlUtil.SetLabelText(m_WishOneResultObj, "Name", ColorStringUtil.GetColorByPropQualityType((ItemQualityType)itemdata.ClientData.Quality) + itemdata.ClientData.ShortName);
+            }
+            else
+            {
+                UIControlUtil.SetLabelText(m_WishOneResultObj, "Name", "");
+            }
             UIPlayTween sparklize = CoreUtility.findGameObjectComponent<UIPlayTween>(m_WishChoosePanelObj, "WishIcon");
             UITweener[] uiTweenClose = m_WishOneResultObj.GetComponentsInChildren<UITweener>();
             foreach(UITweener tween in uiTweenClose)

@@ -53,12 +53,12 @@ public class HashKey
 
     public static bool operator == (HashKey lhs, HashKey rhs)
     {
-        return lhs.hash_key == rhs.hash_key;
+        return object.ReferenceEquals(lhs, rhs) || (!object.ReferenceEquals(lhs, null) && !object.ReferenceEquals(rhs, null) && lhs.hash_key == rhs.hash_key);
     }
 
     public static bool operator != (HashKey lhs, HashKey rhs)
     {
-        return !(lhs.hash_key == rhs.hash_key);
+        return !(lhs == rhs);
     }
 
     public static bool operator > (HashKey lhs, HashKey rhs)

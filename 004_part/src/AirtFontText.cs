@@ -163,7 +163,7 @@ public class AirtFontText : MonoBehaviour
 
 	/// <summary>
 	/// Splits num into decimal digits, most significant first, e.g. 507 → [5, 0, 7]. Each digit
-	/// goes to a child named by its index.
+	/// goes to a child named by its index, counted after the front sprite when there is one.
 	/// </summary>
 	void NumToSpiritGrids(Entry ne, uint num, AirtTextInfo effect)
 	{
@@ -196,13 +196,14 @@ public class AirtFontText : MonoBehaviour
 				num /= 10;
 				grids.Insert(0, grid);
 			}
+			int first = string.IsNullOrEmpty(effect.frontSpr) ? 0 : 1;
 			for(int i = 0, iMax = grids.Count; i < iMax; ++i)
 			{
-				NumToSpirit(ne.damageObj, grids[i], effect, true, i);
+				NumToSpirit(ne.damageObj, grids[i], effect, true, i + first);
 			}
 
 			// Hides children left over from an earlier, longer number.
-			int idx = grids.Count;
+			int idx = grids.Count + first;
 			Transform curTransform = ne.damageObj.transform.Find(idx.ToString());
 			while(null != curTransform)
 			{

@@ -59,7 +59,9 @@ namespace Platforms.SdkWrapper {
         public override void LoginSucceed(string sid, uint uid, byte[] token) {
             base.LoginSucceed(sid, uid, token);
             m_Sid = sid;
-            LoginPanel.Me.SubPanelSdkLogin.EnableSdkEnterBtn();
+            if (LoginPanel.Me != null && LoginPanel.Me.SubPanelSdkLogin != null) {
+                LoginPanel.Me.SubPanelSdkLogin.EnableSdkEnterBtn();
+            }
         }
     }
 

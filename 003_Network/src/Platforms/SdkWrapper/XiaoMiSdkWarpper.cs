@@ -127,7 +127,10 @@ namespace Platforms.SdkWrapper
         {
             base.LoginSucceed(sid, uid, token);
             m_Sid = sid;
-            LoginPanel.Me.SubPanelSdkLogin.EnableSdkEnterBtn();
+            if (LoginPanel.Me != null && LoginPanel.Me.SubPanelSdkLogin != null)
+            {
+                LoginPanel.Me.SubPanelSdkLogin.EnableSdkEnterBtn();
+            }
         }
     }
 }

@@ -124,11 +124,11 @@ public class RankListSubPanel_PlayerTower : SubPanelBase
                     // The top row is gold and the rest are grey.
                     if (i == 0)
                     {
-                        _rankBg.color = NGUIText.ParseColor("[F5C901]");
+                        _rankBg.color = NGUIText.ParseColor("[F5C901]", 1);
                     }
                     else
                     {
-                        _rankBg.color = NGUIText.ParseColor("[C9C9C9]");
+                        _rankBg.color = NGUIText.ParseColor("[C9C9C9]", 1);
                     }
                 }
 

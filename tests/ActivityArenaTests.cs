@@ -608,6 +608,33 @@ public class ActivityArenaTests
 	}
 
 	[Fact]
+	public void TowerFloorCleared_WithMoreDropsThanSlots_TheBestShow()
+	{
+		using (SocialScreen screen = new SocialScreen("TowerResultPanel", 30))
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			Rows(RCD.m_InstanceEntry, "InstanceEntry", "Id");
+			Items();
+			EntityManager.Me.GetPlayerComponent<MainPlayerBaseComponent>().SetValueT<uint>("InstanceId", 2001);
+
+			// Four drops for three slots: a potion and a knife of the lowest quality, a whetstone
+			// and an azure ball.
+			Message score = new Message(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.DRAGON_TOWER_INSTANCE_SCORE_CLIENT_S);
+			foreach (uint v in new uint[] { 0, 880, 1, 125, 80, 0, 0, 4 })
+				score.Writer.Write(v);
+			foreach (uint id in new uint[] { 1001, 2101, 3001, 5301 })
+				score.WriteClass(new AwardItem { item_id = id, item_num = 1 });
+			SocialPeer.Reply(score);
+			PanelBase result = TowerResultPanel.Me;
+			Assert.True(Until(() => result.visible && SocialScreen.UI(result, "SucceedPanel/ReturnBotton").activeInHierarchy));
+			ItemDataEntry ball = RCD.m_ItemDataEntry[5301];
+			ItemDataEntry stone = RCD.m_ItemDataEntry[3001];
+			Assert.Equal(ColorStringUtil.GetColorByPropQualityType((ItemQualityType)ball.Quality) + ball.ShortName, SocialScreen.UI(result, "SucceedPanel/ItemAward/ItemGrid_0/Name").GetComponent<UILabel>().text);
+			Assert.Equal(ColorStringUtil.GetColorByPropQualityType((ItemQualityType)stone.Quality) + stone.ShortName, SocialScreen.UI(result, "SucceedPanel/ItemAward/ItemGrid_1/Name").GetComponent<UILabel>().text);
+		}
+	}
+
+	[Fact]
 	public void DragonTower_MyFloorAndItsHolderShow_ChallengeEntersItsInstance()
 	{
 		using (SocialScreen screen = new SocialScreen("MagicDragonTowerPanel", 40))

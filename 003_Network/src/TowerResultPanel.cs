@@ -139,7 +139,7 @@ public class TowerResultPanel : PanelBase
 
     private bool HasFirstAward;
     /// <summary>
-    /// Orders by Quality ascending; if either entry is missing, the two compare equal.
+    /// Orders by Quality descending; if either entry is missing, the two compare equal.
     /// </summary>
     private int CompareResultItem(AwardItem left, AwardItem right)
     {
@@ -149,7 +149,7 @@ public class TowerResultPanel : PanelBase
         if (leftEntry == null || rightEntry == null)
             return 0;
 
-        return leftEntry.Quality.CompareTo(rightEntry.Quality);
+        return rightEntry.Quality.CompareTo(leftEntry.Quality);
     }
     private void AwardFromResultInfo(DragonTowerInstanceScoreClientCmd info)
     {

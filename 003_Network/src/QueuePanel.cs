@@ -567,7 +567,7 @@ public class QueuePanel : PanelBase
         }
         else
         {
-            text.color = NGUIText.ParseColor("[4C4C4C]");
+            text.color = NGUIText.ParseColor("[4C4C4C]", 1);
         }
 
         NGUIX_UIUserData userdata = CoreUtility.AttachUniqueComponent<NGUIX_UIUserData>(m_ArenaButtonObj);
@@ -593,7 +593,7 @@ public class QueuePanel : PanelBase
         }
         else
         {
-            text.color = NGUIText.ParseColor("[4C4C4C]");
+            text.color = NGUIText.ParseColor("[4C4C4C]", 1);
         }
 
         NGUIX_UIUserData userdata = CoreUtility.AttachUniqueComponent<NGUIX_UIUserData>(m_ArenaThreeButtonObj);
@@ -751,7 +751,7 @@ public class QueuePanel : PanelBase
             UISprite bg = CoreUtility.findGameObjectComponent<UISprite>(gameObject, "QueueState");
             if (inMatch)
             {
-                bg.color = NGUIText.ParseColor("[F5C901]");
+                bg.color = NGUIText.ParseColor("[F5C901]", 1);
             }
             else
             {

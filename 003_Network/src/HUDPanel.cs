@@ -1200,7 +1200,8 @@ public class HUDPanel : PanelBase
     {
         if(m_VIPShop)
         {
-            m_VIPShop.SetActive(RCD.Vip(VipPanel.Me.m_VipLevel).CanOpenVipShop);
+            VIP vip = RCD.Vip(VipPanel.Me.m_VipLevel);
+            m_VIPShop.SetActive(null != vip && vip.CanOpenVipShop);
             if(m_TopLeftButtonLayoutTable)
             {
                 m_TopLeftButtonLayoutTable.Reposition();

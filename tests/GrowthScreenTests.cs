@@ -243,6 +243,20 @@ public class GrowthScreenTests : IDisposable
 	}
 
 	[Fact]
+	public void Intensify_ShownAgainWhileItsCloseAnimationRuns_StaysOpen()
+	{
+		GameObject panel = Load("IntensifyPanel");
+		IntensifyPanel.Me.ShowPanel();
+		Frames(0.5f);
+		IntensifyPanel.Me.ClosePanel();
+		Frames(0.1f);
+		IntensifyPanel.Me.ShowPanel();
+		Frames(0.5f);
+		Assert.True(panel.activeSelf);
+		Assert.Equal(Vector3.one, panel.transform.localScale);
+	}
+
+	[Fact]
 	public void SelectPackage_OffersOnlyBagEquipmentAsJinjieMaterial_AndHandsTheChoiceBack()
 	{
 		using (ItemServer server = new ItemServer())
@@ -312,6 +326,17 @@ public class GrowthScreenTests : IDisposable
 			Assert.True(server.Pump(() => few.gameObject.activeInHierarchy));
 			Label("5", few.gameObject, "Table/Item_1/Count");
 			Assert.False(result.transform.Find("GiftMulPanel").gameObject.activeSelf);
+			// A second key: two chests could open now. A single open asked while the result shows
+			// (as the first-charge gift asks) waits for its close, then opens one.
+			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(62, 4148, 1, PackageSubType.PackageSubType_Common, 2));
+			Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(62) != null));
+			Assert.Equal(2u, ToolTipPanel.Me.GiftMaxOpenNum(60));
+			GiftResultPanel.Me.ToDelayOpenGift(60, false);
+			SentNone(server, ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REQUEST_OPEN_MULTI_GIFT_CLIENTCMD_C);
+			Click(few.gameObject, "Background/Sprite/Button/Button");
+			Frames(0.5f);
+			open = Read<RequestOpenMultiGiftCmd>(Next(server, ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REQUEST_OPEN_MULTI_GIFT_CLIENTCMD_C));
+			Assert.Equal(new uint[] { 60, 1 }, new[] { open.this_id, open.num });
 		}
 	}
 
@@ -379,6 +404,32 @@ public class GrowthScreenTests : IDisposable
 			Next(server, ClientCmdFirstNumber.FRIEND_CLIENTCMD, 3).ReadClass(invite);
 			Assert.Equal(77u, invite.fid);
 			Assert.Equal("Mira", Utf8Util.String(invite.fname));
+		}
+	}
+
+	[Fact]
+	public void PlayerInfo_AGuildedPlayerOffersGuildInvite_AndItsButtonInvitesHim()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			GameObject panel = Load("PlayerInfoPanel");
+			PlayerInfoPanel.Me.CheckPlayerInfo(77, CheckInfoFrom.CkeckInfo_FromNormal, null);
+			Next(server, ClientCmdFirstNumber.DATA_CLIENTCMD, 18);
+			// My guild 5; the state has both the have-guild (2) and the let-out (4) bits.
+			BeWatchPlayerDataClientCmd cmd = new BeWatchPlayerDataClientCmd { online = false, guild_id = 5, player_attr_state = 2 | 4 };
+			cmd.info = new PlayerInfo { id = 77, role = 2, level = 42, power = 900 };
+			Utf8Util.CopyStringToByteArray("Mira", ref cmd.info.name);
+			cmd.map_player_data.status = new uint[0];
+			cmd.m_dragon_soul_info = new[] { new DragonSoulInfo(), new DragonSoulInfo(), new DragonSoulInfo() };
+			server.Send(ClientCmdFirstNumber.DATA_CLIENTCMD, 19, cmd);
+			Assert.True(server.Pump(() => panel.activeSelf));
+			Assert.False(panel.transform.Find("Button/MiddleBtn_0").gameObject.activeSelf);
+			Label(Localization.Get("PlayerInfoName_InviteGuild"), panel, "Button/MiddleBtn_1/MiddleRLabel");
+			Click(panel, "Button/MiddleBtn_1");
+			InviteOrRequestGuildClientCmd invite = new InviteOrRequestGuildClientCmd();
+			Next(server, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.INVITE_OR_REQUEST_PLAYER_GUILD_CLIENTCMD_C).ReadStruct(ref invite);
+			Assert.Equal(new uint[] { 5, 77 }, new[] { invite.des_guild_id, invite.des_player_id });
+			SentNone(server, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.KICK_OUT_GUILD_CLIENTCMD_C);
 		}
 	}
 

@@ -28,7 +28,7 @@ public class AIStateTable
         // A reload replaces every table that was loaded before.
         TableList.Clear();
 
-        _Mono.Xml.SecurityParser parser = new _Mono.Xml.SecurityParser();
+        Mono.Xml.SecurityParser parser = new Mono.Xml.SecurityParser();
         parser.LoadXml(xml);
         SecurityElement root = parser.ToXml();
 

@@ -1,6 +1,8 @@
+// Stand-in for Mono.Xml.SecurityParser, the XML reader of the Mono class library that Unity's runtime
+// exposes; under .NET Framework and Mono it is not public, so this one hands on to SecurityElement.
 using System.Security;
 
-namespace _Mono.Xml
+namespace Mono.Xml
 {
     /// <summary>
     /// Reads an XML text into a SecurityElement tree (the AI state tables are read this way).

@@ -341,17 +341,17 @@ public class EntityClientDamageComponent : EntityComponent
         if (SkillHurtType.SkillHurtType_Hurt == hurtType)
         { 
             // 伤害=配分由技能模版表里面配置的攻击力百分比值产生
-            uint num1 = m_Attack * skill.m_Entry.SkillAttackPercent / 100;
+            uint attack = m_Attack * skill.m_Entry.SkillAttackPercent / 100;
             uint min = skill.m_Entry.AttackPecentRangeMin;
             uint max = skill.m_Entry.AttackPecentRangeMax;
-            uint num2 = max - min;//数值区间
-            // Upper bound is exclusive, so num3 is 1..1000.
-            int num3 = UnityEngine.Random.Range(1, 1001);//产生随机数
-            // With min 80 and max 120, num2 is 40 and num4 runs 0..40. num5 is then 1500 ×
+            uint range = max - min;//数值区间
+            // Upper bound is exclusive, so roll is 1..1000.
+            int roll = UnityEngine.Random.Range(1, 1001);//产生随机数
+            // With min 80 and max 120, range is 40 and offset runs 0..40. damage is then 1500 ×
             // (80..120) / 100, which is 1200..1800.
-            uint num4 = (uint)((long)num2 * num3 / 1000L);
-            uint num5 = num1 * ((uint)num4 + min) / 100U;//计算出伤害的值
-            return num5;
+            uint offset = (uint)((long)range * roll / 1000L);
+            uint damage = attack * (offset + min) / 100U;//计算出伤害的值
+            return damage;
         }
         else if (SkillHurtType.SkillHurtType_Treat == hurtType)
         {

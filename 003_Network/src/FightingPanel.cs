@@ -507,19 +507,19 @@ public class FightingPanel : PanelBase
     {
         if ((this.IsCountDown && (((base.gameObject != null) && (null != base.gameObject)) && (null != this.CountDownText))) && (null != base.gameObject))
         {
-            float num2 = Time.realtimeSinceStartup - this.StartCountDownTime;
-            float num3 = this.CountDownTime - num2;
-            int num4 = ((int) num3) / 60;
-            int num5 = ((int) num3) % 60;
-            if (num4 < 0)
+            float elapsed = Time.realtimeSinceStartup - this.StartCountDownTime;
+            float remaining = this.CountDownTime - elapsed;
+            int minutes = ((int) remaining) / 60;
+            int seconds = ((int) remaining) % 60;
+            if (minutes < 0)
             {
-                num4 = 0;
+                minutes = 0;
             }
-            if (num5 < 0)
+            if (seconds < 0)
             {
-                num5 = 0;
+                seconds = 0;
             }
-            string str = string.Format("{0:00}:{1:00}", num4, num5);
+            string str = string.Format("{0:00}:{1:00}", minutes, seconds);
             this.CountDownText.text = str;
         }
     }

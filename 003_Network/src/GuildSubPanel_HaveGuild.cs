@@ -231,15 +231,15 @@ public class GuildSubPanel_HaveGuild : SubPanelBase
                 component.spriteName = GuildPanel.RoleGrayIcon[info.role];
             }
             obj2.SetActive(true);
-            uint num2 = 0x15180;
+            uint secondsPerDay = 0x15180;
             // 0x15180 is 86400. For example, 200000 seconds since last_offline_time gives 200000 /
             // 86400 = 2, which is passed to Guild_OffLineDay.
-            int num3 = (int)((Util.SecondFromGreenwichTime - info.last_offline_time) / num2);
+            int offlineDays = (int)((Util.SecondFromGreenwichTime - info.last_offline_time) / secondsPerDay);
             // A last_offline_time of 0, or a quotient of 0, falls back to the plain offline text.
-            if ((num3 > 0) && (info.last_offline_time != 0))
+            if ((offlineDays > 0) && (info.last_offline_time != 0))
             {
                 string text = Localization.Get("Guild_OffLineDay");
-                text = string.Format(text, num3);
+                text = string.Format(text, offlineDays);
                 UIControlUtil.SetLabelText(obj2, "OnlineLabel", text);
                 return;
             }

@@ -1036,12 +1036,12 @@ public class MagicDragonTowerPanel : PanelBase
 	{
 		// Splits seconds into hours, minutes and seconds for the localized format. Example: 3725
 		// gives 1, 2, 5.
-		uint num = time / 3600u;
-		time -= num * 3600u;
-		uint num2 = time / 60u;
-		uint num3 = time - num2 * 60u;
+		uint hours = time / 3600u;
+		time -= hours * 3600u;
+		uint minutes = time / 60u;
+		uint seconds = time - minutes * 60u;
 		string text = Localization.Get("Onhook_TimeFormat");
-		text = string.Format(text, num, num2, num3);
+		text = string.Format(text, hours, minutes, seconds);
 		return text;
 	}
 

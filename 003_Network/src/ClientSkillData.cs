@@ -125,8 +125,7 @@ public class ClientSkillData
     {
         get
         {
-            IconSource d = RCD.SkillIconSouce(m_SkillId);
-            return d;
+            return RCD.SkillIconSouce(m_SkillId);
         }
     }
 

@@ -54,7 +54,7 @@ public sealed class EntityBaseComponent : EntityComponent
         SetAddProperty("RolePos", Vector3.zero );
         SetAddProperty("MoveSpeed", (float)0 );
         SetAddProperty("Direction", (float)0 );
-		SetAddProperty("EntityRadius", (float)0.01f );
+		SetAddProperty("EntityRadius", 0.01f );
 		
 		SetAddProperty("SceneEntryState", SceneEntryState.SceneEntryState_Normal );
 		// The death bit follows SceneEntryState: Death or Ghost sets it, and any other state

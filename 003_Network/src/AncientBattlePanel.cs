@@ -192,11 +192,11 @@ public class AncientBattlePanel : PanelBase
 			{
 				// The header sprites are added before the digits, so Reposition lays out the
 				// header, then the number.
-				HornorHeadSpirit(newObj);
+				HornorHeadSprite(newObj);
 				
 				for ( int i = 0, imax = numList.Count; i < imax; ++i )
 				{
-					HornorNumSpirit(numList[i], newObj);
+					HornorNumSprite(numList[i], newObj);
 				}
 				
 				numTable.Reposition();
@@ -233,7 +233,7 @@ public class AncientBattlePanel : PanelBase
         CountDownText.text = showstr;
     }
 
-	private void HornorHeadSpirit(GameObject parent)
+	private void HornorHeadSprite(GameObject parent)
 	{
         GameObject headsprObj = NGUITools.AddChild(parent, m_HornorSprObj);
         if (null != headsprObj)
@@ -260,7 +260,7 @@ public class AncientBattlePanel : PanelBase
         }
 	}
 
-	private void HornorNumSpirit(uint num, GameObject parent)
+	private void HornorNumSprite(uint num, GameObject parent)
 	{
 		GameObject spriteObj = NGUITools.AddChild(parent, m_HornorSprObj);
 		if (null != spriteObj)

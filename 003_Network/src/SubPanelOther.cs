@@ -555,7 +555,7 @@ public class FightTopDepthPanel : PanelBase
 
 		for (int i = 0, imax = m_NumList.Count; i < imax;++i )
 		{
-			NumToSpirit(m_NumList[i], i);
+			NumToSprite(m_NumList[i], i);
 		}
 
 		int index = m_NumList.Count;
@@ -575,7 +575,7 @@ public class FightTopDepthPanel : PanelBase
 
 	}
 
-	private void NumToSpirit(UInt32 num, int index)
+	private void NumToSprite(UInt32 num, int index)
 	{
 		String back = "number_hits_0";
 		String numName = "Num_" + index.ToString();

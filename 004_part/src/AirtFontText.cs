@@ -165,7 +165,7 @@ public class AirtFontText : MonoBehaviour
 	/// Splits num into decimal digits, most significant first, e.g. 507 → [5, 0, 7]. Each digit
 	/// goes to a child named by its index, counted after the front sprite when there is one.
 	/// </summary>
-	void NumToSpiritGrids(Entry ne, uint num, AirtTextInfo effect)
+	void NumToSpriteGrids(Entry ne, uint num, AirtTextInfo effect)
 	{
 		if (ne == null || effect == null)
 			return;
@@ -175,7 +175,7 @@ public class AirtFontText : MonoBehaviour
 
 		if(!string.IsNullOrEmpty(effect.frontSpr))
 		{
-			NumToSpirit(ne.damageObj, 0, effect, false, 0);
+			NumToSprite(ne.damageObj, 0, effect, false, 0);
 			int i = 1;
 			Transform curTransform = ne.damageObj.transform.Find(i.ToString());
 			while(null != curTransform)
@@ -199,7 +199,7 @@ public class AirtFontText : MonoBehaviour
 			int first = string.IsNullOrEmpty(effect.frontSpr) ? 0 : 1;
 			for(int i = 0, iMax = grids.Count; i < iMax; ++i)
 			{
-				NumToSpirit(ne.damageObj, grids[i], effect, true, i + first);
+				NumToSprite(ne.damageObj, grids[i], effect, true, i + first);
 			}
 
 			// Hides children left over from an earlier, longer number.
@@ -222,7 +222,7 @@ public class AirtFontText : MonoBehaviour
 	/// Reuses the child named idx or makes a new one. MakePixelPerfect sizes the sprite to its
 	/// atlas size.
 	/// </summary>
-	void NumToSpirit(GameObject parentObj, uint num, AirtTextInfo info, bool isNum, int idx)
+	void NumToSprite(GameObject parentObj, uint num, AirtTextInfo info, bool isNum, int idx)
 	{
 		if(null == parentObj)
 			return;
@@ -295,7 +295,7 @@ public class AirtFontText : MonoBehaviour
 		
 		ne.pos = worldPos;
 
-		NumToSpiritGrids(ne, num, info);
+		NumToSpriteGrids(ne, num, info);
 		
 		// Keeps mList ordered by movementStart.
 		mList.Sort(Comparison);

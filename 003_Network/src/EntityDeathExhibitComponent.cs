@@ -15,8 +15,8 @@ public class EntityDeathExhibitComponent : EntityComponent
         m_DeathPlayed = false;
         m_DeathAnim = "";
 
-        RegisterEvent(24, OnEntityStateChanged);
-        RegisterEvent(16, OnPlayDeathAnimation);
+        RegisterEvent((int)EntityEvent.EntityStateChanged, OnEntityStateChanged);
+        RegisterEvent((int)EntityEvent.OnPlayDeathAnimation, OnPlayDeathAnimation);
     }
 
     void OnEntityStateChanged(System.Object arg)

@@ -464,7 +464,7 @@ public class EntitySpellComponent : EntityComponent
 
 		//检查一下，如果剩余值为0了，有可能没收到动画结束，强制发送动画结束事件给目标实体
 		if(cache.HurtValue == 0 && entityBase.HasEntityState(EntityStateIndex.ES_STIFF)){
-			entityBase.TriggerEvent(16, null);
+			entityBase.TriggerEvent((int)EntityEvent.OnPlayDeathAnimation, null);
 		}
 	}
 
@@ -485,7 +485,7 @@ public class EntitySpellComponent : EntityComponent
 		Spell spell = RCD.Spell(entry.ResourceID);
 		if(null == spell){
 			if(comp_target_effect.HasEntityState(1))
-				comp_target_effect.TriggerEvent(16, null);
+				comp_target_effect.TriggerEvent((int)EntityEvent.OnPlayDeathAnimation, null);
 			return;
 		}
 
@@ -507,7 +507,7 @@ public class EntitySpellComponent : EntityComponent
 		}
 		else{
 			if(comp_target_effect.HasEntityState(1)){
-				comp_target_effect.TriggerEvent(16, null);			
+				comp_target_effect.TriggerEvent((int)EntityEvent.OnPlayDeathAnimation, null);			
 			}
 			else{
 				List<string> anims = new List<string>(spell.NoAnimHurtAnim.Split(new char[]{'|'}, System.StringSplitOptions.RemoveEmptyEntries));

@@ -68,9 +68,9 @@ public class MainPlayerBaseComponent : EntityComponent
         OnClothChanged("ClothID", null, GetPropertyValue("ClothID"));
         OnMainWeaponChanged("MainWeaponID", null, GetPropertyValue("MainWeaponID"));
 
-        RegisterEvent(34, OnPlayerDie);
-        RegisterEvent(36, OnPlayerRelive);
-        RegisterEvent(2, OnAvatarAttached);
+        RegisterEvent((int)EntityEvent.OnPlayerDie, OnPlayerDie);
+        RegisterEvent((int)EntityEvent.OnPlayerRelive, OnPlayerRelive);
+        RegisterEvent((int)EntityEvent.OnAvatarAttached, OnAvatarAttached);
     }
 
     void OnRoleChanged(string property, object oldValue, object newValue)
@@ -137,7 +137,7 @@ public class MainPlayerBaseComponent : EntityComponent
         }
         SetEntityState(1, true);
 
-        TriggerEvent(16, null);
+        TriggerEvent((int)EntityEvent.OnPlayDeathAnimation, null);
     }
 
     public virtual void OnPlayerRelive(object arg)
@@ -173,7 +173,7 @@ public class MainPlayerBaseComponent : EntityComponent
                 avatar.SetActive(false);
             }
 
-            TriggerEvent(16, null);
+            TriggerEvent((int)EntityEvent.OnPlayDeathAnimation, null);
         }
     }
 }

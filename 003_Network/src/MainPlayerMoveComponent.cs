@@ -35,11 +35,11 @@ public class MainPlayerMoveComponent : EntityComponent
         this.m_transComp = this.GetComponent<EntityTransComponent>();
         this.m_cameraCtrl = this.GetComponent<MainPlayerCameraController>();
         this.m_mainSkillComp = this.GetComponent<MainPlayerSkillComponent>();
-        this.RegisterEvent(17, new UtilEventHandler(this.OnTouchClickScene));
-        this.RegisterEvent(22, new UtilEventHandler(this.OnDelayActiveMoveSync));
+        this.RegisterEvent((int)EntityEvent.OnTouchClickScene, new UtilEventHandler(this.OnTouchClickScene));
+        this.RegisterEvent((int)EntityEvent.DelayActiveMoveSync, new UtilEventHandler(this.OnDelayActiveMoveSync));
         this.ConnectProperty("MoveFlag", new UtilPropertyOnValueChanged(this.OnEntityMoveFlagChange));
-        this.RegisterEvent(24, new UtilEventHandler(this.OnEntityStateChanged));
-        this.RegisterEvent(20, new UtilEventHandler(this.OnPlayerMoveSyncMsg));
+        this.RegisterEvent((int)EntityEvent.EntityStateChanged, new UtilEventHandler(this.OnEntityStateChanged));
+        this.RegisterEvent((int)EntityEvent.PlayerMoveSyncMsg, new UtilEventHandler(this.OnPlayerMoveSyncMsg));
         UtilGlobalEvent._RegisterEvent(24, new UtilEventHandler(this.OnJoyStickArrowClick));
     }
     

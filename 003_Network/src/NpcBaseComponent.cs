@@ -37,7 +37,7 @@ public class NpcBaseComponent : EntityComponent
     public override void OnInit()
     {
         ConnectProperty("LogicID", OnLogicIDChanged);
-        RegisterEvent(35, OnNpcDie);
+        RegisterEvent((int)EntityEvent.OnNpcDie, OnNpcDie);
         // A slot taken from the cache drops the death fade its last life queued when it was shut down alive.
         TSingletonX<UtilGlobalTimer>.Me.RemoveTimer(DoDeathAnimation);
         // Applies the LogicID already held, so tables are read even if the ID never changes.

@@ -120,7 +120,7 @@ public class DragonBabyBaseComponent : EntityComponent
 
         // Effect layers can only be set once an avatar exists, so they are applied from the
         // avatar-attached event.
-        base.RegisterEvent(2, OnAvatarAttached);//this specail component
+        base.RegisterEvent((int)EntityEvent.OnAvatarAttached, OnAvatarAttached);//this specail component
     }
     public override void OnInit()
     {

@@ -15,8 +15,8 @@ internal class EntityBodyLevelController : EntityComponent
 		{
 			this.BodyLevelSet[i] = new List<SkinnedMeshRenderer>();
 		}
-		base.RegisterEvent(2, new UtilEventHandler(this.OnAvatarAttached));
-		base.RegisterEvent(3, new UtilEventHandler(this.OnAvatarDeatched));
+		base.RegisterEvent((int)EntityEvent.OnAvatarAttached, new UtilEventHandler(this.OnAvatarAttached));
+		base.RegisterEvent((int)EntityEvent.OnAvatarDetached, new UtilEventHandler(this.OnAvatarDeatched));
 	}
 	public override void OnInit()
 	{

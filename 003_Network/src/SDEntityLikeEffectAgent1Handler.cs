@@ -68,8 +68,8 @@ public class SDEntityLikeEffectAgent1Handler : EntityComponent
 
     public override void OnInit()
     {
-        RegisterEvent(2, OnAvatarAttached);
-        RegisterEvent(6, OnAnimationDeactive);
+        RegisterEvent((int)EntityEvent.OnAvatarAttached, OnAvatarAttached);
+        RegisterEvent((int)EntityEvent.OnAnimationDeactive, OnAnimationDeactive);
 
         this.SetValueT<string>("ModelName", this.EffectModel);
     }

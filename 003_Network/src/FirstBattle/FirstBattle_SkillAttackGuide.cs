@@ -98,7 +98,7 @@ namespace FirstBattle
 
             //do trigger
 
-            player_cmpt.TriggerEvent(21);
+            player_cmpt.TriggerEvent((int)EntityEvent.InterruptMoving);
 
             // On arrival the path markers are replaced by the monsters and the barrier.
             TSingleton<FirstBattleSystem>.Me.DeleteNpcGroup(PathPointGroup);

@@ -335,7 +335,7 @@ namespace ServerSingleInstance
             EntityClientDamageComponent damage_comp = EntityManager.Me.GetPlayerComponent<EntityClientDamageComponent>();
             if (damage_comp)
             {
-                damage_comp.TriggerEvent(10007, null);
+                damage_comp.TriggerEvent((int)EntityEvent.OnServerEndDragonSoulTranslate, null);
                 InstanceEventUtil.Event_EndInstance(damage_comp.EntityID, damage_comp.HpValue, damage_comp.MaxHp, damage_comp.Attack);
             }
             else

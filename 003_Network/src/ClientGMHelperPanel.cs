@@ -23,7 +23,7 @@ public class ClientGMHelperPanel : PanelBase
 
         // Rebuilds the list when event 1 fires. The handler does nothing while the panel has no
         // gameObject.
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(1, OnStatic_Record_DataLoaded);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnStatic_Record_DataLoaded, OnStatic_Record_DataLoaded);
 
         // A two-finger double tap opens the panel.
         if (null != EasyTouchEventListener.Me)

@@ -37,12 +37,12 @@ public class FightingPanel : PanelBase
     public FightingPanel()
     {
         FightingPanel.Me = this;
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(30, new UtilEventHandler(this.ResetAllShortCutImage));
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(0x20, new UtilEventHandler(this.OnSyncInstanceStatus));
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnMainPlayerShotcutChanged, new UtilEventHandler(this.ResetAllShortCutImage));
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnSyncInstanceStatus, new UtilEventHandler(this.OnSyncInstanceStatus));
         // OnRunHandler_Enter calls ShowPanel, so this handler has to work while the panel is
         // disabled.
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(0x15, new UtilEventHandler(this.OnRunHandler_Enter));
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(0x24, new UtilEventHandler(this.OnInstanceEnd));
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.RunHandler_Enter, new UtilEventHandler(this.OnRunHandler_Enter));
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.OnInstanceEnd, new UtilEventHandler(this.OnInstanceEnd));
     }
 
     private void ConnectProperties()
@@ -146,7 +146,7 @@ public class FightingPanel : PanelBase
         int key = -1;
         if (int.TryParse(keyStr, out key) && (key < 4))
         {
-            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(0x19, key);
+            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.ShortCutKeyClicked, key);
         }
     }
 
@@ -166,7 +166,7 @@ public class FightingPanel : PanelBase
         // 20 s hold limit the time is -1, so a release then never fires.
         if ((Time.realtimeSinceStartup - this.m_LastShortcut0PressTime) < 0.2f)
         {
-            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(0x19, 0);
+            TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.ShortCutKeyClicked, 0);
         }
         this.m_LastShortcut0PressTime = -1f;
         // -1 marks that no press is in progress. tickShortcut0Press checks for values >= 0.
@@ -984,7 +984,7 @@ public class FightingPanel : PanelBase
             float realtimeSinceStartup = Time.realtimeSinceStartup;
             if ((realtimeSinceStartup - this.m_LastShortcut0PressTime) > 0.25f)
             {
-                TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(0x19, 0);
+                TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.ShortCutKeyClicked, 0);
                 this.m_LastShortcut0PressTime = realtimeSinceStartup;
                 if ((realtimeSinceStartup - this.m_StartShortcut0PressTime) > 20f)
                 {

@@ -541,7 +541,7 @@ public class MagicDragonTowerPanel : PanelBase
 	{
 		// Ends the state raised with true in OnRetDragonTowerAutofinish.
 		UtilGlobalTimer._RemoveTimer(new UtilTimer.OnTimerCallback(this.ResetTimeAndSlider));
-		UtilGlobalEvent._TriggerEvent(50, new object[]
+		UtilGlobalEvent._TriggerEvent((int)GlobalEvent.OnInterruptAutoMatch, new object[]
 		{
 			false
 		});
@@ -986,7 +986,7 @@ public class MagicDragonTowerPanel : PanelBase
 
 	public void OnRetDragonTowerAutofinish()
 	{
-		UtilGlobalEvent._TriggerEvent(50, new object[]
+		UtilGlobalEvent._TriggerEvent((int)GlobalEvent.OnInterruptAutoMatch, new object[]
 		{
 			true
 		});

@@ -35,7 +35,7 @@ public class VipPanel : PanelBase
     public VipPanel()
     {
         Me = this;
-        UtilGlobalEvent._RegisterEvent(21, new UtilEventHandler(OnRunHandlerEnter));
+        UtilGlobalEvent._RegisterEvent(GlobalEvent.RunHandler_Enter, new UtilEventHandler(OnRunHandlerEnter));
     }
     protected override void OnPanelAttach()
     {

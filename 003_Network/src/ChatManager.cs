@@ -135,7 +135,7 @@ public class ChatManager : TSingleton<ChatManager>
 		SetCurChatChannel( CHAT_CHANNEL.CC_WORLD );
 
 		IsReady = true;
-	    TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(20, OnPlayerReloginClear);
+	    TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.LoginHandler_Enter, OnPlayerReloginClear);
 	}
 
 	public void InitFilterStringList()

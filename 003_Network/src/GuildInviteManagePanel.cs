@@ -79,7 +79,7 @@ class GuildInviteManagePanel : PanelBase
         MainPlayerInviteComponent.On_InviteList -= this.On_InviteList;
         if (null != TSingletonX<UtilGlobalEvent>.Me)
         {
-            TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent(20, PlayerRelogin);
+            TSingletonX<UtilGlobalEvent>.Me.UnregisterEvent(GlobalEvent.LoginHandler_Enter, PlayerRelogin);
         }
     }
 
@@ -94,7 +94,7 @@ class GuildInviteManagePanel : PanelBase
         MainPlayerInviteComponent.On_AddInvite += this.On_AddInvite;
         MainPlayerInviteComponent.On_UpdateInvite += this.On_UpdateInvite;
         MainPlayerInviteComponent.On_InviteList += this.On_InviteList;
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(20, PlayerRelogin); 
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.LoginHandler_Enter, PlayerRelogin); 
     }
 
     /// <summary>

@@ -76,7 +76,7 @@ public class GuildSubPanel_HaveGuild : SubPanelBase
         this.m_OperaMsg = CoreUtility.findGameObjectComponent<NGUIX_UIPanelMessage>(base.gameObject, "OperationBtn");
         this.m_InsNextDayTipsLabel = CoreUtility.findGameObjectComponent<UILabel>(base.gameObject, "NextDayTips");
         // Re-login clears the signed state, so the button shows as not signed again.
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(20, new UtilEventHandler(this.OnPlayerReloginGuild));
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.LoginHandler_Enter, new UtilEventHandler(this.OnPlayerReloginGuild));
         // The flag is reset once it has been used, so later Awake calls start unsigned unless it
         // is set again.
         if (Network.MsgDataHolder.GuildMsg.Me.IsGuildSign)

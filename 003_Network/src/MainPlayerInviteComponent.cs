@@ -33,11 +33,11 @@ public class MainPlayerInviteComponent : EntityComponent
     public override void OnInit()
     {
         Awake();
-        UtilGlobalEvent._RegisterEvent(20, new UtilEventHandler(PlayerRelogin));
+        UtilGlobalEvent._RegisterEvent(GlobalEvent.LoginHandler_Enter, new UtilEventHandler(PlayerRelogin));
     }
     public override void OnShutDown()
     {
-        UtilGlobalEvent._UnregisterEvent(20, new UtilEventHandler(PlayerRelogin));//监听玩家下线缓存清空
+        UtilGlobalEvent._UnregisterEvent(GlobalEvent.LoginHandler_Enter, new UtilEventHandler(PlayerRelogin));//监听玩家下线缓存清空
         m_AllInviteEvent.Clear();
     }
 

@@ -38,7 +38,7 @@ public class DragonSoulListPanel : PanelBase
         base.OnPanelAttach();
 
         // Refreshes only the sub panels that are visible when companion data changes.
-        UtilGlobalEvent._RegisterEvent(18, OnDragonSoulInfoChanged);
+        UtilGlobalEvent._RegisterEvent(GlobalEvent.DragonSoulInfoChanged, OnDragonSoulInfoChanged);
 
         m_ListPanelRoot = CoreUtility.findGameObject(gameObject, "ListPanelRoot");
         SubPanelListPanel = CoreUtility.AttachUniqueComponent<DragonSoulListSubPanel_ListPanel>(m_ListPanelRoot);

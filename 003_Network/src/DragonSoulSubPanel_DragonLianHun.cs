@@ -27,10 +27,10 @@ public class DragonSoulSubPanel_DragonLianHun : SubPanelBase
 		this.DragonStonePackage = CoreUtility.findGameObject(base.gameObject, "DragonStonePackage");
 		// These item events stay registered while the panel is hidden. OnItemManagerChanged skips
 		// the rebuild unless the panel is visible.
-		UtilGlobalEvent._RegisterEvent(9, new UtilEventHandler(this.OnItemManagerChanged));
-		UtilGlobalEvent._RegisterEvent(14, new UtilEventHandler(this.OnItemManagerChanged));
-		UtilGlobalEvent._RegisterEvent(11, new UtilEventHandler(this.OnItemManagerChanged));
-		UtilGlobalEvent._RegisterEvent(15, new UtilEventHandler(this.OnItemManagerChanged));
+		UtilGlobalEvent._RegisterEvent(GlobalEvent.ItemManager_AddItem, new UtilEventHandler(this.OnItemManagerChanged));
+		UtilGlobalEvent._RegisterEvent(GlobalEvent.ItemManager_MovedItem, new UtilEventHandler(this.OnItemManagerChanged));
+		UtilGlobalEvent._RegisterEvent(GlobalEvent.ItemManager_RemovedItem, new UtilEventHandler(this.OnItemManagerChanged));
+		UtilGlobalEvent._RegisterEvent(GlobalEvent.ItemManager_UpdateItem, new UtilEventHandler(this.OnItemManagerChanged));
 		this.InitProductCost();
 	}
 
@@ -44,8 +44,8 @@ public class DragonSoulSubPanel_DragonLianHun : SubPanelBase
 		base.OnEnable();
 		// Drag-drop handlers exist only while enabled, so a hidden panel never toggles the
 		// parent's equip frame.
-		UtilGlobalEvent._RegisterEvent(2, new UtilEventHandler(this.OnSetDragDropData));
-		UtilGlobalEvent._RegisterEvent(3, new UtilEventHandler(this.OnClrDragDropData));
+		UtilGlobalEvent._RegisterEvent(GlobalEvent.OnSetDragDropData, new UtilEventHandler(this.OnSetDragDropData));
+		UtilGlobalEvent._RegisterEvent(GlobalEvent.OnClrDragDropData, new UtilEventHandler(this.OnClrDragDropData));
 		this.RefreshDragonStonePackage();
 		this.RefreshProductButton();
 	}
@@ -53,8 +53,8 @@ public class DragonSoulSubPanel_DragonLianHun : SubPanelBase
 	public override void OnDisable()
 	{
 		base.OnDisable();
-		UtilGlobalEvent._UnregisterEvent(2, new UtilEventHandler(this.OnSetDragDropData));
-		UtilGlobalEvent._UnregisterEvent(3, new UtilEventHandler(this.OnClrDragDropData));
+		UtilGlobalEvent._UnregisterEvent(GlobalEvent.OnSetDragDropData, new UtilEventHandler(this.OnSetDragDropData));
+		UtilGlobalEvent._UnregisterEvent(GlobalEvent.OnClrDragDropData, new UtilEventHandler(this.OnClrDragDropData));
 		// Removing the timer here stops VIP repeat-forging as soon as the panel hides.
 		UtilGlobalTimer._RemoveTimer(new UtilTimer.OnTimerCallback(this.OnTimerOneKeyForgeSoul));
 		DragDropData currentDragDropData = TSingleton<DragDropManager>.Me.CurrentDragDropData;

@@ -55,11 +55,11 @@ public class DragonSoulSubPanel_DragonProperty : SubPanelBase
 		{
 			if (soul.level != this.m_OldLevel)
 			{
-				UtilGlobalEvent._TriggerEvent(19, DragonSoulInfoType.GetDragonSoulInfoType_AddLevel);
+				UtilGlobalEvent._TriggerEvent(GlobalEvent.DragonSoulInfoChangeEffect, DragonSoulInfoType.GetDragonSoulInfoType_AddLevel);
 			}
 			else if (soul.quality != this.m_OldQuality)
 			{
-				UtilGlobalEvent._TriggerEvent(19, DragonSoulInfoType.GetDragonSoulInfoType_AddQuality);
+				UtilGlobalEvent._TriggerEvent(GlobalEvent.DragonSoulInfoChangeEffect, DragonSoulInfoType.GetDragonSoulInfoType_AddQuality);
 			}
 		}
 		// Cleared before the null check, so a null soul leaves no current soul and stops the press

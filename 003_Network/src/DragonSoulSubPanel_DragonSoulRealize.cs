@@ -38,14 +38,14 @@ public class DragonSoulSubPanel_DragonSoulRealize : SubPanelBase
 
         // Paired with the unregister in OnDisable, so the panel only refreshes while active and
         // never holds two handlers.
-        UtilGlobalEvent._RegisterEvent(18, OnDragonSoulInfoChanged);
+        UtilGlobalEvent._RegisterEvent(GlobalEvent.DragonSoulInfoChanged, OnDragonSoulInfoChanged);
     }
 
     public override void OnDisable()
     {
         base.OnDisable();
 
-        UtilGlobalEvent._UnregisterEvent(18, OnDragonSoulInfoChanged);
+        UtilGlobalEvent._UnregisterEvent(GlobalEvent.DragonSoulInfoChanged, OnDragonSoulInfoChanged);
     }
 
     private void OnDragonSoulInfoChanged(object arg)

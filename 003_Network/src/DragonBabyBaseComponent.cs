@@ -127,7 +127,7 @@ public class DragonBabyBaseComponent : EntityComponent
         // Both the static LIST entry and the global event registration are undone in OnShutDown,
         // so every init must be paired with a shutdown.
         DragonBabyBaseComponent.LIST.Add(this);
-        UtilGlobalEvent._RegisterEvent(6, OnEntityShutDown);
+        UtilGlobalEvent._RegisterEvent(GlobalEvent.OnEntityShutDown, OnEntityShutDown);
     }
     public override void OnShutDown()
     {
@@ -137,7 +137,7 @@ public class DragonBabyBaseComponent : EntityComponent
         this.m_StarQuality = 0;
         this.m_Quality = 0;
 
-        UtilGlobalEvent._UnregisterEvent(6, OnEntityShutDown);
+        UtilGlobalEvent._UnregisterEvent(GlobalEvent.OnEntityShutDown, OnEntityShutDown);
         DragonBabyBaseComponent.LIST.Remove(this);
 
         // When the last baby is gone, the id counter restarts at 1000, so later babies can reuse

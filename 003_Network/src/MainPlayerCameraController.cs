@@ -57,7 +57,7 @@ public class MainPlayerCameraController : EntityComponent
         m_pinchSpeed = 0.03f;
         m_angleSpeed = 0.2f;
 
-        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(21, OnRunHandler_Enter);
+        TSingletonX<UtilGlobalEvent>.Me.RegisterEvent(GlobalEvent.RunHandler_Enter, OnRunHandler_Enter);
         if (null != EasyTouchEventListener.Me)
         {
             EasyTouchEventListener.Me.onPinchIn.Add(new EasyTouch.PinchInHandler(OnPinchIn));
@@ -83,7 +83,7 @@ public class MainPlayerCameraController : EntityComponent
 
     public override void OnShutDown()
     {
-        UtilGlobalEvent._UnregisterEvent(21, OnRunHandler_Enter);
+        UtilGlobalEvent._UnregisterEvent(GlobalEvent.RunHandler_Enter, OnRunHandler_Enter);
 
         if (null != EasyTouchEventListener.Me)
         {

@@ -21,12 +21,12 @@ class MainPlayerInstanceInfoComponent : EntityComponent
 
         RegParseFun(true);
         // When event 21 fires, the component checks whether story NPCs need spawning.
-        UtilGlobalEvent._RegisterEvent(21, new UtilEventHandler(OnRunHandlerEnter));
+        UtilGlobalEvent._RegisterEvent(GlobalEvent.RunHandler_Enter, new UtilEventHandler(OnRunHandlerEnter));
     }
 
     public override void OnShutDown()
     {
-        UtilGlobalEvent._UnregisterEvent(21, new UtilEventHandler(OnRunHandlerEnter));
+        UtilGlobalEvent._UnregisterEvent(GlobalEvent.RunHandler_Enter, new UtilEventHandler(OnRunHandlerEnter));
         RegParseFun(false);
         TSingleton<InstanceAreaInfo>.Me.ClearAllScroe();
     }
@@ -98,7 +98,7 @@ class MainPlayerInstanceInfoComponent : EntityComponent
         if (0 == instance_area_info.InstanceAreaItem[(ushort)openInstanceInfo2.data.id].score
             && 0 != openInstanceInfo2.data.score)
         {
-            UtilGlobalEvent._TriggerEvent(51, openInstanceInfo2.data.id);
+            UtilGlobalEvent._TriggerEvent(GlobalEvent.OnSingleInsFirstPass, openInstanceInfo2.data.id);
         }
         instance_area_info.InstanceAreaItem[(ushort)openInstanceInfo2.data.id].score = (Score)openInstanceInfo2.data.score;
     }

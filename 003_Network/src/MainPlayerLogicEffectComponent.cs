@@ -15,7 +15,7 @@ public class MainPlayerLogicEffectComponent : EntityLogicEffectComponent
 		Awake();
 
         // 注册事件
-        UtilGlobalEvent._RegisterEvent(37, OnMainPlayerLevelUp);
+        UtilGlobalEvent._RegisterEvent(GlobalEvent.OnMainPlayerLevelUp, OnMainPlayerLevelUp);
         RegisterEvent((int)EntityEvent.EntityStateChanged, OnEntityStateChanged);
     }
 
@@ -28,7 +28,7 @@ public class MainPlayerLogicEffectComponent : EntityLogicEffectComponent
         GameObject.Destroy(m_MainPlayerFightFindTargetEffect);
         m_MainPlayerFightFindTargetEffect = null;
         //主角升级
-        UtilGlobalEvent._UnregisterEvent(37, new UtilEventHandler(OnMainPlayerLevelUp));
+        UtilGlobalEvent._UnregisterEvent(GlobalEvent.OnMainPlayerLevelUp, new UtilEventHandler(OnMainPlayerLevelUp));
     }
 
     //升级

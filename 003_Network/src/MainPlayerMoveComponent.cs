@@ -40,12 +40,12 @@ public class MainPlayerMoveComponent : EntityComponent
         this.ConnectProperty("MoveFlag", new UtilPropertyOnValueChanged(this.OnEntityMoveFlagChange));
         this.RegisterEvent((int)EntityEvent.EntityStateChanged, new UtilEventHandler(this.OnEntityStateChanged));
         this.RegisterEvent((int)EntityEvent.PlayerMoveSyncMsg, new UtilEventHandler(this.OnPlayerMoveSyncMsg));
-        UtilGlobalEvent._RegisterEvent(24, new UtilEventHandler(this.OnJoyStickArrowClick));
+        UtilGlobalEvent._RegisterEvent(GlobalEvent.JoyStickArrowClick, new UtilEventHandler(this.OnJoyStickArrowClick));
     }
     
     public override void OnShutDown()
     {
-        UtilGlobalEvent._UnregisterEvent(24, new UtilEventHandler(this.OnJoyStickArrowClick));
+        UtilGlobalEvent._UnregisterEvent(GlobalEvent.JoyStickArrowClick, new UtilEventHandler(this.OnJoyStickArrowClick));
         this.m_cameraCtrl = null;
         this.m_transComp = null;
         this.m_mainSkillComp = null;

@@ -547,7 +547,7 @@ public class Entity_forlua {
 			return 0;
 		}
 		string content = luaState.L_CheckString(2);
-		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(7, new KeyValuePair<ulong, string>(entityID, content));
+		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnNpcTalkBubble, new KeyValuePair<ulong, string>(entityID, content));
 		return 0;
 	}
 }

@@ -144,7 +144,7 @@ public class InstanceLostItemBaseComponent : EntityComponent
 		}
 		// ItemLostInfo is a struct, so the event gets a boxed copy taken before item_baseid is
 		// cleared on the next line.
-		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(35, this.m_LostItems);
+		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnInstanceLostItem, this.m_LostItems);
 		this.m_LostItems.item_baseid = 0u;
 		InstanceLostItemBaseComponent.AttachFlyEffect(this);
 	}

@@ -18,7 +18,7 @@ namespace Network.MsgDataHolder
 			msg.ReadClass(cmd);
 			// The sort result is read but its contents are not passed on; listeners get global
 			// event 17 with no data.
-			TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(17, null);
+			TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.ItemManager_RefreshPackageGrid, null);
 		}
 
 		public void ParserSetPackageGridPackage(Message msg)

@@ -8,8 +8,8 @@ namespace Network.MsgDataHolder
 		/// </summary>
 		public void RegParseFun()
 		{
-			Message.RegisterCommandHandler(new NetworkMessageParseCommand(SortItemPostion), ClientCmdFirstNumber.PACKAGE_CLIENTCMD, 1);
-			Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParserSetPackageGridPackage), ClientCmdFirstNumber.PACKAGE_CLIENTCMD, 2);
+			Message.RegisterCommandHandler(new NetworkMessageParseCommand(SortItemPostion), ClientCmdFirstNumber.PACKAGE_CLIENTCMD, package_command.SORT_PACKAGE_CLIENTCMD_CS);
+			Message.RegisterCommandHandler(new NetworkMessageParseCommand(ParserSetPackageGridPackage), ClientCmdFirstNumber.PACKAGE_CLIENTCMD, package_command.SET_PACKAGE_GRID_PACKAGE_CLIENTCMD_S);
 		}
 
 		private void SortItemPostion(Message msg)

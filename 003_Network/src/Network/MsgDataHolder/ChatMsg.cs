@@ -25,13 +25,13 @@ namespace Network.MsgDataHolder
         /// </summary>
         public void RegParseFun()
         {
-            Message.RegisterCommandHandler(this.OnChatNormalMsg,        ClientCmdFirstNumber.CHAT_CLIENTCMD, 1);
-            Message.RegisterCommandHandler(this.RetCommomChatMsg,       ClientCmdFirstNumber.CHAT_CLIENTCMD, 7);
-            Message.RegisterCommandHandler(this.RetNameChatMsg,         ClientCmdFirstNumber.CHAT_CLIENTCMD, 3);
-            Message.RegisterCommandHandler(this.RetCommonNameChatMsg,   ClientCmdFirstNumber.CHAT_CLIENTCMD, 12);
-            Message.RegisterCommandHandler(this.SyncAllInvitaEventMsg,  ClientCmdFirstNumber.CHAT_CLIENTCMD, 13);
-            Message.RegisterCommandHandler(this.AddNewInvitaEnvetMsg,   ClientCmdFirstNumber.CHAT_CLIENTCMD, 14);
-            Message.RegisterCommandHandler(this.RetSysInfoMsg,        ClientCmdFirstNumber.CHAT_CLIENTCMD, 16);
+            Message.RegisterCommandHandler(this.OnChatNormalMsg,        ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.COMMON_CHAT_CLIENTCMD_CS);
+            Message.RegisterCommandHandler(this.RetCommomChatMsg,       ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.RET_COMMON_CHAT_CLIENTCMD_S);
+            Message.RegisterCommandHandler(this.RetNameChatMsg,         ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.COMMON_NAME_CHAT_CLIENTCMD_CS);
+            Message.RegisterCommandHandler(this.RetCommonNameChatMsg,   ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.RET_COMMON_NAME_CHAT_CLIENTCMD_CS);
+            Message.RegisterCommandHandler(this.SyncAllInvitaEventMsg,  ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.SYNC_ALL_INVITA_EVENT_CLIENTCMD_S);
+            Message.RegisterCommandHandler(this.AddNewInvitaEnvetMsg,   ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.ADD_NEW_INVITA_EVENT_CLIENTCMD_S);
+            Message.RegisterCommandHandler(this.RetSysInfoMsg,        ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.SYNC_SYSINFO_TO_CLIENT_CLIENTCMD_C);
         }
         /// <summary>
         /// Dropped while there is no player, base component or name, because own messages are

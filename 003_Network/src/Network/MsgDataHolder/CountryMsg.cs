@@ -9,8 +9,8 @@ namespace Network.MsgDataHolder
     {
         public void RegParseFun()
         {
-            Message.RegisterCommandHandler(OnUpdateCampClientCmd,       ClientCmdFirstNumber.CAMP_CLIENTCMD, 5);
-            Message.RegisterCommandHandler(OnUpdateNpcCampClientCmd,    ClientCmdFirstNumber.CAMP_CLIENTCMD, 8);
+            Message.RegisterCommandHandler(OnUpdateCampClientCmd,       ClientCmdFirstNumber.CAMP_CLIENTCMD, camp_command.UPDATE_CAMP_CS);
+            Message.RegisterCommandHandler(OnUpdateNpcCampClientCmd,    ClientCmdFirstNumber.CAMP_CLIENTCMD, camp_command.UPDATE_NPC_CAMP_CS);
         }
 
         private void OnUpdateCampClientCmd(Message msg)

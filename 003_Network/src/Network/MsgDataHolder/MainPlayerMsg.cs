@@ -19,17 +19,17 @@ namespace Network.MsgDataHolder
         /// </summary>
         public void RegParseFun()
         {
-            Message.RegisterCommandHandler(OnUpdatePlayerMainDataClientCmd, ClientCmdFirstNumber.DATA_CLIENTCMD, 1);
-            Message.RegisterCommandHandler(OnAddMapMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 5);
-            Message.RegisterCommandHandler(OnRefreshMoveSpeedDataClientCmd, ClientCmdFirstNumber.DATA_CLIENTCMD, 9);
-            Message.RegisterCommandHandler(OnUpdateSkillHmMpDataClientCmd, ClientCmdFirstNumber.DATA_CLIENTCMD, 8);
-            Message.RegisterCommandHandler(OnUpdateLevelExpDataClientCmd, ClientCmdFirstNumber.DATA_CLIENTCMD, 3);
-            Message.RegisterCommandHandler(OnBeWatchPlayerDataClientCmd, ClientCmdFirstNumber.DATA_CLIENTCMD, 19);
-            Message.RegisterCommandHandler(OnPlayerStateChangeClientCmd, ClientCmdFirstNumber.DATA_CLIENTCMD, 15);
-            Message.RegisterCommandHandler(OnUpdateStrengthDataClientCmd, ClientCmdFirstNumber.DATA_CLIENTCMD, 28);
-            Message.RegisterCommandHandler(OnUpdatePlayerCounterDataCmd, ClientCmdFirstNumber.DATA_CLIENTCMD, 29);
-            Message.RegisterCommandHandler(OnUpdateVipClientCmd, ClientCmdFirstNumber.DATA_CLIENTCMD, 30);
-            Message.RegisterCommandHandler(OnRetLevelUpTimeClientCmd, ClientCmdFirstNumber.DATA_CLIENTCMD, 35);
+            Message.RegisterCommandHandler(OnUpdatePlayerMainDataClientCmd, ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.UPDATE_PLAYER_MAIN_DATA_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnAddMapMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.ADD_MAP_MAPSCREEN_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnRefreshMoveSpeedDataClientCmd, ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.REFRESH_MOVE_SPEED_DATA_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnUpdateSkillHmMpDataClientCmd, ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.UPDATE_SKILL_HM_MP_DATA_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnUpdateLevelExpDataClientCmd, ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.UPDATE_L_E_DATA_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnBeWatchPlayerDataClientCmd, ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.BEWATCH_PLAYER_DATA_CLIENTCMD_C);
+            Message.RegisterCommandHandler(OnPlayerStateChangeClientCmd, ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.PLAYER_STATE_CHANGE_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnUpdateStrengthDataClientCmd, ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.UPDATE_STRENGTH_DATA_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnUpdatePlayerCounterDataCmd, ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.UPDATE_PLAYER_COUNTER_DATA_CLIENTCMD_CS);
+            Message.RegisterCommandHandler(OnUpdateVipClientCmd, ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.UPDATE_VIP_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnRetLevelUpTimeClientCmd, ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.RET_LEVEL_UP_TIME_CLIENTCMD_S);
         }
         private void OnAddMapMapScreenClientCmd(Message msg)
         {

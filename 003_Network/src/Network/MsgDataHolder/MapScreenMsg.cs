@@ -12,20 +12,20 @@ namespace Network.MsgDataHolder
         /// </summary>
         public void RegParseFun()
         {
-            Message.RegisterCommandHandler(OnBatchRemovePlayerMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 1);
-            Message.RegisterCommandHandler(OnRemovePlayerMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 2);
-            Message.RegisterCommandHandler(OnAddNpcMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 6);
-            Message.RegisterCommandHandler(OnBatchAddNpcMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 9);
-            Message.RegisterCommandHandler(OnAddPlayerMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 3);
-            Message.RegisterCommandHandler(OnBatchAddPlayerMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 4);
-            Message.RegisterCommandHandler(OnRemoveNpcMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 7);
-            Message.RegisterCommandHandler(OnBatchRemoveNpcMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 8);
-            Message.RegisterCommandHandler(OnAddDartMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 14);
-            Message.RegisterCommandHandler(OnRemoveDartMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 15);
-            Message.RegisterCommandHandler(OnAddLostMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 10);
-            Message.RegisterCommandHandler(OnRemoveLostMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 11);
-            Message.RegisterCommandHandler(OnBatchAddLostMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 13);
-            Message.RegisterCommandHandler(OnBatchRemoveLostMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 12);
+            Message.RegisterCommandHandler(OnBatchRemovePlayerMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.BATCH_REMOVE_PLAYER_SCREEN_PLAYERCMD_S);
+            Message.RegisterCommandHandler(OnRemovePlayerMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.REMOVE_PLAYER_MAPSCREEN_PLAYERCMD_S);
+            Message.RegisterCommandHandler(OnAddNpcMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.ADD_NPC_MAPSCREEN_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnBatchAddNpcMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.BATCH_ADD_NPC_MAPSCREEN_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnAddPlayerMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.ADD_PLAYER_MAPSCREEN_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnBatchAddPlayerMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.BATCH_ADD_PLAYER_MAPSCREEN_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnRemoveNpcMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.REMOVE_NPC_MAPSCREEN_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnBatchRemoveNpcMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.BATCH_REMOVE_NPC_MAPSCRREN_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnAddDartMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.ADD_DART_MAPSCREEN_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnRemoveDartMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.REMOVE_DART_MAPSCREEN_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnAddLostMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.ADD_LOST_MAPSCREEN_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnRemoveLostMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.REMOVE_LOST_MAPSCREEN_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnBatchAddLostMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.BATCH_ADD_LOST_MAPSCREEN_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnBatchRemoveLostMapScreenClientCmd, ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.BATCH_REMOVE_LOST_MAPSCRREN_CLIENTCMD_S);
         }
 
         //同层玩家优化，有玩家被清除...

@@ -11,7 +11,7 @@ namespace Network.MsgDataHolder
         public void RegParseFun()
         {
             // Binds the membership state handler to sub-id 5 of the membership command group.
-            Message.RegisterCommandHandler(new Network.NetworkMessageParseCommand(OnStateVIPClientCmd), ClientCmdFirstNumber.VIP_CLIENTCMD, 5);
+            Message.RegisterCommandHandler(new Network.NetworkMessageParseCommand(OnStateVIPClientCmd), ClientCmdFirstNumber.VIP_CLIENTCMD, vip_command.STATE_VIP_CLIENT_S);
         }
 
         private void OnVIPInfoClientCmd(object arg)

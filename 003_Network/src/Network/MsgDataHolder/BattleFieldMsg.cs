@@ -30,18 +30,18 @@ namespace Network.MsgDataHolder
         /// </summary>
         public void RegParseFun()
         {
-            Message.RegisterCommandHandler(this.RetArenaInfomsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 12);
-            Message.RegisterCommandHandler(this.RetMatchResultmsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 14);
-            Message.RegisterCommandHandler(this.RetQuitResultmsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 16);
-            Message.RegisterCommandHandler(this.RetArenaResultmsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 19);
-            Message.RegisterCommandHandler(this.RetArenaCountDownmsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 20);
-            Message.RegisterCommandHandler(this.RetRetArena3v3BeginMatchmsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 28);
-            Message.RegisterCommandHandler(this.RetArena3v3CreateTeammsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 22);
-            Message.RegisterCommandHandler(this.RetArena3v3EndMatchmsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 30);
-            Message.RegisterCommandHandler(this.RetArena3v3Teammsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 33);
-            Message.RegisterCommandHandler(this.RetArena3v3LeaveTeammsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 26);
-            Message.RegisterCommandHandler(this.RetArena3v3DismissTeammsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 24);
-            Message.RegisterCommandHandler(this.RetArena3v3Infomsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 35);
+            Message.RegisterCommandHandler(this.RetArenaInfomsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.REPOND_ARENA_INFO_CLIENTCMD_S);
+            Message.RegisterCommandHandler(this.RetMatchResultmsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.RESULT_MATCH_ARENA_CLIENTCMD_S);
+            Message.RegisterCommandHandler(this.RetQuitResultmsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.RESULT_CANCLE_MATCH_ARENA_CLIENTCMD_S);
+            Message.RegisterCommandHandler(this.RetArenaResultmsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.SYNC_ARENA_OUTCOME_CLIENTCMD_S);
+            Message.RegisterCommandHandler(this.RetArenaCountDownmsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.SYNC_LAST_OVER_WAIT_TIME_CLIENTCMD_S);
+            Message.RegisterCommandHandler(this.RetRetArena3v3BeginMatchmsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.RET_ARENA_3V3_BEGIN_MATCH_CLIENTCMD_S);
+            Message.RegisterCommandHandler(this.RetArena3v3CreateTeammsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.RET_ARENA_3V3_CREATE_TEAM_CLIENTCMD_S);
+            Message.RegisterCommandHandler(this.RetArena3v3EndMatchmsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.RET_ARENA_3V3_END_MATCH_CLIENTCMD_S);
+            Message.RegisterCommandHandler(this.RetArena3v3Teammsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.ARENA_3V3_TEAM_CLIENTCMD_S);
+            Message.RegisterCommandHandler(this.RetArena3v3LeaveTeammsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.RET_ARENA_3V3_LEAVE_TEAM_CLIENTCMD_S);
+            Message.RegisterCommandHandler(this.RetArena3v3DismissTeammsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.RET_ARENA_3V3_DISMISS_TEAM_CLIENTCMD_S);
+            Message.RegisterCommandHandler(this.RetArena3v3Infomsg, ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.RET_ARENA_3V3_INFO_CLIENTCMD_S);
         }
         #region 接受数据
         /// <summary>

@@ -24,18 +24,18 @@ namespace Network.MsgDataHolder
         /// </summary>
         public void RegParseFun()
         {
-            Message.RegisterCommandHandler(RetDragonSoulInfomsg, ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 4);
-            Message.RegisterCommandHandler(RetDragonSoulChangemsg, ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 8);
-            Message.RegisterCommandHandler(RetDragonSoulCdmsg, ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 10);
-            Message.RegisterCommandHandler(RetDragonSoulChangeEndmsg, ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 9);
+            Message.RegisterCommandHandler(RetDragonSoulInfomsg, ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.RET_INFO_DRAGON_SOUL_CLIENTCMD_S);
+            Message.RegisterCommandHandler(RetDragonSoulChangemsg, ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.RET_TRANSLATE_DRAGON_SOUL_CLIENTCMD_S);
+            Message.RegisterCommandHandler(RetDragonSoulCdmsg, ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.START_CD_DRAGON_SOUL_CLIENTCMD_S);
+            Message.RegisterCommandHandler(RetDragonSoulChangeEndmsg, ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.END_TRANSLATE_DRAGON_SOUL_CLIENTCMD_S);
 
-            Message.RegisterCommandHandler(RetDragonSoulMergeMaterialResultMsg, ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 18);
+            Message.RegisterCommandHandler(RetDragonSoulMergeMaterialResultMsg, ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.RET_COMPOSE_DRAGON_SOUL_STONE_CLIENTCMD_S);
 
-            Message.RegisterCommandHandler(RetDragonFragmentShopInfoMsg, ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 32);
-            Message.RegisterCommandHandler(RetSacrificeDragonThingsMsg, ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 36);
+            Message.RegisterCommandHandler(RetDragonFragmentShopInfoMsg, ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.RET_DRAGON_FRAGMENT_SHOP_INFO_CLIENTCMD_S);
+            Message.RegisterCommandHandler(RetSacrificeDragonThingsMsg, ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.RET_SACRIFICE_DRAGON_THINGS_CLIENTCMD_S);
 
-            Message.RegisterCommandHandler(OnRetDragonBookEatBook, ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 38);
-            Message.RegisterCommandHandler(OnRetDragonBookOnDragonEatBook, ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 40);
+            Message.RegisterCommandHandler(OnRetDragonBookEatBook, ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.RET_DRAGON_BOOK_EAT_BOOK_CLIENTCMD_S);
+            Message.RegisterCommandHandler(OnRetDragonBookOnDragonEatBook, ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.RET_DRAGON_BOOK_ON_DRAGON_EAT_BOOK_CLIENTCMD_C);
         }
 
 

@@ -28,29 +28,29 @@ namespace Network.MsgDataHolder
         {
             // Each handler is keyed by GUILD_CLIENTCMD plus a sub-command id that has to match the
             // server.
-            Message.RegisterCommandHandler(this.OnGuildInfoCliendCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 21);
-            Message.RegisterCommandHandler(this.OnGuildInfoListCliendCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 23);
-            Message.RegisterCommandHandler(this.OnGuildMemberCliendCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 17);
-            Message.RegisterCommandHandler(this.OnGuildMemberListCliendCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 19);
-            Message.RegisterCommandHandler(this.OnGuildInviteOrRequestPlayerGuildCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 4);
-            Message.RegisterCommandHandler(this.OnRetGuildRequestListClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 25);
-            Message.RegisterCommandHandler(this.OnRetGuildMemberUpdateClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 13);
-            Message.RegisterCommandHandler(this.OnDestryGuildClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 14);
-            Message.RegisterCommandHandler(this.OnChangeLeaderClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 8);
-            Message.RegisterCommandHandler(this.OnGuildSignedClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 27);
-            Message.RegisterCommandHandler(this.OnRetGuildLogClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 29);
-            Message.RegisterCommandHandler(this.OnRetGuildShopClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 31);
-            Message.RegisterCommandHandler(this.OnGuildInstancePriseClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 36);
-            Message.RegisterCommandHandler(this.OnRetGuildInstanceCountClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 38);
-            Message.RegisterCommandHandler(this.OnRetGuildErrorInfoCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 15);
-            Message.RegisterCommandHandler(this.OnResultBidCastleClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 41);
-            Message.RegisterCommandHandler(this.OnRequestSyncCastleBidInfoClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 43);
-            Message.RegisterCommandHandler(this.OnResultSyncCastleInfoClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 45);
-            Message.RegisterCommandHandler(this.OnRepondGuildPVPReportClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 47);
-            Message.RegisterCommandHandler(this.OnSyncGuildPVPReportClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 48);
-            Message.RegisterCommandHandler(this.OnSyncAddGuildPVPBuffClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 49);
-            Message.RegisterCommandHandler(this.OnGetGuildPvpDailyAwardInfoClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 51);
-            Message.RegisterCommandHandler(this.OnRetGuildPvpDailyAwardClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, 53);
+            Message.RegisterCommandHandler(this.OnGuildInfoCliendCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_INFO_CLIENTCMD_S);
+            Message.RegisterCommandHandler(this.OnGuildInfoListCliendCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_INFO_LIST_CLIENTCMD_S);
+            Message.RegisterCommandHandler(this.OnGuildMemberCliendCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_MEMBER_CLIENTCMD_S);
+            Message.RegisterCommandHandler(this.OnGuildMemberListCliendCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_MEMBER_LIST_CLIENTCMD_S);
+            Message.RegisterCommandHandler(this.OnGuildInviteOrRequestPlayerGuildCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.INVITE_OR_REQUEST_PLAYER_GUILD_CLIENTCMD_S);
+            Message.RegisterCommandHandler(this.OnRetGuildRequestListClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.RET_GUILD_REQUEST_LIST_CLIENT_S);
+            Message.RegisterCommandHandler(this.OnRetGuildMemberUpdateClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_MEMBER_UPDATE_CLIENTCMD_S);
+            Message.RegisterCommandHandler(this.OnDestryGuildClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.DESTROY_GUILD_CLIENTCMD_SC);
+            Message.RegisterCommandHandler(this.OnChangeLeaderClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.CHANGE_LEADER_GUILD_CLIENTCMD_SC);
+            Message.RegisterCommandHandler(this.OnGuildSignedClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_SIGNED_CLIENT_S);
+            Message.RegisterCommandHandler(this.OnRetGuildLogClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.RET_GUILD_LOG_CLIENT_S);
+            Message.RegisterCommandHandler(this.OnRetGuildShopClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.RET_GUILD_SHOP_CLIENT_S);
+            Message.RegisterCommandHandler(this.OnGuildInstancePriseClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_INSTANCE_PRISE_CLIENT_S);
+            Message.RegisterCommandHandler(this.OnRetGuildInstanceCountClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.RET_GUILD_INSTANCE_COUNT_CLIENT_S);
+            Message.RegisterCommandHandler(this.OnRetGuildErrorInfoCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.RES_ERROR_INFO_GUILD_CLIENTCMD_S);
+            Message.RegisterCommandHandler(this.OnResultBidCastleClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.RESULT_BID_CASTLE_S);
+            Message.RegisterCommandHandler(this.OnRequestSyncCastleBidInfoClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.RESULT_SYNC_CASTLE_BID_INFO_S);
+            Message.RegisterCommandHandler(this.OnResultSyncCastleInfoClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.RESULT_SYNC_CASTLE_INFO_S);
+            Message.RegisterCommandHandler(this.OnRepondGuildPVPReportClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REPOND_GUILD_PVP_REPORT_S);
+            Message.RegisterCommandHandler(this.OnSyncGuildPVPReportClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.SYNC_GUILD_PVP_REPORT_S);
+            Message.RegisterCommandHandler(this.OnSyncAddGuildPVPBuffClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.SYNC_ADD_GUILD_PVP_BUFF_S);
+            Message.RegisterCommandHandler(this.OnGetGuildPvpDailyAwardInfoClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.RET_GUILD_PVP_DAILY_AWARD_INFO_S);
+            Message.RegisterCommandHandler(this.OnRetGuildPvpDailyAwardClientCmd, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.RET_GUILD_PVP_DAILY_AWARD_S);
         }
         public void OnGuildInfoCliendCmd(Message msg)
         {

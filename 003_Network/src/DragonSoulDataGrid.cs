@@ -39,7 +39,7 @@ public class DragonSoulDataGrid : DragDropBase
 
         TakeoffDragonSoulInfoClientCmd msg = default(TakeoffDragonSoulInfoClientCmd);
         msg.index = (byte)dragDropData.ExtParam1;
-        Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 6, msg);
+        Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.TAKEOFF_DRAGON_SOUL_CLIENTCMD_S, msg);
     }
 
     public override void CameraOnDragEnd()

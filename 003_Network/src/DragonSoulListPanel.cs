@@ -229,7 +229,7 @@ public class DragonSoulListPanel : PanelBase
         EquipDragonSoulInfoClientCmd cmd = default(EquipDragonSoulInfoClientCmd);
         cmd.index = idx;
         cmd.id = soulId;
-        Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 5, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.EQUIP_DRAGON_SOUL_CLIENTCMD_S, cmd);
 
         SoundClipEntry soundEntry = RCD.SoundClipEntry(6);
         string name = soundEntry != null ? soundEntry.Name : "";

@@ -101,7 +101,7 @@ public class DragonSoulRecyclePanel:PanelBase
     {
         m_IsSendRequire = true;
         GetDragonFragmentShopInfo cmd = new GetDragonFragmentShopInfo();
-        Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 31, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.GET_DRAGON_FRAGMENT_SHOP_INFO_CLIENTCMD_C, cmd);
     }
 
     public override void OnDisable()
@@ -327,7 +327,7 @@ public class DragonSoulRecyclePanel:PanelBase
             }
         }
 
-        Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 35, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.SACRIFICE_DRAGON_THINGS_CLIENTCMD_C, cmd);
     }
 
     //当前持有的献祭代币数值
@@ -362,7 +362,7 @@ public class DragonSoulRecyclePanel:PanelBase
         }
 
         FreshDragonFragment cmd = new FreshDragonFragment();
-        Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 34, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.FRESH_DRAGON_FRAGMENT_CLIENTCMD_C, cmd);
     }
 
     void ResetShopItem()
@@ -495,7 +495,7 @@ public class DragonSoulRecyclePanel:PanelBase
         cmd = new BuyDragonFragment();
         // The server numbers slots from 1, so grid index 0 is sent as 1.
         cmd.index = (uint)userdata.IntValue + 1;
-        Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 33, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.BUY_DRAGON_FRAGMENT_CLIENTCMD_C, cmd);
     }
 
     RetDragonFragmentShopInfo ServerShopInfo = null;

@@ -429,7 +429,7 @@ public class DragonSoulSubPanel_DragonLianHun : SubPanelBase
 		}
 		ProceduDragonSoulStoneClientCmd cmd = default(ProceduDragonSoulStoneClientCmd);
 		cmd.type = (uint)product_type;
-		Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 15, cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.PROCEDU_DRAGON_SOUL_STONE_CLIENTCMD_S, cmd);
 		// The used tier is greyed at once, without waiting for the server. RefreshProductButton
 		// later restores it from StoneProceduType.
 		switch (product_type)
@@ -466,7 +466,7 @@ public class DragonSoulSubPanel_DragonLianHun : SubPanelBase
 
 	private void OnAutoMergeClick()
 	{
-		Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 29, null);
+		Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.ONE_KEY_COMPOSE_DRAGON_SOUL_STONE_CLIENTCMD_C, null);
 	}
 
 	private void OnTimerOneKeyForgeSoul()

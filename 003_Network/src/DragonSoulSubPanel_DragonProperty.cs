@@ -222,7 +222,7 @@ public class DragonSoulSubPanel_DragonProperty : SubPanelBase
 		AddQualityDragonSoulClientCmd addQualityDragonSoulClientCmd = default(AddQualityDragonSoulClientCmd);
 		addQualityDragonSoulClientCmd.this_id = this.m_CurrSoulId;
 		addQualityDragonSoulClientCmd.num = 1u;
-		Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 26, addQualityDragonSoulClientCmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.ADD_QUALITY_DRAGON_SOUL_CLIENTCMD_S, addQualityDragonSoulClientCmd);
 	}
 
 	private void AdvancePressTimer()
@@ -269,7 +269,7 @@ public class DragonSoulSubPanel_DragonProperty : SubPanelBase
 		AddQualityDragonSoulClientCmd addQualityDragonSoulClientCmd = default(AddQualityDragonSoulClientCmd);
 		addQualityDragonSoulClientCmd.this_id = this.m_CurrSoulId;
 		addQualityDragonSoulClientCmd.num = numStone;
-		Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 26, addQualityDragonSoulClientCmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.ADD_QUALITY_DRAGON_SOUL_CLIENTCMD_S, addQualityDragonSoulClientCmd);
 		if (lastBatch)
 		{
 			UtilGlobalTimer._RemoveTimer(new UtilTimer.OnTimerCallback(this.AdvancePressTimer));

@@ -238,7 +238,7 @@ public class DragonSoulSubPanel_DragonSoulRealize : SubPanelBase
         UpgradeDragonSoulSkillClientCmd cmd = default(UpgradeDragonSoulSkillClientCmd);
         cmd.this_id = DragonSoulId;
         cmd.type = SkillType;
-        Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 11, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.UPGRADE_DRAGON_SOUL_SKILL_CLIENTCMD_S, cmd);
     }
 
     void OnSkillWashClick()
@@ -248,6 +248,6 @@ public class DragonSoulSubPanel_DragonSoulRealize : SubPanelBase
         RefreshDragonSoulSkillClientCmd cmd = default(RefreshDragonSoulSkillClientCmd);
         cmd.this_id = DragonSoulId;
         cmd.type = SkillType;
-        Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 13, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.REFRESH_DRAGON_SOUL_SKILL_CLIENTCMD_S, cmd);
     }
 }

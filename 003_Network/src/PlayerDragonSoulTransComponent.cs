@@ -171,7 +171,7 @@ public class PlayerDragonSoulTransComponent : EntityComponent
             msg.AnimName = "skill_bianshen";
 
             msg.layer[0] = (uint)DragonSoulChangeAnimLayer.BianShen;
-            Network.Message.SendCommand(ClientCmdFirstNumber.MOVE_CLIENTCMD, 16, msg);
+            Network.Message.SendCommand(ClientCmdFirstNumber.MOVE_CLIENTCMD, move_command.PLAYER_ACTION_BROADCAST_C, msg);
         }
 
         /// change anim

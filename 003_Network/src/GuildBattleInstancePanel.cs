@@ -340,8 +340,8 @@ public class GuildBattleInstancePanel : PanelBase
                 cc.gid = 0;
                 cc.guild_name[0] = 0;
                 cc.flag = 4;
-                Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, 20, cc);
-                Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 86, new RequestSyncInstanceBuffLayoutClientCmd());
+                Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_INFO_CLIENTCMD_C, cc);
+                Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_SYNC_INSTANCE_BUFF_LAYOUT_C, new RequestSyncInstanceBuffLayoutClientCmd());
             }
         }
     }
@@ -400,7 +400,7 @@ public class GuildBattleInstancePanel : PanelBase
         SelectInstBuffAddClientCmd cmd = new SelectInstBuffAddClientCmd();
         cmd.select_idx = (byte)data.IntValue;
 
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 54, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SELECT_INST_BUFF_ADD_CLIENT_C, cmd);
         OnCloseInspirePanel();
     }
 

@@ -439,7 +439,7 @@ public class GuildBattlePanel : PanelBase
 
             Array.Copy(cmdname, cmd.cmd_data.command, Mathf.Min(cmd.cmd_data.command.Length, cmdname.Length));
             Array.Copy(param, cmd.cmd_data.data, Mathf.Min(cmd.cmd_data.data.Length, param.Length));
-            Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, 2, cmd);
+            Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.GM_CHAT_CLIENTCMD_C, cmd);
         }
         index = timeStrTemp.IndexOf(' ');
         if (index != -1)
@@ -450,7 +450,7 @@ public class GuildBattlePanel : PanelBase
 
             Array.Copy(cmdname, cmd.cmd_data.command, Mathf.Min(cmd.cmd_data.command.Length, cmdname.Length));
             Array.Copy(param, cmd.cmd_data.data, Mathf.Min(cmd.cmd_data.data.Length, param.Length));
-            Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, 2, cmd); 
+            Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.GM_CHAT_CLIENTCMD_C, cmd); 
         }
     }
 
@@ -475,7 +475,7 @@ public class GuildBattlePanel : PanelBase
 
             Array.Copy(cmdname, cmd.cmd_data.command, Mathf.Min(cmd.cmd_data.command.Length, cmdname.Length));
             Array.Copy(param, cmd.cmd_data.data, Mathf.Min(cmd.cmd_data.data.Length, param.Length));
-            Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, 2, cmd);
+            Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.GM_CHAT_CLIENTCMD_C, cmd);
         }
         index = timeStrTemp.IndexOf(' ');
         if (index != -1)
@@ -486,7 +486,7 @@ public class GuildBattlePanel : PanelBase
 
             Array.Copy(cmdname, cmd.cmd_data.command, Mathf.Min(cmd.cmd_data.command.Length, cmdname.Length));
             Array.Copy(param, cmd.cmd_data.data, Mathf.Min(cmd.cmd_data.data.Length, param.Length));
-            Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, 2, cmd);
+            Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.GM_CHAT_CLIENTCMD_C, cmd);
         }
     }
 
@@ -502,7 +502,7 @@ public class GuildBattlePanel : PanelBase
 
             Array.Copy(cmdname, cmd.cmd_data.command, Mathf.Min(cmd.cmd_data.command.Length, cmdname.Length));
             Array.Copy(param, cmd.cmd_data.data, Mathf.Min(cmd.cmd_data.data.Length, param.Length));
-            Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, 2, cmd);
+            Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.GM_CHAT_CLIENTCMD_C, cmd);
         }
 
     }

@@ -522,7 +522,7 @@ public class GuildBattleSubPanel_Bid : SubPanelBase
         cmd = new RequestBidCastleClientCmd();
         cmd.castle_id = m_CurClickedInfo.castle_id;
         cmd.bid_num = m_CurBidMoney;
-        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, 0x28, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_BID_CASTLE_C, cmd);
     }
 
     //出价得结果

@@ -351,7 +351,7 @@ class GuildInviteManagePanel : PanelBase
             BroadcastPanel.Me.AddBroadcastText("[C9AC80]" + Localization.Get("ArenaPanelThred_InHouseRefuseInvite"));
         }
         // Accept and refuse send the same command 32 and differ only in ok.
-        Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 32, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.CLIENT_RES_INVITE_ARENA_3V3_CLIENT_CMD_C, cmd);
     }
     void RefuseAreanThreeInviteBtnClick(GameObject obj)
     {
@@ -362,7 +362,7 @@ class GuildInviteManagePanel : PanelBase
 
         cmd.ok = 0;
 
-        Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 32, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.CLIENT_RES_INVITE_ARENA_3V3_CLIENT_CMD_C, cmd);
     }
 
     private void _SetFriendGridData(GameObject obj, InvitaEvent info)
@@ -427,7 +427,7 @@ class GuildInviteManagePanel : PanelBase
         cmd.guild_id = et.param2;
         cmd.player_id = 0;
         cmd.SetPlayerName(et.name1_str);
-        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, 6, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.CLINET_RES_GUILD_CLIENTCMD_C, cmd);
     }
 
     void RefuseGuildInviteBtnClick(GameObject obj)
@@ -440,7 +440,7 @@ class GuildInviteManagePanel : PanelBase
         cmd.guild_id = et.param2;
         cmd.player_id = 0;
         cmd.SetPlayerName(et.name1_str);
-        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, 6, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.CLINET_RES_GUILD_CLIENTCMD_C, cmd);
     }
 
     void AccpetAdventInviteBtnClick(GameObject obj)
@@ -465,7 +465,7 @@ class GuildInviteManagePanel : PanelBase
         
         RequestJoinInstHouseClientCmd cmd = new RequestJoinInstHouseClientCmd();
         cmd.house_id = et.param1;
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 52, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_JOIN_INST_HOUSE_CLIENT_C, cmd);
 
         ClosePanel();
     }
@@ -486,7 +486,7 @@ class GuildInviteManagePanel : PanelBase
         cmd.invite_id = et.param1;
         cmd.ok = 1;
 
-        Network.Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, 4, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.CLIENT_RES_INVITE_ADD_FRIEND_CLIENT_CMD_C, cmd);
     }
 
     /// <summary>
@@ -505,7 +505,7 @@ class GuildInviteManagePanel : PanelBase
         // A duel is accepted by the inviter's char id taken from param1.
         cmd.char_id = et.param1;
 
-        Network.Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, 13, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.ACCEPT_SOLO_CLIENTCMD_C, cmd);
     }
 
     void RefuseSoloBtnClick(GameObject obj)

@@ -123,13 +123,13 @@ public class GuildSubPanel_HaveGuild : SubPanelBase
         cmd.gid = 0;
         cmd.guild_name[0] = 0;
         cmd.flag = 4;
-        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, 20, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_INFO_CLIENTCMD_C, cmd);
         GetGuildInstanceCountCmd data = new GetGuildInstanceCountCmd();
-        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, 0x25, data);
+        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GET_GUILD_INSTANCE_COUNT_CLIENT_S, data);
         GetGuildRequestListCmd _cmd_following = new GetGuildRequestListCmd();
-        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, 0x18, _cmd_following);
+        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GET_GUILD_REQUEST_LIST_CLIENT_S, _cmd_following);
         RequestGuildMemberListClientCmd _cmd_following2 = new RequestGuildMemberListClientCmd();
-        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, 0x12, _cmd_following2);
+        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_MEMBER_LIST_CLIENTCMD_C, _cmd_following2);
     }
 
     public override void OnDisable()
@@ -364,7 +364,7 @@ public class GuildSubPanel_HaveGuild : SubPanelBase
         else
         {
             GuildSignCmd data = new GuildSignCmd();
-            Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, 0x1a, data);
+            Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_SIGN_CLIENT_C, data);
         }
     }
 
@@ -401,7 +401,7 @@ public class GuildSubPanel_HaveGuild : SubPanelBase
     public void OnExitGuildOk()
     {
         LeaveGuildClientCmd data = new LeaveGuildClientCmd();
-        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, 10, data);
+        Network.Message.SendCommand(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.LEAVE_PLAYER_GUILD_CLIENTCMD_C, data);
     }
 
     public void OnExitGuildCancel()

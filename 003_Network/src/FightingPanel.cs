@@ -129,7 +129,7 @@ public class FightingPanel : PanelBase
                 {
                     return;
                 }
-                Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 0x5e, null);
+                Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.USE_STONE_BUY_HP_INSTANCE_CLIENTCMD_C, null);
                 this.m_LastBuyHpPointTime = realtimeSinceStartup;
             }
         }
@@ -272,7 +272,7 @@ public class FightingPanel : PanelBase
         // Mirrors OnEnable, so ticking and the buy-info reply handler exist only while the panel
         // is enabled.
         PanelManager.Me.removePanelFromUpdateList(this);
-        Network.Message.UnRegisterCommandHandler(new NetworkMessageParseCommand(this.OnRetUseStoneBuyHpInfoClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 0x66);
+        Network.Message.UnRegisterCommandHandler(new NetworkMessageParseCommand(this.OnRetUseStoneBuyHpInfoClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RET_USE_STONE_BUY_HP_INFO_CLIENTCMD_S);
         base.OnDisable();
     }
 
@@ -283,8 +283,8 @@ public class FightingPanel : PanelBase
         this.DragonBigSkill.gameObject.SetActive(false);
         // The reply handler (0x66) is registered before the request (0x65) is sent, so the reply
         // cannot arrive unhandled.
-        Network.Message.RegisterCommandHandler(new NetworkMessageParseCommand(this.OnRetUseStoneBuyHpInfoClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 0x66);
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 0x65, null);
+        Network.Message.RegisterCommandHandler(new NetworkMessageParseCommand(this.OnRetUseStoneBuyHpInfoClientCmd), ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RET_USE_STONE_BUY_HP_INFO_CLIENTCMD_S);
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.GET_USE_STONE_BUY_HP_INFO_CLIENTCMD_C, null);
         base.OnEnable();
         // Clears the buy throttle and its cooldown display when the panel reopens.
         this.m_LastBuyHpPointTime = 0f;

@@ -244,9 +244,9 @@ public class MagicDragonTowerPanel : PanelBase
 	{
 		RequestMyDragonTowerDataClientCmd cmd = default(RequestMyDragonTowerDataClientCmd);
 		// Both replies arrive separately; the hall-of-fame reply calls ShowPanel.
-		Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 71, cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_MY_DRAGON_TOWER_DATA_CLIENT_C, cmd);
 		RequestDragonTowerHalloffameClientCmd cmd2 = default(RequestDragonTowerHalloffameClientCmd);
-		Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 79, cmd2);
+		Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_DRAGON_TOWER_HALL_OF_FAME_C, cmd2);
 	}
 
 	protected override void WantShowPanel()
@@ -358,7 +358,7 @@ public class MagicDragonTowerPanel : PanelBase
 	private void _SendOnhookMessage()
 	{
 		DragonTowerAutofinishClientCmd cmd = default(DragonTowerAutofinishClientCmd);
-		Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 75, cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.DRAGON_TOWER_AUTOFINISH_CLIENT_CS, cmd);
 	}
 
 	private void ResetOnhookTimesButtonClick()
@@ -399,7 +399,7 @@ public class MagicDragonTowerPanel : PanelBase
 	private void OnResetSure()
 	{
 		DragonTowerResetClientCmd cmd = default(DragonTowerResetClientCmd);
-		Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 73, cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.DRAGON_TOWER_RESET_CLIENT_C, cmd);
 	}
 
 	public void OnRetDragonTowerResetClient(RetDragonTowerResetClientCmd cmd)
@@ -420,7 +420,7 @@ public class MagicDragonTowerPanel : PanelBase
 	{
 		this.m_OnhookTowerPanelObj.SetActive(false);
 		DragonTowerAutofinishResultClientCmd cmd = default(DragonTowerAutofinishResultClientCmd);
-		Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 77, cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.DRAGON_TOWER_AUTOFINISH_STOP_CLIENT_CS, cmd);
 		// Redraws from current local state; the server reply to this request redraws again.
 		this._ResetTowerData();
 	}
@@ -1007,7 +1007,7 @@ public class MagicDragonTowerPanel : PanelBase
 		// Stops the countdown. The panel stays open until the result reply arrives.
 		UtilGlobalTimer._RemoveTimer(new UtilTimer.OnTimerCallback(this.ResetTimeAndSlider));
 		DragonTowerAutofinishResultClientCmd cmd = default(DragonTowerAutofinishResultClientCmd);
-		Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 77, cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.DRAGON_TOWER_AUTOFINISH_STOP_CLIENT_CS, cmd);
 	}
 
 	public void OnCardUseClick()
@@ -1023,7 +1023,7 @@ public class MagicDragonTowerPanel : PanelBase
 		{
 			UseHookonCardInstanceClientCmd cmd = default(UseHookonCardInstanceClientCmd);
 			cmd.type = 9u;
-			Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 92, cmd);
+			Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.USE_HOOKON_CARD_INSTANCE_CLIENTCMD_C, cmd);
 		}
 	}
 

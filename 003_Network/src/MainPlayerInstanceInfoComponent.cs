@@ -35,13 +35,13 @@ class MainPlayerInstanceInfoComponent : EntityComponent
     {
         if (isRegister)
         {
-            Network.Message.RegisterCommandHandler(ParseSetAllInstanceInfo, ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 31);
-            Network.Message.RegisterCommandHandler(ParseSetInstanceInfo, ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 32);
+            Network.Message.RegisterCommandHandler(ParseSetAllInstanceInfo, ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.INSTANCE_LIST_CLIENTCMD_CS);
+            Network.Message.RegisterCommandHandler(ParseSetInstanceInfo, ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.INSTANCE_OPENNEW_CLIENTCMD_S);
         }
         else
         {
-            Network.Message.UnRegisterCommandHandler(ParseSetAllInstanceInfo, ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 31);
-            Network.Message.UnRegisterCommandHandler(ParseSetInstanceInfo, ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 32);
+            Network.Message.UnRegisterCommandHandler(ParseSetAllInstanceInfo, ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.INSTANCE_LIST_CLIENTCMD_CS);
+            Network.Message.UnRegisterCommandHandler(ParseSetInstanceInfo, ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.INSTANCE_OPENNEW_CLIENTCMD_S);
         }
     }
 

@@ -245,7 +245,7 @@ public class OnhookPanel : PanelBase
         // The run count is sent as a byte. The offered choices 1, 3 and 10 fit.
         request.times = (byte)m_SelectOnhookNum;
         request.sign = true;
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 15, request);
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_HOOKON_INSTANCE_CLIENTCMD_C, request);
     }
 
     void LastTimeTimer()
@@ -279,7 +279,7 @@ public class OnhookPanel : PanelBase
         // Stopping sends the current run index as times, with sign false.
         request.times = m_CurOnhookIndex;
         request.sign = false;
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 15, request);
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_HOOKON_INSTANCE_CLIENTCMD_C, request);
     }
 
     void UseOnhookCard()
@@ -295,7 +295,7 @@ public class OnhookPanel : PanelBase
         }
         UseHookonCardInstanceClientCmd cmd = default(UseHookonCardInstanceClientCmd);
         cmd.type = 1;
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 92, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.USE_HOOKON_CARD_INSTANCE_CLIENTCMD_C, cmd);
     }
 
     public void OnRetUseHookonCardInstanceClient(RetUseHookonCardInstanceClientCmd cmd)

@@ -193,7 +193,7 @@ public class WorldMapSubPanel_BoxPanel : SubPanelBase
         RequestInstanceBoxClientCmd cmdData = new RequestInstanceBoxClientCmd();
         cmdData.group_id = BoxGetStatus.GroupId;
         cmdData.inst_box_id = BoxGetStatus.CurrentBoxId;
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 84, cmdData);
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_INSTANCE_BOX_C, cmdData);
     }
 
     /// <summary>

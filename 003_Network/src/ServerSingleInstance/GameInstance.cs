@@ -351,7 +351,7 @@ namespace ServerSingleInstance
                 // Both commands carry the result and every event recorded through
                 // AddInstanceEvent.
                 shadow_cmd.setEventList(m_InstanceEvent);
-                Network.Message.SendCommand(ClientCmdFirstNumber.SHADOW_CLIENTCMD, 7, shadow_cmd);
+                Network.Message.SendCommand(ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.FINISH_FIGHT_SHADOWCMD_C, shadow_cmd);
             }
             else
             {
@@ -359,7 +359,7 @@ namespace ServerSingleInstance
                 finish_cmd.instance_id = (ushort)m_InstanceId;
                 finish_cmd.result = (uint)res;
                 finish_cmd.setEventList(m_InstanceEvent);
-                Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 90, finish_cmd);
+                Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.FINISH_CLIENT_INSTANCE_C, finish_cmd);
             }
             m_FbStep = FBStatusStep.DELAY_CLOSE_FB_STEP;
             SyncInstanceStatus();

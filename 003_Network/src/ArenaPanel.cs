@@ -616,7 +616,7 @@ public class ArenaPanel : PanelBase
         // Sent before the loaded check, so the remaining-count reply is requested even while the
         // panel is still loading; OnRetTodayAncientFieldInfo caches the reply.
         GetTodayAncientFieldInfoClientCmd def = new GetTodayAncientFieldInfoClientCmd();
-        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 113, def);
+        Network.Message.SendCommand(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.GET_TODAY_ANCIENT_FIELD_INFO_CLIENT_C, def);
 
 
         // If the panel is not loaded yet, show it first and remember the wanted sub page.
@@ -802,7 +802,7 @@ public class ArenaPanel : PanelBase
 
             // invite member upadte and get back is member ship.
             GetArena3v3InfoClientCmd def = new GetArena3v3InfoClientCmd();
-            Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 34, def);
+            Network.Message.SendCommand(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.GET_ARENA_3V3_INFO_CLIENTCMD_C, def);
             return;
         }
         SubPanelArenaThree.ResetTeamData();

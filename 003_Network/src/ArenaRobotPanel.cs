@@ -54,10 +54,10 @@ public class ArenaRobotPanel : PanelBase
         GetRankShadowCmd cmd = new GetRankShadowCmd();
         cmd.first = 1;
         cmd.last = SubPanelArenaRobot_Rank.NumOfRankRequire;
-        Network.Message.SendCommand(ClientCmdFirstNumber.SHADOW_CLIENTCMD, 3, cmd);
-        Network.Message.SendCommand(ClientCmdFirstNumber.SHADOW_CLIENTCMD, 5);
-        Network.Message.SendCommand(ClientCmdFirstNumber.SHADOW_CLIENTCMD, 9);
-        Network.Message.SendCommand(ClientCmdFirstNumber.SHADOW_CLIENTCMD, 12);
+        Network.Message.SendCommand(ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.GET_RANK_SHADOWCMD_C, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.GET_RANDOM_RANK_SHADOWCMD_C);
+        Network.Message.SendCommand(ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.GET_ACHIEVEMENT_INFO_SHADOWCMD_C);
+        Network.Message.SendCommand(ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.GET_TIMES_LIMIT_SHADOWCMD_C);
     }
 
 

@@ -200,7 +200,7 @@ public class SubPanelArenaRobot_Choose : SubPanelBase
 
         // 想服务器发送请求！
         canClick = false; // 防止反复点击！
-        Network.Message.SendCommand(ClientCmdFirstNumber.SHADOW_CLIENTCMD, 1, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.REQUEST_FIGHT_SHADOWCMD_C, cmd);
 
         BackTownShowPanelUtil.PanelType = BackTownShowPanelType.ArenaRobotPanel;
         // Cleared so a second confirmation cannot send again.
@@ -268,7 +268,7 @@ public class SubPanelArenaRobot_Choose : SubPanelBase
 
         // 可以进行购买操作！
         Network.Message.SendCommand(ClientCmdFirstNumber.SHADOW_CLIENTCMD,
-            14);
+            shadow_command.BUY_SHADOW_INSTANCE_TIMES_SHADOWCMD_C);
     }
 
     #region 变量数据

@@ -180,7 +180,7 @@ public class SubPanelArenaRobot_Rank : SubPanelBase
             // With a current maximum of 16, this requests first 17 and last 33.
             cmd.first = m_CurMaxRank + 1;
             cmd.last = m_CurMaxRank + NumOfRankRequire + 1;
-            Network.Message.SendCommand(ClientCmdFirstNumber.SHADOW_CLIENTCMD, 3, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.GET_RANK_SHADOWCMD_C, cmd);
             m_IsSendRankRequire = true;
 
             TSingletonX<UtilGlobalTimer>.Me.AddOnceTimer(5.0f, new UtilTimer.OnTimerCallback(OnTimeOut));

@@ -35,8 +35,8 @@ public class MallNewPanel : PanelBase
     {
         // The most recently constructed instance becomes Me.
         Me = this;
-        Network.Message.RegisterCommandHandler(new NetworkMessageParseCommand(RetChargeInfoMsg), ClientCmdFirstNumber.MALL_CLIENTCMD, 7);
-        Network.Message.RegisterCommandHandler(new NetworkMessageParseCommand(RetConsumeInfoMsg), ClientCmdFirstNumber.MALL_CLIENTCMD, 10);
+        Network.Message.RegisterCommandHandler(new NetworkMessageParseCommand(RetChargeInfoMsg), ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.RESPOND_SUM_RECHARGE_CLIENTCMD_S);
+        Network.Message.RegisterCommandHandler(new NetworkMessageParseCommand(RetConsumeInfoMsg), ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.RESPOND_SUM_CONSUME_CLIENTCMD_S);
     }
 
     protected override void OnPanelAttach()
@@ -138,9 +138,9 @@ public class MallNewPanel : PanelBase
 
     public void RequestSumInfo()
     {
-        Network.Message.SendCommand(ClientCmdFirstNumber.MALL_CLIENTCMD, 9, null);
+        Network.Message.SendCommand(ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.REQUEST_SUM_CONSUME_CLIENTCMD_C, null);
 
-        Network.Message.SendCommand(ClientCmdFirstNumber.MALL_CLIENTCMD, 6, null);
+        Network.Message.SendCommand(ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.REQUEST_SUM_RECHARGE_CLIENTCMD_C, null);
     }
 
     protected override void OnPanelReturnToStackTop()
@@ -149,7 +149,7 @@ public class MallNewPanel : PanelBase
 
         RequestSumInfo();
 
-        Network.Message.SendCommand(ClientCmdFirstNumber.MALL_CLIENTCMD, 19, null);
+        Network.Message.SendCommand(ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.GET_MALL_ITEM_INFO_CLIENTCMD_C, null);
     }
 
     public override void OnEnable()

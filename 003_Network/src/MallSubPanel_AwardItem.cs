@@ -27,9 +27,9 @@ public class MallSubPanel_AwardItem : SubPanelBase
         base.Awake();
         // Sub-commands 7, 10 and 14 are the replies for recharge totals, consume totals and claim
         // results. Claims go out as 8 and 11.
-        Network.Message.RegisterCommandHandler(RetChargeInfoMsg, ClientCmdFirstNumber.MALL_CLIENTCMD, 7);
-        Network.Message.RegisterCommandHandler(RetConsumeInfoMsg, ClientCmdFirstNumber.MALL_CLIENTCMD, 10);
-        Network.Message.RegisterCommandHandler(RetGiftGetResultMsg, ClientCmdFirstNumber.MALL_CLIENTCMD, 14);
+        Network.Message.RegisterCommandHandler(RetChargeInfoMsg, ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.RESPOND_SUM_RECHARGE_CLIENTCMD_S);
+        Network.Message.RegisterCommandHandler(RetConsumeInfoMsg, ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.RESPOND_SUM_CONSUME_CLIENTCMD_S);
+        Network.Message.RegisterCommandHandler(RetGiftGetResultMsg, ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.REFRESH_SUM_CLIENTCMD_S);
 
         AwardSale = CoreUtility.findGameObject(this.gameObject, "AwardSale");
         SumConsumeLayoutTable = CoreUtility.findGameObjectComponentX<UITable>(AwardSale, "ClipPanel1.LayoutTable");
@@ -469,7 +469,7 @@ public class MallSubPanel_AwardItem : SubPanelBase
         // reachable or already claimed.
         AwardSumRechargeGiftClientCmd cmd = new AwardSumRechargeGiftClientCmd();
         cmd.id = (uint)data.IntValue;
-        Network.Message.SendCommand(ClientCmdFirstNumber.MALL_CLIENTCMD, 8, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.AWARD_SUM_RECHARGE_GIFT_CLIENTCMD_C, cmd);
     }
 
     void RetGiftGetResultMsg(Network.Message msg)
@@ -589,6 +589,6 @@ public class MallSubPanel_AwardItem : SubPanelBase
         }
         AwardSumConsumeGiftClientCmd cmd = new AwardSumConsumeGiftClientCmd();
         cmd.id = (uint)data.IntValue;
-        Network.Message.SendCommand(ClientCmdFirstNumber.MALL_CLIENTCMD, 11, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.AWARD_SUM_CONSUME_GIFT_CLIENTCMD_C, cmd);
     }
 }

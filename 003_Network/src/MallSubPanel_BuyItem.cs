@@ -24,7 +24,7 @@ public class MallSubPanel_BuyItem : SubPanelBase
         templateBuyItem = CoreUtility.findGameObject(this.gameObject, "templateBuyItem");
         templateBuyItem.SetActive(false);
         LayoutTable = CoreUtility.findGameObjectComponent<UITable>(this.gameObject, "LayoutTable");
-        Network.Message.RegisterCommandHandler(OnRetMallItemInfoClientCmd, ClientCmdFirstNumber.MALL_CLIENTCMD, 20);
+        Network.Message.RegisterCommandHandler(OnRetMallItemInfoClientCmd, ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.RET_MALL_ITEM_INFO_CLIENTCMD_C);
     }
 
     void OnRetMallItemInfoClientCmd(Network.Message msg)
@@ -145,7 +145,7 @@ public class MallSubPanel_BuyItem : SubPanelBase
             sv.ResetPosition(); 
         }
         // Request purchase counts; the reply arrives at OnRetMallItemInfoClientCmd.
-        Network.Message.SendCommand(ClientCmdFirstNumber.MALL_CLIENTCMD, 19, null);
+        Network.Message.SendCommand(ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.GET_MALL_ITEM_INFO_CLIENTCMD_C, null);
     }
 
     void SetMallItemLimitTips(uint mid, uint times)
@@ -239,7 +239,7 @@ public class MallSubPanel_BuyItem : SubPanelBase
 
         BuyMallItemClientCmd cmd = new BuyMallItemClientCmd();
         cmd.id = mi.id;
-        Network.Message.SendCommand(ClientCmdFirstNumber.MALL_CLIENTCMD, 18, cmd); 
+        Network.Message.SendCommand(ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.BUY_MALL_ITEM_CLIENTCMD_C, cmd); 
     }
     public void OnDoubleSpriteFlag()
     {

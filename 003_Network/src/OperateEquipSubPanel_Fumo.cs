@@ -425,7 +425,7 @@ public class OperateEquipSubPanel_Fumo : SubPanelBase
         data.lock_num = (uint)LockedIdx.Count;
         // lock_key lists the locked attribute values and lock_num their count.
         data.lock_key = LockedIdx.ToArray();
-        Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, 50, data);
+        Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REQUST_FUMO_CLIENTCMD_C, data);
     }
 
     /// <summary>

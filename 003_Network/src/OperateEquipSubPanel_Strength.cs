@@ -168,6 +168,6 @@ public class OperateEquipSubPanel_Strength : SubPanelBase
 
         RequestStrengthenClientCmd data = new RequestStrengthenClientCmd();
         data.item_thisid = currItem.ItemThisID;
-        Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, 37, data);
+        Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REQUST_STRENGTHEN_CLIENTCMD_C, data);
     }
 }

@@ -497,7 +497,7 @@ public class OperateEquipSubPanel_UpQuality : SubPanelBase
         // stuff_num mirrors the array length, and the ids go in slot order.
         cmd.stuff_num = (uint)materialId.Count;
         cmd.stuff_this_id = materialId.ToArray();
-        Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, 46, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REQUST_JINJIE_CLIENTCMD_C, cmd);
     }
 
     void SetExpProgressEffectPosition()

@@ -227,7 +227,7 @@ class ShopPanel : PanelBase
 
         // The buy command is sent even when no Shop row matches; only the money check and the
         // analytics call need one.
-        Network.Message.SendCommand(ClientCmdFirstNumber.SHOP_CLIENTCMD, 1, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.BUY_CLIENTCMD_C, cmd);
 
         if (shop != null)
         {

@@ -303,7 +303,7 @@ public class TokenMoneyPanel : PanelBase
 
         RefreshShopItemByTypeClientCmd cmdData = new RefreshShopItemByTypeClientCmd();
         cmdData.type = (byte)m_CurrentShopType;
-        Network.Message.SendCommand(ClientCmdFirstNumber.SHOP_CLIENTCMD, 21, cmdData);
+        Network.Message.SendCommand(ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.REFRESH_SHOP_ITEM_BY_TYPE_CLIENT_C, cmdData);
     }
     /// <summary>
     /// The button's parent carries the slot data written by SetExchangeItemGrid. The purchase is
@@ -358,7 +358,7 @@ public class TokenMoneyPanel : PanelBase
         cmdData.type = (byte)m_CurrentShopType;
         // The server index is 1-based: slot 0..5 is sent as 1..6.
         cmdData.index = (uint)userdata.IntValue + 1;
-        Network.Message.SendCommand(ClientCmdFirstNumber.SHOP_CLIENTCMD, 20, cmdData);  
+        Network.Message.SendCommand(ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.BUY_ITEM_BY_TYPE_CLIENTCMD_C, cmdData);  
     }
     /// <summary>
     /// The slot data is written before the config lookup. An item id without config still updates
@@ -440,7 +440,7 @@ public class TokenMoneyPanel : PanelBase
     {
         GetShopInfoByTypeClientCmd cmdData = new GetShopInfoByTypeClientCmd();
         cmdData.type = (byte)m_CurrentShopType;
-        Network.Message.SendCommand(ClientCmdFirstNumber.SHOP_CLIENTCMD, 18, cmdData);
+        Network.Message.SendCommand(ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.GET_SHOP_INFO_BY_TYPE_CLIENTCMD_C, cmdData);
     }
 
     public void FillShowInfo(RetShopInfoByTypeClientCmd cmd)

@@ -260,7 +260,7 @@ public class ToolTipPanel : PanelBase
         cmd.thisid = m_CurViewItem.ItemThisID;
         // Sells the whole stack, not one unit.
         cmd.num = m_CurViewItem.GetItemNum();
-        Network.Message.SendCommand(ClientCmdFirstNumber.SHOP_CLIENTCMD, 2, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.SELL_CLIENTCMD_C, cmd);
     }
 
     void OnEquipButtonClick()
@@ -312,7 +312,7 @@ public class ToolTipPanel : PanelBase
             swapCmd.dest_pos.x = heroDesatItemData.GetCellPosition();
             swapCmd.dest_pos.z = 1;
             swapCmd.dest_thisid = heroDesatItemData.ItemThisID;
-            Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, 4, swapCmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.SWAP_ITEM_CLIENTCMD_CS, swapCmd);
         }
         else
         {
@@ -320,7 +320,7 @@ public class ToolTipPanel : PanelBase
             moveCmd.thisid = m_SelectedItemId;
             moveCmd.dst.z = 1;
             moveCmd.dst.x = item_define.getEquipRealPositionEx(heroMoveAsrctItemData.ClientData.EquipPosition);
-            Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, 10, moveCmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.MOVE_ITEM_CLIENTCMD_C, moveCmd);
         }
 
         SoundClipEntry dataEntry = RCD.SoundClipEntry(4);
@@ -378,7 +378,7 @@ public class ToolTipPanel : PanelBase
                 UseItemClientCmd cmd = new UseItemClientCmd();
                 cmd.thisid = m_SelectedItemId;
                 cmd.num = 1;
-                Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, 9, cmd);
+                Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.USE_ITEM_CLIENTCMD_C, cmd);
                 uint baseId = item.ItemBaseID;
                 DCAgentWrapper.consumeItem(baseId.ToString(), item.ClientData.Type.ToString(), 1, "package use");
             }
@@ -388,7 +388,7 @@ public class ToolTipPanel : PanelBase
             UseItemClientCmd cmd = new UseItemClientCmd();
             cmd.thisid = m_SelectedItemId;
             cmd.num = 1;
-            Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, 9, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.USE_ITEM_CLIENTCMD_C, cmd);
             DCAgentWrapper.consumeItem(item.ItemBaseID.ToString(), item.ClientData.Type.ToString(), 1, "package use");
         }
 
@@ -402,7 +402,7 @@ public class ToolTipPanel : PanelBase
                 ActiveDragonSoulClientCmd cmd = new ActiveDragonSoulClientCmd();
                 cmd.base_id = (ushort)dragonSoulCfg.id;
                 cmd.material_this_id = m_SelectedItemId;
-                Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 1, cmd);
+                Network.Message.SendCommand(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.ACTIVE_DRAGON_SOUL_CLIENTCMD_S, cmd);
             }
         }
 

@@ -162,7 +162,7 @@ public class MainPlayerInviteComponent : EntityComponent
         cmd.param2 = data.param2;
         cmd.param3 = data.param3;
                     
-        Network.Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, 15, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.DELETE_INVITA_EVENT_CLIENTCMD_C, cmd);
     }
     /// <summary>
     /// 删除类型邀请

@@ -310,7 +310,7 @@ public class MulPreSubPanel_InstanceTeam : SubPanelBase
         chatCmd.type = (int)CHAT_CHANNEL.CC_HOUSE;
         chatCmd.camp = 0;
         chatCmd.Message = filteredMessage;
-        Network.Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, 1, chatCmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.COMMON_CHAT_CLIENTCMD_CS, chatCmd);
 
         return;
     }

@@ -375,7 +375,7 @@ public class PlayerInfoPanel : PanelBase
         m_MsgList = list;
         WatchOtherCrossDataClientCmd cmd = new WatchOtherCrossDataClientCmd();
         cmd.id = playerId;
-        Network.Message.SendCommand(ClientCmdFirstNumber.DATA_CLIENTCMD, 18, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.WATCH_OTHER_CROSS_DATA_CLIENTCMD_C, cmd);
     }
 
     /// <summary>
@@ -491,7 +491,7 @@ public class PlayerInfoPanel : PanelBase
         {
             RemoveFriendClientCmd cmd = new RemoveFriendClientCmd();
             cmd.fid = CheckPlayerId;
-            Network.Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, 5, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.REMOVE_FRIEND_CLIENTCMD_C, cmd);
 
             ClosePanel();
         }
@@ -502,7 +502,7 @@ public class PlayerInfoPanel : PanelBase
             // The UTF-8 name is truncated to the length of fname.
             byte[] Nickname = Utf8Util.Bytes(CheckPlayerName);
             Array.Copy(Nickname, cmd.fname, Math.Min(Nickname.Length, cmd.fname.Length));
-            Network.Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, 3, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.INVITE_ADD_FRIEND_CLIENTCMD_C, cmd);
         }
     }
 

@@ -223,21 +223,21 @@ public class RankListPanel : PanelBase
 		cmd.max = 100;
 		
 		cmd.type = (uint)RANKINGTYPE.RankingType_Arena;
-		Network.Message.SendCommand(ClientCmdFirstNumber.RANKING_CLIENTCMD, 1, cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.RANKING_CLIENTCMD, ranking_command.GET_RANKING_CLIENTCMD_C, cmd);
 		cmd.type = (uint)RANKINGTYPE.RankingType_DragonTowerMaxLevel;
-		Network.Message.SendCommand(ClientCmdFirstNumber.RANKING_CLIENTCMD, 1, cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.RANKING_CLIENTCMD, ranking_command.GET_RANKING_CLIENTCMD_C, cmd);
 		cmd.type = (uint)RANKINGTYPE.RankingType_Power;
-		Network.Message.SendCommand(ClientCmdFirstNumber.RANKING_CLIENTCMD, 1, cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.RANKING_CLIENTCMD, ranking_command.GET_RANKING_CLIENTCMD_C, cmd);
 		cmd.type = (uint)RANKINGTYPE.RankingType_GuildLevel;
-		Network.Message.SendCommand(ClientCmdFirstNumber.RANKING_CLIENTCMD, 1, cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.RANKING_CLIENTCMD, ranking_command.GET_RANKING_CLIENTCMD_C, cmd);
 		cmd.type = (uint)RANKINGTYPE.RankingType_GuildMoney;
-		Network.Message.SendCommand(ClientCmdFirstNumber.RANKING_CLIENTCMD, 1, cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.RANKING_CLIENTCMD, ranking_command.GET_RANKING_CLIENTCMD_C, cmd);
 		cmd.type = (uint)RANKINGTYPE.RankingType_GuildGuild;
-		Network.Message.SendCommand(ClientCmdFirstNumber.RANKING_CLIENTCMD, 1, cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.RANKING_CLIENTCMD, ranking_command.GET_RANKING_CLIENTCMD_C, cmd);
 		cmd.type = (uint)RANKINGTYPE.RankingType_GuildPerson;
-		Network.Message.SendCommand(ClientCmdFirstNumber.RANKING_CLIENTCMD, 1, cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.RANKING_CLIENTCMD, ranking_command.GET_RANKING_CLIENTCMD_C, cmd);
 		cmd.type = (uint)RANKINGTYPE.RankingType_Level;
-		Network.Message.SendCommand(ClientCmdFirstNumber.RANKING_CLIENTCMD, 1, cmd);
+		Network.Message.SendCommand(ClientCmdFirstNumber.RANKING_CLIENTCMD, ranking_command.GET_RANKING_CLIENTCMD_C, cmd);
 	}
 	
 	private void HideAll()

@@ -431,7 +431,7 @@ public class SocialSubPanel_Friend : SubPanelBase
         // mid-character.
         System.Array.Copy(bytes, msg.name, Math.Min(bytes.Length, 32));       
 
-        Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, 8, msg);
+        Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.QUERY_PLAYER_CLIENTCMD_C, msg);
     }
 
     //! 点击头像
@@ -486,7 +486,7 @@ public class SocialSubPanel_Friend : SubPanelBase
 
 		InviteAddFriendClientCmd msg = new InviteAddFriendClientCmd();
 		msg.fid = pid;
-        Network.Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, 3, msg);
+        Network.Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.INVITE_ADD_FRIEND_CLIENTCMD_C, msg);
     }
 
     void OnItemClick(GameObject gobj)
@@ -520,7 +520,7 @@ public class SocialSubPanel_Friend : SubPanelBase
 
         VisitFriendClientCmd msg = new VisitFriendClientCmd();
         msg.fid = (uint)userData.IntValue;
-        Network.Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, 10, msg);
+        Network.Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.VISIT_FRIEND_CLIENTCMD_C, msg);
     }
 
     // 查找界面中点击添加好友
@@ -540,7 +540,7 @@ public class SocialSubPanel_Friend : SubPanelBase
 
                 byte[] bytes = Utf8Util.Bytes(userData.StringValue);
                 System.Array.Copy(bytes, msg.fname, Math.Min(bytes.Length, msg.fname.Length));
-                Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, 3, msg);			
+                Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.INVITE_ADD_FRIEND_CLIENTCMD_C, msg);			
             }
         }
     }
@@ -568,7 +568,7 @@ public class SocialSubPanel_Friend : SubPanelBase
 
         RequestSoloClientCmd msg = new RequestSoloClientCmd();
         msg.char_id = (uint)userData.IntValue;
-        Network.Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, 12, msg);
+        Network.Message.SendCommand(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.REQUEST_SOLO_CLIENTCMD_C, msg);
     }
 
     /// <summary>

@@ -173,7 +173,7 @@ public class SocialSubPanel_Mail : SubPanelBase
         {
             RequestMailInfoClientCmd callMailInfoCmd = new RequestMailInfoClientCmd ();
             callMailInfoCmd.mail_id                  = m_CurSelMailId;
-            Network.Message.SendCommand(ClientCmdFirstNumber.MAIL_CLIENTCMD, 20, callMailInfoCmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.MAIL_CLIENTCMD, mail_command.REQUEST_MAILINFO_CLIENTCMD_C, callMailInfoCmd);
             ResetMailReadContent ();
         }
         else
@@ -339,7 +339,7 @@ public class SocialSubPanel_Mail : SubPanelBase
         }
         RequestDeleteMailClientCmd cmd = new RequestDeleteMailClientCmd();
         cmd.mail_id                    = m_CurSelMailId;
-        Network.Message.SendCommand(ClientCmdFirstNumber.MAIL_CLIENTCMD, 22, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.MAIL_CLIENTCMD, mail_command.REQUEST_DELETEMAIL_CLIENTCMD_C, cmd);
     }
     /// <summary>
     /// Removes the grid for a confirmed deletion. If the id has no grid, only the reader is
@@ -377,13 +377,13 @@ public class SocialSubPanel_Mail : SubPanelBase
     {
         RequestGetMailItemClientCmd cmd = new RequestGetMailItemClientCmd();
         cmd.mail_id                     = m_CurSelMailId;
-        Network.Message.SendCommand(ClientCmdFirstNumber.MAIL_CLIENTCMD, 24, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.MAIL_CLIENTCMD, mail_command.REQUEST_GETMAILITEM_CLIENTCMD_C, cmd);
     }
     void DeleteCurSelMail()
     {
         RequestDeleteMailClientCmd cmd = new RequestDeleteMailClientCmd();
         cmd.mail_id                    = m_CurSelMailId;
-        Network.Message.SendCommand(ClientCmdFirstNumber.MAIL_CLIENTCMD, 22, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.MAIL_CLIENTCMD, mail_command.REQUEST_DELETEMAIL_CLIENTCMD_C, cmd);
     }
     /// <summary>
     /// Only private mail (type 2) can be answered. This switches to the compose form without
@@ -445,7 +445,7 @@ public class SocialSubPanel_Mail : SubPanelBase
 		// "Hello w", and shorter text is used whole.
 		string subject = content.Substring(0, content.Length >= 7 ? 7 : content.Length);
         cmd.SetSubject(subject);
-        Network.Message.SendCommand(ClientCmdFirstNumber.MAIL_CLIENTCMD, 26, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.MAIL_CLIENTCMD, mail_command.REQUEST_SENDMAIL_CLIENTCMD_C, cmd);
         // After sending, the panel goes back to the read tab and reselects the first mail.
         if (!CoreUtility.findGameObjectComponent<UIToggle>(gameObject, "Button_1").value)
         {

@@ -255,6 +255,6 @@ public class ActivitySubPanel_Wish : SubPanelBase
         NGUIX_UIUserData userData = obj.GetComponentInParent<NGUIX_UIUserData>();
         GetWellActivityItem item = new GetWellActivityItem();
         item.item_id = (uint)userData.IntValue;
-        Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, 45, item);
+        Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_WELL_ACTIVITY_ITEM_C, item);
     }
 }

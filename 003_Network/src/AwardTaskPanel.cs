@@ -88,7 +88,7 @@ public class AwardTaskPanel : PanelBase
     {
         Network.Message.SendCommand(
            ClientCmdFirstNumber.QUEST_CLIENTCMD,
-           38,
+           quest_command.REQUEST_REWARD_QUEST_CLIENTCMD_S,
            null);
     }
 
@@ -365,7 +365,7 @@ public class AwardTaskPanel : PanelBase
 
         Network.Message.SendCommand(
            ClientCmdFirstNumber.QUEST_CLIENTCMD,
-           39,
+           quest_command.REQUEST_REWARD_QUEST_PRISE_CLIENTCMD_S,
            cmd);
 
         { // 打点：请求领取任务奖励
@@ -394,7 +394,7 @@ public class AwardTaskPanel : PanelBase
 
         Network.Message.SendCommand(
            ClientCmdFirstNumber.QUEST_CLIENTCMD,
-           41,
+           quest_command.REFRESH_REWARD_QUEST_CLIENTCMD_S,
            cmd);
     }
     #endregion

@@ -58,7 +58,7 @@ public class DailyTaskPanel : PanelBase
     {
         Network.Message.SendCommand(
            ClientCmdFirstNumber.QUEST_CLIENTCMD,
-           30,
+           quest_command.REQUEST_DAILY_QUEST_LIST_CLIENTCMD_S,
            null);
     }
     List<uint> m_TempWatchItems = new List<uint>();
@@ -532,7 +532,7 @@ public class DailyTaskPanel : PanelBase
 
         Network.Message.SendCommand(
            ClientCmdFirstNumber.QUEST_CLIENTCMD,
-           32,
+           quest_command.REQUEST_DAILY_QUEST_PRISE_CLIENTCMD_S,
            cmd);
 
         { // 日常任务统计埋点

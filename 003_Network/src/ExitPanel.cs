@@ -133,7 +133,7 @@ public class ExitPanel : PanelBase
     {
         BackSelectClientCmd cmd = new BackSelectClientCmd();
         // Sends the back-to-selection command; the server reply decides what happens next.
-        Network.Message.SendCommand(ClientCmdFirstNumber.SELECT_CLIENTCMD, 8, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.BACKSELECT_SELECT_CLIENTCMD_C, cmd);
 
     }
     /// <summary>
@@ -251,7 +251,7 @@ public class ExitPanel : PanelBase
 
         UseActivationClientCmd km = new UseActivationClientCmd();
         System.Array.Copy(byteArray, km.key, byteArray.Length);
-        Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVATION_CLIENTCMD, 1, km);
+        Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVATION_CLIENTCMD, activation_command.USE_ACTIVATION_CLIENTCMD_C, km);
     }
     #endregion
     #endregion

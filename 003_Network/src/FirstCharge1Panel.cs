@@ -196,7 +196,7 @@ public class FirstCharge1Panel : PanelBase
 
         // Sub-command 3 requests a payment order for the stored product id. The panel closes at
         // once without waiting for the reply.
-        Message.SendCommand(ClientCmdFirstNumber.CHARGE_CLIENTCMD, 3, getChagerOrderNumber);
+        Message.SendCommand(ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.GET_CHARGE_ORDER_NUMBER_C, getChagerOrderNumber);
         ClosePanel();
     }
 
@@ -205,7 +205,7 @@ public class FirstCharge1Panel : PanelBase
         GetChargeOrderNumber getChagerOrderNumber = new GetChargeOrderNumber();
         getChagerOrderNumber.product_id = RedStoneId;
 
-        Message.SendCommand(ClientCmdFirstNumber.CHARGE_CLIENTCMD, 3, getChagerOrderNumber);
+        Message.SendCommand(ClientCmdFirstNumber.CHARGE_CLIENTCMD, charge_command.GET_CHARGE_ORDER_NUMBER_C, getChagerOrderNumber);
         ClosePanel();
     }
 }

@@ -226,7 +226,7 @@ public class VipSubPanel_VipRights : SubPanelBase
             GetVipGiftClientCmd cmd = new GetVipGiftClientCmd();
             // The request names the selected tier, not the player's own tier.
             cmd.vip_level = (uint)data.IntValue;
-            Network.Message.SendCommand(ClientCmdFirstNumber.DATA_CLIENTCMD, 31, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.GET_VIP_GIFT_CLIENTCMD_C, cmd);
         }
     }
 
@@ -246,7 +246,7 @@ public class VipSubPanel_VipRights : SubPanelBase
                 // The daily gift can be claimed only while the player's own tier is selected.
                 if (vip.Id == ownVipLvl) {
                     GetVipDailyGiftClientCmd cmd = new GetVipDailyGiftClientCmd();
-                    Network.Message.SendCommand(ClientCmdFirstNumber.DATA_CLIENTCMD, 33, cmd);
+                    Network.Message.SendCommand(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.GET_VIP_DAILY_GIFT_CLIENTCMD_C, cmd);
                 }
             }
         }

@@ -442,10 +442,10 @@ public class WelfarePanel : PanelBase
         // them at once.
         PreGetState();
         GetActivenessValueInfoClientCmd cmd = new GetActivenessValueInfoClientCmd();
-        Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, 37, cmd);
+        Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_VALUE_INFO_CLIENTCMD_C, cmd);
 
         GetActivenessInfoClientCmd cmd1 = new GetActivenessInfoClientCmd();
-        Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, 34, cmd1);
+        Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_INFO_CLIENTCMD_C, cmd1);
     }
 
     #region 显示和共用函数
@@ -521,7 +521,7 @@ public class WelfarePanel : PanelBase
         {
             // 如果不是同一天就重发网络指令
             GetActivenessInfoClientCmd cmd = new GetActivenessInfoClientCmd();
-            Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, 34, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_INFO_CLIENTCMD_C, cmd);
         }
     }
 
@@ -641,7 +641,7 @@ public class WelfarePanel : PanelBase
         {
             GetActivenessGiftClientCmd cmd = new GetActivenessGiftClientCmd();
             cmd.id = welfareData.welfare.Id;
-            Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, 36, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_GIFT_CLIENTCMD_C, cmd);
         }
     }
 
@@ -1368,7 +1368,7 @@ public class WelfarePanel : PanelBase
         {
             GetActivenessGiftClientCmd cmd = new GetActivenessGiftClientCmd();
             cmd.id = welfareData.welfare.Id;
-            Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, 36, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_GIFT_CLIENTCMD_C, cmd);
         }
         else
         {
@@ -1502,7 +1502,7 @@ public class WelfarePanel : PanelBase
         {
             GetActivenessGiftClientCmd cmd = new GetActivenessGiftClientCmd();
             cmd.id = welfareData.welfare.Id;
-            Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, 36, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_GIFT_CLIENTCMD_C, cmd);
         }
         else
         {
@@ -1631,7 +1631,7 @@ public class WelfarePanel : PanelBase
         {
             GetActivenessGiftClientCmd cmd = new GetActivenessGiftClientCmd();
             cmd.id = m_TotalData.welfare.Id;
-            Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, 36, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_GIFT_CLIENTCMD_C, cmd);
         }
         else
         {
@@ -1766,7 +1766,7 @@ public class WelfarePanel : PanelBase
             // 可领取，发送网络包
             GetActivenessGiftClientCmd cmd = new GetActivenessGiftClientCmd();
             cmd.id = welfareData.welfare.Id;
-            Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, 36, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_GIFT_CLIENTCMD_C, cmd);
             // After a claim, both info requests are sent again. PreGetState does nothing here,
             // because the lists are already filled.
             RequireWelfareServerData();    //请求在线时间对应的信息指令
@@ -1980,7 +1980,7 @@ public class WelfarePanel : PanelBase
             // 可领取，发送网络包
             GetActivenessGiftClientCmd cmd = new GetActivenessGiftClientCmd();
             cmd.id = welfareData.welfare.Id;
-            Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, 36, cmd);
+            Network.Message.SendCommand(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_ACTIVENESS_GIFT_CLIENTCMD_C, cmd);
         }
         else
         {

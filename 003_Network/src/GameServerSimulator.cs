@@ -91,7 +91,7 @@ public class GameServerSimulator : TSingleton<GameServerSimulator>
     {
         if (0 == m_TownMapId || !m_Finished)
             return;
-        SendCommand(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, (byte)5, new AddMapMapScreenClientCmd { scene_id = m_TownMapId, pos = m_TownPos });
+        SendCommand(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.ADD_MAP_MAPSCREEN_CLIENTCMD_S, new AddMapMapScreenClientCmd { scene_id = m_TownMapId, pos = m_TownPos });
         m_TownMapId = 0;
     }
 

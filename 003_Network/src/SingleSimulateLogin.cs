@@ -43,11 +43,11 @@ class SingleSimulateLogin : TSingleton<SingleSimulateLogin>
     public void MsgReceiverRegister()
     {
         //仅服务器会计算其MD5值,此处只用返回登录失败即可
-        TSingleton<GameServerSimulator>.Me.RegisterSimulationHandler(OnPlayerVerifyVerCmd, ClientCmdFirstNumber.LOGIN_CLIENTCMD, 200);
+        TSingleton<GameServerSimulator>.Me.RegisterSimulationHandler(OnPlayerVerifyVerCmd, ClientCmdFirstNumber.LOGIN_CLIENTCMD, login_command.PLAYER_VERIFY_VER_PARA_C);
         //登录成功，发送当前玩家的信息
-        TSingleton<GameServerSimulator>.Me.RegisterSimulationHandler(OnPlayerRequestLoginCmd, ClientCmdFirstNumber.LOGIN_CLIENTCMD, 1);
+        TSingleton<GameServerSimulator>.Me.RegisterSimulationHandler(OnPlayerRequestLoginCmd, ClientCmdFirstNumber.LOGIN_CLIENTCMD, login_command.PLAYER_REQUEST_LOGIN_PARA_C);
         //选择玩家进入游戏世界，发送玩家初始化数据
-        TSingleton<GameServerSimulator>.Me.RegisterSimulationHandler(OnPlayerSelectClientCmd, ClientCmdFirstNumber.SELECT_CLIENTCMD, 3);
+        TSingleton<GameServerSimulator>.Me.RegisterSimulationHandler(OnPlayerSelectClientCmd, ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.PLAYER_SELECT_CLIENTCMD_C);
         //创建新角色: 名字检查, 创建
         TSingleton<GameServerSimulator>.Me.RegisterSimulationHandler(OnCheckNameSelectClientCmd, ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.CHECKNAME_SELECT_CLIENTCMD_C);
         TSingleton<GameServerSimulator>.Me.RegisterSimulationHandler(OnCreateSelectClientCmd, ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.CREATE_SELECT_CLIENTCMD_C);
@@ -96,7 +96,7 @@ class SingleSimulateLogin : TSingleton<SingleSimulateLogin>
         // The version check in this mode always answers with the login-failed command.
         ServerReturnLoginFailedCmd cmd = new ServerReturnLoginFailedCmd();
         cmd.ret_code = 21;
-        TSingleton<GameServerSimulator>.Me.SendCommand(ClientCmdFirstNumber.LOGIN_CLIENTCMD, (byte)2, cmd);
+        TSingleton<GameServerSimulator>.Me.SendCommand(ClientCmdFirstNumber.LOGIN_CLIENTCMD, login_command.SERVER_RETURN_LOGIN_FAILED_S, cmd);
     }
 
     /// <summary>
@@ -137,7 +137,7 @@ class SingleSimulateLogin : TSingleton<SingleSimulateLogin>
             cmd.Data[i] = t;
         }
 
-        Network.Message msg_cmd = new Network.Message(ClientCmdFirstNumber.SELECT_CLIENTCMD, (byte)1);
+        Network.Message msg_cmd = new Network.Message(ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.PLAYER_LIST_SELECT_CLIENTCMD_S);
         cmd.WriteToMessage(msg_cmd);
         TSingleton<GameServerSimulator>.Me.SendCommand(msg_cmd);
     }
@@ -172,11 +172,11 @@ class SingleSimulateLogin : TSingleton<SingleSimulateLogin>
         // placed when the step arrives.
         addMainPlayerToMap.scene_id = player.mapid;
         addMainPlayerToMap.pos.@set(player.x, player.y, player.z);
-        TSingleton<GameServerSimulator>.Me.SendCommand(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, (byte)5, addMainPlayerToMap);
+        TSingleton<GameServerSimulator>.Me.SendCommand(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.ADD_MAP_MAPSCREEN_CLIENTCMD_S, addMainPlayerToMap);
 
         //发送主角已经添加到地图场景的消息
         LoginStepSelectClientCmd cmd11 = new LoginStepSelectClientCmd();//换场景
         cmd11.step = 5;//进入地图了
-        TSingleton<GameServerSimulator>.Me.SendCommand(ClientCmdFirstNumber.SELECT_CLIENTCMD, (byte)11, cmd11);
+        TSingleton<GameServerSimulator>.Me.SendCommand(ClientCmdFirstNumber.SELECT_CLIENTCMD, select_command.LOGIN_STEP_SELECT_CLIENTCMD_S, cmd11);
     }   
 }

@@ -15,7 +15,7 @@ public class SingleSimulateScene : TSingleton<SingleSimulateScene>
     /// </summary>
     public void MsgReceiverRegister()
     {
-        TSingleton<GameServerSimulator>.Me.RegisterSimulationHandler(OnClientIntoScene, ClientCmdFirstNumber.DATA_CLIENTCMD, 25);
+        TSingleton<GameServerSimulator>.Me.RegisterSimulationHandler(OnClientIntoScene, ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.CLIENT_INTOSCNEE_PLAYERDATA_CLIENTCMD_C);
     }
 
     /// <summary>
@@ -50,7 +50,7 @@ public class SingleSimulateScene : TSingleton<SingleSimulateScene>
                 id++;
             }
 
-            Network.Message addNpc = new Network.Message(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, (byte)9);
+            Network.Message addNpc = new Network.Message(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.BATCH_ADD_NPC_MAPSCREEN_CLIENTCMD_S);
             msg.WriteToMessage(addNpc);
             TSingleton<GameServerSimulator>.Me.SendCommand(addNpc);
         }
@@ -80,7 +80,7 @@ public class SingleSimulateScene : TSingleton<SingleSimulateScene>
             RefreshMoveSpeedDataClientCmd speed = new RefreshMoveSpeedDataClientCmd();
             speed.entity.FromEntityID(entity.EntityID);
             speed.move_speed = attr.Speed;
-            TSingleton<GameServerSimulator>.Me.SendCommand(ClientCmdFirstNumber.DATA_CLIENTCMD, 9, speed);
+            TSingleton<GameServerSimulator>.Me.SendCommand(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.REFRESH_MOVE_SPEED_DATA_CLIENTCMD_S, speed);
         }
 
         // The entering player's skills: its profession's default skills at level 1, on the

@@ -149,7 +149,7 @@ public class GrowthScreenTests : IDisposable
 		using (ItemServer server = new ItemServer())
 		{
 			GameObject panel = Load("LeveUpPanel");
-			server.Send(ClientCmdFirstNumber.DATA_CLIENTCMD, 3, new UpdateLevelExpDataClientCmd { level = 31, add_hp = 50, add_attack = 12 });
+			server.Send(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.UPDATE_L_E_DATA_CLIENTCMD_S, new UpdateLevelExpDataClientCmd { level = 31, add_hp = 50, add_attack = 12 });
 			Assert.True(server.Pump(() => panel.activeSelf));
 			Assert.Equal(Localization.Get("Soul_FightPoint") + "+50 " + Localization.Get("Text_AttackPer") + "+12 ", panel.transform.Find("PropertyAdd").GetComponent<UILabel>().text);
 			for (int i = 0; i < 30 && panel.activeSelf; i++)
@@ -383,7 +383,7 @@ public class GrowthScreenTests : IDisposable
 			GameObject panel = Load("PlayerInfoPanel");
 			// A name clicked in the rank list.
 			PlayerInfoPanel.Me.CheckPlayerInfo(77, CheckInfoFrom.CkeckInfo_FromNormal, null);
-			Message ask = Next(server, ClientCmdFirstNumber.DATA_CLIENTCMD, 18);
+			Message ask = Next(server, ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.WATCH_OTHER_CROSS_DATA_CLIENTCMD_C);
 			Assert.Equal(77u, ask.Reader.ReadUInt32());
 			// The server's answer: an offline mage of level 42 in no guild, not my friend.
 			BeWatchPlayerDataClientCmd cmd = new BeWatchPlayerDataClientCmd { online = false };
@@ -391,7 +391,7 @@ public class GrowthScreenTests : IDisposable
 			Utf8Util.CopyStringToByteArray("Mira", ref cmd.info.name);
 			cmd.map_player_data.status = new uint[0];
 			cmd.m_dragon_soul_info = new[] { new DragonSoulInfo(), new DragonSoulInfo(), new DragonSoulInfo() };
-			server.Send(ClientCmdFirstNumber.DATA_CLIENTCMD, 19, cmd);
+			server.Send(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.BEWATCH_PLAYER_DATA_CLIENTCMD_C, cmd);
 			Assert.True(server.Pump(() => panel.activeSelf));
 			Label("Mira", panel, "Name");
 			Label(Localization.Get("Guild_NoGuild"), panel, "Guild");
@@ -401,7 +401,7 @@ public class GrowthScreenTests : IDisposable
 			Label(Localization.Get("ChatWhisper_AddFriend"), panel, "Button/RightBtn/RightLabel");
 			Click(panel, "Button/RightBtn");
 			InviteAddFriendClientCmd invite = new InviteAddFriendClientCmd();
-			Next(server, ClientCmdFirstNumber.FRIEND_CLIENTCMD, 3).ReadClass(invite);
+			Next(server, ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.INVITE_ADD_FRIEND_CLIENTCMD_C).ReadClass(invite);
 			Assert.Equal(77u, invite.fid);
 			Assert.Equal("Mira", Utf8Util.String(invite.fname));
 		}
@@ -414,14 +414,14 @@ public class GrowthScreenTests : IDisposable
 		{
 			GameObject panel = Load("PlayerInfoPanel");
 			PlayerInfoPanel.Me.CheckPlayerInfo(77, CheckInfoFrom.CkeckInfo_FromNormal, null);
-			Next(server, ClientCmdFirstNumber.DATA_CLIENTCMD, 18);
+			Next(server, ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.WATCH_OTHER_CROSS_DATA_CLIENTCMD_C);
 			// My guild 5; the state has both the have-guild (2) and the let-out (4) bits.
 			BeWatchPlayerDataClientCmd cmd = new BeWatchPlayerDataClientCmd { online = false, guild_id = 5, player_attr_state = 2 | 4 };
 			cmd.info = new PlayerInfo { id = 77, role = 2, level = 42, power = 900 };
 			Utf8Util.CopyStringToByteArray("Mira", ref cmd.info.name);
 			cmd.map_player_data.status = new uint[0];
 			cmd.m_dragon_soul_info = new[] { new DragonSoulInfo(), new DragonSoulInfo(), new DragonSoulInfo() };
-			server.Send(ClientCmdFirstNumber.DATA_CLIENTCMD, 19, cmd);
+			server.Send(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.BEWATCH_PLAYER_DATA_CLIENTCMD_C, cmd);
 			Assert.True(server.Pump(() => panel.activeSelf));
 			Assert.False(panel.transform.Find("Button/MiddleBtn_0").gameObject.activeSelf);
 			Label(Localization.Get("PlayerInfoName_InviteGuild"), panel, "Button/MiddleBtn_1/MiddleRLabel");

@@ -110,7 +110,7 @@ public class ItemTests
 		using (ItemServer server = new ItemServer())
 		{
 			SetPackageGridPackageClientCmd grid = new SetPackageGridPackageClientCmd { pack_type = 3, num = 2, max_num = 40 };
-			server.Send(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, 2, grid);
+			server.Send(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, package_command.SET_PACKAGE_GRID_PACKAGE_CLIENTCMD_S, grid);
 			Assert.True(server.Pump(() => 2 == items.PackageGridInfo.OpenedGridNum));
 			Assert.Equal(2, items.PackageLastEmptyNum);
 			server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(41, 1001, 1, PackageSubType.PackageSubType_Common, 0));

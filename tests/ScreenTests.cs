@@ -142,7 +142,7 @@ public class ScreenTests : IDisposable
 		UtilGlobalEvent._RegisterEvent(GlobalEvent.DragonSoulInfoChanged, arg => changed = arg as EventArgument<DragonSoulInfoType, System.Collections.Generic.List<ushort>>);
 		using (ItemServer server = new ItemServer())
 		{
-			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 4, cmd);
+			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.RET_INFO_DRAGON_SOUL_CLIENTCMD_S, cmd);
 			Assert.True(server.Pump(() => changed != null));
 		}
 		Assert.Equal(DragonSoulInfoType.GetDragonSoulInfoType_All, changed.arg1);
@@ -248,7 +248,7 @@ public class ScreenTests : IDisposable
 	Transform Bag(ItemServer server, uint baseId = 1001, uint num = 3)
 	{
 		EntityManager.Me.GetPlayerComponent<EntityBaseComponent>().SetAddProperty("CurrentExp", 0u);
-		server.Send(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, 2, new SetPackageGridPackageClientCmd { pack_type = 3, num = 10, max_num = 40 });
+		server.Send(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, package_command.SET_PACKAGE_GRID_PACKAGE_CLIENTCMD_S, new SetPackageGridPackageClientCmd { pack_type = 3, num = 10, max_num = 40 });
 		server.Send(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.ADD_DATA_ITEM_CLIENTCMD_S, ItemServer.Item(71, baseId, num, PackageSubType.PackageSubType_Common, 0));
 		Assert.True(server.Pump(() => TSingleton<ItemManager>.Me.GetItem(71) != null));
 		Open("ToolTipPanel");
@@ -332,7 +332,7 @@ public class ScreenTests : IDisposable
 		all.info = new[] { new DragonSoulInfo { this_id = 9, base_id = 301, level = 5, quality = 2, attack = 70, hp = 600 } };
 		bool told = false;
 		UtilGlobalEvent._RegisterEvent(GlobalEvent.DragonSoulInfoChanged, arg => told = true);
-		server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 4, all);
+		server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.RET_INFO_DRAGON_SOUL_CLIENTCMD_S, all);
 		Assert.True(server.Pump(() => told));
 		Open("ItemCursorPanel");
 		return Open("DragonSoulListPanel");
@@ -364,7 +364,7 @@ public class ScreenTests : IDisposable
 			EquipDragonSoulInfoClientCmd equip = Read<EquipDragonSoulInfoClientCmd>(sent);
 			Assert.Equal(0, equip.index);
 			Assert.Equal((ushort)9, equip.id);
-			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 4, new RetDragonSoulInfoClientCmd { flag = (uint)DragonSoulInfoType.GetDragonSoulInfoType_UpdateSlot, cur_dragon_sourl_1 = 9 });
+			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.RET_INFO_DRAGON_SOUL_CLIENTCMD_S, new RetDragonSoulInfoClientCmd { flag = (uint)DragonSoulInfoType.GetDragonSoulInfoType_UpdateSlot, cur_dragon_sourl_1 = 9 });
 			Assert.True(server.Pump(() => "Azure" == slots.Find("Position_0/StarNum/Name").GetComponent<UILabel>().text));
 		}
 	}
@@ -391,7 +391,7 @@ public class ScreenTests : IDisposable
 			Assert.Equal(new uint[] { 9, 1 }, new[] { (uint)feed.this_id, feed.num });
 			RetDragonSoulInfoClientCmd fed = new RetDragonSoulInfoClientCmd { flag = (uint)DragonSoulInfoType.GetDragonSoulInfoType_AddQualityExp, num = 1 };
 			fed.info = new[] { new DragonSoulInfo { this_id = 9, base_id = 301, level = 5, quality = 2, cur_quality_exp = 1, attack = 70, hp = 600 } };
-			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 4, fed);
+			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.RET_INFO_DRAGON_SOUL_CLIENTCMD_S, fed);
 			Assert.True(server.Pump(() => "1/20" == quality.Find("DragonSoulQualityExp").GetComponent<UILabel>().text));
 		}
 	}
@@ -428,19 +428,19 @@ public class ScreenTests : IDisposable
 			Assert.Equal("50", good.Find("Stone").GetComponent<UILabel>().text);
 			// 40 stars for a good of 50: nothing leaves.
 			UICamera.Notify(good.Find("BuyButton").gameObject, "OnClick", null);
-			SentNone(server, ClientCmdFirstNumber.MALL_CLIENTCMD, 18);
+			SentNone(server, ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.BUY_MALL_ITEM_CLIENTCMD_C);
 			Money(server, MoneyKind.MoneyKind_Real, 100);
 			UICamera.Notify(good.Find("BuyButton").gameObject, "OnClick", null);
-			Assert.Equal(1u, Read<BuyMallItemClientCmd>(Next(server, ClientCmdFirstNumber.MALL_CLIENTCMD, 18)).id);
+			Assert.Equal(1u, Read<BuyMallItemClientCmd>(Next(server, ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.BUY_MALL_ITEM_CLIENTCMD_C)).id);
 			// The server tells the client it bought 3 of the 3 a day allowed.
 			RetMallItemInfoClientCmd bought = new RetMallItemInfoClientCmd { num = 1, record = new[] { new RetMallItemInfoClientCmd.Record { id = 1, times = 3 } } };
-			server.Send(ClientCmdFirstNumber.MALL_CLIENTCMD, 20, bought);
+			server.Send(ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.RET_MALL_ITEM_INFO_CLIENTCMD_C, bought);
 			Money(server, MoneyKind.MoneyKind_Real, 99);
 			UICamera.Notify(good.Find("BuyButton").gameObject, "OnClick", null);
-			SentNone(server, ClientCmdFirstNumber.MALL_CLIENTCMD, 18);
+			SentNone(server, ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.BUY_MALL_ITEM_CLIENTCMD_C);
 			// Another good, with no day limit, is still bought.
 			UICamera.Notify(mall.transform.Find("BuyItemRoot/LayoutTable").GetChild(1).Find("BuyButton").gameObject, "OnClick", null);
-			Assert.Equal(2u, Read<BuyMallItemClientCmd>(Next(server, ClientCmdFirstNumber.MALL_CLIENTCMD, 18)).id);
+			Assert.Equal(2u, Read<BuyMallItemClientCmd>(Next(server, ClientCmdFirstNumber.MALL_CLIENTCMD, mall_command.BUY_MALL_ITEM_CLIENTCMD_C)).id);
 		}
 	}
 
@@ -476,7 +476,7 @@ public class ScreenTests : IDisposable
 			Transform button = hud.transform.Find("HUD_Rest/TopLeftButtonLayoutTable/VIPShop");
 			Assert.True(button.gameObject.activeInHierarchy);
 			UICamera.Notify(button.gameObject, "OnClick", null);
-			Assert.Equal((uint)ShopType.ShopType_Vip, Read<GetShopInfoByTypeClientCmd>(Next(server, ClientCmdFirstNumber.SHOP_CLIENTCMD, 18)).type);
+			Assert.Equal((uint)ShopType.ShopType_Vip, Read<GetShopInfoByTypeClientCmd>(Next(server, ClientCmdFirstNumber.SHOP_CLIENTCMD, shop_command.GET_SHOP_INFO_BY_TYPE_CLIENTCMD_C)).type);
 			RetShopInfoByTypeClientCmd goods = new RetShopInfoByTypeClientCmd { type = (uint)ShopType.ShopType_Vip, time = 3600 };
 			goods.item_id = new uint[] { 1001, 1002, 1001, 1001, 1001, 1001 };
 			goods.item_num = new uint[] { 1, 1, 1, 1, 1, 1 };
@@ -493,7 +493,7 @@ public class ScreenTests : IDisposable
 		using (ItemServer server = new ItemServer())
 		{
 			Money(server, MoneyKind.MoneyKind_1v1, 100);
-			server.Send(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, 2, new SetPackageGridPackageClientCmd { pack_type = 3, num = 0, max_num = 40 });
+			server.Send(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, package_command.SET_PACKAGE_GRID_PACKAGE_CLIENTCMD_S, new SetPackageGridPackageClientCmd { pack_type = 3, num = 0, max_num = 40 });
 			Assert.True(server.Pump(() => 0 == TSingleton<ItemManager>.Me.PackageLastEmptyNum));
 			GameObject shop = Open("TokenMoneyPanel");
 			TokenMoneyPanel.Me.ShowTokenMoneyPanel_1vs1();
@@ -510,7 +510,7 @@ public class ScreenTests : IDisposable
 			UICamera.Notify(table.Find("ExchangeItemGrid_1/ExchangeButton").gameObject, "OnClick", null);
 			UICamera.Notify(table.Find("ExchangeItemGrid_0/ExchangeButton").gameObject, "OnClick", null);
 			Assert.ThrowsAny<SystemException>(() => server.Read());
-			server.Send(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, 2, new SetPackageGridPackageClientCmd { pack_type = 3, num = 10, max_num = 40 });
+			server.Send(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, package_command.SET_PACKAGE_GRID_PACKAGE_CLIENTCMD_S, new SetPackageGridPackageClientCmd { pack_type = 3, num = 10, max_num = 40 });
 			Assert.True(server.Pump(() => 10 == TSingleton<ItemManager>.Me.PackageLastEmptyNum));
 			UICamera.Notify(table.Find("ExchangeItemGrid_0/ExchangeButton").gameObject, "OnClick", null);
 			BuyItemByTypeClientCmd buy = Read<BuyItemByTypeClientCmd>(server.Read());
@@ -624,7 +624,7 @@ public class ScreenTests : IDisposable
 			RetDragonSoulInfoClientCmd next = new RetDragonSoulInfoClientCmd { flag = (uint)DragonSoulInfoType.GetDragonSoulInfoType_DragonSoulStoneProcedutype, num = 1 };
 			next.dragon_soul_stone_procedu_type = (uint)DragonSoulProceduStoneType.DragonSoulProceduStoneType_Green;
 			next.info = new[] { new DragonSoulInfo { this_id = 9, base_id = 301, level = 5, quality = 2, attack = 70, hp = 600 } };
-			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 4, next);
+			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.RET_INFO_DRAGON_SOUL_CLIENTCMD_S, next);
 			Assert.True(server.Pump(() => 1f == make.Find("MergeButtonGreen/EventRect/Icon").GetComponent<UISprite>().alpha));
 		}
 	}
@@ -651,7 +651,7 @@ public class ScreenTests : IDisposable
 			Assert.Equal(new uint[] { 9, 20301 }, new[] { (uint)feed.this_id, feed.item_id });
 			RetDragonSoulInfoClientCmd grown = new RetDragonSoulInfoClientCmd { flag = (uint)DragonSoulInfoType.GetDragonSoulInfoType_AddLevel, num = 1 };
 			grown.info = new[] { new DragonSoulInfo { this_id = 9, base_id = 301, level = 6, quality = 2, cur_exp = 10, attack = 70, hp = 600 } };
-			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, 4, grown);
+			server.Send(ClientCmdFirstNumber.DRAGON_SOUL_CLIENTCMD, dragon_soul_command.RET_INFO_DRAGON_SOUL_CLIENTCMD_S, grown);
 			Assert.True(server.Pump(() => "10/151" == page.Find("DragonSoulExp").GetComponent<UILabel>().text));
 		}
 	}

@@ -24,12 +24,12 @@ public class TaskScreenTests
 			// The HUD asks for the list for its red dot; its daily task button opens the panel, which asks again.
 			PanelBase daily = DailyTaskPanel.Me;
 			Hud.Show();
-			screen.Sent(Message.MakeMessageID((byte)ClientCmdFirstNumber.QUEST_CLIENTCMD, 30));
+			screen.Sent(Message.MakeMessageID((byte)ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.REQUEST_DAILY_QUEST_LIST_CLIENTCMD_S));
 			Hud.Click(Hud.Functions + "3");
 			Assert.True(SocialScreen.Until(() => daily.visible));
-			screen.Sent(Message.MakeMessageID((byte)ClientCmdFirstNumber.QUEST_CLIENTCMD, 30));
+			screen.Sent(Message.MakeMessageID((byte)ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.REQUEST_DAILY_QUEST_LIST_CLIENTCMD_S));
 
-			Message list = new Message(ClientCmdFirstNumber.QUEST_CLIENTCMD, 31);
+			Message list = new Message(ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.RET_REQUEST_DAILY_QUEST_LIST_CLIENTCMD_S);
 			list.Writer.Write(3u);
 			foreach (QuestDailyInfoToClient q in new[] { Quest(1, 0, 0, 0, 0), Quest(2, 0, 0, 2, 0), Quest(3, 1, 0, 1, 0) })
 				list.WriteStruct(q);
@@ -44,7 +44,7 @@ public class TaskScreenTests
 
 			UICamera.Notify(pray.Find("GetButton").gameObject, "OnClick", null);
 			RequestDailyQuestPrise claim = new RequestDailyQuestPrise();
-			screen.Sent(Message.MakeMessageID((byte)ClientCmdFirstNumber.QUEST_CLIENTCMD, 32)).ReadStruct(ref claim);
+			screen.Sent(Message.MakeMessageID((byte)ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.REQUEST_DAILY_QUEST_PRISE_CLIENTCMD_S)).ReadStruct(ref claim);
 			Assert.Equal(3u, claim.id);
 		}
 	}

@@ -136,7 +136,7 @@ public class WorldJobTests : System.IDisposable
 	{
 		var batch = new BatchAddNpcMapScreenClientCmd();
 		batch.Data.Add(Npc(501, 2001, 13f, 9f, 80));
-		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 9, batch.WriteToMessage);
+		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.BATCH_ADD_NPC_MAPSCREEN_CLIENTCMD_S, batch.WriteToMessage);
 		UnityPlayer.Step();
 
 		ulong id = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_NPC, 501);
@@ -149,7 +149,7 @@ public class WorldJobTests : System.IDisposable
 		Assert.Equal(NpcType.NpcType_Monster, entity.GetValueT<NpcType>("NpcType", NpcType.NpcType_MAX));
 		Assert.Equal(new Vector3(13f, 0f, 9f), npc.transform.position);
 
-		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 8, msg => { msg.Writer.Write((ushort)1); msg.Writer.Write(501u); });
+		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.BATCH_REMOVE_NPC_MAPSCRREN_CLIENTCMD_S, msg => { msg.Writer.Write((ushort)1); msg.Writer.Write(501u); });
 		UnityPlayer.Step();
 		Assert.Null(EntityManager.Me.GetEntity(id));
 		Assert.False(npc.activeSelf);
@@ -161,7 +161,7 @@ public class WorldJobTests : System.IDisposable
 		EntityBaseComponent player = MainPlayer(7, new Vector3(10f, 0f, 8f));
 		var add = new AddNpcMapScreenClientCmd();
 		add.data = Npc(502, 2001, 12f, 8f, 100);
-		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 6, add.data.WriteToMessage);
+		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.ADD_NPC_MAPSCREEN_CLIENTCMD_S, add.data.WriteToMessage);
 		ulong npcId = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_NPC, 502);
 		EntityBaseComponent npc = EntityManager.Me.GetEntityComponent<EntityBaseComponent>(npcId);
 		var digits = new List<object>();
@@ -196,7 +196,7 @@ public class WorldJobTests : System.IDisposable
 		var add = new BatchAddNpcMapScreenClientCmd();
 		add.Data.Add(Npc(511, 2001, 12f, 8f, 100));
 		add.Data.Add(Npc(512, 2001, 16f, 8f, 100));
-		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 9, add.WriteToMessage);
+		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.BATCH_ADD_NPC_MAPSCREEN_CLIENTCMD_S, add.WriteToMessage);
 		UnityPlayer.Step();
 		var caster = player.GetComponent<EntityClientSkillController>();
 		var slash = new EntitySkillData(new SkillKey { id = 101, level = 1 }, caster);

@@ -137,7 +137,7 @@ public class WorldMoveTests : System.IDisposable
 		GameObject shadowPlane = new GameObject("ShadowPlane");
 		shadowPlane.AddComponent<EntityShadowManager>();
 		InMap(101, MapFieldType.Normal);
-		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 3, msg => msg.WriteClass(Player(42, 10f, 8f)));
+		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.ADD_PLAYER_MAPSCREEN_CLIENTCMD_S, msg => msg.WriteClass(Player(42, 10f, 8f)));
 		ulong id = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_Player, 42);
 		EntityBaseComponent other = EntityManager.Me.GetEntityComponent<EntityBaseComponent>(id);
 		Assert.Equal("Player 42", other.name);
@@ -157,7 +157,7 @@ public class WorldMoveTests : System.IDisposable
 		MovePlayer(42, 30f, 8f);
 		Assert.Equal(30f, other.transform.position.x, 2);
 
-		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 2, new RemovePlayerMapScreenClientCmd { pid = 42 });
+		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.REMOVE_PLAYER_MAPSCREEN_PLAYERCMD_S, new RemovePlayerMapScreenClientCmd { pid = 42 });
 		Assert.Null(EntityManager.Me.GetEntity(id));
 		UnityPlayer.Step();
 		Assert.Empty(shadows.vertices);
@@ -170,7 +170,7 @@ public class WorldMoveTests : System.IDisposable
 		npc.map_entry_base.id = id;
 		npc.map_entry_base.pos.XYZ = new Vector3(x, 0f, z);
 		batch.Data.Add(npc);
-		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 9, batch.WriteToMessage);
+		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.BATCH_ADD_NPC_MAPSCREEN_CLIENTCMD_S, batch.WriteToMessage);
 		return EntityManager.Me.GetEntityComponent<EntityBaseComponent>(EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_NPC, id));
 	}
 
@@ -215,7 +215,7 @@ public class WorldMoveTests : System.IDisposable
 	public void DragonBaby_FollowsItsMaster_JumpsWhenFarBehind_AndGoesWithIt()
 	{
 		InMap(101, MapFieldType.Normal);
-		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 3, msg => msg.WriteClass(Player(43, 10f, 8f, 301)));
+		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.ADD_PLAYER_MAPSCREEN_CLIENTCMD_S, msg => msg.WriteClass(Player(43, 10f, 8f, 301)));
 		ulong master = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_Player, 43);
 		DragonBabyBaseComponent baby = Assert.Single(DragonBabyBaseComponent.FindByMaster(master));
 		Assert.Same(Util.DragonBabyRoot.transform, baby.transform.parent);
@@ -231,7 +231,7 @@ public class WorldMoveTests : System.IDisposable
 		Run(0.3f);
 		Assert.InRange(Vector3.Distance(baby.transform.position, new Vector3(40f, 0f, 8f)), 0.85f, 1.15f);
 
-		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 2, new RemovePlayerMapScreenClientCmd { pid = 43 });
+		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.REMOVE_PLAYER_MAPSCREEN_PLAYERCMD_S, new RemovePlayerMapScreenClientCmd { pid = 43 });
 		Assert.Empty(DragonBabyBaseComponent.FindByMaster(master));
 		Assert.False(baby.gameObject.activeSelf);
 	}
@@ -251,7 +251,7 @@ public class WorldMoveTests : System.IDisposable
 		EntityUtil.InitEntity(root);
 		var speed = new RefreshMoveSpeedDataClientCmd { move_speed = 50 };
 		speed.entity.FromEntityID(player.EntityID);
-		Deliver(ClientCmdFirstNumber.DATA_CLIENTCMD, 9, speed);
+		Deliver(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.REFRESH_MOVE_SPEED_DATA_CLIENTCMD_S, speed);
 		return player;
 	}
 
@@ -410,7 +410,7 @@ public class WorldMoveTests : System.IDisposable
 			}
 		}
 		InMap(101, MapFieldType.Rest);
-		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, 3, msg => msg.WriteClass(Player(44, 20f, 20f)));
+		Deliver(ClientCmdFirstNumber.MAPSCREEN_CLIENTCMD, map_screen_command.ADD_PLAYER_MAPSCREEN_CLIENTCMD_S, msg => msg.WriteClass(Player(44, 20f, 20f)));
 		EntityBaseComponent other = EntityManager.Me.GetEntityComponent<EntityBaseComponent>(EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_Player, 44));
 		Assert.NotNull(other.GetComponent<PlayerImitateMoveComponent>());
 		Assert.Equal(PlayerWeaponState.RestState, other.GetValueT("WeaponState", PlayerWeaponState.FightState));

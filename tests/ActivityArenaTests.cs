@@ -123,7 +123,7 @@ public class ActivityArenaTests
 			ServerTime(now);
 			ItemManager items = TSingleton<ItemManager>.Me;
 			items.ClearAllItem();
-			SocialPeer.Reply(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, 2, new SetPackageGridPackageClientCmd { pack_type = 3, num = 5, max_num = 40 });
+			SocialPeer.Reply(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, package_command.SET_PACKAGE_GRID_PACKAGE_CLIENTCMD_S, new SetPackageGridPackageClientCmd { pack_type = 3, num = 5, max_num = 40 });
 			SocialPeer.Reply(ClientCmdFirstNumber.ITEM_CLIENTCMD, item_command.REFRESH_MONEY_ITEM_CLIENTCMD_S, new RefreshMoneyItemClientCmd { num = 100000, money_kind = (byte)MoneyKind.MoneyKind_Normal });
 
 			// The HUD's button asks for the wells' history; the reply opens the panel. Today's
@@ -253,7 +253,7 @@ public class ActivityArenaTests
 			PanelBase bounty = AwardTaskPanel.Me;
 			Adventure("AwardTaskButton");
 			Assert.True(SocialScreen.Until(() => bounty.visible));
-			screen.Sent(Id(ClientCmdFirstNumber.QUEST_CLIENTCMD, 38));
+			screen.Sent(Id(ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.REQUEST_REWARD_QUEST_CLIENTCMD_S));
 
 			// The free refresh is used up: the next one costs 50 diamonds.
 			Message list = new Message(ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.RET_REQUEST_REWARD_QUEST_CLIENTCMD_S);
@@ -282,7 +282,7 @@ public class ActivityArenaTests
 			RequestRewardQuestPriseClientCmd claim = new RequestRewardQuestPriseClientCmd();
 			Message sent = screen.Sent();
 			sent.ReadStruct(ref claim);
-			Assert.Equal(Id(ClientCmdFirstNumber.QUEST_CLIENTCMD, 39), sent.GetMessageID());
+			Assert.Equal(Id(ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.REQUEST_REWARD_QUEST_PRISE_CLIENTCMD_S), sent.GetMessageID());
 			Assert.Equal(11u, claim.index);
 		}
 	}
@@ -335,7 +335,7 @@ public class ActivityArenaTests
 
 			RepondArenaInfoClientCmd info = new RepondArenaInfoClientCmd();
 			info.info = new ArenaInfo { score = 1200, level = 7, power = 5000, used_times = 2, can_got_prise_times = 5 };
-			SocialPeer.Reply(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 12, info);
+			SocialPeer.Reply(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.REPOND_ARENA_INFO_CLIENTCMD_S, info);
 			Assert.Equal("7", SocialScreen.UI(arena, "Arena/PlayerInfo/PlayerRank").GetComponent<UILabel>().text);
 			Assert.Equal("1200", SocialScreen.UI(arena, "Arena/PlayerInfo/PlayerScore").GetComponent<UILabel>().text);
 			Assert.Equal(Localization.Get("ArenaPanel_HonorMode") + "2/5", SocialScreen.UI(arena, "Arena/StartFight/LeftCount").GetComponent<UILabel>().text);
@@ -344,7 +344,7 @@ public class ActivityArenaTests
 			RequestMatchArenaClientCmd match = new RequestMatchArenaClientCmd();
 			screen.Sent(Id(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.REQUEST_MATCH_ARENA_CLIENTCMD_C)).ReadStruct(ref match);
 			Assert.Equal(1, match.type);
-			SocialPeer.Reply(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 14, new ResultMatchArenaClientCmd { err_code = (byte)ArenaErrorCode.ARENA_ERROR_SUCCESS });
+			SocialPeer.Reply(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.RESULT_MATCH_ARENA_CLIENTCMD_S, new ResultMatchArenaClientCmd { err_code = (byte)ArenaErrorCode.ARENA_ERROR_SUCCESS });
 			Assert.True(SocialScreen.UI(arena, "Arena/MatchInfo").activeSelf);
 			Assert.Equal("00:00", SocialScreen.UI(arena, "Arena/MatchInfo/Time").GetComponent<UILabel>().text);
 		}
@@ -411,7 +411,7 @@ public class ActivityArenaTests
 			ArenaRobotPanel shadow = ArenaRobotPanel.Me;
 			Assert.True(SocialScreen.Until(() => shadow.visible && SocialScreen.UI(shadow, "OpponentChoosePanel").activeInHierarchy));
 			GetRankShadowCmd ranks = new GetRankShadowCmd();
-			screen.Sent(Id(ClientCmdFirstNumber.SHADOW_CLIENTCMD, 3)).ReadStruct(ref ranks);
+			screen.Sent(Id(ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.GET_RANK_SHADOWCMD_C)).ReadStruct(ref ranks);
 			Assert.Equal(1u, ranks.first);
 			foreach (byte second in new byte[] { 5, 9, 12 })
 				Assert.Equal(Id(ClientCmdFirstNumber.SHADOW_CLIENTCMD, second), screen.Sent().GetMessageID());
@@ -438,7 +438,7 @@ public class ActivityArenaTests
 			RequestFightShadowCmd fight = new RequestFightShadowCmd();
 			Message sent = screen.Sent();
 			sent.ReadStruct(ref fight);
-			Assert.Equal(Id(ClientCmdFirstNumber.SHADOW_CLIENTCMD, 1), sent.GetMessageID());
+			Assert.Equal(Id(ClientCmdFirstNumber.SHADOW_CLIENTCMD, shadow_command.REQUEST_FIGHT_SHADOWCMD_C), sent.GetMessageID());
 			Assert.Equal(3u, fight.m_shadow_id);
 			Assert.Equal(0u, fight.m_char_id);
 		}
@@ -551,7 +551,7 @@ public class ActivityArenaTests
 
 			SocialScreen.Click(sweep, "StartButton");
 			RequestHookonInstanceClientCmd start = new RequestHookonInstanceClientCmd();
-			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 15)).ReadStruct(ref start);
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_HOOKON_INSTANCE_CLIENTCMD_C)).ReadStruct(ref start);
 			Assert.Equal(1u, start.id);
 			Assert.Equal(3, start.times);
 			Assert.True(start.sign);
@@ -647,8 +647,8 @@ public class ActivityArenaTests
 			MagicDragonTowerPanel tower = MagicDragonTowerPanel.Me;
 			// Level 40 opens the adventure's tower door.
 			Adventure("TowerButton");
-			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 71));
-			Assert.Equal(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, 79), screen.Sent().GetMessageID());
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_MY_DRAGON_TOWER_DATA_CLIENT_C));
+			Assert.Equal(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.REQUEST_DRAGON_TOWER_HALL_OF_FAME_C), screen.Sent().GetMessageID());
 
 			SocialPeer.Reply(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RETURN_MY_DRAGON_TOWER_DATA_CLIENT_C, new ReturnMyDragonTowerDataClientCmd { cur_level = 1 });
 			Message fame = new Message(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.RET_DRAGON_TOWER_HALL_OF_FAME_C);

@@ -76,7 +76,7 @@ public class BagSocialTests : IDisposable
 
 	void Grids(ushort num)
 	{
-		Reply(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, 2, new SetPackageGridPackageClientCmd { pack_type = 3, num = num, max_num = 40 },
+		Reply(ClientCmdFirstNumber.PACKAGE_CLIENTCMD, package_command.SET_PACKAGE_GRID_PACKAGE_CLIENTCMD_S, new SetPackageGridPackageClientCmd { pack_type = 3, num = num, max_num = 40 },
 			() => num == TSingleton<ItemManager>.Me.PackageGridInfo.OpenedGridNum);
 	}
 
@@ -316,14 +316,14 @@ public class BagSocialTests : IDisposable
 		Assert.False(rows.Find("FriendGrid_1/ButtonLayoutTable/ButtonAddFriend").gameObject.activeSelf);
 		// Ann's face asks for her info; the server's answer says she is my friend.
 		Click(rows.gameObject, "FriendGrid_1/HeadIcon");
-		Assert.Equal(8u, Next(ClientCmdFirstNumber.DATA_CLIENTCMD, 18).Reader.ReadUInt32());
+		Assert.Equal(8u, Next(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.WATCH_OTHER_CROSS_DATA_CLIENTCMD_C).Reader.ReadUInt32());
 		BeWatchPlayerDataClientCmd ann = new BeWatchPlayerDataClientCmd { player_attr_state = 8 };
 		ann.info = new PlayerInfo { id = 8, role = 1, level = 30 };
 		Utf8Util.CopyStringToByteArray("Ann", ref ann.info.name);
 		ann.map_player_data.status = new uint[0];
 		ann.m_dragon_soul_info = new[] { new DragonSoulInfo(), new DragonSoulInfo(), new DragonSoulInfo() };
 		GameObject info = PlayerInfoPanel.Me.gameObject;
-		Reply(ClientCmdFirstNumber.DATA_CLIENTCMD, 19, ann, () => info.activeSelf);
+		Reply(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.BEWATCH_PLAYER_DATA_CLIENTCMD_C, ann, () => info.activeSelf);
 		Click(info, "Button/RightBtn");
 		Assert.Equal(8u, Read<RemoveFriendClientCmd>(Next(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.REMOVE_FRIEND_CLIENTCMD_C)).fid);
 		Reply(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.RES_REMOVE_FRIEND_CLIENTCMD_S, new ResRemoveFriendClientCmd { fid = 8 },
@@ -406,7 +406,7 @@ public class BagSocialTests : IDisposable
 		Utf8Util.CopyStringToByteArray("Hero", ref said.name);
 		Transform lines = chat.transform.Find("MessageList");
 		int shown = lines.childCount;
-		Reply(ClientCmdFirstNumber.CHAT_CLIENTCMD, 7, said, () => shown + 1 == lines.childCount);
+		Reply(ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.RET_COMMON_CHAT_CLIENTCMD_S, said, () => shown + 1 == lines.childCount);
 		GameObject line = lines.GetChild(shown).Find("Content").gameObject;
 		Assert.Contains("Look [u]", line.GetComponent<UILabel>().text);
 		Assert.Contains("[url=ChatItem:", line.GetComponent<UILabel>().text);
@@ -423,7 +423,7 @@ public class BagSocialTests : IDisposable
 		Load("ChatPanel");
 		CommonChatClientCmd news = new CommonChatClientCmd { type = (ushort)CHAT_CHANNEL.CC_SYSTEM, pos = (byte)CHANNEL_SECTION_MASK.broadcast };
 		news.Message = "The castle siege begins";
-		Reply(ClientCmdFirstNumber.CHAT_CLIENTCMD, 1, news, () => BroadcastPanel.Me.visible);
+		Reply(ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.COMMON_CHAT_CLIENTCMD_CS, news, () => BroadcastPanel.Me.visible);
 		Assert.Equal("[C9AC80]The castle siege begins", Text(top, "Content"));
 		Frames(2.5f);
 		Assert.True(BroadcastPanel.Me.visible);

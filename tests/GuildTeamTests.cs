@@ -473,7 +473,7 @@ public class GuildTeamTests
 		{
 			TSingletonX<UtilGlobalTimer>.CreateSingleton();
 			SyncArenaOutComeClientCmd lost = new SyncArenaOutComeClientCmd { is_win = false, result = 2, old_score = 1200, score = 1180, dan = 2 };
-			SocialPeer.Reply(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 19, lost);
+			SocialPeer.Reply(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.SYNC_ARENA_OUTCOME_CLIENTCMD_S, lost);
 			PanelBase result = ArenaResultPanel.Me;
 			Assert.True(Until(() => result.visible));
 			Assert.True(SocialScreen.UI(result, "FailPanel").activeSelf);
@@ -512,7 +512,7 @@ public class GuildTeamTests
 	{
 		using (SocialScreen screen = new SocialScreen("ArenaResultPanel", 30))
 		{
-			SocialPeer.Reply(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, 19, new SyncArenaOutComeClientCmd { result = 4 });
+			SocialPeer.Reply(ClientCmdFirstNumber.BATTLEFIELD_CLIENTCMD, battlefield_command.SYNC_ARENA_OUTCOME_CLIENTCMD_S, new SyncArenaOutComeClientCmd { result = 4 });
 			Assert.True(Until(() => ArenaResultPanel.Me.gameObject != null));
 			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.EXIT_INSTANCE_CLIENTCMD_C));
 			UnityPlayer.Step();

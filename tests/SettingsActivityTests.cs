@@ -150,7 +150,7 @@ public class SettingsActivityTests
 			Assert.Contains(string.Format(Localization.Get("Some_OpenLevel"), 35), SocialScreen.Broadcast());
 			SocialScreen.Click(adventure, "AwardTaskButton");
 			Assert.True(SocialScreen.Until(() => AwardTaskPanel.Me.visible && !adventure.visible));
-			screen.Sent(Id(ClientCmdFirstNumber.QUEST_CLIENTCMD, 38));
+			screen.Sent(Id(ClientCmdFirstNumber.QUEST_CLIENTCMD, quest_command.REQUEST_REWARD_QUEST_CLIENTCMD_S));
 		}
 	}
 
@@ -215,8 +215,8 @@ public class SettingsActivityTests
 	{
 		using (SocialScreen screen = new SocialScreen("GuildInviteManagePanel", 30))
 		{
-			SocialPeer.Reply(ClientCmdFirstNumber.CHAT_CLIENTCMD, 14, Invite(0, "Ann", "Wolves", 5, 7));
-			SocialPeer.Reply(ClientCmdFirstNumber.CHAT_CLIENTCMD, 14, Invite(2, "Bob", "", 9, 2));
+			SocialPeer.Reply(ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.ADD_NEW_INVITA_EVENT_CLIENTCMD_S, Invite(0, "Ann", "Wolves", 5, 7));
+			SocialPeer.Reply(ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.ADD_NEW_INVITA_EVENT_CLIENTCMD_S, Invite(2, "Bob", "", 9, 2));
 			PanelBase invites = PanelManager.GetPanel("GuildInviteManagePanel");
 			invites.ShowPanel();
 			Assert.True(SocialScreen.Until(() => invites.visible));
@@ -229,16 +229,16 @@ public class SettingsActivityTests
 
 			// Accepting tells the server the invite is gone, then answers the guild.
 			UICamera.Notify(guild.Find("AcceptButton").gameObject, "OnClick", null);
-			Assert.Equal(Id(ClientCmdFirstNumber.CHAT_CLIENTCMD, 15), screen.Sent().GetMessageID());
+			Assert.Equal(Id(ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.DELETE_INVITA_EVENT_CLIENTCMD_C), screen.Sent().GetMessageID());
 			ClientResGuildClientCmd yes = new ClientResGuildClientCmd();
-			screen.Sent(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, 6)).ReadClass(yes);
+			screen.Sent(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.CLINET_RES_GUILD_CLIENTCMD_C)).ReadClass(yes);
 			Assert.Equal(new uint[] { 1, 1, 7 }, new[] { yes.flag, yes.ok, yes.guild_id });
 			Assert.Equal("Ann", Utf8Util.String(yes.player_name));
 
 			// A refused friend invite is only dropped: the last one gone closes the panel.
 			UICamera.Notify(friend.Find("RefuseButton").gameObject, "OnClick", null);
 			DeleteInvitaEventClientCmd gone = new DeleteInvitaEventClientCmd();
-			screen.Sent(Id(ClientCmdFirstNumber.CHAT_CLIENTCMD, 15)).ReadStruct(ref gone);
+			screen.Sent(Id(ClientCmdFirstNumber.CHAT_CLIENTCMD, chat_command.DELETE_INVITA_EVENT_CLIENTCMD_C)).ReadStruct(ref gone);
 			Assert.Equal(2, gone.type);
 			Assert.True(SocialScreen.Until(() => !invites.visible));
 			Assert.Equal(0, MainPlayerInviteComponent.InviteCount);
@@ -283,7 +283,7 @@ public class SettingsActivityTests
 			Assert.False(notYet.Find("GetButton").GetComponent<BoxCollider>().enabled);
 			UICamera.Notify(ready.Find("GetButton").gameObject, "OnClick", null);
 			GetWellActivityItem trade = new GetWellActivityItem();
-			screen.Sent(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, 45)).ReadStruct(ref trade);
+			screen.Sent(Id(ClientCmdFirstNumber.ACTIVITY_CLIENTCMD, activity_command.GET_WELL_ACTIVITY_ITEM_C)).ReadStruct(ref trade);
 			Assert.Equal(1005u, trade.item_id);
 
 			// 800 spent: the 500 tier is reached and already claimed, the 2000 one is not reached.
@@ -339,7 +339,7 @@ public class SettingsActivityTests
 		guild.ShowPanel();
 		Assert.True(SocialScreen.Until(() => guild.visible && SocialScreen.UI(guild, "GuildSubPanel_HaveGuild").activeInHierarchy));
 		screen.Sent(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_MEMBER_LIST_CLIENTCMD_C));
-		Message list = new Message(ClientCmdFirstNumber.GUILD_CLIENTCMD, 19);
+		Message list = new Message(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_MEMBER_LIST_CLIENTCMD_S);
 		list.Writer.Write(2u);
 		list.WriteClass(Member(5, "Hero", job, 1));
 		list.WriteClass(Member(9, "Ann", annsJob, 0));
@@ -364,8 +364,8 @@ public class SettingsActivityTests
 			Assert.Equal(Localization.Get("Guild_ExitGuild"), Text(guild, "GuildSubPanel_HaveGuild/OperationBtn/ExitLabel"));
 
 			SocialScreen.Click(guild, "GuildSubPanel_HaveGuild/SignInBtn");
-			Assert.Equal(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, 0x1a), screen.Sent().GetMessageID());
-			SocialPeer.Reply(new Message(ClientCmdFirstNumber.GUILD_CLIENTCMD, 27));
+			Assert.Equal(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_SIGN_CLIENT_C), screen.Sent().GetMessageID());
+			SocialPeer.Reply(new Message(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_SIGNED_CLIENT_S));
 			Assert.Equal("button_03", SocialScreen.UI(guild, "GuildSubPanel_HaveGuild/SignInBtn").GetComponent<UISprite>().spriteName);
 			SocialScreen.Click(guild, "GuildSubPanel_HaveGuild/SignInBtn");
 			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
@@ -385,7 +385,7 @@ public class SettingsActivityTests
 		using (SocialScreen screen = new SocialScreen("GuildPanel", 30))
 		{
 			PanelBase guild = MyGuild(screen, 1);
-			Message applicants = new Message(ClientCmdFirstNumber.GUILD_CLIENTCMD, 25);
+			Message applicants = new Message(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.RET_GUILD_REQUEST_LIST_CLIENT_S);
 			applicants.Writer.Write(1u);
 			GuildRequestPlayer bob = new GuildRequestPlayer { pid = 12, role = 2, level = 25, power = 800 };
 			Utf8Util.CopyStringToByteArray("Bob", ref bob.name);
@@ -439,14 +439,14 @@ public class SettingsActivityTests
 			Transform ann = SocialScreen.UI(guild, "GuildSubPanel_HaveGuild/MemberMaskPanel/MemberParent").transform.GetChild(1);
 			SocialScreen.Click(guild, "GuildSubPanel_HaveGuild/MemberButton");
 			UICamera.Notify(ann.gameObject, "OnClick", null);
-			Message ask = screen.Sent(Id(ClientCmdFirstNumber.DATA_CLIENTCMD, 18));
+			Message ask = screen.Sent(Id(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.WATCH_OTHER_CROSS_DATA_CLIENTCMD_C));
 			Assert.Equal(9u, ask.Reader.ReadUInt32());
 			BeWatchPlayerDataClientCmd profile = new BeWatchPlayerDataClientCmd { online = false };
 			profile.info = new PlayerInfo { id = 9, role = 1, level = 30 };
 			Utf8Util.CopyStringToByteArray("Ann", ref profile.info.name);
 			profile.map_player_data.status = new uint[0];
 			profile.m_dragon_soul_info = new[] { new DragonSoulInfo(), new DragonSoulInfo(), new DragonSoulInfo() };
-			SocialPeer.Reply(ClientCmdFirstNumber.DATA_CLIENTCMD, 19, profile);
+			SocialPeer.Reply(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.BEWATCH_PLAYER_DATA_CLIENTCMD_C, profile);
 			PanelBase info = PlayerInfoPanel.Me;
 			Assert.True(SocialScreen.Until(() => info.visible));
 			Assert.Equal(Localization.Get("PlayerInfoName_ApplyJob"), Text(info, "Button/MiddleBtn_0/MiddleLLabel"));
@@ -523,7 +523,7 @@ public class SettingsActivityTests
 
 			// A full page of fifteen: Bob joined on one day, Ann signed in fourteen times the next.
 			uint day = (uint)(new DateTime(2026, 6, 1, 12, 0, 0) - new DateTime(1970, 1, 1)).TotalSeconds;
-			Message page = new Message(ClientCmdFirstNumber.GUILD_CLIENTCMD, 29);
+			Message page = new Message(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.RET_GUILD_LOG_CLIENT_S);
 			page.Writer.Write(15u);
 			for (uint i = 0; i < 15; i++)
 			{
@@ -562,7 +562,7 @@ public class SettingsActivityTests
 			guild.ShowPanel();
 			Assert.True(SocialScreen.Until(() => guild.visible));
 			screen.Sent(Id(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.REQUEST_GUILD_INFO_LIST_CLIENTCMD_C));
-			Message list = new Message(ClientCmdFirstNumber.GUILD_CLIENTCMD, 23);
+			Message list = new Message(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_INFO_LIST_CLIENTCMD_S);
 			list.Writer.Write((ushort)2);
 			list.WriteClass(Guild(7, "Wolves", 12));
 			list.WriteClass(Guild(8, "Bears", 20));

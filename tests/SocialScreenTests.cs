@@ -63,7 +63,7 @@ public class SocialScreenTests
 			found.info.size = 30;
 			found.info.max_size = 30;
 			Utf8Util.CopyStringToByteArray("Dragons", ref found.info.name);
-			SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, 21, found);
+			SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_INFO_CLIENTCMD_S, found);
 			Assert.Equal("Dragons", SocialScreen.UI(guild, "GuildSubPanel_Find/ResultTrue/Name").GetComponent<UILabel>().text);
 
 			SocialScreen.Click(guild, "GuildSubPanel_Find/ResultTrue/JoinButton");
@@ -265,7 +265,7 @@ public class SocialScreenTests
 			for (int i = 0; i < 8; i++)
 			{
 				GetRankingClientCmd get = new GetRankingClientCmd();
-				screen.Sent(Message.MakeMessageID((byte)ClientCmdFirstNumber.RANKING_CLIENTCMD, 1)).ReadStruct(ref get);
+				screen.Sent(Message.MakeMessageID((byte)ClientCmdFirstNumber.RANKING_CLIENTCMD, ranking_command.GET_RANKING_CLIENTCMD_C)).ReadStruct(ref get);
 				Assert.Equal(100u, get.max);
 				asked.Add(get.type);
 			}
@@ -299,7 +299,7 @@ public class SocialScreenTests
 			{
 				SocialScreen.Click(PanelManager.GetPanel(button.Split('/')[0]), button.Split('/')[1]);
 				for (int i = 0; i < 8; i++)
-					screen.Sent(Message.MakeMessageID((byte)ClientCmdFirstNumber.RANKING_CLIENTCMD, 1));
+					screen.Sent(Message.MakeMessageID((byte)ClientCmdFirstNumber.RANKING_CLIENTCMD, ranking_command.GET_RANKING_CLIENTCMD_C));
 			}
 		}
 	}

@@ -31,18 +31,18 @@ public class SocialTests
 		GuildInfoClientCmd created = new GuildInfoClientCmd { flag = (uint)GuildInfoFlag.GuildInfoFlag_CreateRet };
 		created.info.gid = 7;
 		Utf8Util.CopyStringToByteArray("Dragons", ref created.info.name);
-		SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, 21, created);
+		SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_INFO_CLIENTCMD_S, created);
 		Assert.Equal("Dragons", TSingleton<GuildManager>.Me.MyGuildName);
 
 		GuildMemberListClientCmd members = new GuildMemberListClientCmd { num = 2, info = new[] { Member(1, "Ann"), Member(2, "Bo") } };
-		SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, 19, members);
+		SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_MEMBER_LIST_CLIENTCMD_S, members);
 		Assert.True(TSingleton<GuildManager>.Me.IsMyGuildMember(2));
 
 		GuildMemberUpdateClientCmd removed = new GuildMemberUpdateClientCmd { gid = 7, pid = 2, type = 2 }; // GuildMemberUpdate_Remove
-		SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, 13, removed);
+		SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_MEMBER_UPDATE_CLIENTCMD_S, removed);
 		Assert.False(TSingleton<GuildManager>.Me.IsMyGuildMember(2));
 
-		SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, 14, null);
+		SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.DESTROY_GUILD_CLIENTCMD_SC, null);
 		Assert.Equal(string.Empty, TSingleton<GuildManager>.Me.MyGuildName);
 		Assert.Empty(TSingleton<GuildManager>.Me.m_GuildPlayerList);
 	}

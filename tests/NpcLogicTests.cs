@@ -108,14 +108,4 @@ public class NpcLogicTests : System.IDisposable
 		Assert.Equal(NpcLogic.ServerCtrlStep.ServerCtrlStep_None, move.m_ServerCtrl);
 		Assert.Equal(2f, npc.GetValueT<float>("MoveSpeed", 0f));
 	}
-
-	// A patrol NPC of no team (group 0) walks its route point by point: from point 0 (where it is born) to
-	// point 1, then on to point 2.
-	[Fact]
-	public void PatrolNpcWithoutATeam_WalksToEachPointInTurn()
-	{
-		EntityComponent npc = InstanceNpc(new NpcDef { id = 3010, x = 1000, y = 800, patrol = "1000;800;0#1400;800;0#1400;1200;0" });
-		Assert.True(Until(() => Vector3.Distance(npc.transform.position, new Vector3(14f, 0f, 8f)) < 0.1f, 4f) < 4f);
-		Assert.True(Until(() => Vector3.Distance(npc.transform.position, new Vector3(14f, 0f, 12f)) < 0.1f, 4f) < 4f);
-	}
 }

@@ -583,14 +583,8 @@ public class ActivityArenaTests
 			EntityManager.Me.GetPlayerComponent<MainPlayerBaseComponent>().SetValueT<uint>("InstanceId", 2001);
 
 			// Score level 1 earns two stars; the two potion stacks are one award, the elixir is the first pass's.
-			Message score = new Message(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.DRAGON_TOWER_INSTANCE_SCORE_CLIENT_S);
-			foreach (uint v in new uint[] { 0, 880, 1, 125, 80, 1002, 1, 2 })
-				score.Writer.Write(v);
-			score.WriteClass(new AwardItem { item_id = 1001, item_num = 2 });
-			score.WriteClass(new AwardItem { item_id = 1001, item_num = 3 });
-			SocialPeer.Reply(score);
-			PanelBase result = TowerResultPanel.Me;
-			Assert.True(Until(() => result.visible && SocialScreen.UI(result, "SucceedPanel/ReturnBotton").activeInHierarchy));
+			PanelBase result = TowerResult(new uint[] { 0, 880, 1, 125, 80, 1002, 1, 2 },
+				new AwardItem { item_id = 1001, item_num = 2 }, new AwardItem { item_id = 1001, item_num = 3 });
 			Assert.True(SocialScreen.UI(result, "SucceedPanel/SingleResult/Stars/Star_1").activeSelf);
 			Assert.False(SocialScreen.UI(result, "SucceedPanel/SingleResult/Stars/Star_2").activeSelf);
 			Assert.Equal(string.Format(Localization.Get("Result_Score1"), 880), SocialScreen.UI(result, "SucceedPanel/Limits/Score").GetComponent<UILabel>().text);
@@ -619,19 +613,27 @@ public class ActivityArenaTests
 
 			// Four drops for three slots: a potion and a knife of the lowest quality, a whetstone
 			// and an azure ball.
-			Message score = new Message(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.DRAGON_TOWER_INSTANCE_SCORE_CLIENT_S);
-			foreach (uint v in new uint[] { 0, 880, 1, 125, 80, 0, 0, 4 })
-				score.Writer.Write(v);
-			foreach (uint id in new uint[] { 1001, 2101, 3001, 5301 })
-				score.WriteClass(new AwardItem { item_id = id, item_num = 1 });
-			SocialPeer.Reply(score);
-			PanelBase result = TowerResultPanel.Me;
-			Assert.True(Until(() => result.visible && SocialScreen.UI(result, "SucceedPanel/ReturnBotton").activeInHierarchy));
+			PanelBase result = TowerResult(new uint[] { 0, 880, 1, 125, 80, 0, 0, 4 }, new AwardItem { item_id = 1001, item_num = 1 },
+				new AwardItem { item_id = 2101, item_num = 1 }, new AwardItem { item_id = 3001, item_num = 1 }, new AwardItem { item_id = 5301, item_num = 1 });
 			ItemDataEntry ball = RCD.m_ItemDataEntry[5301];
 			ItemDataEntry stone = RCD.m_ItemDataEntry[3001];
 			Assert.Equal(ColorStringUtil.GetColorByPropQualityType((ItemQualityType)ball.Quality) + ball.ShortName, SocialScreen.UI(result, "SucceedPanel/ItemAward/ItemGrid_0/Name").GetComponent<UILabel>().text);
 			Assert.Equal(ColorStringUtil.GetColorByPropQualityType((ItemQualityType)stone.Quality) + stone.ShortName, SocialScreen.UI(result, "SucceedPanel/ItemAward/ItemGrid_1/Name").GetComponent<UILabel>().text);
 		}
+	}
+
+	// The tower's score reply (its numbers, then the awards) and the result panel it opens.
+	static PanelBase TowerResult(uint[] numbers, params AwardItem[] awards)
+	{
+		Message score = new Message(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.DRAGON_TOWER_INSTANCE_SCORE_CLIENT_S);
+		foreach (uint v in numbers)
+			score.Writer.Write(v);
+		foreach (AwardItem award in awards)
+			score.WriteClass(award);
+		SocialPeer.Reply(score);
+		PanelBase result = TowerResultPanel.Me;
+		Assert.True(Until(() => result.visible && SocialScreen.UI(result, "SucceedPanel/ReturnBotton").activeInHierarchy));
+		return result;
 	}
 
 	[Fact]

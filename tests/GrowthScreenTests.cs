@@ -386,13 +386,7 @@ public class GrowthScreenTests : IDisposable
 			Message ask = Next(server, ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.WATCH_OTHER_CROSS_DATA_CLIENTCMD_C);
 			Assert.Equal(77u, ask.Reader.ReadUInt32());
 			// The server's answer: an offline mage of level 42 in no guild, not my friend.
-			BeWatchPlayerDataClientCmd cmd = new BeWatchPlayerDataClientCmd { online = false };
-			cmd.info = new PlayerInfo { id = 77, role = 2, level = 42, power = 900 };
-			Utf8Util.CopyStringToByteArray("Mira", ref cmd.info.name);
-			cmd.map_player_data.status = new uint[0];
-			cmd.m_dragon_soul_info = new[] { new DragonSoulInfo(), new DragonSoulInfo(), new DragonSoulInfo() };
-			server.Send(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.BEWATCH_PLAYER_DATA_CLIENTCMD_C, cmd);
-			Assert.True(server.Pump(() => panel.activeSelf));
+			ShowMira(server, panel, new BeWatchPlayerDataClientCmd { online = false });
 			Label("Mira", panel, "Name");
 			Label(Localization.Get("Guild_NoGuild"), panel, "Guild");
 			Assert.Equal("head_mage_03", panel.transform.Find("RoleIcon").GetComponent<UISprite>().spriteName);
@@ -416,13 +410,7 @@ public class GrowthScreenTests : IDisposable
 			PlayerInfoPanel.Me.CheckPlayerInfo(77, CheckInfoFrom.CkeckInfo_FromNormal, null);
 			Next(server, ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.WATCH_OTHER_CROSS_DATA_CLIENTCMD_C);
 			// My guild 5; the state has both the have-guild (2) and the let-out (4) bits.
-			BeWatchPlayerDataClientCmd cmd = new BeWatchPlayerDataClientCmd { online = false, guild_id = 5, player_attr_state = 2 | 4 };
-			cmd.info = new PlayerInfo { id = 77, role = 2, level = 42, power = 900 };
-			Utf8Util.CopyStringToByteArray("Mira", ref cmd.info.name);
-			cmd.map_player_data.status = new uint[0];
-			cmd.m_dragon_soul_info = new[] { new DragonSoulInfo(), new DragonSoulInfo(), new DragonSoulInfo() };
-			server.Send(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.BEWATCH_PLAYER_DATA_CLIENTCMD_C, cmd);
-			Assert.True(server.Pump(() => panel.activeSelf));
+			ShowMira(server, panel, new BeWatchPlayerDataClientCmd { online = false, guild_id = 5, player_attr_state = 2 | 4 });
 			Assert.False(panel.transform.Find("Button/MiddleBtn_0").gameObject.activeSelf);
 			Label(Localization.Get("PlayerInfoName_InviteGuild"), panel, "Button/MiddleBtn_1/MiddleRLabel");
 			Click(panel, "Button/MiddleBtn_1");
@@ -431,6 +419,17 @@ public class GrowthScreenTests : IDisposable
 			Assert.Equal(new uint[] { 5, 77 }, new[] { invite.des_guild_id, invite.des_player_id });
 			SentNone(server, ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.KICK_OUT_GUILD_CLIENTCMD_C);
 		}
+	}
+
+	// The server's answer for player 77: Mira, a level 42 mage, shown once the panel opens.
+	static void ShowMira(ItemServer server, GameObject panel, BeWatchPlayerDataClientCmd cmd)
+	{
+		cmd.info = new PlayerInfo { id = 77, role = 2, level = 42, power = 900 };
+		Utf8Util.CopyStringToByteArray("Mira", ref cmd.info.name);
+		cmd.map_player_data.status = new uint[0];
+		cmd.m_dragon_soul_info = new[] { new DragonSoulInfo(), new DragonSoulInfo(), new DragonSoulInfo() };
+		server.Send(ClientCmdFirstNumber.DATA_CLIENTCMD, player_data_command.BEWATCH_PLAYER_DATA_CLIENTCMD_C, cmd);
+		Assert.True(server.Pump(() => panel.activeSelf));
 	}
 
 	[Fact]

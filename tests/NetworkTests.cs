@@ -213,6 +213,24 @@ public class NetworkTests
 	}
 
 	[Fact]
+	public void InstanceEnd_ReadsBackItsEventsAsWritten()
+	{
+		FinishClientInstance cmd = new FinishClientInstance { instance_id = 3, result = 1 };
+		cmd.setEventList(new System.Collections.Generic.List<ClientInstanceEvent> { new ClientInstanceEvent { clock = 5, param_1 = 6 }, new ClientInstanceEvent { clock = 7, param_3 = 8 } });
+		Message msg = new Message(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.FINISH_CLIENT_INSTANCE_C);
+		msg.WriteClass(cmd);
+		msg.ResetMemoryStreamPos();
+
+		FinishClientInstance read = new FinishClientInstance();
+		msg.ReadClass(read);
+		Assert.Equal(2, read.event_list.Length);
+		Assert.Equal(6u, read.event_list[0].param_1);
+		Assert.Equal(7u, read.event_list[1].clock);
+		Assert.Equal(8u, read.event_list[1].param_3);
+		Assert.Equal(msg.Length, msg.Position);
+	}
+
+	[Fact]
 	public void PanelCommand_GoesOutWithItsFieldsInWireOrder()
 	{
 		// The guild search box: a number typed in searches by guild id.

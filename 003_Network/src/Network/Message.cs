@@ -348,8 +348,12 @@ namespace Network
 								{
 									// A zero length keeps the existing array. Otherwise a new
 									// array of default elements, sized by the length field,
-									// replaces it.
+									// replaces it; class elements get new instances to be
+									// filled in place.
 									arr = Array.CreateInstance( field.FieldType.GetElementType() , length );
+									if( arrayElementType.IsClass )
+										for( int i = 0 ; i < length ; ++i )
+											arr.SetValue( Activator.CreateInstance( arrayElementType ) , i );
 									ReadArray(msg, arr );
 									field.SetValue( cls , arr );
 								}

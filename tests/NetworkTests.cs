@@ -231,6 +231,23 @@ public class NetworkTests
 	}
 
 	[Fact]
+	public void TeamFightInfo_ACharAbove127_TakesOneByteAndReadsBack()
+	{
+		GroupFightInfo info = new GroupFightInfo { hurt = 300, kill = 2 };
+		info.name[0] = (char)0xE9;
+		Message msg = new Message(ClientCmdFirstNumber.TEAM_CLIENTCMD, 1);
+		msg.WriteClass(info);
+		Assert.Equal(32 + 4 + 4 + 2 + 4 + 1, msg.Length);
+		msg.ResetMemoryStreamPos();
+
+		GroupFightInfo read = new GroupFightInfo();
+		msg.ReadClass(read);
+		Assert.Equal((char)0xE9, read.name[0]);
+		Assert.Equal(300u, read.hurt);
+		Assert.Equal((ushort)2, read.kill);
+	}
+
+	[Fact]
 	public void PanelCommand_GoesOutWithItsFieldsInWireOrder()
 	{
 		// The guild search box: a number typed in searches by guild id.

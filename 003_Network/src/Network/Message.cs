@@ -390,9 +390,8 @@ namespace Network
             }
             if (typeof(char) == fieldType)
             {
-                // Written with the writer's encoding, UTF-8 by default, so only characters below
-                // 128 take the single byte ReadPrimitive reads.
-                msg.Write((char)value);
+                // One byte, as ReadPrimitive reads it, so only values 0 to 255 go through.
+                msg.Write((byte)(char)value);
                 return;
             }
             else if (typeof(bool) == fieldType)

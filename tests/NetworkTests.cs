@@ -248,6 +248,22 @@ public class NetworkTests
 	}
 
 	[Fact]
+	public void VipInfo_AfterLogin_ReachesThePlayerAndTheHud()
+	{
+		using (SocialScreen screen = new SocialScreen("HUDPanel", 30))
+		{
+			Hud.Show();
+			Assert.Equal("VIP 0", SocialScreen.UI(HUDPanel.Me, "HUD_Rest/Char_Viplevel").GetComponent<UILabel>().text);
+			SocialPeer.Reply(ClientCmdFirstNumber.VIP_CLIENTCMD, vip_command.VIP_INFO_CLIENTCMD_S, new VIPInfoClientCmd { vip_level = 3, vip_time = 600, relive_origin = 2, relive_origin_dup = 1, hook_on_times = 4 });
+			Assert.Equal("VIP 3", SocialScreen.UI(HUDPanel.Me, "HUD_Rest/Char_Viplevel").GetComponent<UILabel>().text);
+			EntityBaseComponent me = EntityManager.Me.GetPlayerComponent<EntityBaseComponent>();
+			Assert.Equal(600ul, me.GetValueT<ulong>("VipTime", 0));
+			Assert.Equal(2u, me.GetValueT<uint>("VipReliveCount", 0));
+			Assert.Equal(4u, me.GetValueT<uint>("VipHookOnTimes", 0));
+		}
+	}
+
+	[Fact]
 	public void PanelCommand_GoesOutWithItsFieldsInWireOrder()
 	{
 		// The guild search box: a number typed in searches by guild id.

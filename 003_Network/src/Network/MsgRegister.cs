@@ -43,6 +43,7 @@ namespace Network
                 TSingleton<ActivationMsg>.Me.RegParseFun();
                 TSingleton<TitleMsg>.Me.RegParseFun();
                 TSingleton<ShadowMsg>.Me.RegParseFun();
+                TSingleton<VipMsg>.Me.RegParseFun();
             }
 
             /// <summary>

@@ -10,20 +10,24 @@ namespace Network.MsgDataHolder
     {
         public void RegParseFun()
         {
-            // Binds the membership state handler to sub-id 5 of the membership command group.
+            // Binds the membership info and state handlers to sub-ids 1 and 5 of the membership
+            // command group.
+            Message.RegisterCommandHandler(new Network.NetworkMessageParseCommand(OnVIPInfoClientCmd), ClientCmdFirstNumber.VIP_CLIENTCMD, vip_command.VIP_INFO_CLIENTCMD_S);
             Message.RegisterCommandHandler(new Network.NetworkMessageParseCommand(OnStateVIPClientCmd), ClientCmdFirstNumber.VIP_CLIENTCMD, vip_command.STATE_VIP_CLIENT_S);
         }
 
-        private void OnVIPInfoClientCmd(object arg)
+        private void OnVIPInfoClientCmd(Message msg)
         {
-            VIPInfoClientCmd vip_info = (VIPInfoClientCmd)arg;
+            VIPInfoClientCmd vip_info = new VIPInfoClientCmd();
+            msg.ReadStruct(ref vip_info);
 
             EntityComponent player = EntityManager.Me.GetPlayerComponent<EntityBaseComponent>();
             if (null == player)
                 return;
 
             //到此处成功接收到所有信息，开始转移到保护对象中
-            player.SetAddProperty("VipLevel", vip_info.vip_level);
+            // Stored as the uint the player component starts them with and the screens read.
+            player.SetAddProperty("VipLevel", (uint)vip_info.vip_level);
             player.SetAddProperty("VipTime", vip_info.vip_time);
             // The local tick stamp is written only when a nonzero time arrives, so a zero time
             // keeps the previous record.
@@ -32,14 +36,15 @@ namespace Network.MsgDataHolder
                 player.SetAddProperty("VipTime_record", (ulong)System.DateTime.Now.Ticks);//vip时间记录.
             }
 
-            player.SetAddProperty("VipReliveCount", vip_info.relive_origin);
-            player.SetAddProperty("VipReliveCount_Dup", vip_info.relive_origin_dup);
-            player.SetAddProperty("VipHookOnTimes", vip_info.hook_on_times);
+            player.SetAddProperty("VipReliveCount", (uint)vip_info.relive_origin);
+            player.SetAddProperty("VipReliveCount_Dup", (uint)vip_info.relive_origin_dup);
+            player.SetAddProperty("VipHookOnTimes", (uint)vip_info.hook_on_times);
         }
 
-        private void OnStateVIPClientCmd(object arg)
+        private void OnStateVIPClientCmd(Message msg)
         {
-            StateVIPClientCmd vip_msg = (StateVIPClientCmd)arg;
+            StateVIPClientCmd vip_msg = new StateVIPClientCmd();
+            msg.ReadStruct(ref vip_msg);
             // The server sends a raw player id, which must be wrapped as a player entry id before
             // lookup.
             ulong entryId = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_Player, vip_msg.player_thisid);

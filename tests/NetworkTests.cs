@@ -264,6 +264,29 @@ public class NetworkTests
 	}
 
 	[Fact]
+	public void TeamRemoval_TheRemovedMemberLeavesTheCachedList()
+	{
+		// No team panel yet: the members wait in the cache for it.
+		MulInstancePanel panel = MulInstancePanel.Me;
+		MulInstancePanel.Me = null;
+		object team = Type.GetType("Network.MsgDataHolder.TeamMsg, GameMain").GetProperty("Me").GetValue(null);
+		var cache = (System.Collections.Generic.List<TeamPlayerInfo>)team.GetType().GetField("m_CacheTeamList").GetValue(team);
+		cache.Clear();
+		try
+		{
+			foreach (uint pid in new uint[] { 11, 12 })
+				SocialPeer.Reply(ClientCmdFirstNumber.TEAM_CLIENTCMD, team_command.ADD_MEMBER_TEAM_CLIENTCMD_S, new AddMemberTeamClientCmd { info = new TeamPlayerInfo { pid = pid, level = 30 } });
+			SocialPeer.Reply(ClientCmdFirstNumber.TEAM_CLIENTCMD, team_command.REMOVE_PLAYER_TEAM_CLIENTCMD_S, new RemovePlayerTeamClientCmd { team_id = 1, pid = 12 });
+			Assert.Equal(new uint[] { 11 }, cache.ConvertAll(info => info.pid).ToArray());
+		}
+		finally
+		{
+			cache.Clear();
+			MulInstancePanel.Me = panel;
+		}
+	}
+
+	[Fact]
 	public void PanelCommand_GoesOutWithItsFieldsInWireOrder()
 	{
 		// The guild search box: a number typed in searches by guild id.

@@ -73,6 +73,8 @@ namespace Network.MsgDataHolder
         {
             RemovePlayerTeamClientCmd sync = new RemovePlayerTeamClientCmd();
             msg.ReadStruct<RemovePlayerTeamClientCmd>(ref sync);
+            // The member leaves the cache too, or the next list update would hand it back.
+            m_CacheTeamList.RemoveAll(info => info.pid == sync.pid);
             if (MulInstancePanel.Me != null)
                 MulInstancePanel.Me.OnRemovePlayerTeam(ref sync);
         }
@@ -104,7 +106,7 @@ namespace Network.MsgDataHolder
             m_CacheTeamList.Add(info);
         }
         /// <summary>
-        /// Nothing here removes entries; removals and offline notices go only to the panel.
+        /// A removal takes its member out; offline notices go only to the panel.
         /// </summary>
         public List<TeamPlayerInfo> m_CacheTeamList = new List<TeamPlayerInfo>();
     }

@@ -94,6 +94,20 @@ public partial class MeltelioTests
 	}
 
 	[Fact]
+	public void RecordIni_ABackslashInAValue_SurvivesSaveAndLoad()
+	{
+		string path = TempFile("paths.ini", "");
+		var ini = new RecordINI();
+		ini.SetKeyValue("Paths", "save", "C:\\games\\save\\");
+		ini.SaveToFile(path);
+
+		var back = new RecordINI();
+		back.LoadFromFile(path);
+
+		Assert.Equal("C:\\games\\save\\", back.GetKeyValue("Paths", "save"));
+	}
+
+	[Fact]
 	public void JsonObject_ReadsFieldsAndLists()
 	{
 		var json = new JsonObject(MiniJSON.Json.Deserialize("{\"hp\":\"120\",\"names\":[\"a\",\"b\"],\"big\":70000}"));

@@ -158,10 +158,15 @@ public class RecordINI
                 }
                 else
                 {
-                    // A backslash starts a comment. A line that starts with one, or has one before
-                    // '=', is skipped. One after '=' cuts the value, so "vol=5 \ max" gives key
-                    // "vol" and value "5".
+                    // A backslash starts a comment; a doubled one, as SaveToFile writes it, stands
+                    // for one backslash. A line that starts with a comment, or has one before '=',
+                    // is skipped. One after '=' cuts the value, so "vol=5 \ max" gives key "vol"
+                    // and value "5".
                     int i_slide = _str.IndexOf("\\");
+                    while (i_slide >= 0 && i_slide + 1 < _str.Length && '\\' == _str[i_slide + 1])
+                    {
+                        i_slide = _str.IndexOf("\\", i_slide + 2);
+                    }
                     if (0 == i_slide)
                     {
                         // nothing
@@ -183,7 +188,7 @@ public class RecordINI
                                 {
                                     _str = _str.Substring(0, i_slide);
                                 }
-                                AddKeyValue(name, _str.Substring(0, i_equ).Trim(), _str.Substring(i_equ + 1).Trim());
+                                AddKeyValue(name, _str.Substring(0, i_equ).Trim().Replace("\\\\", "\\"), _str.Substring(i_equ + 1).Trim().Replace("\\\\", "\\"));
                             }
                         }
                     }
@@ -228,9 +233,10 @@ public class RecordINI
                 // The "" section is written as "[_]", so on reload its keys land in the section
                 // "_".
                 sw.WriteLine("[" + ("" == iter.Name ? "_": iter.Name) + "]");
+                // A backslash is written doubled, so the loader does not take it for a comment.
                 foreach (KeyValuePair<string, string> kv in iter.m_KeyValues)
                 {
-                    sw.WriteLine(kv.Key + "=" + kv.Value);
+                    sw.WriteLine(kv.Key.Replace("\\", "\\\\") + "=" + kv.Value.Replace("\\", "\\\\"));
                 }
                 // Blank lines separate sections and are skipped on load.
                 sw.WriteLine();

@@ -99,12 +99,14 @@ public partial class MeltelioTests
 		string path = TempFile("paths.ini", "");
 		var ini = new RecordINI();
 		ini.SetKeyValue("Paths", "save", "C:\\games\\save\\");
+		ini.SetKeyValue("Paths", "slots", "[1,2]");
 		ini.SaveToFile(path);
 
 		var back = new RecordINI();
 		back.LoadFromFile(path);
 
 		Assert.Equal("C:\\games\\save\\", back.GetKeyValue("Paths", "save"));
+		Assert.Equal("[1,2]", back.GetKeyValue("Paths", "slots"));
 	}
 
 	[Fact]

@@ -149,9 +149,10 @@ public class RecordINI
 
                 int i_ls = _str.IndexOf('[');
                 int i_rs = _str.IndexOf(']');
-                // The section name is the text between the first '[' and the first ']', trimmed,
-                // so "  [ Audio ] x" gives "Audio".
-                if (i_ls >= 0 && i_rs > i_ls)
+                // A line that starts with '[' after blanks is a section header, its name the text
+                // between the first '[' and the first ']', trimmed, so "  [ Audio ] x" gives
+                // "Audio"; a value such as "slots=[1,2]" stays a value.
+                if (i_ls >= 0 && i_rs > i_ls && "" == _str.Substring(0, i_ls).Trim())
                 {
                     name = _str.Substring(i_ls + 1, i_rs - i_ls - 1).Trim();
                     AddSection(name);

@@ -213,6 +213,80 @@ public class NetworkTests
 	}
 
 	[Fact]
+	public void InstanceEnd_ReadsBackItsEventsAsWritten()
+	{
+		FinishClientInstance cmd = new FinishClientInstance { instance_id = 3, result = 1 };
+		cmd.setEventList(new System.Collections.Generic.List<ClientInstanceEvent> { new ClientInstanceEvent { clock = 5, param_1 = 6 }, new ClientInstanceEvent { clock = 7, param_3 = 8 } });
+		Message msg = new Message(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.FINISH_CLIENT_INSTANCE_C);
+		msg.WriteClass(cmd);
+		msg.ResetMemoryStreamPos();
+
+		FinishClientInstance read = new FinishClientInstance();
+		msg.ReadClass(read);
+		Assert.Equal(2, read.event_list.Length);
+		Assert.Equal(6u, read.event_list[0].param_1);
+		Assert.Equal(7u, read.event_list[1].clock);
+		Assert.Equal(8u, read.event_list[1].param_3);
+		Assert.Equal(msg.Length, msg.Position);
+	}
+
+	[Fact]
+	public void TeamFightInfo_ACharAbove127_TakesOneByteAndReadsBack()
+	{
+		GroupFightInfo info = new GroupFightInfo { hurt = 300, kill = 2 };
+		info.name[0] = (char)0xE9;
+		Message msg = new Message(ClientCmdFirstNumber.TEAM_CLIENTCMD, 1);
+		msg.WriteClass(info);
+		Assert.Equal(32 + 4 + 4 + 2 + 4 + 1, msg.Length);
+		msg.ResetMemoryStreamPos();
+
+		GroupFightInfo read = new GroupFightInfo();
+		msg.ReadClass(read);
+		Assert.Equal((char)0xE9, read.name[0]);
+		Assert.Equal(300u, read.hurt);
+		Assert.Equal((ushort)2, read.kill);
+	}
+
+	[Fact]
+	public void VipInfo_AfterLogin_ReachesThePlayerAndTheHud()
+	{
+		using (SocialScreen screen = new SocialScreen("HUDPanel", 30))
+		{
+			Hud.Show();
+			Assert.Equal("VIP 0", SocialScreen.UI(HUDPanel.Me, "HUD_Rest/Char_Viplevel").GetComponent<UILabel>().text);
+			SocialPeer.Reply(ClientCmdFirstNumber.VIP_CLIENTCMD, vip_command.VIP_INFO_CLIENTCMD_S, new VIPInfoClientCmd { vip_level = 3, vip_time = 600, relive_origin = 2, relive_origin_dup = 1, hook_on_times = 4 });
+			Assert.Equal("VIP 3", SocialScreen.UI(HUDPanel.Me, "HUD_Rest/Char_Viplevel").GetComponent<UILabel>().text);
+			EntityBaseComponent me = EntityManager.Me.GetPlayerComponent<EntityBaseComponent>();
+			Assert.Equal(600ul, me.GetValueT<ulong>("VipTime", 0));
+			Assert.Equal(2u, me.GetValueT<uint>("VipReliveCount", 0));
+			Assert.Equal(4u, me.GetValueT<uint>("VipHookOnTimes", 0));
+		}
+	}
+
+	[Fact]
+	public void TeamRemoval_TheRemovedMemberLeavesTheCachedList()
+	{
+		// No team panel yet: the members wait in the cache for it.
+		MulInstancePanel panel = MulInstancePanel.Me;
+		MulInstancePanel.Me = null;
+		object team = Type.GetType("Network.MsgDataHolder.TeamMsg, GameMain").GetProperty("Me").GetValue(null);
+		var cache = (System.Collections.Generic.List<TeamPlayerInfo>)team.GetType().GetField("m_CacheTeamList").GetValue(team);
+		cache.Clear();
+		try
+		{
+			foreach (uint pid in new uint[] { 11, 12 })
+				SocialPeer.Reply(ClientCmdFirstNumber.TEAM_CLIENTCMD, team_command.ADD_MEMBER_TEAM_CLIENTCMD_S, new AddMemberTeamClientCmd { info = new TeamPlayerInfo { pid = pid, level = 30 } });
+			SocialPeer.Reply(ClientCmdFirstNumber.TEAM_CLIENTCMD, team_command.REMOVE_PLAYER_TEAM_CLIENTCMD_S, new RemovePlayerTeamClientCmd { team_id = 1, pid = 12 });
+			Assert.Equal(new uint[] { 11 }, cache.ConvertAll(info => info.pid).ToArray());
+		}
+		finally
+		{
+			cache.Clear();
+			MulInstancePanel.Me = panel;
+		}
+	}
+
+	[Fact]
 	public void PanelCommand_GoesOutWithItsFieldsInWireOrder()
 	{
 		// The guild search box: a number typed in searches by guild id.

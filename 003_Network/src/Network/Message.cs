@@ -348,8 +348,12 @@ namespace Network
 								{
 									// A zero length keeps the existing array. Otherwise a new
 									// array of default elements, sized by the length field,
-									// replaces it.
+									// replaces it; class elements get new instances to be
+									// filled in place.
 									arr = Array.CreateInstance( field.FieldType.GetElementType() , length );
+									if( arrayElementType.IsClass )
+										for( int i = 0 ; i < length ; ++i )
+											arr.SetValue( Activator.CreateInstance( arrayElementType ) , i );
 									ReadArray(msg, arr );
 									field.SetValue( cls , arr );
 								}
@@ -386,9 +390,8 @@ namespace Network
             }
             if (typeof(char) == fieldType)
             {
-                // Written with the writer's encoding, UTF-8 by default, so only characters below
-                // 128 take the single byte ReadPrimitive reads.
-                msg.Write((char)value);
+                // One byte, as ReadPrimitive reads it, so only values 0 to 255 go through.
+                msg.Write((byte)(char)value);
                 return;
             }
             else if (typeof(bool) == fieldType)

@@ -74,6 +74,42 @@ public class SocialScreenTests
 	}
 
 	[Fact]
+	public void FindAGuild_ThenANameNotFound_JoinStillAppliesToTheGuildTheCardShows()
+	{
+		using (SocialScreen screen = new SocialScreen("GuildPanel", 30))
+		{
+			PanelBase guild = OpenGuild(screen);
+			SocialScreen.Click(guild, "GuildSubPanel_HaveNot/FindButton");
+			UIInput input = SocialScreen.UI(guild, "GuildSubPanel_Find/TextInput").GetComponent<UIInput>();
+			input.value = "Dragons";
+			SocialScreen.Click(guild, "GuildSubPanel_Find/SendButton");
+			screen.Sent();
+			GuildInfoClientCmd found = new GuildInfoClientCmd { flag = (uint)GuildInfoFlag.GuildInfoFlag_Find };
+			found.info.gid = 7;
+			found.info.size = 3;
+			found.info.max_size = 30;
+			Utf8Util.CopyStringToByteArray("Dragons", ref found.info.name);
+			SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_INFO_CLIENTCMD_S, found);
+
+			// A name no guild has: the server says so, and the card still shows Dragons.
+			input.value = "Nobody";
+			SocialScreen.Click(guild, "GuildSubPanel_Find/SendButton");
+			screen.Sent();
+			SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_INFO_CLIENTCMD_S, new GuildInfoClientCmd { flag = (uint)GuildInfoFlag.GuildInfoFlag_CantNotFind });
+			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(Localization.Get("Guild_NotFind"), SocialScreen.Broadcast());
+			Assert.Equal("Dragons", SocialScreen.UI(guild, "GuildSubPanel_Find/ResultTrue/Name").GetComponent<UILabel>().text);
+
+			SocialScreen.Click(guild, "GuildSubPanel_Find/ResultTrue/JoinButton");
+			Message sent = screen.Sent();
+			InviteOrRequestGuildClientCmd apply = new InviteOrRequestGuildClientCmd();
+			sent.ReadStruct(ref apply);
+			Assert.Equal(Message.MakeMessageID((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.INVITE_OR_REQUEST_PLAYER_GUILD_CLIENTCMD_C), sent.GetMessageID());
+			Assert.Equal(7u, apply.des_guild_id);
+		}
+	}
+
+	[Fact]
 	public void ChatSend_LeavesOnTheChosenChannel_AndTheGuildChannelWaitsBetweenLines()
 	{
 		using (SocialScreen screen = new SocialScreen("ChatPanel", 30))

@@ -94,12 +94,12 @@ public class GuildSubPanel_Find : SubPanelBase
 
 	public void OnGuildFindReturn(GuildBasicInfo info, GuildInfoFlag flag)
 	{
-		// Stored for every reply flag, so joining always acts on the most recent reply.
-		m_FindGuildInfo = info;
+		// Stored only for a found guild, so joining acts on the guild the result card shows.
 		if (GuildInfoFlag.GuildInfoFlag_Find == flag)
 		{
 			if (info == null)
 				return;
+			m_FindGuildInfo = info;
 			SetGuildFindData(info, true);
 		}
 		else if (GuildInfoFlag.GuildInfoFlag_CantNotFind == flag && IsFindSend)

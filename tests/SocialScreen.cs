@@ -14,6 +14,7 @@ public class SocialScreen : IDisposable
 {
 	public NetworkPeer Server = new NetworkPeer();
 	ulong m_PlayerId;
+	System.Collections.Generic.List<ulong> m_Others = new System.Collections.Generic.List<ulong>();
 
 	public SocialScreen(string panel, uint level)
 	{
@@ -51,11 +52,27 @@ public class SocialScreen : IDisposable
 		Server.ReadFrame();
 	}
 
+	/// <summary>Another player in sight, made as the main player is.</summary>
+	public void Nearby(uint pid, string name)
+	{
+		SelectPlayerData data = new SelectPlayerData { charid = pid, level = 20 };
+		Utf8Util.CopyStringToByteArray(name, ref data.name);
+		GameObject other = new GameObject(name);
+		ulong id = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_Player, pid);
+		EntityCreator.CreatePlayer(other, id);
+		EntityUtil.PreInitEntity(other);
+		MapScreenPlayerData_Util.Entity_Add_SelectPlayerData(other.GetComponent<EntityBaseComponent>(), data);
+		EntityUtil.InitEntity(other);
+		m_Others.Add(id);
+	}
+
 	public void Dispose()
 	{
 		NetworkManager.Me.Disconnect();
 		Server.Dispose();
 		EntityManager.Me.DestroyEntityNoCache(m_PlayerId);
+		foreach (ulong id in m_Others)
+			EntityManager.Me.DestroyEntityNoCache(id);
 		UnityPlayer.Reset();
 		// The game makes its panels once and they never let go of the global events or of the
 		// network's commands; the next screen makes new ones, so these panels and the destroyed

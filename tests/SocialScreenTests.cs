@@ -203,6 +203,38 @@ public class SocialScreenTests
 	}
 
 	[Fact]
+	public void Friends_TheNearbyTabListsTheOthersFirst_ThenMyFriends_EachByTheirId()
+	{
+		using (SocialScreen screen = new SocialScreen("SocialPanel", 30))
+		{
+			foreach (EUIControlID id in new[] { EUIControlID.SOCIAL_MAIL_PANEL, EUIControlID.SOCIAL_FRIEND_PANEL, EUIControlID.TITLE_PANEL })
+				RCD.m_UIControlEnable[(int)id] = new UIControlEnable { Id = (int)id, Level = 10 };
+			RCD.m_UIControlEnable[(int)UIControlType.E_Battle] = new UIControlEnable { Id = (int)UIControlType.E_Battle, Level = 10 };
+			screen.Nearby(14, "Dan");
+			screen.Nearby(12, "Bob");
+			screen.Nearby(11, "Ann");
+			screen.Nearby(13, "Cid");
+			PanelBase social = PanelManager.GetPanel("SocialPanel");
+			social.ShowPanel();
+			Assert.True(SocialScreen.Until(() => social.visible));
+			SocialScreen.Click(social, "Buttons/Button_1");
+			FriendInfo ann = new FriendInfo(), bob = new FriendInfo();
+			ann.info = new PlayerRoleInfo { pid = 11, online = true, level = 20, role = 1 };
+			bob.info = new PlayerRoleInfo { pid = 12, online = true, level = 20, role = 1 };
+			SocialPeer.Reply(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.RES_FRIEND_LIST_CLIENTCMD_S, new ResFriendListClientCmd { num = 2, data = new[] { ann, bob } });
+			Assert.Equal(2, SocialPanel.Me.m_FriendList.Count);
+
+			SocialScreen.Click(social, "FriendSubPanel/ToggleNear");
+			Transform rows = SocialScreen.UI(social, "FriendSubPanel/ClipPanel/FriendContent").transform;
+			Assert.Equal(4, rows.childCount);
+			string[] names = new string[4];
+			for (int i = 0; i < 4; i++)
+				names[i] = rows.Find("NearPlayerGrid_" + i + "/CharName").GetComponent<UILabel>().text;
+			Assert.Equal(new[] { "Cid", "Dan", "Ann", "Bob" }, names);
+		}
+	}
+
+	[Fact]
 	public void Mail_ASystemMailShowsTheItemsItCarries()
 	{
 		using (SocialScreen screen = new SocialScreen("SocialPanel", 30))

@@ -307,11 +307,11 @@ public class SocialSubPanel_Friend : SubPanelBase
         {
             FriendInfo fi0 = SocialPanel.Me.GetFriendInfo(ri0.pid);
             FriendInfo fi1 = SocialPanel.Me.GetFriendInfo(ri1.pid);
-            if (fi0 != null)
+            if (fi0 != null && fi1 == null)
             {
                 return 1;
             }
-            else if (fi1 != null)
+            else if (fi1 != null && fi0 == null)
             {
                 return -1;
             }

@@ -74,6 +74,42 @@ public class SocialScreenTests
 	}
 
 	[Fact]
+	public void FindAGuild_ThenANameNotFound_JoinStillAppliesToTheGuildTheCardShows()
+	{
+		using (SocialScreen screen = new SocialScreen("GuildPanel", 30))
+		{
+			PanelBase guild = OpenGuild(screen);
+			SocialScreen.Click(guild, "GuildSubPanel_HaveNot/FindButton");
+			UIInput input = SocialScreen.UI(guild, "GuildSubPanel_Find/TextInput").GetComponent<UIInput>();
+			input.value = "Dragons";
+			SocialScreen.Click(guild, "GuildSubPanel_Find/SendButton");
+			screen.Sent();
+			GuildInfoClientCmd found = new GuildInfoClientCmd { flag = (uint)GuildInfoFlag.GuildInfoFlag_Find };
+			found.info.gid = 7;
+			found.info.size = 3;
+			found.info.max_size = 30;
+			Utf8Util.CopyStringToByteArray("Dragons", ref found.info.name);
+			SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_INFO_CLIENTCMD_S, found);
+
+			// A name no guild has: the server says so, and the card still shows Dragons.
+			input.value = "Nobody";
+			SocialScreen.Click(guild, "GuildSubPanel_Find/SendButton");
+			screen.Sent();
+			SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_INFO_CLIENTCMD_S, new GuildInfoClientCmd { flag = (uint)GuildInfoFlag.GuildInfoFlag_CantNotFind });
+			Assert.True(SocialScreen.Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(Localization.Get("Guild_NotFind"), SocialScreen.Broadcast());
+			Assert.Equal("Dragons", SocialScreen.UI(guild, "GuildSubPanel_Find/ResultTrue/Name").GetComponent<UILabel>().text);
+
+			SocialScreen.Click(guild, "GuildSubPanel_Find/ResultTrue/JoinButton");
+			Message sent = screen.Sent();
+			InviteOrRequestGuildClientCmd apply = new InviteOrRequestGuildClientCmd();
+			sent.ReadStruct(ref apply);
+			Assert.Equal(Message.MakeMessageID((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.INVITE_OR_REQUEST_PLAYER_GUILD_CLIENTCMD_C), sent.GetMessageID());
+			Assert.Equal(7u, apply.des_guild_id);
+		}
+	}
+
+	[Fact]
 	public void ChatSend_LeavesOnTheChosenChannel_AndTheGuildChannelWaitsBetweenLines()
 	{
 		using (SocialScreen screen = new SocialScreen("ChatPanel", 30))
@@ -163,6 +199,38 @@ public class SocialScreenTests
 			Assert.Equal("Ann", Utf8Util.String(mail.to_name));
 			Assert.Equal("See you", Utf8Util.String(mail.subject));
 			Assert.Equal("See you there", Utf8Util.String(mail.message));
+		}
+	}
+
+	[Fact]
+	public void Friends_TheNearbyTabListsTheOthersFirst_ThenMyFriends_EachByTheirId()
+	{
+		using (SocialScreen screen = new SocialScreen("SocialPanel", 30))
+		{
+			foreach (EUIControlID id in new[] { EUIControlID.SOCIAL_MAIL_PANEL, EUIControlID.SOCIAL_FRIEND_PANEL, EUIControlID.TITLE_PANEL })
+				RCD.m_UIControlEnable[(int)id] = new UIControlEnable { Id = (int)id, Level = 10 };
+			RCD.m_UIControlEnable[(int)UIControlType.E_Battle] = new UIControlEnable { Id = (int)UIControlType.E_Battle, Level = 10 };
+			screen.Nearby(14, "Dan");
+			screen.Nearby(12, "Bob");
+			screen.Nearby(11, "Ann");
+			screen.Nearby(13, "Cid");
+			PanelBase social = PanelManager.GetPanel("SocialPanel");
+			social.ShowPanel();
+			Assert.True(SocialScreen.Until(() => social.visible));
+			SocialScreen.Click(social, "Buttons/Button_1");
+			FriendInfo ann = new FriendInfo(), bob = new FriendInfo();
+			ann.info = new PlayerRoleInfo { pid = 11, online = true, level = 20, role = 1 };
+			bob.info = new PlayerRoleInfo { pid = 12, online = true, level = 20, role = 1 };
+			SocialPeer.Reply(ClientCmdFirstNumber.FRIEND_CLIENTCMD, friend_command.RES_FRIEND_LIST_CLIENTCMD_S, new ResFriendListClientCmd { num = 2, data = new[] { ann, bob } });
+			Assert.Equal(2, SocialPanel.Me.m_FriendList.Count);
+
+			SocialScreen.Click(social, "FriendSubPanel/ToggleNear");
+			Transform rows = SocialScreen.UI(social, "FriendSubPanel/ClipPanel/FriendContent").transform;
+			Assert.Equal(4, rows.childCount);
+			string[] names = new string[4];
+			for (int i = 0; i < 4; i++)
+				names[i] = rows.Find("NearPlayerGrid_" + i + "/CharName").GetComponent<UILabel>().text;
+			Assert.Equal(new[] { "Cid", "Dan", "Ann", "Bob" }, names);
 		}
 	}
 

@@ -159,6 +159,29 @@ public partial class LuaPlatformTests
 		Assert.False(missing.tick());
 	}
 
+	// An NPC's AI script hears its death once: a revival (dead state cleared) calls no death hook.
+	[Fact]
+	public void NpcAiScript_DeathHookRunsOnDeath_NotOnRevival()
+	{
+		StartLuaWithDownloaded("test/npcai.lua",
+			"local m = { FUNCTION_LIST = 'on_npc_dead' }\n" +
+			"deaths = 0\n" +
+			"function m.on_npc_dead(id) deaths = deaths + 1 end\n" +
+			"return m\n");
+		GameObject npc = new GameObject("Npc");
+		EntityCreator.AddCommonComponent(npc, EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_NPC, 531));
+		EntityBaseComponent entity = npc.GetComponent<EntityBaseComponent>();
+		npc.AddComponent<EntityNpcAiConditionComponent>();
+		EntityUtil.PreInitEntity(npc);
+		entity.SetValueT<string>(EntityPropertyID.AiScriptUrl, "test/npcai.lua");
+		EntityUtil.InitEntity(npc);
+
+		entity.SetEntityState(EntityStateIndex.ES_DEAD, true);
+		Assert.Equal(1, Global("deaths"));
+		entity.SetEntityState(EntityStateIndex.ES_DEAD, false);
+		Assert.Equal(1, Global("deaths"));
+	}
+
 	static int Global(string name)
 	{
 		UniLua.ILuaState l = UniLuaUtil.GlobalLuaState;

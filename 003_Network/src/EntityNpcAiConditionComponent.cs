@@ -56,7 +56,7 @@ public class EntityNpcAiConditionComponent : EntityComponent
     {
         EntityStateChangedInfo info = (EntityStateChangedInfo)arg;
         // The death hook fires only when the dead state is entered.
-        if (EntityStateIndex.ES_DEAD == info.entityStateIndex)
+        if (EntityStateIndex.ES_DEAD == info.entityStateIndex && info.newState)
         {
             if (m_LuaModule != null && m_LuaModule.HasMethod(LuaFunc_OnNpcDead))
             {

@@ -244,6 +244,26 @@ public class WorldJobTests : System.IDisposable
 		Assert.False(buffs.hasStatus(501));
 	}
 
+	// An entity given both weapon names before its init loads both.
+	[Fact]
+	public void Avatar_WeaponsNamedBeforeInit_BothLoad()
+	{
+		GameObject slot = new GameObject("Npc");
+		EntityCreator.CreateNpc(slot, EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_NPC, 521));
+		EntityUtil.PreInitEntity(slot);
+		EntityBaseComponent npc = slot.GetComponent<EntityBaseComponent>();
+		npc.SetValueT<string>("ModelName", "jianshinan");
+		npc.SetValueT<string>("MainWeaponName", "jian40");
+		npc.SetValueT<string>("ViceWeaponName", "fazhang50");
+		EntityUtil.InitEntity(slot);
+		Run(1f);
+
+		var avatar = slot.GetComponent<EntityAvatarComponent>();
+		Assert.NotNull(avatar._GetAvatar());
+		Assert.Equal("jian40", avatar.get_part(AvatarBodyPart.MainWeapon).obj.name);
+		Assert.Equal("fazhang50", avatar.get_part(AvatarBodyPart.ViceWeapon).obj.name);
+	}
+
 	[Fact]
 	public void ClientInstance_NpcAiChasesAndBites_AndThePlayersDeathEndsIt()
 	{

@@ -73,6 +73,7 @@ public class EntityAvatarComponent : EntityComponent, IAvatarComponent
 		OnModelNameChanged("ModelName", null, GetPropertyValue("ModelName"));
 		OnModelMeshNameChanged("ModelMeshName", null, GetPropertyValue("ModelMeshName"));
 		OnWeaponNameChanged("MainWeaponName", null, GetPropertyValue("MainWeaponName"));
+		OnWeaponNameChanged("ViceWeaponName", null, GetPropertyValue("ViceWeaponName"));
 	}
 
 	public override void OnShutDown ()

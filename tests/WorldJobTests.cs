@@ -264,6 +264,37 @@ public class WorldJobTests : System.IDisposable
 		Assert.Equal("fazhang50", avatar.get_part(AvatarBodyPart.ViceWeapon).obj.name);
 	}
 
+	// A drop the player walks to before its stay time ends is destroyed once: the drop that later
+	// takes its freed temp id stays.
+	[Fact]
+	public void LostItem_PickedUpByWalkingNear_DoesNotDestroyTheNextDropOnItsId()
+	{
+		EntityBaseComponent player = MainPlayer(7, new Vector3(10f, 0f, 8f));
+		var drops = TSingleton<Network.MsgDataHolder.InstanceMsg>.Me;
+		System.Func<InstanceNpcLostClientCmd> drop = () => new InstanceNpcLostClientCmd { num = 1, lost = new[] { new ItemLost { XYZ = new Vector3(20f, 0f, 8f), item_baseid = 1001, item_num = 1 } } };
+		uint tempId = InstanceLostItemBaseComponent.GetNewTempId();
+		InstanceLostItemBaseComponent.ReleaseTempId(tempId);
+		ulong firstId = EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_InstanceLostItem, tempId);
+		drops.DoInstanceNpcLostClientCmd(drop());
+		GameObject first = EntityManager.Me.GetEntity(firstId);
+		Assert.NotNull(first);
+
+		// Near it at 3 s, so it is picked up before its 5 s stay ends, and gone 3 s after.
+		Run(3f);
+		EntityUtil.ForceSetPosition(player, new Vector3(19.5f, 0f, 8f));
+		Run(3.5f);
+		Assert.Null(EntityManager.Me.GetEntity(firstId));
+
+		// The next drop takes the freed temp id and lives its own 5 + 3 s.
+		EntityUtil.ForceSetPosition(player, new Vector3(10f, 0f, 8f));
+		drops.DoInstanceNpcLostClientCmd(drop());
+		GameObject second = EntityManager.Me.GetEntity(firstId);
+		Assert.NotNull(second);
+		Assert.NotSame(first, second);
+		Run(3f);
+		Assert.Same(second, EntityManager.Me.GetEntity(firstId));
+	}
+
 	[Fact]
 	public void ClientInstance_NpcAiChasesAndBites_AndThePlayersDeathEndsIt()
 	{

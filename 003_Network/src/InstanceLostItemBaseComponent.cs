@@ -129,6 +129,12 @@ public class InstanceLostItemBaseComponent : EntityComponent
 	}
 	private void PickupLostItem()
 	{
+		// Both the distance path and the timeout path reach this method. The zero check makes the
+		// delayed destroy and the event happen only once per item.
+		if (this.m_LostItems.item_baseid == 0u)
+		{
+			return;
+		}
 		// The id is copied to a local so the delayed destroy does not read this component.
 		ulong entityId = this.EntityID;
 		TSingletonX<UtilGlobalTimer>.Me.AddOnceTimer(3f, delegate
@@ -136,12 +142,6 @@ public class InstanceLostItemBaseComponent : EntityComponent
 			EntityManager.Me.DestroyEntityNoCache(entityId);
 		}, false);
 		base.gameObject.SetActive(false);
-		// Both the distance path and the timeout path reach this method. The zero check makes the
-		// event fire only once per item.
-		if (this.m_LostItems.item_baseid == 0u)
-		{
-			return;
-		}
 		// ItemLostInfo is a struct, so the event gets a boxed copy taken before item_baseid is
 		// cleared on the next line.
 		TSingletonX<UtilGlobalEvent>.Me.TriggerEvent(GlobalEvent.OnInstanceLostItem, this.m_LostItems);

@@ -108,4 +108,18 @@ public class NpcLogicTests : System.IDisposable
 		Assert.Equal(NpcLogic.ServerCtrlStep.ServerCtrlStep_None, move.m_ServerCtrl);
 		Assert.Equal(2f, npc.GetValueT<float>("MoveSpeed", 0f));
 	}
+
+	// A legend task's logic taken off the player (as each instance activation does) no longer
+	// answers the instance's finish: only a living one reports its stars.
+	[Fact]
+	public void ARemovedLegendTask_DoesNotReportOnTheNextFinish()
+	{
+		InstanceNpc(new NpcDef { id = 3010, groupid = 1, x = 1000, y = 800 });
+		EntityPlayerServerLogicComponent player = EntityManager.Me.GetPlayerComponent<EntityPlayerServerLogicComponent>();
+		player.AddPlayerLogic(new PlayerLogic.ServerPlayerLogic_LegendTask(player, new QuestLegend { id = 77, StarTargetData = "10=0=0;10=0=0;10=0=0;10=0=0" }));
+		player.RemovePlayerLogic<PlayerLogic.ServerPlayerLogic_LegendTask>();
+		TSingleton<Network.MsgDataHolder.TaskMsg>.Me.m_Result = null;
+		UtilGlobalEvent._TriggerEvent(GlobalEvent.OnServerGameInstanceConfirmFinish, new ConfirmFinishClientInstance { instance_id = 1, result = 1 });
+		Assert.Null(TSingleton<Network.MsgDataHolder.TaskMsg>.Me.m_Result);
+	}
 }

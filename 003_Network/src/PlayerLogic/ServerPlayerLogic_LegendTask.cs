@@ -76,6 +76,7 @@ namespace PlayerLogic
 				TSingletonX<UtilGlobalTimer>.Me.RemoveTimer(this.TimerCheckLegendSecond);
 
 			m_Player.DisconnectProperty( "DragsoulTransId", OnPropertyDragsoulTranIdChanged );
+			UtilGlobalEvent._UnregisterEvent( (int)GlobalEvent.OnServerGameInstanceConfirmFinish, OnServerGameInstanceConfirmFinish );
 		}
 		//---------------------------------------------------------------------
 		private void OnServerGameInstanceConfirmFinish( object arg )

@@ -203,7 +203,7 @@ namespace NpcLogic
 						GameInstance.Me.unregNpc(m_Npc);
 					break;
 				case NpcDieStep.NpcDieStep_WaitRelive:
-					if (null == m_WaitReliveTimer || GameInstance.Me != null)
+					if (null == m_WaitReliveTimer || GameInstance.Me == null)
 					{
 						m_DieStep = NpcDieStep.NpcDieStep_Recycle;
 					}

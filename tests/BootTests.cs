@@ -186,4 +186,36 @@ public class BootTests : IDisposable
 
 		Assert.False(ResManager.IsResOnSDCard("boot_test/cut.txt"));
 	}
+
+	// The game assembly the server updated is loaded from the download folder; once the file there
+	// is not the one the version list holds, the packaged one is loaded instead.
+	[Fact]
+	public void DownloadedGameMainIsLoadedOnlyAsTheVersionListHoldsIt()
+	{
+		int sdcard = 0, packaged = 0;
+		Application.LogCallback count = (text, stack, type) => { if (text == "on sdcard") sdcard++; if (text == "load dll from streamming path") packaged++; };
+		Application.logMessageReceived += count;
+		try
+		{
+			string list = Server(1002, "GameMain.dii", "main");
+			Boot(list);
+			Assert.True(Until(() => UI("ConfirmDownload")));
+			UICamera.Notify(UI("ConfirmDownload/OkButton"), "OnClick", null);
+			Assert.True(Until(() => sdcard + packaged > 0));
+			Assert.Equal(1, sdcard);
+
+			UnityPlayer.Reset();
+			File.WriteAllText(Downloaded("GameMain.dii"), "other");
+			Boot(list);
+			Assert.True(Until(() => sdcard + packaged > 1));
+			Assert.Equal(1, sdcard);
+			Assert.Equal(1, packaged);
+		}
+		finally
+		{
+			Application.logMessageReceived -= count;
+			File.Delete(Downloaded("GameMain.dii"));
+			ResManager.AddResInfo("GameMain.dii", false);
+		}
+	}
 }

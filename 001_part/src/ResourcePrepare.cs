@@ -335,6 +335,10 @@ public class ResourcePrepare : MonoBehaviour
             WWW www = new WWW("file://" + ResManager.AndroidResPathRoot + game_main_dll);
             yield return www;
             game_main_bytes = www.bytes;
+            // Only a copy whose md5 the version list holds is loaded; else the packaged one is.
+            ResourceVersion game_main_ver = (null == _this.m_LocalResourceVersionFile) ? null : _this.m_LocalResourceVersionFile.GetResourceVersion(game_main_dll);
+            if (null == game_main_ver || !CollectionTools.ArrayEqual(ResourceTools.BufferMD5(game_main_bytes), game_main_ver.md5_code))
+                game_main_bytes = null;
             if (null != game_main_bytes)
             {
                 Debug.Log("on sdcard");

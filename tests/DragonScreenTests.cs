@@ -225,6 +225,43 @@ public class DragonScreenTests : IDisposable
 	}
 
 	[Fact]
+	public void Upgrade_HoldingAPill_FeedsTheSoul_UntilItsPageCloses()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			TSingletonX<UtilGlobalTimer>.CreateSingleton();
+			Give(server, 91, 20301, 50);
+			SoulInfo(server, DragonSoulInfoType.GetDragonSoulInfoType_All, Soul(9));
+			GameObject list = Open("DragonSoulListPanel");
+			Click(list, "ListPanelRoot/DragonSoulListClipPanel/TableParent/DragonSoulGrid_0");
+			string levels = "CurrDragonSoulRoot/DragonBaseInfoRoot/PropertyBG/LevelValGroup/";
+			// The pill takes presses through a listener, which the upgrade page hooks when it first shows.
+			GameObject pill = list.transform.Find(levels + "DragonSoulUpgradePage/expPill_0").gameObject;
+			pill.AddComponent<UIEventListener>();
+			Click(list, levels + "UpLevelButton");
+			UICamera.Notify(pill, "OnPress", true);
+			for (int i = 0; i < 3; i++)
+			{
+				UnityPlayer.Step(0.15f);
+				TSingletonX<UtilGlobalTimer>.Me.Update();
+			}
+			Assert.Equal(dragon_soul_command.ADD_GRADE_DRAGON_SOUL_CLIENTCMD_S, server.Read().m_second);
+			try { for (; ; ) server.Read(); }
+			catch (SystemException) { }
+			// Closed with the pill still held (the close button first closes the soul and its page):
+			// the hidden page sends no more.
+			Click(list, "CloseButton");
+			Assert.False(pill.activeInHierarchy);
+			for (int i = 0; i < 3; i++)
+			{
+				UnityPlayer.Step(0.15f);
+				TSingletonX<UtilGlobalTimer>.Me.Update();
+			}
+			Assert.ThrowsAny<SystemException>(() => server.Read());
+		}
+	}
+
+	[Fact]
 	public void Recycle_NeedsSomethingChosen_SacrificesTheSoulsPicked_AndTheReplyEmptiesTheChoice()
 	{
 		using (ItemServer server = new ItemServer())

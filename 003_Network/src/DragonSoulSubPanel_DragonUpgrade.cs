@@ -47,6 +47,8 @@ public class DragonSoulSubPanel_DragonUpgrade : SubPanelBase
 		UtilGlobalEvent._UnregisterEvent((int)GlobalEvent.ItemManager_UpdateItem, UpdateAllExppillItemNum);
 
 		UtilGlobalEvent._UnregisterEvent((int)GlobalEvent.DragonSoulInfoChanged, OnDragonSoulInfoChanged);
+		// A pill held while the page hides gets no release: its feeding stops here.
+		UtilGlobalTimer._RemoveTimer(OnOneSecondTimer);
 	}
 
 	public void UpdateCurrDragonSoul()

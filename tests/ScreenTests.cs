@@ -488,6 +488,21 @@ public class ScreenTests : IDisposable
 	}
 
 	[Fact]
+	public void Hud_AnActivityOn_ShowsTheActivityButtonWithItsEffect()
+	{
+		using (ItemServer server = new ItemServer())
+		{
+			// The charge gifts (3) run through 2026 and 2027: on 1 June 2026 the HUD's activity button shows.
+			server.Send(ClientCmdFirstNumber.TIME_CLIENTCMD, time_command.GAMETIME_TIMER_CLIENTCMD_PARA, new GameTimeTimerClientCmd { game_time = (ulong)(new DateTime(2026, 6, 1) - new DateTime(1970, 1, 1)).TotalSeconds });
+			Assert.True(server.Pump(() => TSingleton<Network.MsgDataHolder.TimeMsg>.Me.GetServerTime().Year == 2026));
+			GameObject hud = Load("HUDPanel");
+			hud.SetActive(true);
+			Assert.True(hud.transform.Find("HUD_Rest/LeftButtonLayoutTable/ActivityButton").gameObject.activeSelf);
+			Assert.True(hud.transform.Find("HUD_Rest/ActivityButtonEffect").gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
 	public void TokenShop_ExchangeNeedsTheTokensAndABagGrid_AndTheReplyMarksItBought()
 	{
 		using (ItemServer server = new ItemServer())

@@ -207,7 +207,7 @@ public class HUDPanel : PanelBase
         m_LeftButtonLayoutTable.Reposition();
 
         // 左侧功能开启提示
-        m_ActivityButtonEffect.SetActive(m_ActivityButtonEffect.activeSelf);
+        m_ActivityButtonEffect.SetActive(m_ActivityButtonObj.activeSelf);
         m_ActivityButtonEffect.transform.position = m_ActivityButtonObj.transform.position;
 
         // Each effect follows its button's own active flag and position.

@@ -467,6 +467,29 @@ public class GuildTeamTests
 	}
 
 	[Fact]
+	public void TeamInstanceList_ClosedAndOpenedAgain_ItsRewardStillShowsItsTips()
+	{
+		using (SocialScreen screen = new SocialScreen("MulPlayerPreparePanel", 35))
+		{
+			Items();
+			RCD.m_UILayoutLoadConfig["ToolTipPanel"] = new UILayoutLoadConfig { id = "ToolTipPanel" };
+			RCD.m_InstanceEntry[2001] = new InstanceEntry { Id = 2001, Name = "Dragon Lair", AwardItem = "1001=2=0" };
+			RCD.m_TeamInstance.Clear();
+			RCD.m_TeamInstance[2001] = new TeamInstance { id = 2001, BitIndex = 0 };
+			PanelBase lobby = PanelManager.GetPanel("MulPlayerPreparePanel");
+			lobby.ShowPanel();
+			Assert.True(Until(() => lobby.visible));
+			lobby.ClosePanel();
+			Assert.True(Until(() => !lobby.gameObject.activeSelf));
+			lobby.ShowPanel();
+			Assert.True(Until(() => lobby.visible));
+			// The potions the instance gives show their tips.
+			SocialScreen.Click(lobby, "SubPanel_InstanceList/InstanceListPanel/InstanceListTable/MulInstance_0/ItemGrid_0");
+			Assert.True(Until(() => ToolTipPanel.Me.visible));
+		}
+	}
+
+	[Fact]
 	public void ArenaLost_TheScoreFallShows_AndTenSecondsLaterItGoesBackToTown()
 	{
 		using (SocialScreen screen = new SocialScreen("ArenaResultPanel", 30))

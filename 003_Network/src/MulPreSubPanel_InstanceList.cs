@@ -33,6 +33,9 @@ public class MulPreSubPanel_InstanceList : SubPanelBase
     public override void OnDestroy()
     {
         base.OnDestroy();
+        // Removes the temporary reward items registered by SetInstanceInfo. The grids keep them
+        // while the panel is hidden, as they are built only once in Awake.
+        RemoveTempWatchItem();
     }
 
     private void InitMulInstaceList()
@@ -83,9 +86,6 @@ public class MulPreSubPanel_InstanceList : SubPanelBase
     public override void OnDisable()
     {
         base.OnDisable();
-        // Removes the temporary reward items registered by SetInstanceInfo. The list is emptied,
-        // so each item is removed only once.
-        RemoveTempWatchItem();
     }
 
     private void RemoveTempWatchItem()

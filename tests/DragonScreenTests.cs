@@ -235,9 +235,7 @@ public class DragonScreenTests : IDisposable
 			GameObject list = Open("DragonSoulListPanel");
 			Click(list, "ListPanelRoot/DragonSoulListClipPanel/TableParent/DragonSoulGrid_0");
 			string levels = "CurrDragonSoulRoot/DragonBaseInfoRoot/PropertyBG/LevelValGroup/";
-			// The pill takes presses through a listener, which the upgrade page hooks when it first shows.
 			GameObject pill = list.transform.Find(levels + "DragonSoulUpgradePage/expPill_0").gameObject;
-			pill.AddComponent<UIEventListener>();
 			Click(list, levels + "UpLevelButton");
 			UICamera.Notify(pill, "OnPress", true);
 			for (int i = 0; i < 3; i++)

@@ -248,6 +248,8 @@ public class WorldJobTests : System.IDisposable
 	[Fact]
 	public void Avatar_WeaponsNamedBeforeInit_BothLoad()
 	{
+		// Models loaded by an earlier test went with its objects.
+		typeof(ResourceDatabase).GetField("ms_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		GameObject slot = new GameObject("Npc");
 		EntityCreator.CreateNpc(slot, EntityUtil.MakeEntityID(SceneEntryType.SceneEntry_NPC, 521));
 		EntityUtil.PreInitEntity(slot);

@@ -26,6 +26,17 @@ public class SocialScreenTests
 		Assert.Equal(Message.MakeMessageID((byte)ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.FAST_REQUEST_GUILD_CLIENT_C), screen.Sent().GetMessageID());
 	}
 
+	// The server's answer to a find: the guild Dragons (7), size of its 30 places taken.
+	static void ReplyDragonsFound(uint size)
+	{
+		GuildInfoClientCmd found = new GuildInfoClientCmd { flag = (uint)GuildInfoFlag.GuildInfoFlag_Find };
+		found.info.gid = 7;
+		found.info.size = size;
+		found.info.max_size = 30;
+		Utf8Util.CopyStringToByteArray("Dragons", ref found.info.name);
+		SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_INFO_CLIENTCMD_S, found);
+	}
+
 	[Fact]
 	public void CreatingAGuildWithAnEmptyName_IsRefusedWithoutARequest()
 	{
@@ -58,12 +69,7 @@ public class SocialScreenTests
 			Assert.Equal((uint)GuildInfoFlag.GuildInfoFlag_Find, find.flag);
 			Assert.Equal("Dragons", Utf8Util.String(find.guild_name));
 
-			GuildInfoClientCmd found = new GuildInfoClientCmd { flag = (uint)GuildInfoFlag.GuildInfoFlag_Find };
-			found.info.gid = 7;
-			found.info.size = 30;
-			found.info.max_size = 30;
-			Utf8Util.CopyStringToByteArray("Dragons", ref found.info.name);
-			SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_INFO_CLIENTCMD_S, found);
+			ReplyDragonsFound(30);
 			Assert.Equal("Dragons", SocialScreen.UI(guild, "GuildSubPanel_Find/ResultTrue/Name").GetComponent<UILabel>().text);
 
 			SocialScreen.Click(guild, "GuildSubPanel_Find/ResultTrue/JoinButton");
@@ -84,12 +90,7 @@ public class SocialScreenTests
 			input.value = "Dragons";
 			SocialScreen.Click(guild, "GuildSubPanel_Find/SendButton");
 			screen.Sent();
-			GuildInfoClientCmd found = new GuildInfoClientCmd { flag = (uint)GuildInfoFlag.GuildInfoFlag_Find };
-			found.info.gid = 7;
-			found.info.size = 3;
-			found.info.max_size = 30;
-			Utf8Util.CopyStringToByteArray("Dragons", ref found.info.name);
-			SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.GUILD_INFO_CLIENTCMD_S, found);
+			ReplyDragonsFound(3);
 
 			// A name no guild has: the server says so, and the card still shows Dragons.
 			input.value = "Nobody";

@@ -333,6 +333,30 @@ public class GuildTeamTests
 	}
 
 	[Fact]
+	public void GuildBattleInstance_ASiegeOfferingOneInspire_ShowsAndBuysIt()
+	{
+		using (SocialScreen screen = new SocialScreen("GuildBattleInstancePanel", 30))
+		{
+			MyGuild(500);
+			EnterInstance(3001, 10, 0);
+			// This siege offers the attack inspire alone; the panel reads the row when its layout is in.
+			RCD.m_InstanceEntry[3001].SelectBuffs = "503=1";
+			PanelBase siege = GuildBattleInstancePanel.Me;
+			Assert.True(Until(() => siege.visible));
+			Assert.Equal("0", Text(siege, "AttackNum"));
+			Assert.Equal("0", Text(siege, "HpNum"));
+			Assert.False(SocialScreen.UI(siege, "BuffSelectPanel").activeSelf);
+			SocialScreen.Click(siege, "InspireButton");
+			SocialScreen.Click(siege, "BuffSelectPanel/Background/AttackSelectGrid");
+			SelectInstBuffAddClientCmd inspire = new SelectInstBuffAddClientCmd();
+			screen.Sent(Id(ClientCmdFirstNumber.INSTANCE_CLIENTCMD, instance_command.SELECT_INST_BUFF_ADD_CLIENT_C)).ReadStruct(ref inspire);
+			Assert.Equal(0, inspire.select_idx);
+			SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.SYNC_ADD_GUILD_PVP_BUFF_S, new SyncAddGuildPVPBuffClientCmd { idx = 0 });
+			Assert.Equal("1", Text(siege, "AttackNum"));
+		}
+	}
+
+	[Fact]
 	public void GuildBattleInstance_AnInspireTheGuildCannotPayFor_IsRefused()
 	{
 		using (SocialScreen screen = new SocialScreen("GuildBattleInstancePanel", 30))

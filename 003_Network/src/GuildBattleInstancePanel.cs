@@ -7,8 +7,8 @@ using UnityEngine;
 public class GuildBattleInstancePanel : PanelBase
 {
     /// <summary>
-    /// This is the slot count summed by CurInspireNum. m_SelectBuff must hold at least two entries
-    /// before any of the getters below run, or indexing throws.
+    /// This is the slot count summed by CurInspireNum. A slot that m_SelectBuff doesn't hold (the
+    /// slots are cleared on disable, and an instance may offer fewer buffs) counts as empty.
     /// </summary>
     private const uint m_MaxSelectGrid = 2;
     /// <summary>
@@ -40,7 +40,7 @@ public class GuildBattleInstancePanel : PanelBase
     {
         get
         {
-            BuffInfo tempBuffInfo = m_SelectBuff[1];
+            BuffInfo tempBuffInfo = m_SelectBuff.Count > 1 ? m_SelectBuff[1] : null;
             if (tempBuffInfo == null)
             {
                 return 0;
@@ -57,7 +57,7 @@ public class GuildBattleInstancePanel : PanelBase
     {
         get
         {
-            BuffInfo tempBuffInfo = m_SelectBuff[1];
+            BuffInfo tempBuffInfo = m_SelectBuff.Count > 1 ? m_SelectBuff[1] : null;
             if (tempBuffInfo == null )
             {
                 return 0;
@@ -79,7 +79,7 @@ public class GuildBattleInstancePanel : PanelBase
     {
         get
         {
-            BuffInfo tempBuffInfo = m_SelectBuff[0];
+            BuffInfo tempBuffInfo = m_SelectBuff.Count > 0 ? m_SelectBuff[0] : null;
             if (tempBuffInfo == null)
             {
                 return 0;
@@ -101,7 +101,7 @@ public class GuildBattleInstancePanel : PanelBase
     {
         get
         {
-            BuffInfo tempBuffInfo = m_SelectBuff[0];
+            BuffInfo tempBuffInfo = m_SelectBuff.Count > 0 ? m_SelectBuff[0] : null;
             if (tempBuffInfo == null)
             {
                 return 0;
@@ -121,7 +121,7 @@ public class GuildBattleInstancePanel : PanelBase
             uint tempInpireNum = 0;
             for (int i = 0; i < m_MaxSelectGrid; ++i)
             {
-                BuffInfo tempBuffInfo = m_SelectBuff[i];
+                BuffInfo tempBuffInfo = i < m_SelectBuff.Count ? m_SelectBuff[i] : null;
                 if (tempBuffInfo != null && tempBuffInfo.floor != null)
                 {
                     tempInpireNum += tempBuffInfo.floor.num;
@@ -288,7 +288,7 @@ public class GuildBattleInstancePanel : PanelBase
         NGUIX_UIUserData data = m_AttackObj.GetComponent<NGUIX_UIUserData>();
         if (null != data)
         {
-            if (m_SelectBuff[0] != null)
+            if (m_SelectBuff.Count > 0 && m_SelectBuff[0] != null)
             {
                 data.IntValue = 0;
             }
@@ -297,7 +297,7 @@ public class GuildBattleInstancePanel : PanelBase
         data = m_HpAddObj.GetComponent<NGUIX_UIUserData>();
         if (null != data)
         {
-            if (m_SelectBuff[1] != null)
+            if (m_SelectBuff.Count > 1 && m_SelectBuff[1] != null)
             {
                 data.IntValue = 1;
             }

@@ -353,6 +353,8 @@ public class GuildTeamTests
 			Assert.Equal(0, inspire.select_idx);
 			SocialPeer.Reply(ClientCmdFirstNumber.GUILD_CLIENTCMD, guild_command.SYNC_ADD_GUILD_PVP_BUFF_S, new SyncAddGuildPVPBuffClientCmd { idx = 0 });
 			Assert.Equal("1", Text(siege, "AttackNum"));
+			Assert.True(Until(() => SocialScreen.Broadcast() != null));
+			Assert.Contains(string.Format(Localization.Get("GuildBattle_Tips_0"), 10), SocialScreen.Broadcast());
 		}
 	}
 

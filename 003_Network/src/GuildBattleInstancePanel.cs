@@ -426,15 +426,15 @@ public class GuildBattleInstancePanel : PanelBase
         }
         ResetInspirePanelData();
 
-        // Confirmation on idx 0 posts Tips_1 with the slot-0 value, and idx 1 posts Tips_0 with
-        // the slot-1 value.
-        if (cmd.idx == 0)
+        // Confirmation on idx 1 (hp) posts Tips_1 with the slot-1 value, and idx 0 (attack) posts
+        // Tips_0 with the slot-0 value.
+        if (cmd.idx == 1)
         {
             string text = Localization.Get("GuildBattle_Tips_1");
             text = string.Format(text, CurHpAddValue);
             TSingleton<ChatManager>.Me.AddSystemChannelMessage("[C9AC80]" + text);
         }
-        else if (1 == cmd.idx)
+        else if (0 == cmd.idx)
         {
             string text = Localization.Get("GuildBattle_Tips_0");
             text = string.Format(text, CurAttackAddValue);

@@ -488,6 +488,32 @@ public class ScreenTests : IDisposable
 	}
 
 	[Fact]
+	public void Layouts_AnAtlasThatFailedToLoad_HoldsUpNoLaterLayoutListingIt()
+	{
+		// A downloaded atlas with nothing in it: its load fails.
+		Directory.CreateDirectory(ResManager.AndroidResPathRoot + "ui");
+		File.WriteAllText(ResManager.AndroidResPathRoot + "ui/atlas_Blank.unity3d", "");
+		ResManager.AddResInfo("ui/atlas_Blank.unity3d", true);
+		string[] panels = { "WaitingPanel", "BroadcastPanel" };
+		try
+		{
+			foreach (string panel in panels)
+			{
+				RCD.m_UILayoutLoadConfig[panel] = new UILayoutLoadConfig { id = panel, AtlasList = "Blank" };
+				PanelManager.GetPanel(panel).ShowPanel();
+				Assert.True(UnityPlayer.RunUntil(() => PanelManager.GetPanel(panel).gameObject != null, 20f, 0.05f), panel);
+			}
+		}
+		finally
+		{
+			ResManager.AddResInfo("ui/atlas_Blank.unity3d", false);
+			File.Delete(ResManager.AndroidResPathRoot + "ui/atlas_Blank.unity3d");
+			foreach (string panel in panels)
+				RCD.m_UILayoutLoadConfig[panel] = new UILayoutLoadConfig { id = panel };
+		}
+	}
+
+	[Fact]
 	public void Hud_AnActivityOn_ShowsTheActivityButtonWithItsEffect()
 	{
 		using (ItemServer server = new ItemServer())

@@ -423,7 +423,7 @@ public class PanelManager : MonoBehaviour
         {
             // The null placeholder goes in before the first yield, so a second request for the
             // same atlas finds the key and waits instead of starting a second download. If the
-            // download fails, the key is removed, so a later request downloads again.
+            // download or the atlas in it fails, the key is removed, so a later request loads again.
             m_resAtlasDict.Add(atlas, null);
 
             // For example, atlas "Common" becomes "ui/atlas_Common.unity3d" before WWW_Path.
@@ -457,6 +457,7 @@ public class PanelManager : MonoBehaviour
                 if (null == treeGo)
                 {
                     Debug.LogError("Load Atlas Failed := " + atlas);
+                    m_resAtlasDict.Remove(atlas);
                 }
                 else
                 {
@@ -609,6 +610,7 @@ public class PanelManager : MonoBehaviour
                         if (null == treeGo)
                         {
                             Debug.LogError("Load Atlas Failed := " + atlas);
+                            m_resAtlasDict.Remove(atlas);
                         }
                         else
                         {
